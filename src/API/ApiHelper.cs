@@ -1,0 +1,227 @@
+using Valvatro.Api.Common;
+using System;
+using Assets.Scripts.Business;
+using Assets.Scripts.Models;
+using System.Linq;
+
+namespace Assets.Scripts.API
+{
+    /// <summary>
+    /// Maps API-library types onto the app's own models; a null input returns null and an unknown
+    /// enum value throws.
+    /// </summary>
+    internal static class ApiHelper
+    {
+        public static Media Convert(Valvatro.Api.Common.Media from)
+        {
+            if (from == null)
+                return null;
+            // Picture links are built here, so a missing theme or an unsupported media type gives
+            // null URLs while the rest of the media is still converted.
+            return new Media
+            {
+                BackgroundUrl = GetPictureUrl(from.Background, PictureType.Background, from.Type),
+                Actors = from.Actors,
+                ReleaseDate = from.ReleaseDate,
+                AllowedForChildren = from.AllowedForChildren,
+                Directors = from.Directors,
+                Episode = from.Episode,
+                Id = from.Id,
+                PosterUrl = GetPictureUrl(from.Poster, PictureType.Poster, from.Type),
+                Rating100 = from.Rating100,
+                Season = from.Season,
+                SeenState = Convert(from.SeenState),
+                Synopsis = from.Synopsis,
+                TechnicalInfo = Convert(from.TechnicalInfo),
+                Title = from.Title,
+                TvShowName = from.TvShowName,
+                Type = Convert(from.Type)
+            };
+        }
+
+        /// <summary>
+        /// Builds a CDN link sized from the theme's synopsis settings for the media type. Example:
+        /// a poster of 300x450 gives "pictures/300x450_100/&lt;hash&gt;".
+        /// </summary>
+        private static string GetPictureUrl(string hash, PictureType pictureType, Valvatro.Api.Common.MediaType mediaType)
+        {
+            if (ValvatroBusiness.Instance.ThemeSettings == null)
+            {
+                return null;
+            }
+            SynopsisSettings synopsisSettings;
+            switch (mediaType)
+            {
+
+                // Custom media shares the movie picture sizes.
+                case Valvatro.Api.Common.MediaType.Movie:
+                case Valvatro.Api.Common.MediaType.Custom:
+                    synopsisSettings = ValvatroBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+                    break;
+                case Valvatro.Api.Common.MediaType.TVShowEpisode:
+                    synopsisSettings = ValvatroBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+                    break;
+                default:
+                    return null;
+            }
+            if (synopsisSettings == null)
+            {
+                return null;
+            }
+            // Sizes of 0 from settings are passed through unchanged into the URL.
+            var width = 0;
+            var height = 0;
+            switch (pictureType)
+            {
+                case PictureType.Poster:
+                    width = synopsisSettings.PosterWidth;
+                    height = synopsisSettings.PosterHeight;
+                    break;
+                case PictureType.Background:
+                    width = synopsisSettings.BackgroundWidth;
+                    height = synopsisSettings.BackgroundHeight;
+                    break;
+                default:
+                    return null;
+            }
+            // The 100 is a fixed part of the size path segment.
+            var sizeString = string.Format("pictures/{0}x{1}_{2}", width, height, 100);
+            return string.Format("http://cdn.mediacatalog.example/{0}/{1}", sizeString, hash);
+        }
+
+        private static MediaType Convert(Valvatro.Api.Common.MediaType from)
+        {
+            switch (from)
+            {
+
+                    case Valvatro.Api.Common.MediaType.Movie:
+                        return MediaType.Movie;
+                case Valvatro.Api.Common.MediaType.Custom:
+                    return MediaType.Custom;
+                case Valvatro.Api.Common.MediaType.TVShowEpisode:
+                    return MediaType.TVShowEpisode;
+                default:
+                    throw new ArgumentOutOfRangeException("from", from, null);
+            }
+        }
+
+        private static TechnicalInfo Convert(Valvatro.Api.Common.TechnicalInfo from)
+        {
+            if (from == null)
+            {
+                return null;                
+            }
+            return new TechnicalInfo
+            {
+                AudioTrackTechnicalInfos = from.AudioTrackTechnicalInfos,
+                Container = from.Container,
+                Runtime = from.Runtime,
+                Width = from.Width,
+                Height = from.Height,
+                Subtitles = from.Subtitles,
+                VideoCodec = from.VideoCodec,
+                VideoFramerate = from.VideoFramerate,
+                HDR = from.HDR
+            };
+        }
+
+        private static SeenState Convert(Valvatro.Api.Common.SeenState fromSeenState)
+        {
+            switch (fromSeenState)
+            {
+                case Valvatro.Api.Common.SeenState.Seen:
+                    return SeenState.Seen;
+                case Valvatro.Api.Common.SeenState.Ongoing:
+                    return SeenState.Ongoing;
+                case Valvatro.Api.Common.SeenState.Unseen:
+                // Unknown seen state is shown as unseen.
+                case Valvatro.Api.Common.SeenState.Unknown:
+                    return SeenState.Unseen;
+                default:
+                    throw new ArgumentOutOfRangeException("fromSeenState", fromSeenState, null);
+            }
+        }
+
+        public static Valvatro.Api.Common.MenuType Convert(MenuType requestType)
+        {
+            switch (requestType)
+            {
+                case MenuType.Menu:
+                    return Valvatro.Api.Common.MenuType.Menu;
+                case MenuType.Category:
+                    return Valvatro.Api.Common.MenuType.Category;
+                case MenuType.Item:
+                    return Valvatro.Api.Common.MenuType.Item;
+                default:
+                    throw new ArgumentOutOfRangeException("requestType", requestType, null);
+            }
+        }
+
+        public static Menu Convert(Valvatro.Api.Common.Menu from)
+        {
+            if (from == null)
+                return null;
+            return new Menu
+            {
+                Id = from.Id,
+                Buttons = Convert(from.Buttons)
+            };
+        }
+
+        private static Button[] Convert(Valvatro.Api.Common.Button[] buttons)
+        {
+            if (buttons == null)
+                return null;
+            // Null entries in the array stay null in the output.
+            return buttons.Select(k => Convert(k)).ToArray();
+        }
+
+        private static Button Convert(Valvatro.Api.Common.Button button)
+        {
+            if (button == null)
+                return null;
+            return new Button()
+            {
+                Type = Convert(button.Type),
+                Id = button.Id,
+                Text = button.Text,
+                Image = button.Icon,
+            };
+        }
+
+        private static ButtonType Convert(Valvatro.Api.Common.ButtonType from)
+        {
+            switch (from)
+            {
+                case Valvatro.Api.Common.ButtonType.Menu:
+                    return ButtonType.Menu;
+                case Valvatro.Api.Common.ButtonType.Custom:
+                    return ButtonType.Custom;
+                case Valvatro.Api.Common.ButtonType.Movie:
+                    return ButtonType.Movie;
+                case Valvatro.Api.Common.ButtonType.TVShow:
+                    return ButtonType.TVShow;
+                case Valvatro.Api.Common.ButtonType.TVShowSeason:
+                    return ButtonType.TVShowSeason;
+                case Valvatro.Api.Common.ButtonType.TVShowEpisode:
+                    return ButtonType.TVShowEpisode;
+                case Valvatro.Api.Common.ButtonType.CustomGroup:
+                    return ButtonType.CustomGroup;
+                case Valvatro.Api.Common.ButtonType.Category:
+                    return ButtonType.Category;
+                case Valvatro.Api.Common.ButtonType.FirstLetterMenu:
+                    return ButtonType.FirstLetterMenu;
+                default:
+                    throw new ArgumentOutOfRangeException("from", from, null);
+            }
+        }
+    }
+
+    public class Button
+    {
+        public Guid Id { get; set; }
+        public string Image { get; set; }
+        public ButtonType Type { get; set; }
+        public string Text { get; set; }
+    }
+}

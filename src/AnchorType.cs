@@ -1,0 +1,10 @@
+/// <summary>
+/// Which edge an element is attached to.
+/// </summary>
+public enum AnchorType
+{
+    Left,
+    Right,
+    Bottom,
+    Top
+}

@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Linq;
+using Assets.Scripts.Components;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Models.Configuration;
+using Valvatro.Api.Common;
+
+namespace Assets.Scripts.Business.Auth.Steps
+{
+    /// <summary>
+    /// Sign-in step that schedules the trial tip; it always reports success.
+    /// </summary>
+    public class TrialModeTipsAuthStep : IAuthStep
+    {
+        public IEnumerator DoResumingWork(AuthSequenceContext context)
+        {
+            context.CurrentConnectError = ConnectErrorEnum.None;
+            yield break;
+        }
+
+        public IEnumerator DoWork(AuthSequenceContext context)
+        {
+            DisplayTip();
+            context.CurrentConnectError = ConnectErrorEnum.None;
+            yield break;
+        }
+
+        public string GetMessage(AuthSequenceContext context)
+        {
+            var message = LocalizationComponent.TranslateText("");
+            return message;
+        }   
+
+        private void DisplayTip()
+        {
+            // The tip is shown only to a trial user who has no folders configured yet, with a
+            // delay of 3 passed to the controller.
+            if(ValvatroBusiness.Instance.IsCurrentUserInTrialMode && !ValvatroBusiness.Instance.Settings.Folders.Any())
+                ValvatroController.Instance.StartTrialTipWithDelay(3);
+        }
+    }
+}

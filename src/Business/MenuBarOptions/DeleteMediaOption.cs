@@ -1,0 +1,55 @@
+using System;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Models.MenuBar;
+using Valvatro.Api.Common;
+
+namespace Assets.Scripts.Business.MenuBarOptions
+{
+    internal class DeleteMediaOption : IMenuBarOption
+    {
+        public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            return new MenuBarItem
+            {
+                ItemType = MenuBarItemTypes.Button,
+                Label = "ContextMenu.Delete",
+                LogoResources = "ContextualViews/icons/128x128/delete-the-media",
+                OnClick = CrossBarComponent.Instance.DeleteSelected,
+                IsVisible = IsVisible(context, type)
+            };
+        }
+        public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            return () =>
+            {
+                var business = ValvatroBusiness.Instance;
+
+                if (business.Configuration.IsOffline)
+                    return false;
+
+                var mode = business.CurrentBehaviour;
+
+                if (mode == ValvatroBehaviourModeEnum.ParentalControlLockedByBehaviour ||
+                    mode == ValvatroBehaviourModeEnum.ReadOnly)
+                    return false;
+
+                switch (context)
+                {
+                    case MenuBarContextsEnum.TvShowButton:
+                    case MenuBarContextsEnum.TVShowEpisodeButton:
+                    case MenuBarContextsEnum.TVShowEpisodeSynopsis:
+                    case MenuBarContextsEnum.TvShowSeasonButton:
+                    case MenuBarContextsEnum.MovieSynopsis:
+                    case MenuBarContextsEnum.MovieButtonInGroup:
+                    case MenuBarContextsEnum.MovieButton:
+                    case MenuBarContextsEnum.MovieButtonInMoviesWithFavoriteScenes:
+                    case MenuBarContextsEnum.FavouriteSceneInMoviesWithFavoriteScenes:
+                        return true;
+                    default:
+                        return false;
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Models.MenuBar;
+
+namespace Assets.Scripts.Business.MenuBarOptions
+{
+    internal class ForceMediainfoOption : IMenuBarOption
+    {
+        public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            return new MenuBarItem
+            {
+                ItemType = MenuBarItemTypes.Button,
+                Label = "ContextMenu.ForceMediaInfo",
+                LogoResources = "ContextualViews/icons/128x128/force-media-info",
+                OnClick = CrossBarComponent.Instance.ForceMediaInfo,
+                IsVisible = IsVisible(context, type)
+            };
+        }
+        public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            return () =>
+            {
+                var business = ValvatroBusiness.Instance;
+
+                if (business.Configuration.IsOffline)
+                    return false;
+
+                var mode = business.CurrentBehaviour;
+
+                if (mode == ValvatroBehaviourModeEnum.ReadOnly)
+                    return false;
+
+                switch (context)
+                {
+                    case MenuBarContextsEnum.TVShowEpisodeButton:
+                    case MenuBarContextsEnum.MovieSynopsis:
+                    case MenuBarContextsEnum.CustomSynopsis:
+                        return true;
+                    default:
+                        return false;
+                }
+            };
+        }
+    }
+}

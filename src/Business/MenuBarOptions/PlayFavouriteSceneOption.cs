@@ -1,0 +1,54 @@
+using System;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Models.MenuBar;
+using Valvatro.Api.Common;
+
+namespace Assets.Scripts.Business.MenuBarOptions
+{
+	/// <summary>
+	/// Button for playing a favourite scene. It needs both the FavouriteSceneButton context and a
+	/// crossbar source that really is a FavouriteSceneButton.
+	/// </summary>
+	public class PlayFavouriteSceneOption : IMenuBarOption
+	{
+		public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
+		{
+			return new MenuBarItem
+			{
+				ItemType = MenuBarItemTypes.Button,
+				Label = "ContextMenu.PlayFavouriteScene",
+				LogoResources = "ContextualViews/icons/96x96/scenes-favorites-play",
+				OnClick = CrossBarComponent.Instance.PlayFavouriteScene,
+				IsVisible = IsVisible(context, type)
+			};
+		}
+
+		public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
+		{
+			return delegate
+			{
+				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				{
+					return false;
+				}
+				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				{
+				case ValvatroBehaviourModeEnum.ReadOnly:
+				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+					return false;
+				}
+				if (context != MenuBarContextsEnum.FavouriteSceneButton)
+				{
+					return false;
+				}
+				// The type test fails when Source is null, and then the button is hidden.
+				if (CrossBarComponent.Instance.Context.Source is FavouriteSceneButton)
+				{
+					return true;
+				}
+				return false;
+			};
+		}
+	}
+}

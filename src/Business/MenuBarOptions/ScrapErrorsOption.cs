@@ -1,0 +1,48 @@
+using System;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Models.MenuBar;
+
+namespace Assets.Scripts.Business.MenuBarOptions
+{
+    /// <summary>
+    /// Entry with its own ScrapErrors item type, hidden when offline or in showcase or read-only
+    /// mode, and otherwise shown in every context.
+    /// </summary>
+    internal class ScrapErrorsOption : IMenuBarOption
+    {
+        public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            MenuBarItem menuBarItem = new MenuBarItem
+            {
+                ItemType = MenuBarItemTypes.ScrapErrors,
+                Label = "MainToScrap.Empty",
+                LogoResources = "ContextualViews/icons/128x128/x-to-identify",
+                OnClick = CrossBarComponent.Instance.ScasErorLoaderShow,
+                IsVisible = IsVisible(context, type)
+            };
+
+            return menuBarItem;
+        }
+
+        public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
+        {
+            return () =>
+            {
+                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                {
+                    return false;
+                }
+
+                var currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
+                if (currentBehaviour == ValvatroBehaviourModeEnum.PublicShowcase ||
+                    currentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                {
+                    return false;
+                }
+
+                return true;
+            };
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Assets.Scripts.Business.Youtube.Api.Results
+{
+	/// <summary>
+	/// High thumbnail: its URL plus width and height in pixels.
+	/// </summary>
+	public class High
+	{
+		public string url { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+}

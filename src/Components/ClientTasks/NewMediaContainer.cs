@@ -1,0 +1,10 @@
+using Valvatro.Api.Common.Requests;
+
+namespace Assets.Scripts.Components.ClientTasks
+{
+    public class NewMediaContainer
+    {
+        public string ContextualPath;
+        public NewMedia NewMedia;
+    }
+}

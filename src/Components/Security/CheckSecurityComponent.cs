@@ -1,0 +1,19 @@
+using Assets.Scripts.Attributes;
+using Assets.Scripts.Business;
+using Assets.Scripts.Commands.Login;
+using Assets.Scripts.Components.Settings;
+using Assets.Scripts.Domain.Services;
+using Assets.Scripts.Exceptions;
+using dalvitro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Components.Security
+{
+    /// <summary>
+    /// Holds no behaviour; attaching it only adds an empty script to the object.
+    /// </summary>
+    public class CheckSecurityComponent : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Models.MenuBar;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Assets.Scripts.Components.SlideMenu;
+using DG.Tweening;
+
+namespace Assets.Scripts.Components.Synopsis
+{
+    /// <summary>
+    /// Carries no fields or behaviour.
+    /// </summary>
+    public class LeftRightWizardComponent : MonoBehaviour
+    {
+    }
+}

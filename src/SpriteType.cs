@@ -1,0 +1,8 @@
+/// <summary>
+/// The visual style of a loading indicator.
+/// </summary>
+internal enum SpriteType
+{
+    Dots,
+    SlidingBar
+}
