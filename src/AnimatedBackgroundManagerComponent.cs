@@ -6,11 +6,11 @@ using Assets.Scripts.Components.Background;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 using ILogger = Assets.Scripts.Business.ILogger;
 
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 
 /// <summary>
 /// Loads a button's animated background: asks the server for its id, downloads the .mp4 into the
@@ -29,7 +29,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
     {
         if (_checkAnimatedBackgroundCoroutine != null)
         {
-            ((BackgroundsSwapperComponent)ValvatroController.Instance.BackgroundManager).StopLoadingAnimatedBackground();
+            ((BackgroundsSwapperComponent)RvolutionController.Instance.BackgroundManager).StopLoadingAnimatedBackground();
             _checkAnimatedBackgroundCoroutine.Stop();
             _checkAnimatedBackgroundCoroutine = null;
         }
@@ -67,7 +67,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
         }
 
         // if no cache use old behavior and get animated background id from button cached
-        if (!ValvatroBusiness.Instance.PutRequestResultsInCache && !DoesItNeedToAskAnimatedBackgroundInfoFromServer(button))
+        if (!RvolutionBusiness.Instance.PutRequestResultsInCache && !DoesItNeedToAskAnimatedBackgroundInfoFromServer(button))
         {
             SetAnimatedBackground(button);
             yield break;
@@ -91,7 +91,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
         yield return DownloadAnimatedBackgroundIfNeededCoroutine(button, animatedBackgroundInfoResult.LastModificationTicks);
 
         // With request caching on, the file is only downloaded here and not shown.
-        if (!ValvatroBusiness.Instance.PutRequestResultsInCache)
+        if (!RvolutionBusiness.Instance.PutRequestResultsInCache)
         {
             SetAnimatedBackground(button);
         }
@@ -125,7 +125,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
         {
             return;
         }
-        ((BackgroundsSwapperComponent) ValvatroController.Instance.BackgroundManager).SetAnimatedBackground(button.Text, path);
+        ((BackgroundsSwapperComponent) RvolutionController.Instance.BackgroundManager).SetAnimatedBackground(button.Text, path);
     }
 
     private IEnumerator DownloadAnimatedBackgroundIfNeededCoroutine(Button button, long lastModificationTicksFromServer)
@@ -172,9 +172,9 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
 
     private bool IsAnimatedBackgroundAllowed(Button button)
     {
-        return ValvatroBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault
+        return RvolutionBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault
                &&
-               (button.Type == ButtonType.Valvatro || button.IsAnimatedBackgroundEnabled);
+               (button.Type == ButtonType.Rvolution || button.IsAnimatedBackgroundEnabled);
     }
 
     private static bool IsValidAnimatedBackgroundFileName(string animatedBackgroundId)
@@ -301,7 +301,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
         // full paths.
         var videoName = animatedBackgroundId + ".mp4";
         var path = Path.Combine(BusinessPath.Instance.AnimatedBackgroundPath, videoName);
-        return ((BackgroundsSwapperComponent)ValvatroController.Instance.BackgroundManager).CurrentPlayingVideoPath == path;
+        return ((BackgroundsSwapperComponent)RvolutionController.Instance.BackgroundManager).CurrentPlayingVideoPath == path;
     }
 
     private void OnDestroy()

@@ -42,10 +42,10 @@ public class ButtonAppearanceManagerComponent : MonoBehaviour
     {
         // The top banner toggle drives both the banner and its reflection, so both images are
         // passed together.
-        InitToggleComponent(_topBannerToggleComponent, new Image[] { _topBannerImage, _topBannerReflectionImage }, ValvatroBusiness.Instance.Settings.HeaderOnMovie);
-        InitToggleComponent(_allowedToChildrenToggleComponent, new Image[] { _allowedToChildrenImage }, ValvatroBusiness.Instance.Settings.IsAllowedToChildrenIconVisible);
-        InitToggleComponent(_groupToggleComponent, new Image[] { _groupImage }, ValvatroBusiness.Instance.Settings.IsGroupIconVisible);
-        InitToggleComponent(_seenStateToggleComponent, new Image[] { _seenStateImage }, ValvatroBusiness.Instance.Settings.ShowSeenState);
+        InitToggleComponent(_topBannerToggleComponent, new Image[] { _topBannerImage, _topBannerReflectionImage }, RvolutionBusiness.Instance.Settings.HeaderOnMovie);
+        InitToggleComponent(_allowedToChildrenToggleComponent, new Image[] { _allowedToChildrenImage }, RvolutionBusiness.Instance.Settings.IsAllowedToChildrenIconVisible);
+        InitToggleComponent(_groupToggleComponent, new Image[] { _groupImage }, RvolutionBusiness.Instance.Settings.IsGroupIconVisible);
+        InitToggleComponent(_seenStateToggleComponent, new Image[] { _seenStateImage }, RvolutionBusiness.Instance.Settings.ShowSeenState);
         // The top banner toggle gets the initial selection, so the panel always opens with focus
         // on its first entry.
         _topBannerToggleComponent.GetComponent<CustomButton>().Select();
@@ -83,20 +83,20 @@ public class ButtonAppearanceManagerComponent : MonoBehaviour
         // always equal the toggles and the refresh would never happen.
         bool isNeedToRefreshMenus = IsNeedToRefreshMenus();
 
-        ValvatroBusiness.Instance.Settings.HeaderOnMovie = _topBannerToggleComponent.GetValue();
-        ValvatroBusiness.Instance.Settings.IsAllowedToChildrenIconVisible = _allowedToChildrenToggleComponent.GetValue();
-        ValvatroBusiness.Instance.Settings.IsGroupIconVisible = _groupToggleComponent.GetValue();
-        ValvatroBusiness.Instance.Settings.ShowSeenState = _seenStateToggleComponent.GetValue();
+        RvolutionBusiness.Instance.Settings.HeaderOnMovie = _topBannerToggleComponent.GetValue();
+        RvolutionBusiness.Instance.Settings.IsAllowedToChildrenIconVisible = _allowedToChildrenToggleComponent.GetValue();
+        RvolutionBusiness.Instance.Settings.IsGroupIconVisible = _groupToggleComponent.GetValue();
+        RvolutionBusiness.Instance.Settings.ShowSeenState = _seenStateToggleComponent.GetValue();
 
         // Settings are saved on every call, but menus are rebuilt only when at least one badge
         // flag changed.
-        ValvatroController.Instance.SaveSettings(false);
+        RvolutionController.Instance.SaveSettings(false);
 
         if (isNeedToRefreshMenus)
         {
             // Started on the controller rather than on this object, so the refresh keeps running
             // after Cancel destroys this panel.
-            ValvatroController.Instance.StartCoroutine(MenuManagerComponent.Instance.RefreshActiveMenus());
+            RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.RefreshActiveMenus());
         }
     }
 
@@ -113,19 +113,19 @@ public class ButtonAppearanceManagerComponent : MonoBehaviour
     /// </summary>
     private bool IsNeedToRefreshMenus()
     {
-        if (ValvatroBusiness.Instance.Settings.HeaderOnMovie != _topBannerToggleComponent.GetValue())
+        if (RvolutionBusiness.Instance.Settings.HeaderOnMovie != _topBannerToggleComponent.GetValue())
         {
             return true;
         }
-        if (ValvatroBusiness.Instance.Settings.IsAllowedToChildrenIconVisible != _allowedToChildrenToggleComponent.GetValue())
+        if (RvolutionBusiness.Instance.Settings.IsAllowedToChildrenIconVisible != _allowedToChildrenToggleComponent.GetValue())
         {
             return true;
         }
-        if (ValvatroBusiness.Instance.Settings.IsGroupIconVisible != _groupToggleComponent.GetValue())
+        if (RvolutionBusiness.Instance.Settings.IsGroupIconVisible != _groupToggleComponent.GetValue())
         {
             return true;
         }
-        if (ValvatroBusiness.Instance.Settings.ShowSeenState != _seenStateToggleComponent.GetValue())
+        if (RvolutionBusiness.Instance.Settings.ShowSeenState != _seenStateToggleComponent.GetValue())
         {
             return true;
         }

@@ -26,7 +26,7 @@ namespace Assets.Scripts
                 CustomRemoteCommandComponent newEditor = GUIHelper.Instanciate<CustomRemoteCommandComponent>(CustomRemoteCommandPrefab, Content);
                 newEditor.Command = commandToEdit;
                 newEditor.Label.text = commandToEdit;
-                string data = ValvatroBusiness.Instance.Configuration.GetCustomRemoteCommands(commandToEdit);
+                string data = RvolutionBusiness.Instance.Configuration.GetCustomRemoteCommands(commandToEdit);
                 // An empty or missing stored value leaves the prefab's own input text in place.
                 if (!string.IsNullOrEmpty(data))
                 {
@@ -43,9 +43,9 @@ namespace Assets.Scripts
         {
             foreach (CustomRemoteCommandComponent commandsEditor in _commandsEditors)
             {
-                ValvatroBusiness.Instance.Configuration.SetCustomRemoteCommands(commandsEditor.Command, commandsEditor.Inputfield.text);
+                RvolutionBusiness.Instance.Configuration.SetCustomRemoteCommands(commandsEditor.Command, commandsEditor.Inputfield.text);
             }
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ using System.IO;
 using System.Net.Http;
 using UnityEngine;
 using UnityEngine.Networking;
-using ValvatroCommonApi = Valvatro.Api.Common;
+using RvolutionCommonApi = Rvolution.Api.Common;
 
 /// <summary>
 /// Coordinates recording a favourite scene, replaying it between its start and end times, and
@@ -29,9 +29,9 @@ public class FavouriteSceneHelper
     public bool IsRecording { get; private set; } = false;
     public bool IsThumbnailBeingTaken { get; private set; } = false;
 
-    private ValvatroCommonApi.Containers.FavouriteSceneContainer _newScene = null;
+    private RvolutionCommonApi.Containers.FavouriteSceneContainer _newScene = null;
     private string _filePath = "/tmp/FavouriteScene.txt";
-    ValvatroCommonApi.Media _lastMedia = null;
+    RvolutionCommonApi.Media _lastMedia = null;
     private byte[] _thumbnailBytes = null;
 
     /// <summary>
@@ -42,7 +42,7 @@ public class FavouriteSceneHelper
     {
         try
         {
-            var timerResult = ValvatroPluginFirmwareBridge.Instance.ExecuteCommand("getprop dunehd.media.position");
+            var timerResult = RvolutionPluginFirmwareBridge.Instance.ExecuteCommand("getprop dunehd.media.position");
             long timerResultInLong = 0;
             if (long.TryParse(timerResult, out timerResultInLong))
             {
@@ -60,7 +60,7 @@ public class FavouriteSceneHelper
     {
         try
         {
-            ValvatroPluginFirmwareBridge.Instance.ExecuteCommand("input keyevent BACK");
+            RvolutionPluginFirmwareBridge.Instance.ExecuteCommand("input keyevent BACK");
         }
         catch (Exception ex)
         {
@@ -71,9 +71,9 @@ public class FavouriteSceneHelper
     /// <summary>
     /// Only plays when the integrated player setting is on; otherwise the coroutine ends at once.
     /// </summary>
-    public IEnumerator StartPlayingFavouriteScene(ValvatroCommonApi.Media media, int startTimer, int endTimer)
+    public IEnumerator StartPlayingFavouriteScene(RvolutionCommonApi.Media media, int startTimer, int endTimer)
     {
-        if (ValvatroBusiness.Instance.Settings.UseIntegratedPlayer)
+        if (RvolutionBusiness.Instance.Settings.UseIntegratedPlayer)
         {
             yield return LaunchVideo(media, startTimer, endTimer);
         }
@@ -87,7 +87,7 @@ public class FavouriteSceneHelper
     /// Returns early without playing for a failed mount, a path whose extension compares equal to
     /// "iso", or a folder, so disc structures are never opened here.
     /// </summary>
-    IEnumerator LaunchVideo(ValvatroCommonApi.Media media, int startTimer = 0, int endTimer = 0)
+    IEnumerator LaunchVideo(RvolutionCommonApi.Media media, int startTimer = 0, int endTimer = 0)
     {
         string path = null;
 
@@ -143,7 +143,7 @@ public class FavouriteSceneHelper
     /// Truncates the scene file before the firmware starts recording so that no values from a
     /// previous recording are carried over.
     /// </summary>
-    public IEnumerator StartRecordingFavouriteScene(ValvatroCommonApi.Media media)
+    public IEnumerator StartRecordingFavouriteScene(RvolutionCommonApi.Media media)
     {
         if (media == null)
         {
@@ -154,7 +154,7 @@ public class FavouriteSceneHelper
         _newScene = null;
         File.Create(_filePath).Dispose();
     
-        ValvatroPluginFirmwareBridge.Instance.StartRecordingFavouriteScene();
+        RvolutionPluginFirmwareBridge.Instance.StartRecordingFavouriteScene();
         yield return LaunchVideo(media);
     }
 
@@ -165,7 +165,7 @@ public class FavouriteSceneHelper
     public IEnumerator EndRecordingFavouriteScene()
     {
         _newScene = GetFavouriteSceneValues();
-        ValvatroPluginFirmwareBridge.Instance.StopTask("StartRecordingFavouriteScene");
+        RvolutionPluginFirmwareBridge.Instance.StopTask("StartRecordingFavouriteScene");
         _lastMedia = null;
         IsRecording = false;
         yield break;
@@ -186,12 +186,12 @@ public class FavouriteSceneHelper
     /// Returns null when either time is blank, unparsable, or the end is before the start; for
     /// example 120 and 180 give a duration of 60.
     /// </summary>
-    private ValvatroCommonApi.Containers.FavouriteSceneContainer GetFavouriteSceneValues()
+    private RvolutionCommonApi.Containers.FavouriteSceneContainer GetFavouriteSceneValues()
     {
-        var newFavouriteScene = new ValvatroCommonApi.Containers.FavouriteSceneContainer();
+        var newFavouriteScene = new RvolutionCommonApi.Containers.FavouriteSceneContainer();
         try
         {
-            var result = ValvatroPluginFirmwareBridge.Instance.GetStartRecordingFavouriteSceneResult();
+            var result = RvolutionPluginFirmwareBridge.Instance.GetStartRecordingFavouriteSceneResult();
             if (result == null || string.IsNullOrWhiteSpace(result[0]) || string.IsNullOrWhiteSpace(result[1]))
             {
                 newFavouriteScene = null;
@@ -218,7 +218,7 @@ public class FavouriteSceneHelper
     /// Requires a prior successful recording: _newScene is dereferenced below, so a null scene
     /// throws here.
     /// </summary>
-    public IEnumerator TakeFavouriteSceneThumbnail(long timerStart, ValvatroCommonApi.Media media) 
+    public IEnumerator TakeFavouriteSceneThumbnail(long timerStart, RvolutionCommonApi.Media media) 
     {
         IsThumbnailBeingTaken = true;
         bool needToUnmount = false;
@@ -265,7 +265,7 @@ public class FavouriteSceneHelper
                     _newScene.MovieDuration = mplsHelper.MovieDurationInSecondRoundedToUpperMinute;
                     // Only feature-length movies, longer than 3600 seconds, get their stored
                     // runtime corrected from the disc playlist.
-                    if (media.Type == ValvatroCommonApi.MediaType.Movie &&
+                    if (media.Type == RvolutionCommonApi.MediaType.Movie &&
                         _newScene.MovieDuration > 3600 &&
                         media.TechnicalInfo.Runtime != _newScene.MovieDuration)
                     {
@@ -289,7 +289,7 @@ public class FavouriteSceneHelper
                 }
 
                 string thumbnailPathResult = null;
-                yield return ValvatroPluginFirmwareBridge.Instance.TakeVideoThumbnail(contextualMediaPath, timerStart, ffmpegPath, thumbnailEndPath, result =>
+                yield return RvolutionPluginFirmwareBridge.Instance.TakeVideoThumbnail(contextualMediaPath, timerStart, ffmpegPath, thumbnailEndPath, result =>
                 {
                     thumbnailPathResult = result;
                 });
@@ -354,11 +354,11 @@ public class FavouriteSceneHelper
             File.WriteAllBytes(ffmpegPath, www.downloadHandler.data);
             // The chmod targets a hard-coded path, so it only matches the file written when
             // ffmpegPath is "/tmp/ffmpeg".
-            ValvatroPluginFirmwareBridge.Instance.Command("/system/xbin/su2 chmod a+x '/tmp/ffmpeg'");
+            RvolutionPluginFirmwareBridge.Instance.Command("/system/xbin/su2 chmod a+x '/tmp/ffmpeg'");
         }
     }
 
-    public ValvatroCommonApi.Containers.FavouriteSceneContainer GetNewFavouriteScene()
+    public RvolutionCommonApi.Containers.FavouriteSceneContainer GetNewFavouriteScene()
     {
         return _newScene;
     }

@@ -33,7 +33,7 @@ namespace Assets.Scripts
             public const string CrossBar = "ContextualViews/Crossbar/CrossBar";
             public const string CrossBarElement = "ContextualViews/Crossbar/CrossBarElement";
             public const string CrossBarHorizontalElement = "ContextualViews/Crossbar/CrossBarHorizontalElement";
-            public const string GetValvatro = "ContextualViews/Demo/GetValvatro";
+            public const string GetRvolution = "ContextualViews/Demo/GetValvatro";
             public const string HelpDemo = "ContextualViews/Demo/HelpDemo";
             public const string DownloadSubtitleElement = "ContextualViews/DownloadSubtitle/DownloadSubtitleElement";
             public const string DownloadSubtitleView = "ContextualViews/DownloadSubtitle/DownloadSubtitleView";
@@ -233,7 +233,7 @@ namespace Assets.Scripts
             public const string ScenesFavoritesInfoTelecommandeFr = "ContextualViews/Helpers/scenes-favorites-info-telecommande-fr";
             public const string TokenPageEn = "ContextualViews/Helpers/token-page-en";
             public const string TokenPageFr = "ContextualViews/Helpers/token-page-fr";
-            public const string WizzardTelecommandeValvatroMenu = "ContextualViews/Helpers/wizzard-telecommande-valvatro-menu";
+            public const string WizzardTelecommandeRvolutionMenu = "ContextualViews/Helpers/wizzard-telecommande-valvatro-menu";
             /// <summary>
             /// In the constant name, hyphens are dropped and "1-9" becomes "19". The string keeps
             /// the file's own form "touches-1-9-et-autres-en", so the string, not the name, is what
@@ -434,7 +434,7 @@ namespace Assets.Scripts
             public const string IconesBarreHautRefresh24x24 = "ContextualViews/icons/24x24/icones-barre-haut-refresh-24x24";
             public const string IconesBarreHautRemote24x24 = "ContextualViews/icons/24x24/icones-barre-haut-remote-24x24";
             public const string IconesBarreHautRename24x24 = "ContextualViews/icons/24x24/icones-barre-haut-rename-24x24";
-            public const string IconesBarreHautValvatroMarket24x24 = "ContextualViews/icons/24x24/icones-barre-haut-valvatro-market-24x24";
+            public const string IconesBarreHautRvolutionMarket24x24 = "ContextualViews/icons/24x24/icones-barre-haut-valvatro-market-24x24";
             public const string IconesBarreHautSelect24x24 = "ContextualViews/icons/24x24/icones-barre-haut-select-24x24";
             public const string IconesBarreHautSelectAll24x24 = "ContextualViews/icons/24x24/icones-barre-haut-select-all-24x24";
             public const string IconesBarreHautSettings24x24 = "ContextualViews/icons/24x24/icones-barre-haut-settings-24x24";
@@ -486,7 +486,7 @@ namespace Assets.Scripts
             public const string IconesBarreHautPlay64x64 = "ContextualViews/icons/64x64/icones-barre-haut-play-64x64";
             public const string IconesBarreHautRemote64x64 = "ContextualViews/icons/64x64/icones-barre-haut-remote-64x64";
             public const string IconesBarreHautRename64x64 = "ContextualViews/icons/64x64/icones-barre-haut-rename-64x64";
-            public const string IconesBarreHautValvatroMarket64x64 = "ContextualViews/icons/64x64/icones-barre-haut-valvatro-market-64x64";
+            public const string IconesBarreHautRvolutionMarket64x64 = "ContextualViews/icons/64x64/icones-barre-haut-valvatro-market-64x64";
             public const string IconesBarreHautSelect64x64 = "ContextualViews/icons/64x64/icones-barre-haut-select-64x64";
             public const string IconesBarreHautSelectAll64x64 = "ContextualViews/icons/64x64/icones-barre-haut-select-all-64x64";
             public const string IconesBarreHautSettings64x64 = "ContextualViews/icons/64x64/icones-barre-haut-settings-64x64";

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.EditMedia;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 
 /// <summary>

@@ -8,7 +8,7 @@ using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Theme;
 using Assets.Scripts.UI;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using Navigation = UnityEngine.UI.Navigation;
@@ -435,7 +435,7 @@ public class TopBannerPopupComponent : MonoBehaviour
 
 	private IEnumerator LoadHeaderImage(TechnicalLogo logo)
 	{
-		var sprite = ValvatroVideoThemeManager.GetThemedSprite("component/Themes/Headers/" + logo.SpriteName);
+		var sprite = RvolutionVideoThemeManager.GetThemedSprite("component/Themes/Headers/" + logo.SpriteName);
 		_previewImage.sprite = sprite;
 		yield break;
 	}

@@ -1,4 +1,4 @@
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 using Assets.Scripts.Business;
 using Assets.Scripts.Models;
@@ -12,7 +12,7 @@ namespace Assets.Scripts.API
     /// </summary>
     internal static class ApiHelper
     {
-        public static Media Convert(Valvatro.Api.Common.Media from)
+        public static Media Convert(Rvolution.Api.Common.Media from)
         {
             if (from == null)
                 return null;
@@ -43,9 +43,9 @@ namespace Assets.Scripts.API
         /// Builds a CDN link sized from the theme's synopsis settings for the media type. Example:
         /// a poster of 300x450 gives "pictures/300x450_100/&lt;hash&gt;".
         /// </summary>
-        private static string GetPictureUrl(string hash, PictureType pictureType, Valvatro.Api.Common.MediaType mediaType)
+        private static string GetPictureUrl(string hash, PictureType pictureType, Rvolution.Api.Common.MediaType mediaType)
         {
-            if (ValvatroBusiness.Instance.ThemeSettings == null)
+            if (RvolutionBusiness.Instance.ThemeSettings == null)
             {
                 return null;
             }
@@ -54,12 +54,12 @@ namespace Assets.Scripts.API
             {
 
                 // Custom media shares the movie picture sizes.
-                case Valvatro.Api.Common.MediaType.Movie:
-                case Valvatro.Api.Common.MediaType.Custom:
-                    synopsisSettings = ValvatroBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+                case Rvolution.Api.Common.MediaType.Movie:
+                case Rvolution.Api.Common.MediaType.Custom:
+                    synopsisSettings = RvolutionBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
                     break;
-                case Valvatro.Api.Common.MediaType.TVShowEpisode:
-                    synopsisSettings = ValvatroBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+                case Rvolution.Api.Common.MediaType.TVShowEpisode:
+                    synopsisSettings = RvolutionBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
                     break;
                 default:
                     return null;
@@ -89,23 +89,23 @@ namespace Assets.Scripts.API
             return string.Format("http://cdn.mediacatalog.example/{0}/{1}", sizeString, hash);
         }
 
-        private static MediaType Convert(Valvatro.Api.Common.MediaType from)
+        private static MediaType Convert(Rvolution.Api.Common.MediaType from)
         {
             switch (from)
             {
 
-                    case Valvatro.Api.Common.MediaType.Movie:
+                    case Rvolution.Api.Common.MediaType.Movie:
                         return MediaType.Movie;
-                case Valvatro.Api.Common.MediaType.Custom:
+                case Rvolution.Api.Common.MediaType.Custom:
                     return MediaType.Custom;
-                case Valvatro.Api.Common.MediaType.TVShowEpisode:
+                case Rvolution.Api.Common.MediaType.TVShowEpisode:
                     return MediaType.TVShowEpisode;
                 default:
                     throw new ArgumentOutOfRangeException("from", from, null);
             }
         }
 
-        private static TechnicalInfo Convert(Valvatro.Api.Common.TechnicalInfo from)
+        private static TechnicalInfo Convert(Rvolution.Api.Common.TechnicalInfo from)
         {
             if (from == null)
             {
@@ -125,39 +125,39 @@ namespace Assets.Scripts.API
             };
         }
 
-        private static SeenState Convert(Valvatro.Api.Common.SeenState fromSeenState)
+        private static SeenState Convert(Rvolution.Api.Common.SeenState fromSeenState)
         {
             switch (fromSeenState)
             {
-                case Valvatro.Api.Common.SeenState.Seen:
+                case Rvolution.Api.Common.SeenState.Seen:
                     return SeenState.Seen;
-                case Valvatro.Api.Common.SeenState.Ongoing:
+                case Rvolution.Api.Common.SeenState.Ongoing:
                     return SeenState.Ongoing;
-                case Valvatro.Api.Common.SeenState.Unseen:
+                case Rvolution.Api.Common.SeenState.Unseen:
                 // Unknown seen state is shown as unseen.
-                case Valvatro.Api.Common.SeenState.Unknown:
+                case Rvolution.Api.Common.SeenState.Unknown:
                     return SeenState.Unseen;
                 default:
                     throw new ArgumentOutOfRangeException("fromSeenState", fromSeenState, null);
             }
         }
 
-        public static Valvatro.Api.Common.MenuType Convert(MenuType requestType)
+        public static Rvolution.Api.Common.MenuType Convert(MenuType requestType)
         {
             switch (requestType)
             {
                 case MenuType.Menu:
-                    return Valvatro.Api.Common.MenuType.Menu;
+                    return Rvolution.Api.Common.MenuType.Menu;
                 case MenuType.Category:
-                    return Valvatro.Api.Common.MenuType.Category;
+                    return Rvolution.Api.Common.MenuType.Category;
                 case MenuType.Item:
-                    return Valvatro.Api.Common.MenuType.Item;
+                    return Rvolution.Api.Common.MenuType.Item;
                 default:
                     throw new ArgumentOutOfRangeException("requestType", requestType, null);
             }
         }
 
-        public static Menu Convert(Valvatro.Api.Common.Menu from)
+        public static Menu Convert(Rvolution.Api.Common.Menu from)
         {
             if (from == null)
                 return null;
@@ -168,7 +168,7 @@ namespace Assets.Scripts.API
             };
         }
 
-        private static Button[] Convert(Valvatro.Api.Common.Button[] buttons)
+        private static Button[] Convert(Rvolution.Api.Common.Button[] buttons)
         {
             if (buttons == null)
                 return null;
@@ -176,7 +176,7 @@ namespace Assets.Scripts.API
             return buttons.Select(k => Convert(k)).ToArray();
         }
 
-        private static Button Convert(Valvatro.Api.Common.Button button)
+        private static Button Convert(Rvolution.Api.Common.Button button)
         {
             if (button == null)
                 return null;
@@ -189,27 +189,27 @@ namespace Assets.Scripts.API
             };
         }
 
-        private static ButtonType Convert(Valvatro.Api.Common.ButtonType from)
+        private static ButtonType Convert(Rvolution.Api.Common.ButtonType from)
         {
             switch (from)
             {
-                case Valvatro.Api.Common.ButtonType.Menu:
+                case Rvolution.Api.Common.ButtonType.Menu:
                     return ButtonType.Menu;
-                case Valvatro.Api.Common.ButtonType.Custom:
+                case Rvolution.Api.Common.ButtonType.Custom:
                     return ButtonType.Custom;
-                case Valvatro.Api.Common.ButtonType.Movie:
+                case Rvolution.Api.Common.ButtonType.Movie:
                     return ButtonType.Movie;
-                case Valvatro.Api.Common.ButtonType.TVShow:
+                case Rvolution.Api.Common.ButtonType.TVShow:
                     return ButtonType.TVShow;
-                case Valvatro.Api.Common.ButtonType.TVShowSeason:
+                case Rvolution.Api.Common.ButtonType.TVShowSeason:
                     return ButtonType.TVShowSeason;
-                case Valvatro.Api.Common.ButtonType.TVShowEpisode:
+                case Rvolution.Api.Common.ButtonType.TVShowEpisode:
                     return ButtonType.TVShowEpisode;
-                case Valvatro.Api.Common.ButtonType.CustomGroup:
+                case Rvolution.Api.Common.ButtonType.CustomGroup:
                     return ButtonType.CustomGroup;
-                case Valvatro.Api.Common.ButtonType.Category:
+                case Rvolution.Api.Common.ButtonType.Category:
                     return ButtonType.Category;
-                case Valvatro.Api.Common.ButtonType.FirstLetterMenu:
+                case Rvolution.Api.Common.ButtonType.FirstLetterMenu:
                     return ButtonType.FirstLetterMenu;
                 default:
                     throw new ArgumentOutOfRangeException("from", from, null);

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.API
 {
@@ -9,12 +9,12 @@ namespace Assets.Scripts.API
     /// request.
     /// </summary>
     [Description("Check if Valvatro Service app status on the player")]
-    public class CheckValvatroServiceRequest
+    public class CheckRvolutionServiceRequest
     {
         public Guid ApiKey { get; set; }
     }
 
-    public class CheckValvatroServiceResult
+    public class CheckRvolutionServiceResult
     {
         public ErrorCode ErrorCode { get; set; }
     }
@@ -25,13 +25,13 @@ namespace Assets.Scripts.API
         public Guid ApiKey { get; set; }
     }
 
-    public class InstallValvatroServiceResult
+    public class InstallRvolutionServiceResult
     {
         public ErrorCode ErrorCode { get; set; }
     }
     
     [Description("Open a popup that allow the user to install Valvatro Service, if not already installed")]
-    public class InstallValvatroServiceRequest
+    public class InstallRvolutionServiceRequest
     {
         public Guid ApiKey { get; set; }
     }
@@ -170,12 +170,12 @@ namespace Assets.Scripts.API
     }
 
     [Description("Start Valvatro Service if not started yet")]
-    public class StartValvatroServiceRequest
+    public class StartRvolutionServiceRequest
     {
         public Guid ApiKey { get; set; }
     }
 
-    public class StartValvatroServiceResult
+    public class StartRvolutionServiceResult
     {
         public ErrorCode ErrorCode { get; set; }
     }

@@ -9,7 +9,7 @@ namespace Assets.Scripts.Business
     using Components.StatusMessage;
     using Framework;
     using Helpers;
-    using Valvatro.Api.Common.RequestInterfaces;
+    using Rvolution.Api.Common.RequestInterfaces;
     using UnityEngine;
     using Debug = UnityEngine.Debug;
     using Object = UnityEngine.Object;
@@ -33,9 +33,9 @@ namespace Assets.Scripts.Business
             return ApiKey;
         }
 
-        protected static ValvatroBusiness ValvatroBusiness
+        protected static RvolutionBusiness RvolutionBusiness
         {
-            get { return ValvatroBusiness.Instance; }
+            get { return RvolutionBusiness.Instance; }
         }
 
         #region Cache
@@ -100,14 +100,14 @@ namespace Assets.Scripts.Business
 
             if (defaultRequest.AuthKey == Guid.Empty)
             {
-                defaultRequest.AuthKey = ValvatroBusiness.AuthKey;
+                defaultRequest.AuthKey = RvolutionBusiness.AuthKey;
             }
 
             var collectionRequest = request as ICollectionRequest;
 
             if (collectionRequest != null && string.IsNullOrWhiteSpace(collectionRequest.Collection))
             {
-                collectionRequest.Collection = ValvatroBusiness.Collection;
+                collectionRequest.Collection = RvolutionBusiness.Collection;
             }
         }
 
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Business
 
             var value = System.IO.File.Exists(@"C:\Users\demo_user\Desktop\test\coucou.txt");
 
-            if (ValvatroBusiness.Configuration.IsOffline || value)
+            if (RvolutionBusiness.Configuration.IsOffline || value)
             {
                 // In offline mode the answer comes only from the cache. It is null if that request
                 // was never saved.
@@ -237,7 +237,7 @@ namespace Assets.Scripts.Business
 
                 if (displayError)
                 {
-                    ValvatroBusiness.DisplayTimeoutOnCurrentContext();
+                    RvolutionBusiness.DisplayTimeoutOnCurrentContext();
                 }
                 yield break;
             }

@@ -23,25 +23,25 @@ namespace Assets.Scripts.Business
             }
         }
 
-        private string _valvatroPersistentDataPath;
-        public string ValvatroPersistentDataPath
+        private string _rvolutionPersistentDataPath;
+        public string RvolutionPersistentDataPath
         {
             get
             {
-                if (_valvatroPersistentDataPath == null)
+                if (_rvolutionPersistentDataPath == null)
                 {
                     // Backslashes become forward slashes, so the root has one separator style on
                     // every platform.
-                    _valvatroPersistentDataPath = Application.persistentDataPath.Replace("\\", "/");
+                    _rvolutionPersistentDataPath = Application.persistentDataPath.Replace("\\", "/");
                 }
-                return _valvatroPersistentDataPath;
+                return _rvolutionPersistentDataPath;
             }
         }
         public string PersistentDataPath
         {
             get
             {
-                return ValvatroPersistentDataPath;
+                return RvolutionPersistentDataPath;
             }
         }
         public string ConfigurationPath { get; private set; }

@@ -12,11 +12,11 @@ using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.DeviceHelpers;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Containers;
-using Valvatro.Api.Common.Requests;
-using Valvatro.Api.Common.Results;
-using ValvatroSoundtrackHelper.Exceptions;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using RvolutionSoundtrackHelper.Exceptions;
 using UnityEngine;
 using static UnityEngine.Networking.DownloadHandlerBuffer;
 
@@ -38,7 +38,7 @@ namespace Assets.Scripts.Business
             {
                 // With no Ip or a zero Port there is no server to address, and null is returned
                 // instead of a half-formed URL. Callers pass this straight to Get.
-                if (ValvatroBusiness.Configuration.Ip == null || ValvatroBusiness.Configuration.Port == 0)
+                if (RvolutionBusiness.Configuration.Ip == null || RvolutionBusiness.Configuration.Port == 0)
                 {
                     return null;
                 }
@@ -46,11 +46,11 @@ namespace Assets.Scripts.Business
                 {
                     // Port 443 alone selects the cloud address format; any other port, even one
                     // serving HTTPS, uses the local format.
-                    if (ValvatroBusiness.Configuration.Port == 443)
+                    if (RvolutionBusiness.Configuration.Port == 443)
                     {
-                        return string.Format(ApiCloudFormat, ValvatroBusiness.Configuration.Ip, ValvatroBusiness.Configuration.Port);
+                        return string.Format(ApiCloudFormat, RvolutionBusiness.Configuration.Ip, RvolutionBusiness.Configuration.Port);
                     }
-                    return string.Format(ApiLocalFormat, ValvatroBusiness.Configuration.Ip, ValvatroBusiness.Configuration.Port);
+                    return string.Format(ApiLocalFormat, RvolutionBusiness.Configuration.Ip, RvolutionBusiness.Configuration.Port);
                 }
             }
         }
@@ -59,11 +59,11 @@ namespace Assets.Scripts.Business
         /// Authenticates and reports the device, app version and connectivity to the server. It
         /// allows 120 seconds, longer than ordinary calls.
         /// </summary>
-        public static IEnumerator Auth(string email, string password, Action<Valvatro.Api.Common.Results.AuthResult> onAuth)
+        public static IEnumerator Auth(string email, string password, Action<Rvolution.Api.Common.Results.AuthResult> onAuth)
         {
             // Offline is the inverse of the current internet check, read when this request is
             // built, not when the app started.
-            yield return Get(Api, new AuthRequest() { Email = email, Password = password, Version = UnityVersion.Version, DeviceId = ValvatroBusiness.Instance.Configuration.DeviceId, DeviceFamily = DeviceHelper.Instance.DeviceFamily, DeviceType = DeviceHelper.Instance.DeviceType, OSVersion = DeviceHelper.Instance.OsVersion, ApplicationName = Application.productName, Offline = !NoInternetWarnerComponent.Instance.IsInternetActive }, onAuth, 120);
+            yield return Get(Api, new AuthRequest() { Email = email, Password = password, Version = UnityVersion.Version, DeviceId = RvolutionBusiness.Instance.Configuration.DeviceId, DeviceFamily = DeviceHelper.Instance.DeviceFamily, DeviceType = DeviceHelper.Instance.DeviceType, OSVersion = DeviceHelper.Instance.OsVersion, ApplicationName = Application.productName, Offline = !NoInternetWarnerComponent.Instance.IsInternetActive }, onAuth, 120);
         }
 
         /// <summary>
@@ -122,19 +122,19 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator CheckDatabase(bool forceMigration, Action<CheckDatabaseResult> onCheckDatabase)
         {
-            yield return Get(Api, new CheckDatabaseRequest() { Email = ValvatroBusiness.Configuration.Email, ForceMigration = forceMigration }, onCheckDatabase, 300);
+            yield return Get(Api, new CheckDatabaseRequest() { Email = RvolutionBusiness.Configuration.Email, ForceMigration = forceMigration }, onCheckDatabase, 300);
         }
 
         public static IEnumerator CheckVersion(Action<CheckVersionResult> onCheckVersion)
         {
             // The trailing flags differ from the defaults; they are kept the same as in
             // DownloadVersion, GetState and the share and mount calls.
-            yield return Get(Api, new CheckVersionRequest() { Channel = ValvatroBusiness.Instance.Configuration.VersionChannel }, onCheckVersion, 300, false, false);
+            yield return Get(Api, new CheckVersionRequest() { Channel = RvolutionBusiness.Instance.Configuration.VersionChannel }, onCheckVersion, 300, false, false);
         }
 
         public static IEnumerator InitDatabase(string alias, Action<InitDatabaseResult> onInited)
         {
-            yield return Get(Api, new InitDatabaseRequest() { Alias = alias, Email = ValvatroBusiness.Configuration.Email, Language = ValvatroBusiness.Configuration.LastCultureUsed }, onInited, 60);
+            yield return Get(Api, new InitDatabaseRequest() { Alias = alias, Email = RvolutionBusiness.Configuration.Email, Language = RvolutionBusiness.Configuration.LastCultureUsed }, onInited, 60);
         }
 
         public static IEnumerator SendCollectionCsv(Action<SendCsvCollectionResult> onResult)
@@ -152,7 +152,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetTaskList(string collection, Action<TaskListResult> taskListResult)
         {
-            yield return Get(Api, new TaskListRequest() { Collection = collection ?? ValvatroBusiness.Collection }, taskListResult);
+            yield return Get(Api, new TaskListRequest() { Collection = collection ?? RvolutionBusiness.Collection }, taskListResult);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Assets.Scripts.Business
         {
             // Only the by-id menu queries can be cached, and only when the global cache switch is
             // on at call time.
-            return Get(Api, new MenuMultipleSelectionRequest() { Type = type, ById = menuId, VideoType = videoType, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: ValvatroBusiness.PutRequestResultsInCache);
+            return Get(Api, new MenuMultipleSelectionRequest() { Type = type, ById = menuId, VideoType = videoType, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: RvolutionBusiness.PutRequestResultsInCache);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetMenu(Guid menuId, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu)
         {
-            return Get(Api, new MenuRequest() { Type = type, ById = menuId, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: ValvatroBusiness.PutRequestResultsInCache);
+            return Get(Api, new MenuRequest() { Type = type, ById = menuId, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: RvolutionBusiness.PutRequestResultsInCache);
         }
 
         /// <summary>
@@ -349,7 +349,7 @@ namespace Assets.Scripts.Business
 
         public static IEnumerator Search(string value, Action<SearchResult> onSearchResult)
         {
-            yield return Get(Api, new SearchRequest() { Word = value, IsParentalControlActive = ValvatroBusiness.IsParentalControlActive }, onSearchResult);
+            yield return Get(Api, new SearchRequest() { Word = value, IsParentalControlActive = RvolutionBusiness.IsParentalControlActive }, onSearchResult);
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace Assets.Scripts.Business
             
             // Runs before the cache check below, so a successful CDN download satisfies that check
             // and skips the server request.
-            if (ValvatroBusiness.Instance.IsValvatroCloud || forceCDN)
+            if (RvolutionBusiness.Instance.IsRvolutionCloud || forceCDN)
             {
                 string folderOptimizedName;
                 switch (type)
@@ -408,11 +408,11 @@ namespace Assets.Scripts.Business
             }
 
             // Checked with the original width and height, matching the cache file name used above.
-            if (!ValvatroBusiness.Instance.IsPictureInCache(hash, type, width, height))
+            if (!RvolutionBusiness.Instance.IsPictureInCache(hash, type, width, height))
             {
                 // The server request uses the adjusted size, which for backgrounds may differ from
                 // the name the file is stored under.
-                yield return Business.Pictures.PictureDownloadManager.Instance.AskDownloadFromValvatroServer(hash, (int)targetPictureSize.x, (int)targetPictureSize.y, dest, showLoadingBar);
+                yield return Business.Pictures.PictureDownloadManager.Instance.AskDownloadFromRvolutionServer(hash, (int)targetPictureSize.x, (int)targetPictureSize.y, dest, showLoadingBar);
             }
         }
 
@@ -445,7 +445,7 @@ namespace Assets.Scripts.Business
         /// Raw picture download. The callback receives the bytes, or null when nothing usable came
         /// back.
         /// </summary>
-        public static IEnumerator GetPictureFromValvatroServer(string hash, int width, int height, bool showLoadingBar, Action<byte[]> onPictureReceived)
+        public static IEnumerator GetPictureFromRvolutionServer(string hash, int width, int height, bool showLoadingBar, Action<byte[]> onPictureReceived)
         {
             // Uses the named Picture endpoint and byte callback form of Get rather than a typed
             // result.
@@ -535,12 +535,12 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetAllDemoTrailers(Action<GetAllDemoTrailersResult> onGetCompleted)
         {
-            yield return Get(Api, new GetAllDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = ValvatroBusiness.AuthKey, Collection = ValvatroBusiness.Collection }, onGetCompleted, 120);
+            yield return Get(Api, new GetAllDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = RvolutionBusiness.AuthKey, Collection = RvolutionBusiness.Collection }, onGetCompleted, 120);
         }
 
         public static IEnumerator GetDemoTrailersAssociatedToMedia(Guid mediaId, Action<GetDemoTrailersAssociatedToMediaResult> onGetCompleted)
         {
-            return Get(Api, new GetDemoTrailersAssociatedToMediaRequest() { ApiKey = ApiKey, AuthKey = ValvatroBusiness.AuthKey, Collection = ValvatroBusiness.Collection, MediaId = mediaId }, onGetCompleted, 120);
+            return Get(Api, new GetDemoTrailersAssociatedToMediaRequest() { ApiKey = ApiKey, AuthKey = RvolutionBusiness.AuthKey, Collection = RvolutionBusiness.Collection, MediaId = mediaId }, onGetCompleted, 120);
         }
 
         public static IEnumerator RemoveMedias(string[] pathsList, Action<RemoveMediasResult> onRemoveCompleted)
@@ -550,7 +550,7 @@ namespace Assets.Scripts.Business
 
         public static IEnumerator DisableDemoTrailers(DemoTrailerModel[] demoTrailerToDisable, Action<DisableDemoTrailersResult> onDisableCompleted)
         {
-            yield return Get(Api, new DisableDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = ValvatroBusiness.AuthKey, Collection = ValvatroBusiness.Collection, DemoTrailersToDisable = demoTrailerToDisable }, onDisableCompleted);
+            yield return Get(Api, new DisableDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = RvolutionBusiness.AuthKey, Collection = RvolutionBusiness.Collection, DemoTrailersToDisable = demoTrailerToDisable }, onDisableCompleted);
         }
 
         /// <summary>
@@ -564,7 +564,7 @@ namespace Assets.Scripts.Business
     
         public static IEnumerator ScanDemoTrailers(NewDemoTrailer[] preScannedDemoTrailers, Action<ScanMediasResult> onScanCompleted)
         {
-            yield return Get(Api, new ScanDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = ValvatroBusiness.AuthKey, Collection = ValvatroBusiness.Collection, ScannedDemoTrailers = preScannedDemoTrailers }, onScanCompleted);
+            yield return Get(Api, new ScanDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = RvolutionBusiness.AuthKey, Collection = RvolutionBusiness.Collection, ScannedDemoTrailers = preScannedDemoTrailers }, onScanCompleted);
         }
 
         public static IEnumerator SearchPictures(Guid itemId, PictureType pictureType, Action<SearchPictureResult> onSearchPictureCompleted)
@@ -611,7 +611,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator SaveSettings(Action<SettingsResult> onSetSettingsCompleted)
         {
-            yield return Get(Api, new SetSettingsRequest { Settings = ValvatroBusiness.Settings }, onSetSettingsCompleted, 20, false);
+            yield return Get(Api, new SetSettingsRequest { Settings = RvolutionBusiness.Settings }, onSetSettingsCompleted, 20, false);
         }
 
         public static IEnumerator SaveEditMedia(Media media, Action<EditResult> onMedia)
@@ -636,7 +636,7 @@ namespace Assets.Scripts.Business
 
         public static IEnumerator SaveAssociatedDemoTrailers(Guid id, DemoTrailerAssociation[] demoTrailersAssociated, Action<ErrorCodeResult> onResult)
         {
-            yield return Get(Api, new SaveAssociatedDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = ValvatroBusiness.AuthKey, Collection = ValvatroBusiness.Collection, MediaId = id, DemoTrailers = demoTrailersAssociated }, onResult);
+            yield return Get(Api, new SaveAssociatedDemoTrailersRequest() { ApiKey = ApiKey, AuthKey = RvolutionBusiness.AuthKey, Collection = RvolutionBusiness.Collection, MediaId = id, DemoTrailers = demoTrailersAssociated }, onResult);
         }
 
         /// <summary>
@@ -645,7 +645,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetModules(ModuleRequestSubSet moduleRequestSubSet, Action<ModulesResult> result)
         {
-            if (ValvatroBusiness.Instance.Configuration.IsOffline)
+            if (RvolutionBusiness.Instance.Configuration.IsOffline)
             {
                 yield return GetModulesForOfflineMode(moduleRequestSubSet, result);
             }
@@ -740,7 +740,7 @@ namespace Assets.Scripts.Business
 
         public static IEnumerator DownloadVersion(Action<DownloadVersionResult> downloadVersionResult)
         {
-            yield return Get(Api, new DownloadVersionRequest() { Channel = ValvatroBusiness.Instance.Configuration.VersionChannel }, downloadVersionResult, 20, false, false);
+            yield return Get(Api, new DownloadVersionRequest() { Channel = RvolutionBusiness.Instance.Configuration.VersionChannel }, downloadVersionResult, 20, false, false);
         }
 
         public static IEnumerator TestCredentialRequest(FolderInfo folder, string username, string password, Action<TestCredentialResult> onResult)
@@ -868,7 +868,7 @@ namespace Assets.Scripts.Business
         {
             // Only the language part of the culture name is sent. Example: fr-FR gives fr, and a
             // name with no dash is sent whole.
-            yield return Get(Api, new TVShowEpisodesRequest() { ScrapperId = scrapperId, Language = ValvatroBusiness.Instance.Configuration.LastCultureUsed.Split('-')[0] }, onResult);
+            yield return Get(Api, new TVShowEpisodesRequest() { ScrapperId = scrapperId, Language = RvolutionBusiness.Instance.Configuration.LastCultureUsed.Split('-')[0] }, onResult);
         }
 
         /// <summary>

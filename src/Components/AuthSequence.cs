@@ -235,8 +235,8 @@ namespace Assets.Scripts.Components
             //Show Tasks ?
             steps.Add(new ShowTasksAuthStep());
 
-            //Potential Valvatro NAS token
-            steps.Add(new AutoAssignValvatroNASTokenAuthStep());
+            //Potential Rvolution NAS token
+            steps.Add(new AutoAssignRvolutionNASTokenAuthStep());
 
             //Show trial mode tips
             steps.Add(new TrialModeTipsAuthStep());
@@ -279,8 +279,8 @@ namespace Assets.Scripts.Components
         {
             // Clears the forced selection and saves it, so the next Connect call is not forced
             // back into manual mode.
-            ValvatroBusiness.Instance.Configuration.ForceSelectServer = false;
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.Configuration.ForceSelectServer = false;
+            RvolutionBusiness.Instance.SaveConfiguration();
 
             ShowManualConnectView();
             ConnectComponent.InitCoroutine();
@@ -291,11 +291,11 @@ namespace Assets.Scripts.Components
         public void Connect(ConnectionType connectionType)
         {
             // Check if configuration is completed or not (do it before to avoir prepare auto success connection to faster launch)
-            if (!ValvatroBusiness.Instance.IsConfigurationCompleted() || ValvatroBusiness.Instance.Configuration.ForceSelectServer)
+            if (!RvolutionBusiness.Instance.IsConfigurationCompleted() || RvolutionBusiness.Instance.Configuration.ForceSelectServer)
             {
                 connectionType = ConnectionType.Manual;
             }
-            if (ValvatroBusiness.Instance.Configuration.IsOffline)
+            if (RvolutionBusiness.Instance.Configuration.IsOffline)
             {
                 connectionType = ConnectionType.Offline;
             }
@@ -329,8 +329,8 @@ namespace Assets.Scripts.Components
 
             var context = new AuthSequenceContext()
             {
-                Configuration = ValvatroBusiness.Instance.Configuration,
-                ResumingAuthStepData = ValvatroBusiness.Instance.ResumingAuthStepData
+                Configuration = RvolutionBusiness.Instance.Configuration,
+                ResumingAuthStepData = RvolutionBusiness.Instance.ResumingAuthStepData
             };
 
             // One slider unit per step, e.g. 18 steps for Auto gives a range of 0 to 18.
@@ -379,11 +379,11 @@ namespace Assets.Scripts.Components
             IsAllowedToCancel = false;
 
             //The current behaviour
-            ValvatroBehaviourModeEnum currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
+            RvolutionBehaviourModeEnum currentBehaviour = RvolutionBusiness.Instance.CurrentBehaviour;
 
             //1. Check the current behaviour -> Cancel action is only possible for Standard or Administrator
-            if ((currentBehaviour == ValvatroBehaviourModeEnum.Standard) ||
-                (currentBehaviour == ValvatroBehaviourModeEnum.Administrator))
+            if ((currentBehaviour == RvolutionBehaviourModeEnum.Standard) ||
+                (currentBehaviour == RvolutionBehaviourModeEnum.Administrator))
             {
                 //2. Stop connection coroutine
                 StopAllCoroutines();
@@ -413,20 +413,20 @@ namespace Assets.Scripts.Components
         /// </summary>
         public void CheckError(ConnectErrorEnum errorHandler)
         {
-            ValvatroBehaviourModeEnum currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
+            RvolutionBehaviourModeEnum currentBehaviour = RvolutionBusiness.Instance.CurrentBehaviour;
 
             switch (errorHandler)
             {
                 case ConnectErrorEnum.ConfigurationIncomplete:
                     switch (currentBehaviour)
                     {
-                        case ValvatroBehaviourModeEnum.Standard:
-                        case ValvatroBehaviourModeEnum.Administrator:
+                        case RvolutionBehaviourModeEnum.Standard:
+                        case RvolutionBehaviourModeEnum.Administrator:
                             Connect(ConnectionType.Manual);
                             break;
 
-                        case ValvatroBehaviourModeEnum.ReadOnly:
-                        case ValvatroBehaviourModeEnum.Integrator:
+                        case RvolutionBehaviourModeEnum.ReadOnly:
+                        case RvolutionBehaviourModeEnum.Integrator:
                             ShowFlexibleErrorScreen(errorHandler, currentBehaviour);
                             break;
                     }
@@ -439,13 +439,13 @@ namespace Assets.Scripts.Components
                 case ConnectErrorEnum.GoToManualConnect:
                     switch (currentBehaviour)
                     {
-                        case ValvatroBehaviourModeEnum.Standard:
-                        case ValvatroBehaviourModeEnum.Administrator:
+                        case RvolutionBehaviourModeEnum.Standard:
+                        case RvolutionBehaviourModeEnum.Administrator:
                             Connect(ConnectionType.Manual);
                             break;
 
-                        case ValvatroBehaviourModeEnum.ReadOnly:
-                        case ValvatroBehaviourModeEnum.Integrator:
+                        case RvolutionBehaviourModeEnum.ReadOnly:
+                        case RvolutionBehaviourModeEnum.Integrator:
                             // Read-only and integrator modes cannot enter a server by hand, so
                             // they get the generic Failed message instead.
                             ShowFlexibleErrorScreen(ConnectErrorEnum.Failed, currentBehaviour);
@@ -465,14 +465,14 @@ namespace Assets.Scripts.Components
             }
         }
 
-        private void ShowFlexibleErrorScreen(ConnectErrorEnum errorHandler, ValvatroBehaviourModeEnum mode)
+        private void ShowFlexibleErrorScreen(ConnectErrorEnum errorHandler, RvolutionBehaviourModeEnum mode)
         {
             SimpleFlexibleQuestionButtonModel[] actions = null;
             switch (mode)
             {
-                case ValvatroBehaviourModeEnum.Standard:
-                case ValvatroBehaviourModeEnum.ReadOnly:
-                case ValvatroBehaviourModeEnum.Administrator:
+                case RvolutionBehaviourModeEnum.Standard:
+                case RvolutionBehaviourModeEnum.ReadOnly:
+                case RvolutionBehaviourModeEnum.Administrator:
                     actions = new SimpleFlexibleQuestionButtonModel[]
                     {
                     new SimpleFlexibleQuestionButtonModel()
@@ -490,7 +490,7 @@ namespace Assets.Scripts.Components
                     break;
 
                 // Integrator mode gets only Retry, with no way back to manual entry.
-                case ValvatroBehaviourModeEnum.Integrator:
+                case RvolutionBehaviourModeEnum.Integrator:
                     actions = new SimpleFlexibleQuestionButtonModel[]
                     {
                     new SimpleFlexibleQuestionButtonModel()

@@ -4,7 +4,7 @@ using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -170,7 +170,7 @@ namespace Assets.Scripts.Components
 
                     if (ModelButtons[i].Button.Icon != null)
                     {
-                        Sprite sprite = ValvatroController.Instance.GetSpriteFromBuffer(ModelButtons[i].Button.Icon, ModelButtons[i].MenuSettings.TextureSizeInPixel.x, ModelButtons[i].MenuSettings.TextureSizeInPixel.y);
+                        Sprite sprite = RvolutionController.Instance.GetSpriteFromBuffer(ModelButtons[i].Button.Icon, ModelButtons[i].MenuSettings.TextureSizeInPixel.x, ModelButtons[i].MenuSettings.TextureSizeInPixel.y);
                         ModelButtons[i].SetTexture(sprite);
                     }
                     else
@@ -202,11 +202,11 @@ namespace Assets.Scripts.Components
 
             if (buttonComponent.Button.Icon != null)
             {
-                yield return ValvatroBusiness.Instance.GetSprite(buttonComponent.Button.Icon, PictureTypeEnum.Poster, _parent.MenuSettings.TextureSizeInPixel.x, _parent.MenuSettings.TextureSizeInPixel.y, (result) =>
+                yield return RvolutionBusiness.Instance.GetSprite(buttonComponent.Button.Icon, PictureTypeEnum.Poster, _parent.MenuSettings.TextureSizeInPixel.x, _parent.MenuSettings.TextureSizeInPixel.y, (result) =>
                 {
                     if (result != null)
                     {
-                        ValvatroController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result, _parent.MenuSettings.TextureSizeInPixel.x, _parent.MenuSettings.TextureSizeInPixel.y);
+                        RvolutionController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result, _parent.MenuSettings.TextureSizeInPixel.x, _parent.MenuSettings.TextureSizeInPixel.y);
                         // The row may have been reused for another index during the download; the
                         // sprite is still cached but only drawn if the row is unchanged.
                         if (targetLine == LineIndex)

@@ -1,6 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Components
             // code.
             yield return VelmeLin.GetCollectionStats((res) => onResult = res);
 
-            if (onResult == null || onResult.ErrorCode != Valvatro.Api.Common.ErrorCode.Success)
+            if (onResult == null || onResult.ErrorCode != Rvolution.Api.Common.ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("CollectionStats.Failed", NotificationType.Error);
                 yield break;
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Components
             _moviesInCategories3dCount.text = onResult.MoviesInCategories3dCount.ToString();
             // Only filled in after the statistics succeed; on failure these texts keep whatever
             // they held before.
-            SetUserInformationsValue(ValvatroBusiness.Instance.Configuration.Email, ValvatroBusiness.Instance.Configuration.ServerName, ValvatroBusiness.Instance.Configuration.LastCollectionUsedAlias);
+            SetUserInformationsValue(RvolutionBusiness.Instance.Configuration.Email, RvolutionBusiness.Instance.Configuration.ServerName, RvolutionBusiness.Instance.Configuration.LastCollectionUsedAlias);
         }
 
         private void SetUserInformationsValue(string email, string serverName, string collectionName)

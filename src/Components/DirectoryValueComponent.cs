@@ -2,7 +2,7 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components.FolderMobile;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Framework;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -89,13 +89,13 @@ namespace Assets.Scripts.Components
                             // The lookup uses the GameObject's name. Removal only clears the
                             // manual host flag, saves, rebuilds the device list and drops this
                             // entry.
-                            var cred = ValvatroBusiness.Instance.Configuration.GetCredential(name);
+                            var cred = RvolutionBusiness.Instance.Configuration.GetCredential(name);
                             if (cred != null)
                             {
                                 cred.IsHostNameManual = false;
                             }
 
-                            ValvatroBusiness.Instance.SaveConfiguration();
+                            RvolutionBusiness.Instance.SaveConfiguration();
                             StartCoroutine(Parent.InitDeviceList());
                             Destroy(gameObject);
                         }

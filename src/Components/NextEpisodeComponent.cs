@@ -2,14 +2,14 @@ using Assets.Scripts.Business;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Extensions.Strings;
 using UnityEngine.EventSystems;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Business.Pictures;
 using System;
-using Button = Valvatro.Api.Common.Button;
+using Button = Rvolution.Api.Common.Button;
 
 namespace Assets.Scripts.Components
 {
@@ -59,7 +59,7 @@ namespace Assets.Scripts.Components
         {
             // TimeLimit is in seconds; Update divides by it, so a zero setting makes the chrono
             // fill amount non-finite.
-            TimeLimit = ValvatroBusiness.Instance.Settings.TimeBetweenEpisodes;
+            TimeLimit = RvolutionBusiness.Instance.Settings.TimeBetweenEpisodes;
             _countdownCanceled = false;
             _finished = false;
             _started = false;
@@ -253,7 +253,7 @@ namespace Assets.Scripts.Components
             }
 
             var safeRvoBtn = _nextMedia as Button;
-            ValvatroController.Instance.PlaySelected(safeRvoBtn);
+            RvolutionController.Instance.PlaySelected(safeRvoBtn);
 
             var comp = GetComponent<Components.NavigationHelpers.ViewComponent>();
             comp.FocusOut();
@@ -284,10 +284,10 @@ namespace Assets.Scripts.Components
 
         public IEnumerator LoadPoster(string poster)
         {
-            var imgSettings = ValvatroBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+            var imgSettings = RvolutionBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
 
             Sprite spriteResult = null;
-            yield return ValvatroBusiness.Instance.GetSprite(poster, PictureTypeEnum.Poster
+            yield return RvolutionBusiness.Instance.GetSprite(poster, PictureTypeEnum.Poster
                 , imgSettings.PosterWidth, imgSettings.PosterHeight, (Sprite result) =>
             {
                 spriteResult = result;

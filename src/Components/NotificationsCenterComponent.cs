@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components
             this.NotificationsCenterContainer.Init(this.NotificationsCenterElementPrefab, this);
 
             List<NotificationEntity> listRemain = new List<NotificationEntity>();
-            var collectionDate = ValvatroBusiness.Instance.Configuration.GetCollectionDate(ValvatroBusiness.Instance.Collection);
+            var collectionDate = RvolutionBusiness.Instance.Configuration.GetCollectionDate(RvolutionBusiness.Instance.Collection);
             if (collectionDate.Notifications != null && collectionDate.Notifications.Count > 0)
             {
                 foreach (NotificationEntity notif in collectionDate.Notifications.OrderByDescending(k => k.CreationTime).ToList())
@@ -178,7 +178,7 @@ namespace Assets.Scripts.Components
         public void RemoveAllNotifications()
         {
             NotificatorComponent.ClearAllNotifications();
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
             this.UpdateNotifications();
         }
 

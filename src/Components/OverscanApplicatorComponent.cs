@@ -30,7 +30,7 @@ namespace Assets.Scripts.Components
 
         private void ApplyOverscan()
         {
-            var conf = ValvatroBusiness.Instance.Configuration.OverscanConfig;
+            var conf = RvolutionBusiness.Instance.Configuration.OverscanConfig;
             if (conf == null)
             {
                 return;

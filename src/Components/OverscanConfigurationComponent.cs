@@ -169,7 +169,7 @@ namespace Assets.Scripts.Components
 
         private void GetOverscanValuesFromSave()
         {
-            var rvBusiness = ValvatroBusiness.Instance;
+            var rvBusiness = RvolutionBusiness.Instance;
 
 
             OverscanConfig overscans = rvBusiness.Configuration.OverscanConfig;
@@ -361,7 +361,7 @@ namespace Assets.Scripts.Components
         public void SaveOverscanConfiguration()
         {
             // A fresh copy is stored so later edits on this screen don't change the saved object.
-            ValvatroBusiness.Instance.Configuration.OverscanConfig = new OverscanConfig
+            RvolutionBusiness.Instance.Configuration.OverscanConfig = new OverscanConfig
             {
                 Top = _currentOverscan.Top,
                 Left = _currentOverscan.Left,
@@ -373,7 +373,7 @@ namespace Assets.Scripts.Components
             // is slow.
             RootController.Instance.TriggerRefreshOverscan();
 
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         private void SaveOverscanConfigurationAndClose(ViewComponent viewComponentSource)

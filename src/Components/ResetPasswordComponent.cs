@@ -1,8 +1,8 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -20,7 +20,7 @@ namespace Assets.Scripts.Components
         #region MonoBehaviour Methods
 
         /// <summary>
-        /// The typed email is shared through ValvatroBusiness so that it carries over between the
+        /// The typed email is shared through RvolutionBusiness so that it carries over between the
         /// sign-in and reset screens.
         /// </summary>
         public void Start()
@@ -29,12 +29,12 @@ namespace Assets.Scripts.Components
 
             _emailInputField.onValueChanged.AddListener(delegate
             {
-                ValvatroBusiness.Instance.LastTypedEmail = _emailInputField.text;
+                RvolutionBusiness.Instance.LastTypedEmail = _emailInputField.text;
             });
 
             // This is set after the listener is added, so the assignment fires it and writes the
             // same value back.
-            _emailInputField.text = ValvatroBusiness.Instance.LastTypedEmail;
+            _emailInputField.text = RvolutionBusiness.Instance.LastTypedEmail;
 
             GetComponent<ViewComponent>().OnCancel
                 .AddListener(() => BackToAuth());
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Components
             }
 
             ErrorCodeResult resetPasswordResult = null;
-            yield return ValvatroCloudClient.ResetPassword(_emailInputField.text,
+            yield return RvolutionCloudClient.ResetPassword(_emailInputField.text,
                 (result) => { resetPasswordResult = result; });
 
             // This assumes the callback ran before ResetPassword finished; if it didn't,

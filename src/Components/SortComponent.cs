@@ -23,7 +23,7 @@ namespace Assets.Scripts.Components
 
         public void ValueChanged()
         {
-            ValvatroController.Instance.OnSortMethodChanged(Popup.SelectedKey);
+            RvolutionController.Instance.OnSortMethodChanged(Popup.SelectedKey);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Components
 		private void Start()
         {
             // Makes the sort picker write its chosen label into this toolbar text.
-            ValvatroController.Instance.SortComponent.Popup.SelectedValueTarget = ValueText;
+            RvolutionController.Instance.SortComponent.Popup.SelectedValueTarget = ValueText;
         }
     }
 }

@@ -8,7 +8,7 @@ using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework.Language;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using System.Globalization;
@@ -25,7 +25,7 @@ namespace Assets.Scripts.Controllers
         public static RootController Instance { get; private set; }
 
         [SerializeField]
-        private GameObject _valvatroControllerPrefab;
+        private GameObject _rvolutionControllerPrefab;
 
         [SerializeField]
         private KeyListenerComponent _keyListener;
@@ -58,7 +58,7 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         private IEnumerator Start()
         {
-            InstanciateValvatroController();
+            InstanciateRvolutionController();
             yield return InitLanguageCultureCoroutine();
             yield return StartAppIfAllowedCoroutine();
         }
@@ -72,7 +72,7 @@ namespace Assets.Scripts.Controllers
         private IEnumerator InitLanguageCultureCoroutine()
         {
             // Check if language has been set (First launch)
-            if (string.IsNullOrEmpty(ValvatroBusiness.Instance.Configuration.LastCultureUsed))
+            if (string.IsNullOrEmpty(RvolutionBusiness.Instance.Configuration.LastCultureUsed))
             {
                 LanguageManager.Instance.SetCultureInfo(CultureInfo.CreateSpecificCulture("en-US"));
                 LanguageSelectorHelper languageSelectorHelper = new LanguageSelectorHelper();
@@ -80,7 +80,7 @@ namespace Assets.Scripts.Controllers
             }
             else
             {
-                LanguageManager.Instance.SetCultureInfo(CultureInfo.CreateSpecificCulture(ValvatroBusiness.Instance.Configuration.LastCultureUsed));
+                LanguageManager.Instance.SetCultureInfo(CultureInfo.CreateSpecificCulture(RvolutionBusiness.Instance.Configuration.LastCultureUsed));
             }
         }
 
@@ -105,35 +105,35 @@ namespace Assets.Scripts.Controllers
             // The controller is only enabled after the update check coroutine has finished.
             yield return UpdateHelper.Instance.CheckUpdateCoroutine();
 
-            GetComponentInChildren<ValvatroController>().enabled = true;
+            GetComponentInChildren<RvolutionController>().enabled = true;
         }
 
         /// <summary>
         /// Resets business state and destroys the current application before creating a new one and
         /// running startup again.
         /// </summary>
-        public void ReinstanciateValvatroController()
+        public void ReinstanciateRvolutionController()
         {
-            DestroyValvatroController();
+            DestroyRvolutionController();
 
-            InstanciateValvatroController();
+            InstanciateRvolutionController();
 
             StartApplication();
         }
 
-        private void DestroyValvatroController()
+        private void DestroyRvolutionController()
         {
-            ValvatroBusiness.Reset();
+            RvolutionBusiness.Reset();
             if (CurrentApplication != null)
             {
                 Destroy(CurrentApplication.gameObject);
             }
         }
 
-        public void InstanciateValvatroController()
+        public void InstanciateRvolutionController()
         {
-            var valvatroController = GUIHelper.Instanciate(_valvatroControllerPrefab, gameObject);
-            CurrentApplication = valvatroController.GetComponent<ValvatroController>();
+            var rvolutionController = GUIHelper.Instanciate(_rvolutionControllerPrefab, gameObject);
+            CurrentApplication = rvolutionController.GetComponent<RvolutionController>();
         }
 
         internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper)
@@ -169,13 +169,13 @@ namespace Assets.Scripts.Controllers
 
         public IEnumerator SimulateUserActivityOnPlayer()
         {
-            if (string.IsNullOrEmpty(ValvatroRemoteControlClient.Target))
+            if (string.IsNullOrEmpty(RvolutionRemoteControlClient.Target))
             {
                 // With no target set, the remote-control press goes to the local machine.
-                ValvatroRemoteControlClient.Target = "127.0.0.1";
+                RvolutionRemoteControlClient.Target = "127.0.0.1";
             }
 
-            yield return ValvatroRemoteControlClient.Press("KEYCODE_UNKNOWN", 3);
+            yield return RvolutionRemoteControlClient.Press("KEYCODE_UNKNOWN", 3);
         }
 
         public void SwitchFullScreenMode()

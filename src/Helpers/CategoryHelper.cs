@@ -1,8 +1,8 @@
 using ArabicSupport;
 using Michsky.UI.ModernUIPack;
 using Michsky.UI.MoreMountains.InfiniteScroll;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,44 +36,44 @@ namespace Assets.Scripts.Helpers
 
 		public void CreateCategory()
 		{
-            ValvatroController.Instance.StartCoroutine(CreateCategoryNameCoroutine());
+            RvolutionController.Instance.StartCoroutine(CreateCategoryNameCoroutine());
 		}
 
 		public void MoveCategory(Button source)
 		{
-            ValvatroController.Instance.StartCoroutine(MoveCategoryCoroutine(source));
+            RvolutionController.Instance.StartCoroutine(MoveCategoryCoroutine(source));
 		}
 
 		public void EditCategory(Button source)
 		{
-			ValvatroController.Instance.StartCoroutine(EditCategoryNameCoroutine(source));
+			RvolutionController.Instance.StartCoroutine(EditCategoryNameCoroutine(source));
 		}
 
 		public void DeleteCategory(Guid categoryId)
 		{
-			ValvatroController.Instance.StartCoroutine(DeleteCategoryCoroutine(categoryId));
+			RvolutionController.Instance.StartCoroutine(DeleteCategoryCoroutine(categoryId));
 		}
 
 		public void CategoryToVideoTypeToggle(Guid categoryId, bool isVideoType)
 		{
-			ValvatroController.Instance.StartCoroutine(CategoryToVideoTypeToggleCoroutine(categoryId, isVideoType));
+			RvolutionController.Instance.StartCoroutine(CategoryToVideoTypeToggleCoroutine(categoryId, isVideoType));
 		}
 
 		public void ResetCategories()
 		{
-			ValvatroController.Instance.StartCoroutine(ResetCategoriesCoroutine());
+			RvolutionController.Instance.StartCoroutine(ResetCategoriesCoroutine());
 		}
 
 		public void EditCategoryLinks(Button button)
 		{
-			ValvatroController.Instance.StartCoroutine(PrepareCategoryPickerComponent(button));
+			RvolutionController.Instance.StartCoroutine(PrepareCategoryPickerComponent(button));
 		}
 
 		private ImagePickerElementButton[] GetCategoryIcons()
 		{
 			// Leaves out any sprite whose name contains "Back", so it cannot be picked as a
 			// category icon.
-			return (from spr in ValvatroVideoThemeManager.GetAllCategoriesSprites()
+			return (from spr in RvolutionVideoThemeManager.GetAllCategoriesSprites()
 					where !spr.name.Contains("Back")
 				select new ImagePickerElementButton
 				{
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Helpers
 					Name = category.Name
 				};
 
-				var sprite = ValvatroBusiness.Instance.GetSpriteFromResource(category.IconHash);
+				var sprite = RvolutionBusiness.Instance.GetSpriteFromResource(category.IconHash);
 				// If no sprite is found for the hash, the button is still added, just without an
 				// image.
 				if(sprite != null)
@@ -143,7 +143,7 @@ namespace Assets.Scripts.Helpers
 					AnswerValue = "Button.Confirm",
 					OnSelected = delegate
 					{
-                        ValvatroController.Instance.StartCoroutine(SetCategoryToVideoTypeToggleCoroutine(categoryId));
+                        RvolutionController.Instance.StartCoroutine(SetCategoryToVideoTypeToggleCoroutine(categoryId));
 					}
 				}
 			};
@@ -218,7 +218,7 @@ namespace Assets.Scripts.Helpers
 			imagePickerComponent.OnSubmit.AddListener(delegate
 			{
 				// Ids are read when the user submits, not when the picker opens.
-				ValvatroController.Instance.StartCoroutine(EditCategoryLinksProcess(source.Id, imagePickerComponent.GetIdsSelected()));
+				RvolutionController.Instance.StartCoroutine(EditCategoryLinksProcess(source.Id, imagePickerComponent.GetIdsSelected()));
 			});
 			yield return imagePickerComponent.WaitForClose();
 		}
@@ -327,7 +327,7 @@ namespace Assets.Scripts.Helpers
 			{
 				// The text is read when the user submits, so the name typed at that moment is
 				// passed on to the icon step.
-				ValvatroController.Instance.StartCoroutine(CreateCategoryImageCoroutine(simpleNamerComponent.Input.text));
+				RvolutionController.Instance.StartCoroutine(CreateCategoryImageCoroutine(simpleNamerComponent.Input.text));
 			});
 			yield return simpleNamerComponent.WaitForClose();
 		}
@@ -348,7 +348,7 @@ namespace Assets.Scripts.Helpers
 			imagePickerComponent.SetBehaviour(ImagePickerBehaviour.NormalSelectionMode);
 			imagePickerComponent.OnSubmit.AddListener(delegate
 			{
-				ValvatroController.Instance.StartCoroutine(CreateCategoryProcess(previousStepNameCategory, imagePickerComponent.GetImageSelected()));
+				RvolutionController.Instance.StartCoroutine(CreateCategoryProcess(previousStepNameCategory, imagePickerComponent.GetImageSelected()));
 			});
 			yield return imagePickerComponent.WaitForClose();
 		}
@@ -369,7 +369,7 @@ namespace Assets.Scripts.Helpers
 					NotificatorComponent.Instance.Show("CustomCategory.CreationComplete");
                     // The reload runs as a separate coroutine, so this one ends without waiting
                     // for the menu.
-                    ValvatroController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+                    RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
 				}
 				else
 				{
@@ -407,7 +407,7 @@ namespace Assets.Scripts.Helpers
 			simpleNamerComponent.OnSubmit.AddListener(delegate
 			{
 				// The current icon is passed on so the next picker can preselect it.
-				ValvatroController.Instance.StartCoroutine(EditCategoryImageCoroutine(source.Id, source.Icon, simpleNamerComponent.Input.text));
+				RvolutionController.Instance.StartCoroutine(EditCategoryImageCoroutine(source.Id, source.Icon, simpleNamerComponent.Input.text));
 			});
 			yield return simpleNamerComponent.WaitForClose();
 		}
@@ -429,7 +429,7 @@ namespace Assets.Scripts.Helpers
 			imagePickerComponent.SetBehaviour(ImagePickerBehaviour.NormalSelectionMode);
 			imagePickerComponent.OnSubmit.AddListener(delegate
 			{
-				ValvatroController.Instance.StartCoroutine(EditCategoryProcess(categoryId, previousStepNameCategory, imagePickerComponent.GetImageSelected()));
+				RvolutionController.Instance.StartCoroutine(EditCategoryProcess(categoryId, previousStepNameCategory, imagePickerComponent.GetImageSelected()));
 			});
 			yield return imagePickerComponent.WaitForClose();
 		}
@@ -448,7 +448,7 @@ namespace Assets.Scripts.Helpers
 				if (editCategoryResult.ErrorCode == ErrorCode.Success)
 				{
 					NotificatorComponent.Instance.Show("CustomCategory.EditComplete");
-                    ValvatroController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+                    RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
 				}
 				else
 				{
@@ -473,7 +473,7 @@ namespace Assets.Scripts.Helpers
 			// close. The delete starts only from the yes callback.
 			deleteCategoryPopup.OnYes = delegate
 			{
-				ValvatroController.Instance.StartCoroutine(DeleteCategoryProcess(categoryId));
+				RvolutionController.Instance.StartCoroutine(DeleteCategoryProcess(categoryId));
 			};
 		}
 
@@ -511,7 +511,7 @@ namespace Assets.Scripts.Helpers
 			categorMover.SetSource(categorySource);
 			// The menu reloads after the mover closes, whatever the user did inside it.
 			yield return categorMover.WaitForClose();
-            ValvatroController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+            RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
 		}
 
 		private IEnumerator ResetCategoriesCoroutine()
@@ -530,7 +530,7 @@ namespace Assets.Scripts.Helpers
 			// nothing.
 			resetCategoriesPopup.OnYes = delegate
 			{
-				ValvatroController.Instance.StartCoroutine(ResetCategoriesProcess());
+				RvolutionController.Instance.StartCoroutine(ResetCategoriesProcess());
 			};
 		}
 
@@ -545,7 +545,7 @@ namespace Assets.Scripts.Helpers
 			{
 				NotificatorComponent.Instance.Show("Category.ResetDone");
                 // After a reset, only the current menu reloads, and it is not awaited.
-                ValvatroController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+                RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
 			}
 			else
 			{

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Results;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
-using ServerRuntimeType = Valvatro.Api.Common.UdpMessage.ServerRuntimeType;
+using ServerRuntimeType = Rvolution.Api.Common.UdpMessage.ServerRuntimeType;
 
 namespace Assets.Scripts.Helpers
 {
@@ -34,7 +34,7 @@ namespace Assets.Scripts.Helpers
                 // Each element of ServersIP is dereferenced, so this assumes every analyser that
                 // has been added has a ServersIP list.
                 return _networkDevices.Any(k =>
-                    k.ServersIP.Any(z => z.ServerRuntimeType == ServerRuntimeType.ValvatroHifiNas));
+                    k.ServersIP.Any(z => z.ServerRuntimeType == ServerRuntimeType.RvolutionHifiNas));
             }
         }
 
@@ -43,8 +43,8 @@ namespace Assets.Scripts.Helpers
             foreach (var item in _networkDevices)
             {
                 // A server counts when its name or its IP matches the given string, and only
-                // servers reported as ValvatroHifiNas match.
-                if (item.ServersIP.Where(k => k.ServerRuntimeType == ServerRuntimeType.ValvatroHifiNas && (k.Name == server || k.Ip == server)).FirstOrDefault() != null)
+                // servers reported as RvolutionHifiNas match.
+                if (item.ServersIP.Where(k => k.ServerRuntimeType == ServerRuntimeType.RvolutionHifiNas && (k.Name == server || k.Ip == server)).FirstOrDefault() != null)
                 {
                     return true;
                 }
@@ -52,10 +52,10 @@ namespace Assets.Scripts.Helpers
             return false;
         }
 
-        public bool IsCurrentlyConnectedToValvatroNasServer()
+        public bool IsCurrentlyConnectedToRvolutionNasServer()
         {
             // This reads the configured connection, not the discovery results.
-            return (ValvatroBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.ValvatroHifiNas);
+            return (RvolutionBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.RvolutionHifiNas);
         }
 
         public RipAudioCodecNasHelper()
@@ -93,7 +93,7 @@ namespace Assets.Scripts.Helpers
                 {
                     foreach (var serverIp in nd.ServersIP)
                     {
-                        if (serverIp.ServerRuntimeType == ServerRuntimeType.ValvatroHifi || serverIp.ServerRuntimeType == ServerRuntimeType.ValvatroHifiNas)
+                        if (serverIp.ServerRuntimeType == ServerRuntimeType.RvolutionHifi || serverIp.ServerRuntimeType == ServerRuntimeType.RvolutionHifiNas)
                         {
                             CodecRipAudioResult result = null;
 

@@ -1,4 +1,4 @@
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Theme
 {

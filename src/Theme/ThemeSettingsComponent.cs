@@ -4,7 +4,7 @@ using Assets.Scripts.Framework;
 using Assets.Scripts.Models;
 using Assets.Scripts.Theme;
 using JsonFx.Json;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Theme
 
         private string ValidateThemeAndVariant(string themeAndVariantToCheck)
         {
-            var availableThemesNames = ValvatroVideoThemeManager.GetAvailableThemes().Select(k => k.ThemeName).ToArray();
+            var availableThemesNames = RvolutionVideoThemeManager.GetAvailableThemes().Select(k => k.ThemeName).ToArray();
 
             // Substring match: the first available name contained anywhere in the string wins.
             var currentTheme = availableThemesNames.Where(k => themeAndVariantToCheck.Contains(k)).FirstOrDefault();
@@ -126,7 +126,7 @@ namespace Assets.Scripts.Theme
 
             // Variation entries are format strings with {0} replaced by the theme name; only an
             // exact match is accepted.
-            var allAvailableThemeVariations = ValvatroBusiness.Instance.GetAllThemeVariations().Select(k => String.Format(k, currentTheme)).ToArray();
+            var allAvailableThemeVariations = RvolutionBusiness.Instance.GetAllThemeVariations().Select(k => String.Format(k, currentTheme)).ToArray();
 
             // ici on vérifie que la variation est effectivement disponible pour le thème sélectionné
             if (allAvailableThemeVariations.Contains(themeAndVariantToCheck))
@@ -144,10 +144,10 @@ namespace Assets.Scripts.Theme
         private string FallbackThemeAndVariant()
         {
             // on applique le dark et son 3x7
-            ValvatroBusiness.Instance.Settings.Theme = "Dark";
-            ValvatroBusiness.Instance.Configuration.ThemeVariation = "Dark_3x7";
+            RvolutionBusiness.Instance.Settings.Theme = "Dark";
+            RvolutionBusiness.Instance.Configuration.ThemeVariation = "Dark_3x7";
 
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
 
             return "Dark_3x7";
         }
@@ -192,9 +192,9 @@ namespace Assets.Scripts.Theme
 
             menuSettings.MenuLayoutType = layout.Type;
 
-            menuSettings.ButtonPrefabName = ValvatroController.Instance.ResourceLibrary.GetButtonPrefab(menuCode);
+            menuSettings.ButtonPrefabName = RvolutionController.Instance.ResourceLibrary.GetButtonPrefab(menuCode);
 
-            menuSettings.SelectionBorderPrefab = ValvatroController.Instance.ResourceLibrary.GetSelectorPrefab(menuCode);
+            menuSettings.SelectionBorderPrefab = RvolutionController.Instance.ResourceLibrary.GetSelectorPrefab(menuCode);
 
             List<MenuSettingsPropertyEnum> propertiesToExtractFromDefinition = new List<MenuSettingsPropertyEnum>()
             {

@@ -36,7 +36,7 @@ namespace Assets.Scripts.UI
 
         private IEnumerator SetImageCoroutine(string source) 
         {
-            yield return ValvatroBusiness.Instance.GetSpriteFromBundle(source, sprite =>
+            yield return RvolutionBusiness.Instance.GetSpriteFromBundle(source, sprite =>
             {
                 _image.sprite = sprite;
             });

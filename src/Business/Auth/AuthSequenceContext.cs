@@ -1,4 +1,4 @@
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using Assets.Scripts.Business.EditMediaOptions;
 using Assets.Scripts.Components;
 using Assets.Scripts.Helpers.TechnicalInformation;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 
 namespace Assets.Scripts.Business.EditMediaOptions
@@ -99,7 +99,7 @@ namespace Assets.Scripts.Business.EditMediaOptions
 
       var unOrderedAudioTracks = new List<AudioTrackTechnicalInfo>();
 
-      var userInterfaceLanguage = new CultureInfo(ValvatroBusiness.Instance.Settings.InterfaceLanguage).TwoLetterISOLanguageName.ToLowerInvariant();
+      var userInterfaceLanguage = new CultureInfo(RvolutionBusiness.Instance.Settings.InterfaceLanguage).TwoLetterISOLanguageName.ToLowerInvariant();
 
       // Only a matching track found after the target slot is moved; one already at or before the
       // slot stays where it is.

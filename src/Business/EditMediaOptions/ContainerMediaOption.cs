@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Components.EditMedia;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

@@ -4,8 +4,8 @@ using System.Linq;
 using Assets.Scripts.Business.EditMediaOptions;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.EditMedia;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Containers;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Containers;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Components.EditMedia;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

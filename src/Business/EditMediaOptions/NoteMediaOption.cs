@@ -1,5 +1,5 @@
 using System;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

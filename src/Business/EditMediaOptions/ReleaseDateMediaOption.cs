@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.Framework.Language;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

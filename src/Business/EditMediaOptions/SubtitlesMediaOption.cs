@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Components;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

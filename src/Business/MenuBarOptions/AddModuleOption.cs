@@ -33,10 +33,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return delegate
             {
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 var moduleComponent = ModulesComponent.Instance;

@@ -28,14 +28,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return delegate
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 // Read-only and server-led modes both hide it; other modes fall through to true.
-                switch (ValvatroBusiness.Instance.CurrentBehaviour)
+                switch (RvolutionBusiness.Instance.CurrentBehaviour)
                 {
-                    case ValvatroBehaviourModeEnum.ReadOnly:
-                    case ValvatroBehaviourModeEnum.ServerIsFirst:
+                    case RvolutionBehaviourModeEnum.ReadOnly:
+                    case RvolutionBehaviourModeEnum.ServerIsFirst:
                         return false;
                 }
 

@@ -31,13 +31,13 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return delegate
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
-                switch (ValvatroBusiness.Instance.CurrentBehaviour)
+                switch (RvolutionBusiness.Instance.CurrentBehaviour)
                 {
-                    case ValvatroBehaviourModeEnum.ReadOnly:
-                    case ValvatroBehaviourModeEnum.ServerIsFirst:
+                    case RvolutionBehaviourModeEnum.ReadOnly:
+                    case RvolutionBehaviourModeEnum.ServerIsFirst:
                         return false;
                 }
 

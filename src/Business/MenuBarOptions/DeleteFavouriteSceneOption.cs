@@ -1,7 +1,7 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 
 namespace Assets.Scripts.Business.MenuBarOptions
@@ -29,13 +29,13 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return delegate
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
-                switch (ValvatroBusiness.Instance.CurrentBehaviour)
+                switch (RvolutionBusiness.Instance.CurrentBehaviour)
                 {
-                    case ValvatroBehaviourModeEnum.ReadOnly:
-                    case ValvatroBehaviourModeEnum.ServerIsFirst:
+                    case RvolutionBehaviourModeEnum.ReadOnly:
+                    case RvolutionBehaviourModeEnum.ServerIsFirst:
                         return false;
                 }
 

@@ -30,10 +30,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
             return delegate
             {
                 // Server-led mode is not excluded, unlike for most editing entries.
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 var manager = MenuManagerComponent.Instance;

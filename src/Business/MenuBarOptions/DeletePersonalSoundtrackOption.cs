@@ -2,7 +2,7 @@ using System;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -27,14 +27,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
 
                 if (button != null)
                 {
-                    var business = ValvatroBusiness.Instance;
+                    var business = RvolutionBusiness.Instance;
 
                     if (business.Configuration.IsOffline)
                         return false;
 
                     var mode = business.CurrentBehaviour;
 
-                    if (mode == ValvatroBehaviourModeEnum.ReadOnly)
+                    if (mode == RvolutionBehaviourModeEnum.ReadOnly)
                         return false;
 
                     if(!string.IsNullOrEmpty(button.PersonalSoundtrackId))

@@ -22,10 +22,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (!ValvatroBusiness.Instance.IsParentalControlConfigured)
+                if (!RvolutionBusiness.Instance.IsParentalControlConfigured)
                     return false;
 
-                if (!ValvatroBusiness.Instance.IsParentalControlActive)
+                if (!RvolutionBusiness.Instance.IsParentalControlActive)
                     return false;
 
                 return true;

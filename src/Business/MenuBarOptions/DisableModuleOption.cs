@@ -3,7 +3,7 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -24,10 +24,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 if (ModulesComponent.Instance.IsCurrentlyFocused())

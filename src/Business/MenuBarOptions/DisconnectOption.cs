@@ -22,7 +22,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.Integrator)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.Integrator)
                     return false;
 
                 return true;

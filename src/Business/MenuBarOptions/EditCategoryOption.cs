@@ -22,15 +22,15 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                var business = ValvatroBusiness.Instance;
+                var business = RvolutionBusiness.Instance;
 
                 if (business.Configuration.IsOffline)
                     return false;
 
                 var mode = business.CurrentBehaviour;
 
-                if (mode == ValvatroBehaviourModeEnum.ParentalControlLockedByBehaviour ||
-                    mode == ValvatroBehaviourModeEnum.ReadOnly)
+                if (mode == RvolutionBehaviourModeEnum.ParentalControlLockedByBehaviour ||
+                    mode == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
                 if (context != MenuBarContextsEnum.CategoryButton)

@@ -23,10 +23,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                var mode = ValvatroBusiness.Instance.CurrentBehaviour;
+                var mode = RvolutionBusiness.Instance.CurrentBehaviour;
 
-                if (mode == ValvatroBehaviourModeEnum.ParentalControlLockedByBehaviour ||
-                    mode == ValvatroBehaviourModeEnum.ReadOnly)
+                if (mode == RvolutionBehaviourModeEnum.ParentalControlLockedByBehaviour ||
+                    mode == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
                 if (MenuManagerComponent.Instance.LastMenuComponent is MoviesWithFavouritesScenesMenuComponent)

@@ -2,7 +2,7 @@ using System;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -23,15 +23,15 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                var business = ValvatroBusiness.Instance;
+                var business = RvolutionBusiness.Instance;
 
                 if (business.Configuration.IsOffline)
                     return false;
 
                 var mode = business.CurrentBehaviour;
 
-                if (mode == ValvatroBehaviourModeEnum.ParentalControlLockedByBehaviour ||
-                    mode == ValvatroBehaviourModeEnum.ReadOnly)
+                if (mode == RvolutionBehaviourModeEnum.ParentalControlLockedByBehaviour ||
+                    mode == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
                 switch (context)

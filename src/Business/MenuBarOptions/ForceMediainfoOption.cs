@@ -22,14 +22,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                var business = ValvatroBusiness.Instance;
+                var business = RvolutionBusiness.Instance;
 
                 if (business.Configuration.IsOffline)
                     return false;
 
                 var mode = business.CurrentBehaviour;
 
-                if (mode == ValvatroBehaviourModeEnum.ReadOnly)
+                if (mode == RvolutionBehaviourModeEnum.ReadOnly)
                     return false;
 
                 switch (context)

@@ -4,7 +4,7 @@ using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -30,13 +30,13 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
 				// ReadOnly and AnonymousReadOnly hide the button. Every other behaviour goes
 				// through the default branch.
-				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				switch (RvolutionBusiness.Instance.CurrentBehaviour)
 				{
 				default:
 					if (context == MenuBarContextsEnum.CategoryButton)
@@ -48,8 +48,8 @@ namespace Assets.Scripts.Business.MenuBarOptions
 						return false;
 					}
 					return false;
-				case ValvatroBehaviourModeEnum.ReadOnly:
-				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+				case RvolutionBehaviourModeEnum.ReadOnly:
+				case RvolutionBehaviourModeEnum.AnonymousReadOnly:
 					return false;
 				}
 			};

@@ -29,11 +29,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			{
 				// Only ReadOnly is checked, so AnonymousReadOnly can still show this button. The
 				// context and type arguments are never read.
-				if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+				if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
 				{
 					return false;
 				}
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}

@@ -3,7 +3,7 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -29,14 +29,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				switch (RvolutionBusiness.Instance.CurrentBehaviour)
 				{
-				case ValvatroBehaviourModeEnum.ReadOnly:
-				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+				case RvolutionBehaviourModeEnum.ReadOnly:
+				case RvolutionBehaviourModeEnum.AnonymousReadOnly:
 					return false;
 				}
 				// MenuModel is dereferenced without "?.", so a component whose MenuModel is null

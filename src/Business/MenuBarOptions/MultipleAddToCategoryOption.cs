@@ -26,15 +26,15 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
 				// Both read-only modes hide the button before the context is looked at.
-				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				switch (RvolutionBusiness.Instance.CurrentBehaviour)
 				{
-				case ValvatroBehaviourModeEnum.ReadOnly:
-				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+				case RvolutionBehaviourModeEnum.ReadOnly:
+				case RvolutionBehaviourModeEnum.AnonymousReadOnly:
 					return false;
 				}
 				return context == MenuBarContextsEnum.CategoryButton;

@@ -26,16 +26,16 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
 				// ReadOnly and AnonymousReadOnly both hide the button. Any other behaviour falls
 				// through to the context check.
-				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				switch (RvolutionBusiness.Instance.CurrentBehaviour)
 				{
-				case ValvatroBehaviourModeEnum.ReadOnly:
-				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+				case RvolutionBehaviourModeEnum.ReadOnly:
+				case RvolutionBehaviourModeEnum.AnonymousReadOnly:
 					return false;
 				}
 				return context == MenuBarContextsEnum.CategoryButton;

@@ -3,7 +3,7 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -28,11 +28,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (ValvatroBusiness.Instance.Configuration.IsOffline)
+				if (RvolutionBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				switch (ValvatroBusiness.Instance.CurrentBehaviour)
+				switch (RvolutionBusiness.Instance.CurrentBehaviour)
 				{
 				default:
 					if (context == MenuBarContextsEnum.CustomGroupButton)
@@ -46,8 +46,8 @@ namespace Assets.Scripts.Business.MenuBarOptions
 						return true;
 					}
 					return false;
-				case ValvatroBehaviourModeEnum.ReadOnly:
-				case ValvatroBehaviourModeEnum.AnonymousReadOnly:
+				case RvolutionBehaviourModeEnum.ReadOnly:
+				case RvolutionBehaviourModeEnum.AnonymousReadOnly:
 					return false;
 				}
 			};

@@ -2,7 +2,7 @@ using System;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -30,14 +30,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
-                var currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
-                if (currentBehaviour == ValvatroBehaviourModeEnum.PublicShowcase ||
-                    currentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                var currentBehaviour = RvolutionBusiness.Instance.CurrentBehaviour;
+                if (currentBehaviour == RvolutionBehaviourModeEnum.PublicShowcase ||
+                    currentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                 {
                     return false;
                 }

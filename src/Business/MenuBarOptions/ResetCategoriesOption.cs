@@ -29,14 +29,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
-                var currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
-                if (currentBehaviour == ValvatroBehaviourModeEnum.PublicShowcase ||
-                    currentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                var currentBehaviour = RvolutionBusiness.Instance.CurrentBehaviour;
+                if (currentBehaviour == RvolutionBehaviourModeEnum.PublicShowcase ||
+                    currentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                 {
                     return false;
                 }

@@ -32,13 +32,13 @@ namespace Assets.Scripts.Business.MenuBarOptions
             {
                 // Mode is checked before connectivity here, the reverse of the other options;
                 // every check returns false, so the order does not change the result.
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.PublicShowcase ||
-                    ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.PublicShowcase ||
+                    RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                 {
                     return false;
                 }
 
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }

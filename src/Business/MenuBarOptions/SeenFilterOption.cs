@@ -4,7 +4,7 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 
 namespace Assets.Scripts.Business.MenuBarOptions

@@ -30,8 +30,8 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                return ValvatroBusiness.Instance.CurrentBehaviour != ValvatroBehaviourModeEnum.ReadOnly &&
-                       !ValvatroBusiness.Instance.Configuration.IsOffline &&
+                return RvolutionBusiness.Instance.CurrentBehaviour != RvolutionBehaviourModeEnum.ReadOnly &&
+                       !RvolutionBusiness.Instance.Configuration.IsOffline &&
                        MenuManagerComponent.Instance.IsCurrentMenuIsMainMenu;
             };
         }

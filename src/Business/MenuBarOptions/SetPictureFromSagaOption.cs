@@ -28,16 +28,16 @@ namespace Assets.Scripts.Business.MenuBarOptions
             return () =>
             {
                 // Offline takes priority over everything else and always hides the item.
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
                 // Only modes other than ReadOnly and Standard go on to the context test.
-                switch (ValvatroBusiness.Instance.CurrentBehaviour)
+                switch (RvolutionBusiness.Instance.CurrentBehaviour)
                 {
-                    case ValvatroBehaviourModeEnum.ReadOnly:
-                    case ValvatroBehaviourModeEnum.Standard:
+                    case RvolutionBehaviourModeEnum.ReadOnly:
+                    case RvolutionBehaviourModeEnum.Standard:
                         return false;
                 }
 

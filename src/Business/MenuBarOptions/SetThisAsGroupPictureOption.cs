@@ -27,16 +27,16 @@ namespace Assets.Scripts.Business.MenuBarOptions
             return () =>
             {
                 // Being offline hides the item before the mode is looked at.
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
                 // The ReadOnly and Standard modes always hide this item.
-                switch (ValvatroBusiness.Instance.CurrentBehaviour)
+                switch (RvolutionBusiness.Instance.CurrentBehaviour)
                 {
-                    case ValvatroBehaviourModeEnum.ReadOnly:
-                    case ValvatroBehaviourModeEnum.Standard:
+                    case RvolutionBehaviourModeEnum.ReadOnly:
+                    case RvolutionBehaviourModeEnum.Standard:
                         return false;
                 }
 

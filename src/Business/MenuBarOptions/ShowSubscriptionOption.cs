@@ -27,7 +27,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 
         public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
         {
-            return () => { return ValvatroBusiness.Instance.IsCurrentUserInTrialMode; };
+            return () => { return RvolutionBusiness.Instance.IsCurrentUserInTrialMode; };
         }
     }
 }

@@ -28,13 +28,13 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
-                var currentBehaviour = ValvatroBusiness.Instance.CurrentBehaviour;
-                if (currentBehaviour == ValvatroBehaviourModeEnum.Integrator)
+                var currentBehaviour = RvolutionBusiness.Instance.CurrentBehaviour;
+                if (currentBehaviour == RvolutionBehaviourModeEnum.Integrator)
                 {
                     // We don't want to be able the integrator to change the collection
                     return false;
@@ -42,7 +42,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 
                 // Read-only and showcase modes do not hide this entry; the user role or a
                 // registered token decides.
-                return ValvatroBusiness.Instance.IsCurrentUserAdminOrTester || ValvatroBusiness.Instance.IsAnyValvatroPlayerTokenRegistered;
+                return RvolutionBusiness.Instance.IsCurrentUserAdminOrTester || RvolutionBusiness.Instance.IsAnyRvolutionPlayerTokenRegistered;
             };
         }
     }

@@ -29,19 +29,19 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (ValvatroBusiness.Instance.Configuration.IsOffline)
+                if (RvolutionBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
                 // Hidden when no animated backgrounds are available, so the toggle never appears
                 // with nothing behind it.
-                if (!ValvatroController.Instance.AnimatedBackgroundManager.IsAnimatedBackgroundsAvailable())
+                if (!RvolutionController.Instance.AnimatedBackgroundManager.IsAnimatedBackgroundsAvailable())
                 {
                     return false;
                 }
                 
-                if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+                if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
                 {
                     return false;
                 }

@@ -28,10 +28,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			return delegate()
 			{
 				// Returning for offline mode
-        if (ValvatroBusiness.Instance.Configuration.IsOffline)
+        if (RvolutionBusiness.Instance.Configuration.IsOffline)
           return false;
 
-        if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly)
+        if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly)
 					return false;
 
 				// Any context not listed, including all group and playlist contexts outside these

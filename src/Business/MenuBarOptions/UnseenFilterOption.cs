@@ -39,9 +39,9 @@ namespace Assets.Scripts.Business.MenuBarOptions
 
 				// Movies, TV series and custom list menus hide this toggle even though their
 				// buttons can be filtered.
-				if (currentMenu.MenuModel.Name == Valvatro.Api.Common.MenuName.Movies ||
-					currentMenu.MenuModel.Name == Valvatro.Api.Common.MenuName.TVSeries ||
-					currentMenu.MenuModel.Name == Valvatro.Api.Common.MenuName.CustomList)
+				if (currentMenu.MenuModel.Name == Rvolution.Api.Common.MenuName.Movies ||
+					currentMenu.MenuModel.Name == Rvolution.Api.Common.MenuName.TVSeries ||
+					currentMenu.MenuModel.Name == Rvolution.Api.Common.MenuName.CustomList)
 				{
 					return false;
 				}

@@ -14,11 +14,11 @@ namespace Assets.Scripts.Business.Migration
 
         public override void DoWork()
         {
-            var userPath = BusinessPath.Instance.GetUserPath(ValvatroBusiness.Instance.AuthKey);
+            var userPath = BusinessPath.Instance.GetUserPath(RvolutionBusiness.Instance.AuthKey);
             if (!Directory.Exists(userPath))
                 return;
 
-            userPath = Path.Combine(userPath, ValvatroBusiness.Instance.Collection);
+            userPath = Path.Combine(userPath, RvolutionBusiness.Instance.Collection);
             if (!Directory.Exists(userPath))
                 return;
 
@@ -30,8 +30,8 @@ namespace Assets.Scripts.Business.Migration
             // every early return leaves the configuration unsaved.
             File.Delete(path);
 
-            ValvatroBusiness.Instance.Configuration.GetCollectionDate(ValvatroBusiness.Instance.Collection);
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.Configuration.GetCollectionDate(RvolutionBusiness.Instance.Collection);
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         #endregion

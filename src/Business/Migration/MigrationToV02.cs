@@ -16,11 +16,11 @@ namespace Assets.Scripts.Business.Migration
 
         public override void DoWork()
         {
-            var userPath = BusinessPath.Instance.GetUserPath(ValvatroBusiness.Instance.AuthKey);
+            var userPath = BusinessPath.Instance.GetUserPath(RvolutionBusiness.Instance.AuthKey);
             if (!Directory.Exists(userPath))
                 return;
 
-            userPath = Path.Combine(userPath, ValvatroBusiness.Instance.Collection);
+            userPath = Path.Combine(userPath, RvolutionBusiness.Instance.Collection);
             if (!Directory.Exists(userPath))
                 return;
 

@@ -14,7 +14,7 @@ namespace Assets.Scripts.Business.Migration
         {
             // A null credentials collection means nothing is changed and the configuration is not
             // saved.
-            var credentials = ValvatroBusiness.Instance.Configuration.Credentials;
+            var credentials = RvolutionBusiness.Instance.Configuration.Credentials;
             if (credentials == null)
                 return;
 
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Business.Migration
             }
 
             // Saves once after the loop, even when no entry changed.
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         #endregion

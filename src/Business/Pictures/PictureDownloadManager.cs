@@ -82,14 +82,14 @@ namespace Assets.Scripts.Business.Pictures
 			yield return WaitDownloadOverEnumerator(url);
 		}
 
-        public IEnumerator AskDownloadFromValvatroServer(string hash, int width, int height, string dest, bool showLoadingBar = false)
+        public IEnumerator AskDownloadFromRvolutionServer(string hash, int width, int height, string dest, bool showLoadingBar = false)
 		{
 			// The key combines hash and size, for example "ab12_320x180", so each size of a
 			// picture downloads separately.
 			var key = string.Format("{0}_{1}x{2}", hash, width, height);
 			if (!IsPictureAlreadyDownloading(key))
 			{
-				StartCoroutine(DownloadPictureFromValvatroServer(hash, width, height, dest, showLoadingBar));
+				StartCoroutine(DownloadPictureFromRvolutionServer(hash, width, height, dest, showLoadingBar));
 			}
 
             yield return WaitDownloadOverEnumerator(key);
@@ -123,13 +123,13 @@ namespace Assets.Scripts.Business.Pictures
 			}
 		}
 
-		private IEnumerator DownloadPictureFromValvatroServer(string hash, int width, int height, string dest, bool showLoadingBar)
+		private IEnumerator DownloadPictureFromRvolutionServer(string hash, int width, int height, string dest, bool showLoadingBar)
 		{
             byte[] bytes = null;
 			var key = string.Format("{0}_{1}x{2}", hash, width, height);
 			using (new PictureDownloadTask(key))
 			{
-				yield return VelmeLin.GetPictureFromValvatroServer(hash, width, height, showLoadingBar , data => bytes = data);
+				yield return VelmeLin.GetPictureFromRvolutionServer(hash, width, height, showLoadingBar , data => bytes = data);
 				yield return WriteBytesInCache(dest, bytes);
 			}
 		}
@@ -197,7 +197,7 @@ namespace Assets.Scripts.Business.Pictures
             byte[] bytes = null;
 			using (new PictureDownloadTask(thumbnailHash))
 			{
-				yield return ValvatroCloudClient.GetFavouriteSceneThumbnail(thumbnailHash, showLoadingBar, data => bytes = data);
+				yield return RvolutionCloudClient.GetFavouriteSceneThumbnail(thumbnailHash, showLoadingBar, data => bytes = data);
 				yield return WriteBytesInCache(dest, bytes);
 			}
 		}

@@ -1,5 +1,5 @@
 using Assets.Scripts.Components;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.Results
 {

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Business.Settings
                     ID = IdUiElement.Language.ToString(),
                     Type = UiElementTypes.Dropdown,
                     DropdownValuesDictionary = NeoOptionsView.GetAvailableLanguages(),
-                    DefaultSelectedKey = ValvatroBusiness.Instance.Settings.InterfaceLanguage,
+                    DefaultSelectedKey = RvolutionBusiness.Instance.Settings.InterfaceLanguage,
 					PopupTitle = "SettingsTabInterface.InterfaceLanguage",
 					OnValueChangedAction = key => NeoOptionsView.SelectedLanguageChanged(key),
 				});
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Business.Settings
                 new DropdownUiElement
                 {
                     Type = UiElementTypes.Button, 
-                    Caption = ValvatroBusiness.Instance.Settings.Theme,
+                    Caption = RvolutionBusiness.Instance.Settings.Theme,
                     OnClickAction = NeoOptionsView.ShowThemeSelector,
                 });
             // No header of its own: layout type and theme variation stay grouped under the Theme
@@ -80,7 +80,7 @@ namespace Assets.Scripts.Business.Settings
                 {
                     Type = UiElementTypes.Dropdown, 
                     DropdownValuesDictionary = NeoOptionsView.GetAvailableVariations(),
-                    DefaultSelectedKey = ValvatroBusiness.Instance.Configuration.ThemeVariation,
+                    DefaultSelectedKey = RvolutionBusiness.Instance.Configuration.ThemeVariation,
 					PopupTitle = "SettingsTabInterface.ThemeVariation",
                     OnValueChangedAction = key => NeoOptionsView.VariationChanged(key),
                 });
@@ -151,7 +151,7 @@ namespace Assets.Scripts.Business.Settings
                 {
                     Type = UiElementTypes.Dropdown,
                     DropdownValuesDictionary = NeoOptionsView.GetAvailableUpdateChannels(),
-                    DefaultSelectedKey = ValvatroBusiness.Instance.Configuration.VersionChannel.ToString(),
+                    DefaultSelectedKey = RvolutionBusiness.Instance.Configuration.VersionChannel.ToString(),
                     PopupTitle = "Update.UpdateChannel",
                     OnValueChangedAction = key => NeoOptionsView.UpdateChannelChanged(key),
                 });
@@ -241,7 +241,7 @@ namespace Assets.Scripts.Business.Settings
             {
                 Type = UiElementTypes.Dropdown,
                 DropdownValuesDictionary = NeoOptionsView.GetPossibleSoundtrackVolume(),
-                DefaultSelectedKey = ValvatroBusiness.Instance.Settings.SoundVolume,
+                DefaultSelectedKey = RvolutionBusiness.Instance.Settings.SoundVolume,
                 PopupTitle = "SettingsTabOptions.SoundtrackVolume",
                 OnValueChangedAction = key => NeoOptionsView.SetSoundtrackVolume(key),
             });
@@ -294,12 +294,12 @@ namespace Assets.Scripts.Business.Settings
         }
 
         /// <summary>
-        /// Reads through ValvatroController.Instance on every call, so the controller and its
+        /// Reads through RvolutionController.Instance on every call, so the controller and its
         /// background manager must exist when visibility is checked.
         /// </summary>
         private static bool IsPlayerAnimatedBackgroundsAvailable()
         {
-            return ValvatroController.Instance.AnimatedBackgroundManager.IsAnimatedBackgroundsAvailable();
+            return RvolutionController.Instance.AnimatedBackgroundManager.IsAnimatedBackgroundsAvailable();
         }
 
         private static bool IsPlayerDemoTrailerAvailable()

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Components.About
             adminCatcher.onKc = new UnityEngine.Events.UnityEvent();
             adminCatcher.onKc.AddListener(() =>
             {
-                ValvatroBusiness.Instance.ChangeCurrentMode(ValvatroBehaviourModeEnum.Administrator);
+                RvolutionBusiness.Instance.ChangeCurrentMode(RvolutionBehaviourModeEnum.Administrator);
             });
 
             // This sequence toggles tradeshow mode each time it is entered.
@@ -95,7 +95,7 @@ namespace Assets.Scripts.Components.About
             tradeshowCatcher.onKc = new UnityEngine.Events.UnityEvent();
             tradeshowCatcher.onKc.AddListener(() =>
             {
-                ValvatroBusiness.Instance.SwitchTradeshowMode();
+                RvolutionBusiness.Instance.SwitchTradeshowMode();
             });
 
             // Adds the prefab under this object, so it goes away with the About screen.

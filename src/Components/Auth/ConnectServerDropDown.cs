@@ -5,8 +5,8 @@ namespace Assets.Scripts.Components.Auth
     using Assets.Scripts.Components.Elements;
     using Assets.Scripts.Components.StatusMessage;
     using Assets.Scripts.Framework;
-    using Valvatro.Api.Common;
-    using Valvatro.Api.Common.Results;
+    using Rvolution.Api.Common;
+    using Rvolution.Api.Common.Results;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -110,7 +110,7 @@ namespace Assets.Scripts.Components.Auth
                 var cloud = new IpInfoResult
                 {
                     Name = @"R_cloud",
-                    Ip = ValvatroBusiness.CloudServerUrl,
+                    Ip = RvolutionBusiness.CloudServerUrl,
                     Port = 443,
                     ServerRuntimeType = UdpMessage.ServerRuntimeType.Cloud
                 };
@@ -147,7 +147,7 @@ namespace Assets.Scripts.Components.Auth
             bool isFound;
             lock (_lock)
             {
-                configIp = ValvatroBusiness.Instance.Configuration.Ip;
+                configIp = RvolutionBusiness.Instance.Configuration.Ip;
                 isFound = false;
                 foreach (var ipInfoResult in _serverIpFound.Values)
                 {
@@ -162,15 +162,15 @@ namespace Assets.Scripts.Components.Auth
                 // broadcast. This does not apply when none was saved or when it was the cloud.
                 // Port 8777 is the same one the broadcast uses.
                 if (isFound == false &&
-                    ValvatroBusiness.Instance.Configuration.ServerName != "R_cloud" &&
-                    ValvatroBusiness.Instance.Configuration.ServerName != null)
+                    RvolutionBusiness.Instance.Configuration.ServerName != "R_cloud" &&
+                    RvolutionBusiness.Instance.Configuration.ServerName != null)
                 {
                     var lastServer = new IpInfoResult
                     {
-                        Name = ValvatroBusiness.Instance.Configuration.ServerName,
+                        Name = RvolutionBusiness.Instance.Configuration.ServerName,
                         Ip = configIp,
                         Port = 8777,
-                        ServerRuntimeType = ValvatroBusiness.Instance.Configuration.ServerRuntimeType
+                        ServerRuntimeType = RvolutionBusiness.Instance.Configuration.ServerRuntimeType
                     };
                     yield return VelmeLin.IsAlive(lastServer.Ip, lastServer.Port, isAliveCompleted =>
                     {
@@ -187,7 +187,7 @@ namespace Assets.Scripts.Components.Auth
         }
 
         /// <summary>
-        /// Priority: last used server (only with internet), then ValvatroNas, then NasLinux or
+        /// Priority: last used server (only with internet), then RvolutionNas, then NasLinux or
         /// NasWindows, then any non-cloud server, then the first item. With an empty list nothing
         /// is selected.
         /// </summary>
@@ -202,7 +202,7 @@ namespace Assets.Scripts.Components.Auth
             }
             if (key == null)
             {
-                key = GetValvatroNasServer(servers);
+                key = GetRvolutionNasServer(servers);
             }
             if (key == null)
             {
@@ -231,15 +231,15 @@ namespace Assets.Scripts.Components.Auth
         {
             return
                 servers.Where(
-                    k => k.Value.Ip == ValvatroBusiness.Instance.Configuration.Ip &&
-                    k.Value.ServerRuntimeType == ValvatroBusiness.Instance.Configuration.ServerRuntimeType).Select(k => k.Key)
+                    k => k.Value.Ip == RvolutionBusiness.Instance.Configuration.Ip &&
+                    k.Value.ServerRuntimeType == RvolutionBusiness.Instance.Configuration.ServerRuntimeType).Select(k => k.Key)
                     .FirstOrDefault();
         }
 
-        private string GetValvatroNasServer(Dictionary<string, IpInfoResult> servers)
+        private string GetRvolutionNasServer(Dictionary<string, IpInfoResult> servers)
         {
             return
-                servers.Where(k => k.Value.ServerRuntimeType == UdpMessage.ServerRuntimeType.ValvatroNas).Select(k => k.Key)
+                servers.Where(k => k.Value.ServerRuntimeType == UdpMessage.ServerRuntimeType.RvolutionNas).Select(k => k.Key)
                     .FirstOrDefault();
         }
 

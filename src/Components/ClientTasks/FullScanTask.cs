@@ -23,7 +23,7 @@ namespace Assets.Scripts.Components.ClientTasks
         {
             // The scan is only started here; the coroutine ends at once without waiting for the
             // scan.
-            ValvatroController.Instance.Scan(true, false);
+            RvolutionController.Instance.Scan(true, false);
             yield break;
         }
     }

@@ -1,4 +1,4 @@
-using Valvatro.Api.Common.Requests;
+using Rvolution.Api.Common.Requests;
 
 namespace Assets.Scripts.Components.ClientTasks
 {

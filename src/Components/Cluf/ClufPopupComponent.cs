@@ -23,7 +23,7 @@ namespace Assets.Scripts.Components.Cluf
         void Start()
         {
             // Only "fr-FR" chooses French; any other culture, such as "fr-CA", shows English.
-            if (ValvatroBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
+            if (RvolutionBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
             {
                 FrenchContent.SetActive(true);
             }

@@ -399,8 +399,8 @@ namespace Assets.Scripts.Components.Crossbar
 		
 		void UpdateServerAndCollectionText()
 		{
-			_serverText.text = ValvatroBusiness.Instance.Configuration.ServerName;
-			_collectionText.text = ValvatroBusiness.Instance.Configuration.LastCollectionUsedAlias;
+			_serverText.text = RvolutionBusiness.Instance.Configuration.ServerName;
+			_collectionText.text = RvolutionBusiness.Instance.Configuration.LastCollectionUsedAlias;
 		}
 	}
 }

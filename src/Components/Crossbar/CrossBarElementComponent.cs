@@ -152,10 +152,10 @@ namespace Assets.Scripts.Components.Crossbar
                     _popup.LookforTextInChildren = false;
                     // From here on _popup is the sort component's popup, so the handler below and
                     // GetPopup refer to that shared instance.
-                    _popup = ValvatroController.Instance.SortComponent.Popup;
+                    _popup = RvolutionController.Instance.SortComponent.Popup;
                     _popup.SelectedValueChanged += (key) =>
                     {
-                        ValvatroController.Instance.OnSortMethodChanged(key);
+                        RvolutionController.Instance.OnSortMethodChanged(key);
                         _textData = _popup.SelectedValue.ToString();
                         Refresh();
 
@@ -251,9 +251,9 @@ namespace Assets.Scripts.Components.Crossbar
             // The total is controller tasks, plus one while an internal scan runs, plus client
             // tasks. For example, 2 + 1 + 3 shows 6.
             int total = 0;
-            total += ValvatroController.Instance.CurrentState.TaskCount;
+            total += RvolutionController.Instance.CurrentState.TaskCount;
 
-            if (ValvatroBusiness.Instance.InternalScan)
+            if (RvolutionBusiness.Instance.InternalScan)
             {
                 total++;
             }
@@ -298,7 +298,7 @@ namespace Assets.Scripts.Components.Crossbar
                 return;
             }
 
-            var scasErrors = ValvatroController.Instance.MediaScasErrorManagerComponent.MediaScasErrorCount;
+            var scasErrors = RvolutionController.Instance.MediaScasErrorManagerComponent.MediaScasErrorCount;
 
             if (scasErrors > 0)
             {
@@ -366,7 +366,7 @@ namespace Assets.Scripts.Components.Crossbar
             {
                 // Started on the controller rather than on this object, so the load keeps going if
                 // this object is deactivated; SetSprite therefore checks _icon afterwards.
-                ValvatroController.Instance.StartCoroutine(SetSprite(_spriteResource));
+                RvolutionController.Instance.StartCoroutine(SetSprite(_spriteResource));
             }
 
             // _textData is a localization key, except for SortButton where it holds the selected
@@ -442,7 +442,7 @@ namespace Assets.Scripts.Components.Crossbar
             _icon.color = new Color(1, 1, 1, 0);
 
             Sprite s = null;
-            yield return ValvatroBusiness.Instance.GetSpriteFromBundle(iconName, sprite =>
+            yield return RvolutionBusiness.Instance.GetSpriteFromBundle(iconName, sprite =>
             {
                 s = sprite;
             });

@@ -182,7 +182,7 @@ namespace Assets.Scripts.Components.Crossbar
             _icon.color = new Color(1, 1, 1, 0);
 
             Sprite s = null;
-            yield return ValvatroBusiness.Instance.GetSpriteFromBundle(iconName, sprite =>
+            yield return RvolutionBusiness.Instance.GetSpriteFromBundle(iconName, sprite =>
             {
                 s = sprite;
             });

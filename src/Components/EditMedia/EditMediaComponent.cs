@@ -3,12 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Layout;
 using System.Linq;
-using Valvatro.Api.Common.Containers;
+using Rvolution.Api.Common.Containers;
 using UnityEngine.EventSystems;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Components.Popups;
@@ -1478,7 +1478,7 @@ namespace Assets.Scripts.Components.EditMedia
 
             // The tile refresh runs on the controller, not on this component, so it keeps going
             // after the Destroy below removes this object.
-            ValvatroController.Instance.StartCoroutine(ValvatroController.Instance.ApplyButtonRefresh(editResult?.ButtonsToRefresh));
+            RvolutionController.Instance.StartCoroutine(RvolutionController.Instance.ApplyButtonRefresh(editResult?.ButtonsToRefresh));
 
             ErrorCodeResult saveDemoTrailersResult = null;
 
@@ -1493,7 +1493,7 @@ namespace Assets.Scripts.Components.EditMedia
         /// Update the different values of a button
         /// </summary>
         /// <param name="button">The button's values to update</param>
-        private void UpdateButtonValues(Valvatro.Api.Common.Button button)
+        private void UpdateButtonValues(Rvolution.Api.Common.Button button)
         {
             // Copies only the fields a tile shows from the edited media onto the button.
             button.AdditionalItem = _editedMedia.AdditionalItem;

@@ -1,4 +1,4 @@
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using System.IO;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Settings;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Assets.Scripts.Components.SoundTrack;
 
 namespace Assets.Scripts.Components.FolderMobile
@@ -64,7 +64,7 @@ namespace Assets.Scripts.Components.FolderMobile
         /// Translated labels are cached once in static fields and shared by every instance.
         /// </summary>
         private static string _localDrives;
-        private static string _valvatroShareDrives;
+        private static string _rvolutionShareDrives;
 
         #region C/C++
         void Start()
@@ -169,7 +169,7 @@ namespace Assets.Scripts.Components.FolderMobile
             }
 
 
-            if (ValvatroBusiness.Instance.Configuration.Credentials != null)
+            if (RvolutionBusiness.Instance.Configuration.Credentials != null)
                 InstantiateManualDevice();
 
             DirectoryValueComponent prevFolder = null;
@@ -187,7 +187,7 @@ namespace Assets.Scripts.Components.FolderMobile
             // Keys are sorted in descending order and then each one is inserted at index 0, so the
             // manual devices end up in ascending order at the top of the list. For example, keys
             // A, B, C are visited as C, B, A, and the list starts A, B, C.
-            string[] devicesManual = ValvatroBusiness.Instance.Configuration.Credentials
+            string[] devicesManual = RvolutionBusiness.Instance.Configuration.Credentials
                                         .Where(k => k.Value.IsHostNameManual && _folders.All(f => f.Name != k.Key))
                                         .OrderByDescending(k => k.Key)
                                         .Select(k => k.Key)
@@ -357,7 +357,7 @@ namespace Assets.Scripts.Components.FolderMobile
             resultDevice.name = folder.ToString();
 
             DirectoryValueComponent lastComponent = resultDevice.GetComponentInChildren<DirectoryValueComponent>();
-            Credential cred = ValvatroBusiness.Instance.Configuration.GetCredential(folder.Name);
+            Credential cred = RvolutionBusiness.Instance.Configuration.GetCredential(folder.Name);
             // Only devices whose credential marks the host name as manual can be deleted.
             lastComponent.deletable = cred != null && cred.IsHostNameManual;
 
@@ -406,19 +406,19 @@ namespace Assets.Scripts.Components.FolderMobile
                 Destroy(trans.gameObject);
             }
 
-            // The root entry decides whether the whole path is a Valvatro share. The list cannot be
+            // The root entry decides whether the whole path is a Rvolution share. The list cannot be
             // empty here because path came from it.
-            bool isValvatroShare = _pathList.FirstOrDefault().FolderInfoType == FolderInfoType.ValvatroShare;
+            bool isRvolutionShare = _pathList.FirstOrDefault().FolderInfoType == FolderInfoType.RvolutionShare;
 
             if (path.FolderInfoType == FolderInfoType.Device)
             {
                 var valid = false;
                 yield return AbstractBrowsingHelper.Instance.TestCredentials(path, r => valid = r);
 
-                // Under a Valvatro share root, a failed credential test neither opens the
+                // Under a Rvolution share root, a failed credential test neither opens the
                 // credentials popup nor stops the listing. Credentials are only checked and saved
                 // for ordinary devices.
-                if (!isValvatroShare)
+                if (!isRvolutionShare)
                 {
                     if (!valid)
                     {
@@ -534,11 +534,11 @@ namespace Assets.Scripts.Components.FolderMobile
                     prec.InitNavigation();
                 }
 
-                if (path.FolderInfoType == FolderInfoType.ValvatroShare)
+                if (path.FolderInfoType == FolderInfoType.RvolutionShare)
                 {
                     this.IsEmptyMessage.text = LocalizationComponent.TranslateText("FolderSelect.ValvatroShareEmpty");
                 }
-                else if (isValvatroShare && path.FolderInfoType == FolderInfoType.Device)
+                else if (isRvolutionShare && path.FolderInfoType == FolderInfoType.Device)
                 {
                     this.IsEmptyMessage.text = LocalizationComponent.TranslateText("FolderSelect.ValvatroShareDeviceEmpty");
                 }
@@ -775,16 +775,16 @@ namespace Assets.Scripts.Components.FolderMobile
             }
         }
 
-        public static string ValvatroShareDrives
+        public static string RvolutionShareDrives
         {
             get
             {
-                if (_valvatroShareDrives == null)
+                if (_rvolutionShareDrives == null)
                 {
-                    _valvatroShareDrives = LocalizationComponent.TranslateText("FolderSelect.ValvatroShareDrives");
+                    _rvolutionShareDrives = LocalizationComponent.TranslateText("FolderSelect.ValvatroShareDrives");
                 }
 
-                return _valvatroShareDrives;
+                return _rvolutionShareDrives;
             }
         }
     }

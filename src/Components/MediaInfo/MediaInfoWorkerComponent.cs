@@ -5,7 +5,7 @@ using Assets.Scripts.Helpers.AnalyseHelpers;
 using Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers;
 using Assets.Scripts.Helpers.BlurayHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,7 +99,7 @@ namespace Assets.Scripts.Components.MediaInfo
 
         private void LaunchMediaInfoProcess(Guid mediaId, string fileContextualPath, string container, bool isForced)
         {
-            if (ValvatroBusiness.Instance.InternalScan)
+            if (RvolutionBusiness.Instance.InternalScan)
             {
                 NotificatorComponent.Instance.Show("Messages.AnotherIdentificationRunning", NotificationType.Information);
                 return;

@@ -1,6 +1,6 @@
 using Assets.Scripts.Components.MediaInfo;
 using Assets.Scripts.Helpers.AnalyseHelpers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Components.MediaInfo
 {

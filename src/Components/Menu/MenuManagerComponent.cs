@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.ContextualViews.BonusDialog;
@@ -26,7 +26,7 @@ using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Assets.Scripts.Utils;
 using UnityEngine.SceneManagement;
-using ValvatroSoundtrackHelper;
+using RvolutionSoundtrackHelper;
 
 namespace Assets.Scripts.Components.Menu
 {
@@ -65,14 +65,14 @@ namespace Assets.Scripts.Components.Menu
                 // sets Ready also triggers this call.
                 if (value == ControllerState.Ready)
                 {
-                    ValvatroController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();
+                    RvolutionController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();
                 }
             }
         }
 
         public void SetActive(bool value)
         {
-            ValvatroController.Instance.MenuSection.SetActive(value);
+            RvolutionController.Instance.MenuSection.SetActive(value);
         }
 
 
@@ -170,11 +170,11 @@ namespace Assets.Scripts.Components.Menu
             using (new LoadingItem())
             {
                 yield return FadeOutLastMenu();
-                BaseMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.Search, MenuName.Search, ValvatroController.Instance.MenuSection);
+                BaseMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.Search, MenuName.Search, RvolutionController.Instance.MenuSection);
                 menuComponent.MenuType = MenuType.MainMenu;
                 // The search menu has no server id, so a fresh Guid gives it an identity of its
                 // own for GetMenusFromId and GetActiveMenusGuid.
-                menuComponent.MenuModel = new Valvatro.Api.Common.Menu() { Code = MenuCode.Search,Name = MenuName.Search,Id=Guid.NewGuid() };
+                menuComponent.MenuModel = new Rvolution.Api.Common.Menu() { Code = MenuCode.Search,Name = MenuName.Search,Id=Guid.NewGuid() };
                 Menus.Add(menuComponent);
                 yield return menuComponent.WaitReady();
             }
@@ -187,9 +187,9 @@ namespace Assets.Scripts.Components.Menu
             {
                 yield return FadeOutLastMenu();
 
-                PersonFilmographyMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.PersonFilmography, MenuName.Search, ValvatroController.Instance.MenuSection) as PersonFilmographyMenuComponent;
+                PersonFilmographyMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.PersonFilmography, MenuName.Search, RvolutionController.Instance.MenuSection) as PersonFilmographyMenuComponent;
                 menuComponent.MenuType = MenuType.MainMenu;
-                menuComponent.MenuModel = new Valvatro.Api.Common.Menu()
+                menuComponent.MenuModel = new Rvolution.Api.Common.Menu()
                 {
                     Code = MenuCode.PersonFilmography,
                     Name = MenuName.Search,
@@ -205,13 +205,13 @@ namespace Assets.Scripts.Components.Menu
             }
         }
 
-        public IEnumerator LoadFavouriteScenesMenu(Valvatro.Api.Common.Button movieButton,System.Action<FavouriteScenesMenuComponent> onInstanciated)
+        public IEnumerator LoadFavouriteScenesMenu(Rvolution.Api.Common.Button movieButton,System.Action<FavouriteScenesMenuComponent> onInstanciated)
         {
             using (new LoadingItem())
             {
-                FavouriteScenesMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.FavouritesScenes, MenuName.FavouritesScenes, ValvatroController.Instance.MenuSection) as FavouriteScenesMenuComponent;
+                FavouriteScenesMenuComponent menuComponent = InstanciateSpecificMenuComponent(MenuCode.FavouritesScenes, MenuName.FavouritesScenes, RvolutionController.Instance.MenuSection) as FavouriteScenesMenuComponent;
                 menuComponent.MenuType = MenuType.MainMenu;
-                menuComponent.MenuModel = new Valvatro.Api.Common.Menu()
+                menuComponent.MenuModel = new Rvolution.Api.Common.Menu()
                 {
                     Code = MenuCode.FavouritesScenes,
                     Name = MenuName.FavouritesScenes,
@@ -251,7 +251,7 @@ namespace Assets.Scripts.Components.Menu
             }
 
             MenuResult menuResult = null;
-            yield return VelmeLin.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, menuType, ValvatroBusiness.Instance.IsParentalControlActive, result => menuResult = result);
+            yield return VelmeLin.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, menuType, RvolutionBusiness.Instance.IsParentalControlActive, result => menuResult = result);
 
             if (menuResult?.Menu != null)
             {
@@ -269,7 +269,7 @@ namespace Assets.Scripts.Components.Menu
 
         private IEnumerator LoadModulesBar()
         {
-            GameObject modulebarInstance = (UnityEngine.Object.Instantiate(Resources.Load("ContextualViews/ShowcaseMenu/Modules"), ValvatroController.Instance.ModulesSection.transform) as GameObject);
+            GameObject modulebarInstance = (UnityEngine.Object.Instantiate(Resources.Load("ContextualViews/ShowcaseMenu/Modules"), RvolutionController.Instance.ModulesSection.transform) as GameObject);
             // As the first sibling it is drawn beneath the other children of the modules section.
             modulebarInstance.transform.SetAsFirstSibling();
             // Blocks until the modules component reports that it has loaded.
@@ -290,7 +290,7 @@ namespace Assets.Scripts.Components.Menu
             using (new LoadingItem())
             {
                 MenuResult menu = null;
-                yield return VelmeLin.GetMenu(id, menuType, ValvatroBusiness.Instance.IsParentalControlActive, result => menu = result);
+                yield return VelmeLin.GetMenu(id, menuType, RvolutionBusiness.Instance.IsParentalControlActive, result => menu = result);
 
                 yield return LoadMenuFromResult(menu, menuType);
             }
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Components.Menu
             using (new LoadingItem())
             {
                 MenuMultipleSelectionResult menu = null;
-                yield return VelmeLin.GetMenuMultipleSelection(id, menuTypeMultipleSelection, videoType, ValvatroBusiness.Instance.IsParentalControlActive, result => menu = result);
+                yield return VelmeLin.GetMenuMultipleSelection(id, menuTypeMultipleSelection, videoType, RvolutionBusiness.Instance.IsParentalControlActive, result => menu = result);
                 yield return LoadMenuMultipleSelectionFromResult(menu, menuTypeMultipleSelection);
             }
         }
@@ -324,7 +324,7 @@ namespace Assets.Scripts.Components.Menu
             using (new LoadingItem())
             {
                 MenuResult menu = null;
-                yield return VelmeLin.GetMenu(menuLetter, menuType, ValvatroBusiness.Instance.IsParentalControlActive, result => menu = result);
+                yield return VelmeLin.GetMenu(menuLetter, menuType, RvolutionBusiness.Instance.IsParentalControlActive, result => menu = result);
 
                 yield return LoadMenuFromResult(menu, menuType, menuLetter);
             }
@@ -373,14 +373,14 @@ namespace Assets.Scripts.Components.Menu
         /// <param name="menu">Menu.</param>
         /// <param name="menuType">Menu type.</param>
         /// <param name="menuLetter">Menu letter (if MenuAlphabet)</param>
-        public IEnumerator LoadMenu(Valvatro.Api.Common.Menu menu, MenuType menuType, string menuLetter = null)
+        public IEnumerator LoadMenu(Rvolution.Api.Common.Menu menu, MenuType menuType, string menuLetter = null)
         {
             using (new LoadingItem())
             {
                 // The current top fades out before the new menu is created and pushed. WaitReady
                 // then holds the loading indicator until the new menu has built itself.
                 yield return FadeOutLastMenu();
-                BaseMenuComponent menuComponent = InstanciateSpecificMenuComponent(menu.Code, menu.Name, ValvatroController.Instance.MenuSection);
+                BaseMenuComponent menuComponent = InstanciateSpecificMenuComponent(menu.Code, menu.Name, RvolutionController.Instance.MenuSection);
                 menuComponent.MenuType = menuType;
                 menuComponent.MenuLetter = menuLetter;
                 menuComponent.MenuModel = menu;
@@ -400,19 +400,19 @@ namespace Assets.Scripts.Components.Menu
         /// <param name="menuType"></param>
         /// <param name="menuLetter"></param>
         /// <returns></returns>
-        public IEnumerator LoadMenuMultipleSelection(Valvatro.Api.Common.Menu menu, MenuTypeMultipleSelection menuType, string menuLetter = null)
+        public IEnumerator LoadMenuMultipleSelection(Rvolution.Api.Common.Menu menu, MenuTypeMultipleSelection menuType, string menuLetter = null)
         {
             using (new LoadingItem())
             {
                 yield return FadeOutLastMenu();
-                GameObject menuInstance = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.MultipleSelectionMenu, ValvatroController.Instance.MenuSection);
+                GameObject menuInstance = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.MultipleSelectionMenu, RvolutionController.Instance.MenuSection);
                 MultipleSelectionMenuComponent multipleSelectionMenu = menuInstance.GetComponent<MultipleSelectionMenuComponent>();
                 GridElement gridElement = menuInstance.GetComponent<GridElement>();
                 if (gridElement != null)
                 {
                     // Lays the grid against the menu section, like the menus created by
                     // InstanciateSpecificMenuComponent.
-                    gridElement.Parent = ValvatroController.Instance.MenuSection.GetComponent<RectTransform>();
+                    gridElement.Parent = RvolutionController.Instance.MenuSection.GetComponent<RectTransform>();
                 }
                 multipleSelectionMenu.MultipleSelectionContext = menuType;
                 multipleSelectionMenu.MenuLetter = menuLetter;
@@ -424,14 +424,14 @@ namespace Assets.Scripts.Components.Menu
 
         private BaseMenuComponent InstanciateSpecificMenuComponent(MenuCode menuCode, MenuName menuName, GameObject parent)
         {
-            var menuSettings = ValvatroBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menuCode);
+            var menuSettings = RvolutionBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menuCode);
             GameObject menu = null;
 
             // The prefab is chosen by the theme's layout type for this menu code. More than one
             // settings entry for the same code makes SingleOrDefault throw.
             if (menuSettings.MenuLayoutType == "Showcase")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.ShowcaseMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.ShowcaseMenu, parent);
                 // Only the home menu gets MainMenuComponent and the showcase module menu bar
                 // context. Other showcase menus get the plain menu view context.
                 if (menuCode == MenuCode.MainMenu)
@@ -446,7 +446,7 @@ namespace Assets.Scripts.Components.Menu
             }
             else if (menuSettings.MenuLayoutType == "Scroll")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.ScrollMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.ScrollMenu, parent);
                 if (menuCode == MenuCode.CategoryMenu)
                 {
                     menu.AddComponent<MenuBarContextHolder>().ContextType = MenuBarContextsEnum.CategoryMenu;
@@ -458,24 +458,24 @@ namespace Assets.Scripts.Components.Menu
             }
             else if (menuSettings.MenuLayoutType == "SeasonDetails")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.SeasonDetailsMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.SeasonDetailsMenu, parent);
             }
             else if (menuSettings.MenuLayoutType == "Search")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.SearchMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.SearchMenu, parent);
             }
             else if (menuSettings.MenuLayoutType == "PersonFilmography")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.PersonFilmographyMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.PersonFilmographyMenu, parent);
             }
             else if (menuSettings.MenuLayoutType == "MoviesWithFavouritesScenes")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.MoviesWithFavouritesScenes, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.MoviesWithFavouritesScenes, parent);
                 menu.AddComponent<MenuBarContextHolder>().ContextType = MenuBarContextsEnum.MenuView;
             }
             else if (menuSettings.MenuLayoutType == "FavouriteScenesFromItem")
             {
-                menu = GUIHelper.Instanciate(ValvatroController.Instance.ResourceLibrary.FavouriteScenesFromItemMenu, parent);
+                menu = GUIHelper.Instanciate(RvolutionController.Instance.ResourceLibrary.FavouriteScenesFromItemMenu, parent);
                 menu.AddComponent<MenuBarContextHolder>().ContextType = MenuBarContextsEnum.FavouriteScenesFromItemMenu;
             }
 
@@ -579,7 +579,7 @@ namespace Assets.Scripts.Components.Menu
                 {
                     case MediaType.Audio:
                     case MediaType.Video:
-                        synopsisInstance = GUIHelper.Instanciate(ValvatroVideoThemeManager.GetMovieSynopsis(), ValvatroController.Instance.MenuSection);
+                        synopsisInstance = GUIHelper.Instanciate(RvolutionVideoThemeManager.GetMovieSynopsis(), RvolutionController.Instance.MenuSection);
                         // The media id in the object name tells synopsis instances apart.
                         synopsisInstance.name = "MovieSynopsis_" + id;
                         break;
@@ -592,7 +592,7 @@ namespace Assets.Scripts.Components.Menu
                 }
 
                 SynopsisComponent synopsisComponent = synopsisInstance.GetComponent<SynopsisComponent>();
-                synopsisComponent.MenuModel = new Valvatro.Api.Common.Menu()
+                synopsisComponent.MenuModel = new Rvolution.Api.Common.Menu()
                 {
                     Buttons = new Button[] { button },
                     Title = media.MediaInfo.Title,
@@ -643,7 +643,7 @@ namespace Assets.Scripts.Components.Menu
                     if (Menus.Count < 2)
                     {
                         // User came from outside at the first menu -> call ask exit
-                        ValvatroController.Instance.CheckExit();
+                        RvolutionController.Instance.CheckExit();
                     }
                     else
                     {
@@ -796,7 +796,7 @@ namespace Assets.Scripts.Components.Menu
             }
         }
 
-        public IEnumerator ShowBonusMenu(Valvatro.Api.Common.Menu menu)
+        public IEnumerator ShowBonusMenu(Rvolution.Api.Common.Menu menu)
         {
             yield return LoadMenu(menu, MenuType.MainMenu);
         }
@@ -930,12 +930,12 @@ namespace Assets.Scripts.Components.Menu
             return true;
         }
 
-        public void ShowMireVideoFolderMenu(Valvatro.Api.Common.Menu menu)
+        public void ShowMireVideoFolderMenu(Rvolution.Api.Common.Menu menu)
         {
             StartCoroutine(ShowMireVideoMenuCoroutine(menu));
         }
 
-        IEnumerator ShowMireVideoMenuCoroutine(Valvatro.Api.Common.Menu menu)
+        IEnumerator ShowMireVideoMenuCoroutine(Rvolution.Api.Common.Menu menu)
         {
             yield return LoadMenu(menu, MenuType.MainMenu);
         }

@@ -7,9 +7,9 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScreenSaver;
 using Assets.Scripts.Controllers;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.NAS;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -175,7 +175,7 @@ namespace Assets.Scripts.Components.NasStats
         {
             TokensResult resultGetTokens = null;
 
-            yield return ValvatroCloudClient.GetTokens(k =>
+            yield return RvolutionCloudClient.GetTokens(k =>
             {
                 resultGetTokens = k;
             });
@@ -185,7 +185,7 @@ namespace Assets.Scripts.Components.NasStats
                 && resultGetTokens.Tokens != null
                 && resultGetTokens.ErrorCode == ErrorCode.None)
             {
-                // Only tokens of type "valvatronas" are kept, compared case-insensitively. A failed
+                // Only tokens of type "rvolutionnas" are kept, compared case-insensitively. A failed
                 // call leaves an empty array, which shows the no-NAS screen.
                 var tokens = resultGetTokens.Tokens.Where(k => k.TokenType.ToLowerInvariant() == "valvatronas")
                     .ToList();
@@ -218,7 +218,7 @@ namespace Assets.Scripts.Components.NasStats
 
             var token = _nasTokens[_index].Token;
             GetStatsNasResult result = null;
-            yield return ValvatroCloudClient.GetNASStats(token, k =>
+            yield return RvolutionCloudClient.GetNASStats(token, k =>
             {
                 result = k;
             });
@@ -292,7 +292,7 @@ namespace Assets.Scripts.Components.NasStats
                         {
                             ripTitle = ripTitle.Substring(0, maxLength);
                         }
-                        string ripProgress = rip.Progress.ToString(CultureInfo.CreateSpecificCulture(ValvatroBusiness.Instance.Configuration.LastCultureUsed)) + "%";
+                        string ripProgress = rip.Progress.ToString(CultureInfo.CreateSpecificCulture(RvolutionBusiness.Instance.Configuration.LastCultureUsed)) + "%";
 
 
                         _ripsProgress[i].SetRipProgress(ripTitle, ripProgress,rip.ProgressMessage, rip.ResultMessage);

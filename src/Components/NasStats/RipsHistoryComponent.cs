@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.ScrollList;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 
 namespace Assets.Scripts.Components.NasStats
@@ -42,7 +42,7 @@ namespace Assets.Scripts.Components.NasStats
             GetAutoripHistoryResult result = null;
             // The callback assigns the result; it stays null if the callback never runs, which the
             // next check covers.
-            yield return ValvatroCloudClient.GetAutoripHistory(_token.Token, _token.DateTimeAssignationTicks, (response) => result = response);
+            yield return RvolutionCloudClient.GetAutoripHistory(_token.Token, _token.DateTimeAssignationTicks, (response) => result = response);
 
             // Any failure leaves the list cleared and empty rather than partially filled.
             if (result == null || result.ErrorCode != ErrorCode.SUCCESS || result.AutoripHistory == null)

@@ -34,7 +34,7 @@ namespace Assets.Scripts.Components.NasStats
             {
                 // Culture creation can throw for an unknown language setting; the catch leaves the
                 // date text unchanged in that case.
-                var culture = System.Globalization.CultureInfo.CreateSpecificCulture(ValvatroBusiness.Instance.Settings.InterfaceLanguage);
+                var culture = System.Globalization.CultureInfo.CreateSpecificCulture(RvolutionBusiness.Instance.Settings.InterfaceLanguage);
                 
                 // Converts the stored age back into a local timestamp, for example now minus 2
                 // hours.

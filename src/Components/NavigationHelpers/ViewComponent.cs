@@ -117,11 +117,11 @@ namespace Assets.Scripts.Components.NavigationHelpers
                 ModulesComponent.Instance?.ChangeActiveStatus(ScrollListModuleBehaviour == ScrollListModuleBehaviour.SetVisible);
             }
 
-            if (ValvatroController.Instance != null)
+            if (RvolutionController.Instance != null)
             {
-                // Registered once per view, and only when ValvatroController exists at this point.
+                // Registered once per view, and only when RvolutionController exists at this point.
                 // A view started before it exists never gets the soundtrack listener.
-                OnCurrentlySelectedChangedAction.AddListener(ValvatroController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack);
+                OnCurrentlySelectedChangedAction.AddListener(RvolutionController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack);
             }
 
             // The view's own Selectable and any scrollbars are excluded, so focus never lands on

@@ -7,11 +7,11 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.UI;
 using Assets.Scripts.Controllers.Applications;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
-using Button = Valvatro.Api.Common.Button;
+using Button = Rvolution.Api.Common.Button;
 
 namespace Assets.Scripts.Components.OfflineMode
 {
@@ -40,7 +40,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 // Every request made while this flag is set has its result written to the request
                 // cache, so it must stay on for the whole walk and be turned off before the
                 // configuration is saved.
-                ValvatroBusiness.Instance.PutRequestResultsInCache = true;
+                RvolutionBusiness.Instance.PutRequestResultsInCache = true;
 
                 // Wipes any earlier cache first, so a partial run never mixes with an older one.
                 ClearAll();
@@ -59,7 +59,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 // LoadPictureFromButtonsInMenu must not run after this point.
                 _scannedGuid = null;
 
-                ValvatroBusiness.Instance.PutRequestResultsInCache = false;
+                RvolutionBusiness.Instance.PutRequestResultsInCache = false;
 
                 // The cache timestamp, collection and auth key are recorded only when the final
                 // settings request succeeded, so a failed run leaves the configuration reset by
@@ -69,10 +69,10 @@ namespace Assets.Scripts.Components.OfflineMode
                     {
                         // Stored with the invariant culture so the string parses the same way on
                         // any device locale.
-                        ValvatroBusiness.Instance.Configuration.PutInCache = DateTime.Now.ToString(CultureInfo.InvariantCulture);
-                        ValvatroBusiness.Instance.Configuration.CacheCollection = ValvatroBusiness.Instance.Collection;
-                        ValvatroBusiness.Instance.Configuration.CacheAuthKey = ValvatroBusiness.Instance.AuthKey.ToString();
-                        ValvatroBusiness.Instance.SaveConfiguration();
+                        RvolutionBusiness.Instance.Configuration.PutInCache = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+                        RvolutionBusiness.Instance.Configuration.CacheCollection = RvolutionBusiness.Instance.Collection;
+                        RvolutionBusiness.Instance.Configuration.CacheAuthKey = RvolutionBusiness.Instance.AuthKey.ToString();
+                        RvolutionBusiness.Instance.SaveConfiguration();
                     }
 
                 Destroy(gameObject);
@@ -95,7 +95,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 yield return VelmeLin.GetMenusSortAndFilters(null);
                 yield return VelmeLin.GetAllDemoTrailers(null);
                 yield return VelmeLin.GetMenu(MenuName.Main, MenuType.Other, false, result => { menuResult = result; }, false);
-                if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                 {
                     // When parental control is configured, the restricted variant of the same menu
                     // is also requested so both versions end up in the cache.
@@ -142,9 +142,9 @@ namespace Assets.Scripts.Components.OfflineMode
             Models.SynopsisSettings synoSettings = null;
 
             if (MediaType.TVEpisode.Equals(media.MediaInfo.Type))
-                synoSettings = ValvatroBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+                synoSettings = RvolutionBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
             else if (MediaType.Movie.Equals(media.MediaInfo.Type) || MediaType.Trailer.Equals(media.MediaInfo.Type))
-                synoSettings = ValvatroBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+                synoSettings = RvolutionBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
 
             if (synoSettings != null)
             {
@@ -167,8 +167,8 @@ namespace Assets.Scripts.Components.OfflineMode
             _message.text = string.Empty;
             Models.MenuSettings themeSettings = null;
 
-            if (ValvatroBusiness.Instance.ThemeSettings != null)
-                themeSettings = ValvatroBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menuResult.Menu.Code);
+            if (RvolutionBusiness.Instance.ThemeSettings != null)
+                themeSettings = RvolutionBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menuResult.Menu.Code);
 
             if (menuResult.Menu.Buttons != null)
                 foreach (Button b in menuResult.Menu.Buttons)
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Components.OfflineMode
 
                     yield return VelmeLin.GetMenu(button.Id, MenuType.Other, false,
                         result => { onMenuResult?.Invoke(result); });
-                    if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                    if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                     {
                         yield return VelmeLin.GetMenu(button.Id, MenuType.Other, true);
                     }
@@ -217,7 +217,7 @@ namespace Assets.Scripts.Components.OfflineMode
 
                     // Search buttons are addressed by their text, not their id.
                     yield return VelmeLin.GetMenu(button.Text, MenuType.Search, false, result => { onMenuResult?.Invoke(result); });
-                    if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                    if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                     {
                         yield return VelmeLin.GetMenu(button.Text, MenuType.Search, true);
                     }
@@ -225,7 +225,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 case ButtonType.Submodule:
 
                     yield return VelmeLin.GetMenu(button.Id, MenuType.SubModule, false, result => { onMenuResult?.Invoke(result); });
-                    if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                    if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                     {
                         yield return VelmeLin.GetMenu(button.Id, MenuType.SubModule, true);
                     }
@@ -235,7 +235,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 case ButtonType.Episode:
                     
                     yield return VelmeLin.GetMenu(button.Id, MenuType.Medias, false, result => { onMenuResult?.Invoke(result); });
-                    if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                    if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                     {
                         yield return VelmeLin.GetMenu(button.Id, MenuType.Medias, true);
                     }
@@ -267,7 +267,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 button.Type == ButtonType.Episode ||
                 button.Type == ButtonType.Trailer)
             {
-                yield return ValvatroController.Instance.AnimatedBackgroundManager.CheckAnimatedBackgroundCoroutine(button);
+                yield return RvolutionController.Instance.AnimatedBackgroundManager.CheckAnimatedBackgroundCoroutine(button);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 case ButtonType.Media:
                 case ButtonType.Episode:
                 case ButtonType.Html:
-                    yield return ValvatroController.Instance.SoundtrackHelper.
+                    yield return RvolutionController.Instance.SoundtrackHelper.
                         UpdateAndLoadSoundtrackForButton(button);
                     break;
             }
@@ -307,7 +307,7 @@ namespace Assets.Scripts.Components.OfflineMode
             if (moduleShowcaseResult.ModuleShowcase.Action == ModuleActionType.Menu)
             {
                 yield return VelmeLin.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Other, false, result => { menu = result; });
-                if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                 {
                     yield return VelmeLin.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Other, true, result => { menu = result; });
                 }
@@ -315,14 +315,14 @@ namespace Assets.Scripts.Components.OfflineMode
 
             ModulesResult modulesResult = null;
 
-            yield return VelmeLin.GetModulesForOfflineMode(Valvatro.Api.Common.Requests.ModuleRequestSubSet.Recommended, modules => { modulesResult = modules; });
+            yield return VelmeLin.GetModulesForOfflineMode(Rvolution.Api.Common.Requests.ModuleRequestSubSet.Recommended, modules => { modulesResult = modules; });
 
             foreach (var module in modulesResult.Modules)
             {
                 if (module.Action == ModuleActionType.Menu)
                 {
                     yield return VelmeLin.GetMenu(module.Id, MenuType.Other, false, result => { menu = result; });
-                    if (ValvatroBusiness.Instance.IsParentalControlConfigured)
+                    if (RvolutionBusiness.Instance.IsParentalControlConfigured)
                     {
                         yield return VelmeLin.GetMenu(module.Id, MenuType.Other, true, result => { menu = result; });
                     }
@@ -341,14 +341,14 @@ namespace Assets.Scripts.Components.OfflineMode
             if (_workCoroutine != null)
                 StopCoroutine(_workCoroutine);
             ClearAll();
-            ValvatroBusiness.Instance.PutRequestResultsInCache = false;
+            RvolutionBusiness.Instance.PutRequestResultsInCache = false;
             Destroy(gameObject);
         }
 
         private void ClearAll()
         {
-            ValvatroBusiness.Instance.Configuration.ResetOfflineCache();
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.Configuration.ResetOfflineCache();
+            RvolutionBusiness.Instance.SaveConfiguration();
             // Removes the cached request files from disk; the configuration is reset and saved
             // first.
             BusinessPath.Instance.DeleteAllFilesInsideFolder(BusinessPath.Instance.RequestCachePath);

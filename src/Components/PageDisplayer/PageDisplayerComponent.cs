@@ -23,7 +23,7 @@ namespace Assets.Scripts.Components.PageDisplayer
         /// </summary>
         public void SetTexts(int curr, int total)
         {
-            if (ValvatroBusiness.Instance.ThemeSettings.AssetsPackageName == "Silver")
+            if (RvolutionBusiness.Instance.ThemeSettings.AssetsPackageName == "Silver")
             {
                 this.PageDisplayer.text = string.Format("{0}/{1}", curr, total);
             }

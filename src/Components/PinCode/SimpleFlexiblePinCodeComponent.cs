@@ -103,7 +103,7 @@ namespace Assets.Scripts.Components.PinCode
         {
             if (result == _previousCode)
             {
-                ValvatroBusiness.Instance.SetParentalCode(result);
+                RvolutionBusiness.Instance.SetParentalCode(result);
                 DestroyThis();
                 NotificatorComponent.Instance.Show("ParentalControl.SetupSuccess", NotificationType.Information);
             }

@@ -4,7 +4,7 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.AnalyseHelpers;
 using Assets.Scripts.Helpers.PlayerHelpers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -65,11 +65,11 @@ namespace Assets.Scripts.Components.Playback
             {
                 // The setting is stored as a string, so it is compared with the enum name; any
                 // other value falls through to showing the choices.
-                if (ValvatroBusiness.Instance.Settings.BluRayMenuLaunchBehaviour == BluRayLaunchMenuBehaviourEnum.Never.ToString())
+                if (RvolutionBusiness.Instance.Settings.BluRayMenuLaunchBehaviour == BluRayLaunchMenuBehaviourEnum.Never.ToString())
                 {
                     CurrentPlayBackInformation.PlayBackOptions.BlurayMenuAllowed = false;
                 }
-                else if (ValvatroBusiness.Instance.Settings.BluRayMenuLaunchBehaviour == BluRayLaunchMenuBehaviourEnum.Always.ToString())
+                else if (RvolutionBusiness.Instance.Settings.BluRayMenuLaunchBehaviour == BluRayLaunchMenuBehaviourEnum.Always.ToString())
                 {
                     // Always opens the menu directly, with no prompt and without looking at the
                     // bookmark.

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Components.PopupComponents
             Sprite s = null;
 
             yield return
-                ValvatroBusiness.Instance.GetSpriteFromBundle(TabData.Icon, sprite => { s = sprite; });
+                RvolutionBusiness.Instance.GetSpriteFromBundle(TabData.Icon, sprite => { s = sprite; });
 
             if (s != null)
             {

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Components.Popups
             // OnDestroy so the button keeps no reference to this popup.
             _closeButton.OnClick += Close;
 
-            _qrCodeImage.sprite = ValvatroBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? _qrCodeFrench : _qrCodeEnglish;
+            _qrCodeImage.sprite = RvolutionBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? _qrCodeFrench : _qrCodeEnglish;
         }
  
         void Close(int position)

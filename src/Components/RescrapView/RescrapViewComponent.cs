@@ -7,8 +7,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.NavigationHelpers;
@@ -148,7 +148,7 @@ namespace Assets.Scripts.Components.RescrapView
         private void CleanTitle(string filename)
         {
             var tm = new TitleCleaner();
-            tm.InitExclusionList(ValvatroBusiness.Instance.Settings.ExcludedWords, false);
+            tm.InitExclusionList(RvolutionBusiness.Instance.Settings.ExcludedWords, false);
             _title = tm.CleanMovieTitle(filename);
         }
         #endregion
@@ -252,7 +252,7 @@ namespace Assets.Scripts.Components.RescrapView
             using (new LoadingItem())
             {
                 Texture2D texture = null;
-                yield return ValvatroBusiness.Instance.DownloadPicture(poster, 300, 400, k => texture = k);
+                yield return RvolutionBusiness.Instance.DownloadPicture(poster, 300, 400, k => texture = k);
                 if (texture == null) yield break;
 
                 // Keeps the previous texture so it can be destroyed after the swap; downloaded
@@ -354,7 +354,7 @@ namespace Assets.Scripts.Components.RescrapView
                         {
                             if (buttonsToRefresh != null)
                             {
-                                yield return ValvatroController.Instance.ApplyButtonRefresh(buttonsToRefresh);
+                                yield return RvolutionController.Instance.ApplyButtonRefresh(buttonsToRefresh);
                             }
 
                             NotificatorComponent.Instance.Show("Notifications.SCAS", NotificationType.Error);
@@ -381,7 +381,7 @@ namespace Assets.Scripts.Components.RescrapView
                     case ErrorCode.MissingMedia:
                         NotificatorComponent.Instance.Show(string.Format(LocalizationComponent.TranslateText("Messages.ErrorMissingMedia", null), Media.Path) , NotificationType.Error);
                         break;
-                    case ErrorCode.CantDialogWithValvatroServer:
+                    case ErrorCode.CantDialogWithRvolutionServer:
                         NotificatorComponent.Instance.Show("Messages.CantDialogWithValvatroNas", NotificationType.Error);
                         break;
 
@@ -443,7 +443,7 @@ namespace Assets.Scripts.Components.RescrapView
                 overlay.Destroy();
                 yield break;
             }
-            yield return ValvatroController.Instance.ApplyButtonRefresh(scrapResult.ButtonToRefresh);
+            yield return RvolutionController.Instance.ApplyButtonRefresh(scrapResult.ButtonToRefresh);
             // Finalize destroys this object, but the coroutine keeps running until the message is
             // shown because it was started by this MonoBehaviour's caller chain.
             yield return FinalizeRescrap(overlay);
@@ -452,7 +452,7 @@ namespace Assets.Scripts.Components.RescrapView
 
         private IEnumerator FinalizeRescrap(LoadingOverlayComponent overlay)
         {
-            yield return ValvatroController.Instance.MediaScasErrorManagerComponent.UpdateMediaScasErrorCount(null);
+            yield return RvolutionController.Instance.MediaScasErrorManagerComponent.UpdateMediaScasErrorCount(null);
             OnSave?.Invoke();
             overlay.Destroy();
             Cancel();
@@ -491,7 +491,7 @@ namespace Assets.Scripts.Components.RescrapView
             yield return VelmeLin.RescrapTvShow(_currentSearchEntity.Year, _currentSearchEntity.Title, Media.Id, _currentSearchEntity.Id, result => rescrapResult = result);
             // A listener is added on every series rescrap and never removed; it runs when
             // FinalizeRescrap invokes OnSave.
-            OnSave.AddListener(() => ValvatroController.Instance.NotificatorShow());
+            OnSave.AddListener(() => RvolutionController.Instance.NotificatorShow());
             if (rescrapResult == null)
             {
                 onResult?.Invoke(null);

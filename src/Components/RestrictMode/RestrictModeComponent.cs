@@ -24,7 +24,7 @@ namespace Assets.Scripts.Components.RestrictMode
             intCC.onKc = new UnityEvent();
             intCC.onKc.AddListener(() =>
             {
-                ValvatroBusiness.Instance.ChangeCurrentMode(ValvatroBehaviourModeEnum.Integrator);
+                RvolutionBusiness.Instance.ChangeCurrentMode(RvolutionBehaviourModeEnum.Integrator);
             });
 
             var stdCC = this.gameObject.AddComponent<KceeHelper>();
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Components.RestrictMode
             stdCC.onKc = new UnityEvent();
             stdCC.onKc.AddListener(() =>
             {
-                ValvatroBusiness.Instance.ChangeCurrentMode(ValvatroBehaviourModeEnum.Standard);
+                RvolutionBusiness.Instance.ChangeCurrentMode(RvolutionBehaviourModeEnum.Standard);
             });
         }
     }

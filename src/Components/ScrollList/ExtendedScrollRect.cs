@@ -99,10 +99,10 @@ namespace Assets.Scripts.Components.ScrollList
 		private int GetScrollSensivityFrameDelay()
 		{
 			var defaultValue = ScrollSensivityEnum.Medium;
-			if (ValvatroBusiness.Instance?.Settings?.ScrollSensivity != null)
+			if (RvolutionBusiness.Instance?.Settings?.ScrollSensivity != null)
 			{
 				// Enum.Parse throws if the stored setting does not name an enum member.
-				defaultValue = (ScrollSensivityEnum)Enum.Parse(typeof(ScrollSensivityEnum), ValvatroBusiness.Instance.Settings.ScrollSensivity);
+				defaultValue = (ScrollSensivityEnum)Enum.Parse(typeof(ScrollSensivityEnum), RvolutionBusiness.Instance.Settings.ScrollSensivity);
 			}
 			return (int)defaultValue;
 		}

@@ -9,7 +9,7 @@ using Assets.Scripts.Service.Search.Model;
 using Assets.Scripts.Domain.Services;
 using Assets.Scripts.Helpers;
 using dalvitro;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;
 

@@ -1,4 +1,4 @@
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Components.Search
@@ -11,7 +11,7 @@ namespace Assets.Scripts.Components.Search
     public class SearchCategorieResult
     {
         public System.Guid id { get; set; }
-        public List<Valvatro.Api.Common.Button> Buttons { get; set; }
+        public List<Rvolution.Api.Common.Button> Buttons { get; set; }
         public SearchType Type { get; set; }
         public bool IsPersonResult { get; set; }
     }
@@ -22,7 +22,7 @@ namespace Assets.Scripts.Components.Search
     public class VerticalSearchResultModel
     {
         public string Name;
-        public Valvatro.Api.Common.Button Button;
+        public Rvolution.Api.Common.Button Button;
     }
 
 }

@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Components.Search
             Sprite posterSprite = null;
             // The requested size is the poster's current rect, so the layout must be resolved
             // before Start runs.
-            yield return ValvatroBusiness.Instance.GetSprite(Item.BackgroundHash, PictureTypeEnum.Background, (int)Poster.GetComponent<RectTransform>().rect.width, (int)Poster.GetComponent<RectTransform>().rect.height, delegate (Sprite result)
+            yield return RvolutionBusiness.Instance.GetSprite(Item.BackgroundHash, PictureTypeEnum.Background, (int)Poster.GetComponent<RectTransform>().rect.width, (int)Poster.GetComponent<RectTransform>().rect.height, delegate (Sprite result)
             {
                 posterSprite = result;
             }, false);

@@ -1,5 +1,5 @@
 using Assets.Scripts.Components.ScrollList;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 
 namespace Assets.Scripts.Components.SetPicture
 {

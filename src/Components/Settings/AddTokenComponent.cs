@@ -1,7 +1,7 @@
 using System;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Layout;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

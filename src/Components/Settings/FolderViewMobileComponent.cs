@@ -20,9 +20,9 @@ using Assets.Scripts.Helpers.BrowsingHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.Library;
 using Assets.Scripts.UI;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
-using Valvatro.Api.Common.UdpMessage;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
 using SMBLibrary;
 using UnityEngine;
 using UnityEngine.Android;
@@ -68,16 +68,16 @@ namespace Assets.Scripts.Components.Settings
 
             // Duplicates are removed before rows are built, so each stored folder gets exactly one
             // row.
-            ValvatroBusiness.Instance.CleanFolderDuplicates();
+            RvolutionBusiness.Instance.CleanFolderDuplicates();
             
-            for (int idx = 0; idx < ValvatroBusiness.Instance.Settings.Folders.Length; idx++)
+            for (int idx = 0; idx < RvolutionBusiness.Instance.Settings.Folders.Length; idx++)
             {
                 // The label is refreshed before the row is created, so the row starts with the
                 // current volume label.
-                UpdateVolumeLabel(ValvatroBusiness.Instance.Settings.Folders[idx]);
+                UpdateVolumeLabel(RvolutionBusiness.Instance.Settings.Folders[idx]);
                 
                 // Navigation is not rebuilt per row here; it is done once after the loop.
-                CreateNewFolder(ValvatroBusiness.Instance.Settings.Folders[idx], false);
+                CreateNewFolder(RvolutionBusiness.Instance.Settings.Folders[idx], false);
             }
 
             InitNavigationFromParent();
@@ -146,7 +146,7 @@ namespace Assets.Scripts.Components.Settings
 
             // Rows with a null or empty path are dropped here, so a row that never got a path is
             // not persisted.
-            ValvatroBusiness.Instance.Settings.Folders = _folders.Where(k => !string.IsNullOrEmpty(k.Folder.Path))
+            RvolutionBusiness.Instance.Settings.Folders = _folders.Where(k => !string.IsNullOrEmpty(k.Folder.Path))
                 .Select(k => k.Folder).ToArray();
             
             TooltipController.Instance.UnRegisterTooltipSequence(TooltipSequences.FolderCreation);
@@ -339,7 +339,7 @@ namespace Assets.Scripts.Components.Settings
             {
                 // SMB shares never reach the storage id step here; they leave through the OSX or
                 // share access flow.
-                if (ValvatroBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.OSX)
+                if (RvolutionBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.OSX)
                 {
                     ShareOSX(folder);
                 }

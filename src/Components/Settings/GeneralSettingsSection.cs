@@ -11,7 +11,7 @@ using Assets.Scripts.Helpers.UpdateHelpers;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.Settings.Models;
 using UnityEngine.Events;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Components.Settings
 {
@@ -56,50 +56,50 @@ namespace Assets.Scripts.Components.Settings
                 // Interface language choice
                 new SettingsTitleModel("SettingsTabInterface.InterfaceLanguage"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Settings.InterfaceLanguage, this.GetAvailableLanguages()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Settings.InterfaceLanguage, this.GetAvailableLanguages()),
                     this.ChooseInterfaceLanguage),
                 new SettingsSpaceModel(),
 
                 // Theme variation
                 new SettingsTitleModel("SettingsPopup.Variation"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Configuration.ThemeVariation, this.GetAvailableThemeVariation()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Configuration.ThemeVariation, this.GetAvailableThemeVariation()),
                     this.ChooseThemeVariation),
                 new SettingsSpaceModel(),
 
                 // Scroll manual sensivity
                 new SettingsTitleModel("SettingsTabOptions.ScrollInPosterMenusSensivity"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Settings.ScrollSensivity, this.GetAvailableScrollSensivityChoices()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Settings.ScrollSensivity, this.GetAvailableScrollSensivityChoices()),
                     ChooseScrollManualSensivity),
                 new SettingsSpaceModel(),
 
                 // Save menu filters and order
                 new SettingsTitleModel("SettingsTabOption.SaveMenusFiltersAndOrder"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Settings.SaveMenusSortAndFilters, this.GetAvailableSaveMenusSortAndFiltersChoices()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters, this.GetAvailableSaveMenusSortAndFiltersChoices()),
                     ChooseSaveMenusSortAndFilters),
                 new SettingsSpaceModel(),
 
                 // Animated backgrounds
                 new SettingsTitleModel("SettingsTabOptions.AnimatedBackgrounds"),
-                new SettingsToggleModel("SettingsTabOptions.AnimatedBackgroundsCaption", ValvatroBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault, isOn => ValvatroBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = isOn),
+                new SettingsToggleModel("SettingsTabOptions.AnimatedBackgroundsCaption", RvolutionBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault, isOn => RvolutionBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = isOn),
                 new SettingsSpaceModel(),
 
                 // Trailers
                 new SettingsTitleModel("SettingsPopup.DemoTrailers"),
-                new SettingsToggleModel("SettingsTabOptions.ActivateDemoTrailer", ValvatroBusiness.Instance.Settings.IsDemoTrailerActivated, isOn => ValvatroBusiness.Instance.Settings.IsDemoTrailerActivated = isOn),
+                new SettingsToggleModel("SettingsTabOptions.ActivateDemoTrailer", RvolutionBusiness.Instance.Settings.IsDemoTrailerActivated, isOn => RvolutionBusiness.Instance.Settings.IsDemoTrailerActivated = isOn),
                 new SettingsSpaceModel(),
 
                 // Soundtrack
                 new SettingsTitleModel("SettingsTabOptions.SoundtrackOption"),
-                new SettingsToggleModel("SettingsTabOptions.SoundtrackOnPoster", ValvatroBusiness.Instance.Settings.SoundOnPoster, isOn => ValvatroBusiness.Instance.Settings.SoundOnPoster = isOn),
-                new SettingsToggleModel("SettingsTabOptions.SoundtrackOnSynopsis", ValvatroBusiness.Instance.Settings.SoundOnSynopsis, isOn => ValvatroBusiness.Instance.Settings.SoundOnSynopsis = isOn),
+                new SettingsToggleModel("SettingsTabOptions.SoundtrackOnPoster", RvolutionBusiness.Instance.Settings.SoundOnPoster, isOn => RvolutionBusiness.Instance.Settings.SoundOnPoster = isOn),
+                new SettingsToggleModel("SettingsTabOptions.SoundtrackOnSynopsis", RvolutionBusiness.Instance.Settings.SoundOnSynopsis, isOn => RvolutionBusiness.Instance.Settings.SoundOnSynopsis = isOn),
 
                 // Soundtrack volume
                 new SettingsTitleModel("SettingsTabOptions.SoundtrackVolume"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Settings.SoundVolume, this.GetAvailableSoundtrackVolume()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Settings.SoundVolume, this.GetAvailableSoundtrackVolume()),
                     this.ChooseSoundtrackVolume),
                 new SettingsSpaceModel(),
 
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components.Settings
                 // Update channel
                 new SettingsTitleModel("SettingsTabOptions.UpdateSource"),
                 new SettingsButtonModel(
-                    this.GetLabelFromKey(ValvatroBusiness.Instance.Configuration.VersionChannel.ToString(), this.GetAvailableUpdateChannels()),
+                    this.GetLabelFromKey(RvolutionBusiness.Instance.Configuration.VersionChannel.ToString(), this.GetAvailableUpdateChannels()),
                     this.ChooseUpdateChannel)
             };
 
@@ -135,7 +135,7 @@ namespace Assets.Scripts.Components.Settings
             // even if translations change while the popup is open.
             var languages = this.GetAvailableLanguages();
 
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "SettingsTabInterface.InterfaceLanguage",
                     languages.Values.ToList(),
@@ -151,9 +151,9 @@ namespace Assets.Scripts.Components.Settings
 
                         // The confirmation popup is only offered when the metadata language
                         // differs from the newly chosen interface language.
-                        if (ValvatroBusiness.Instance.Settings.Language != languageKey)
+                        if (RvolutionBusiness.Instance.Settings.Language != languageKey)
                         {
-                            ValvatroController.Instance.StartCoroutine(this.ShowChangeScrapLanguageConfirmPopup(languageKey));
+                            RvolutionController.Instance.StartCoroutine(this.ShowChangeScrapLanguageConfirmPopup(languageKey));
                         }
                     }));
         }
@@ -185,7 +185,7 @@ namespace Assets.Scripts.Components.Settings
             // one.
             confirmPop.OnYes = new UnityAction(() =>
             {
-                ValvatroBusiness.Instance.Settings.Language = newkey;
+                RvolutionBusiness.Instance.Settings.Language = newkey;
             });
             confirmPop.Init("SettingsTabOptions.ChangeScrapLanguageTitle", "SettingsTabOptions.ChangeScrapLanguageDisclaimer");
         }
@@ -199,7 +199,7 @@ namespace Assets.Scripts.Components.Settings
             // GetAvailableThemeVariation.
             var themeVariations = this.GetAvailableThemeVariation();
 
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "SettingsTabInterface.ThemeVariation",
                     themeVariations.Values.ToList(),
@@ -220,13 +220,13 @@ namespace Assets.Scripts.Components.Settings
             var themeVariations = new Dictionary<string, string>();
             try
             {
-                var variations = ValvatroBusiness.Instance.GetAvailableThemeVariations();
+                var variations = RvolutionBusiness.Instance.GetAvailableThemeVariations();
                 foreach (string variation in variations)
                 {
                     // A variation is kept when its name contains the current theme name, ignoring
                     // case. For theme "Selene", both "Selene_33" and "Selene_custom_blue" match.
                     // Duplicates are skipped so that Add cannot throw.
-                    if (variation.ToLowerInvariant().Contains(ValvatroBusiness.Instance.Settings.Theme.ToLowerInvariant()) &&
+                    if (variation.ToLowerInvariant().Contains(RvolutionBusiness.Instance.Settings.Theme.ToLowerInvariant()) &&
                         !themeVariations.ContainsKey(variation))
                     {
                         string displayElement;
@@ -265,7 +265,7 @@ namespace Assets.Scripts.Components.Settings
                 // that case the first variation of the new theme becomes current. This runs even
                 // while GetItems builds its labels, so merely opening the section can change the
                 // configuration.
-                if (SettingsComponent.ThemeChanged && themeVariations.Count > 0 && !themeVariations.ContainsKey(ValvatroBusiness.Instance.Configuration.ThemeVariation))
+                if (SettingsComponent.ThemeChanged && themeVariations.Count > 0 && !themeVariations.ContainsKey(RvolutionBusiness.Instance.Configuration.ThemeVariation))
                 {
                     this.VariationChanged(themeVariations.First().Key);
                 }
@@ -286,19 +286,19 @@ namespace Assets.Scripts.Components.Settings
         {
             // ThemeChanged is only ever set here, never cleared. Choosing the variation that is
             // already current leaves it untouched.
-            if (!key.Equals(ValvatroBusiness.Instance.Configuration.ThemeVariation))
+            if (!key.Equals(RvolutionBusiness.Instance.Configuration.ThemeVariation))
             {
                 SettingsComponent.ThemeChanged = true;
             }
 
             // Leaving a "2-35" variation for one without it flags the overscan for reset. This
             // check must run before the assignment below, because it reads the old value.
-            if (ValvatroBusiness.Instance.Configuration.ThemeVariation.Contains("2-35") && !key.Contains("2-35"))
+            if (RvolutionBusiness.Instance.Configuration.ThemeVariation.Contains("2-35") && !key.Contains("2-35"))
             {
                 SettingsComponent.NeedToResetOverscan = true;
             }
 
-            ValvatroBusiness.Instance.Configuration.ThemeVariation = key;
+            RvolutionBusiness.Instance.Configuration.ThemeVariation = key;
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Components.Settings
         {
             var soundtrackVolumes = this.GetAvailableSoundtrackVolume();
 
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "SettingsTabOptions.SoundtrackVolume",
                     soundtrackVolumes.Values.ToList(),
@@ -316,7 +316,7 @@ namespace Assets.Scripts.Components.Settings
                     {
                         // The key stored is the enum name, for example "Medium", and never the
                         // translated label.
-                        ValvatroBusiness.Instance.Settings.SoundVolume = soundtrackVolumes.Where(v => v.Value == k).First().Key;
+                        RvolutionBusiness.Instance.Settings.SoundVolume = soundtrackVolumes.Where(v => v.Value == k).First().Key;
                         this.OnRefreshChoiceElement.Invoke(k);
                     }));
         }
@@ -360,13 +360,13 @@ namespace Assets.Scripts.Components.Settings
         {
             var availableScrollSensivityValues = this.GetAvailableScrollSensivityChoices();
 
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "SettingsTabOptions.ScrollInPosterMenusSensivity",
                     availableScrollSensivityValues.Values.ToList(),
                     k =>
                     {
-                        ValvatroBusiness.Instance.Settings.ScrollSensivity = availableScrollSensivityValues.Where(v => v.Value == k).First().Key;
+                        RvolutionBusiness.Instance.Settings.ScrollSensivity = availableScrollSensivityValues.Where(v => v.Value == k).First().Key;
                         this.OnRefreshChoiceElement.Invoke(k);
                     }));
         }
@@ -394,7 +394,7 @@ namespace Assets.Scripts.Components.Settings
         {
             var availableSaveMenusSortAndFiltersValues = this.GetAvailableSaveMenusSortAndFiltersChoices();
 
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "PopupTitle.SaveMenusFiltersAndOrder",
                     availableSaveMenusSortAndFiltersValues.Values.ToList(),
@@ -402,18 +402,18 @@ namespace Assets.Scripts.Components.Settings
                     {
                         // The new mode is stored before the checks below, which read it back from
                         // the settings.
-                        ValvatroBusiness.Instance.Settings.SaveMenusSortAndFilters = availableSaveMenusSortAndFiltersValues.Where(v => v.Value == k).First().Key;
+                        RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters = availableSaveMenusSortAndFiltersValues.Where(v => v.Value == k).First().Key;
                         // Switching to Always starts a coroutine that resets the stored menu
                         // sorting and filters. No completion callback is passed.
-                        if (ValvatroBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.Always.ToString())
+                        if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.Always.ToString())
                         {
-                            ValvatroController.Instance.StartCoroutine(VelmeLin.ResetMenusSortAndFilters(null));
+                            RvolutionController.Instance.StartCoroutine(VelmeLin.ResetMenusSortAndFilters(null));
                         }
 
                         // For every mode except UntilClosingApp, the in-memory sorting and filters
                         // are replaced with fresh defaults. The menu names are kept as keys, and
                         // only their values are reset.
-                        if (ValvatroBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.UntilClosingApp.ToString())
+                        if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.UntilClosingApp.ToString())
                         {
                             FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = FilteringAndSortingHelper.MenuSortAndFiltersByMenuName.ToDictionary(kv => kv.Key, kv => new MenuSortAndFilters());
                         }
@@ -430,7 +430,7 @@ namespace Assets.Scripts.Components.Settings
         {
             // An unset value falls back to Ask, so the label lookup in GetItems always finds a
             // key.
-            string value = ValvatroBusiness.Instance.Settings.MarkPreviousEpisodes;
+            string value = RvolutionBusiness.Instance.Settings.MarkPreviousEpisodes;
             if (string.IsNullOrEmpty(value))
             {
                 return UpdatePreviousEpisodeEnum.Ask.ToString();
@@ -446,13 +446,13 @@ namespace Assets.Scripts.Components.Settings
         {
             // Labels are shown in Ask, Always, Never order.
             var updatePreviousModes = GetAvailableUpdatePreviousEpisodeChoices();
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "SettingsTabOptions.UpdatePreviousEpisode",
                     updatePreviousModes.Values.ToList(),
                     k =>
                     {
-                        ValvatroBusiness.Instance.Settings.MarkPreviousEpisodes = updatePreviousModes.Where(v => v.Value == k).First().Key;
+                        RvolutionBusiness.Instance.Settings.MarkPreviousEpisodes = updatePreviousModes.Where(v => v.Value == k).First().Key;
                         this.OnRefreshChoiceElement.Invoke(k);
                     }));
         }
@@ -478,7 +478,7 @@ namespace Assets.Scripts.Components.Settings
         public void ChooseUpdateChannel()
         {
             var channelsAvailable = this.GetAvailableUpdateChannels();
-            ValvatroController.Instance.StartCoroutine(
+            RvolutionController.Instance.StartCoroutine(
                 this.ShowOptionChoicesCoroutine(
                     "Update.UpdateChannel",
                     channelsAvailable.Values.ToList(),
@@ -503,7 +503,7 @@ namespace Assets.Scripts.Components.Settings
             channelsAvailable.Add(VersionChannel.Beta.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Beta}Channel"));
             // The Alpha channel is only listed for alpha testers. A stored Alpha channel for any
             // other user has no matching label here.
-            if (ValvatroBusiness.Instance.IsCurrentUserAlphaTester)
+            if (RvolutionBusiness.Instance.IsCurrentUserAlphaTester)
             {
                 channelsAvailable.Add(VersionChannel.Alpha.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Alpha}Channel"));
             }

@@ -13,7 +13,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
 using Assets.Scripts.UI;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 
 using FileHelper = Assets.Scripts.Helpers.FileHelper;
@@ -81,22 +81,22 @@ namespace Assets.Scripts.Components.Settings
             // CreateSpecificCulture maps a neutral name to a specific culture, for example "fr" to
             // "fr-FR".
             LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(newkey));
-            ValvatroBusiness.Instance.Settings.InterfaceLanguage = newkey;
-            ValvatroBusiness.Instance.Configuration.LastCultureUsed = newkey;
+            RvolutionBusiness.Instance.Settings.InterfaceLanguage = newkey;
+            RvolutionBusiness.Instance.Configuration.LastCultureUsed = newkey;
 
             #endregion
 
             #region "Refresh Subtitles tracks and download missing subtitles file"
 
             // The collection's subtitle language follows the interface language.
-            ValvatroBusiness.Instance.Configuration.GetCollectionDate(ValvatroBusiness.Instance.Collection).SubtitleLanguage = newkey;
+            RvolutionBusiness.Instance.Configuration.GetCollectionDate(RvolutionBusiness.Instance.Collection).SubtitleLanguage = newkey;
 
             #endregion
 
             // Every localized text is translated again and the current stage is redrawn before the
             // section refreshes.
             LocalizationComponent.TranslateAll(RootController.Instance.transform);
-            ValvatroController.Instance.StageDirector.RerenderCurrent();
+            RvolutionController.Instance.StageDirector.RerenderCurrent();
 
             OnRefreshSection();
         }

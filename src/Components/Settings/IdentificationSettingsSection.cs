@@ -35,18 +35,18 @@ namespace Assets.Scripts.Components.Settings
             var settingsSectionModels = new System.Collections.Generic.List<SettingsModel>
             {
                 new SettingsTitleModel("SettingsTabInterface.Language"),
-                new SettingsButtonModel(GetLabelFromKey(ValvatroBusiness.Instance.Settings.Language, GetAvailableLanguages()), ChooseScrapLanguage),
+                new SettingsButtonModel(GetLabelFromKey(RvolutionBusiness.Instance.Settings.Language, GetAvailableLanguages()), ChooseScrapLanguage),
                 new SettingsSpaceModel(),
                 new SettingsTitleModel("SettingsPopup.Options"),
-                new SettingsToggleModel("SettingsTabFolders.ScrapOnStarWindows", ValvatroBusiness.Instance.Settings.ScanAtLauch,                 k => ValvatroBusiness.Instance.Settings.ScanAtLauch = k),
-                new SettingsToggleModel("SettingsTabOptions.AutoGroupSagaElements", ValvatroBusiness.Instance.Settings.AddToSagaOnScrap,           k => ValvatroBusiness.Instance.Settings.AddToSagaOnScrap = k),
-                new SettingsToggleModel("SettingsTabOptions.AutoTagAllowedForChildrenInGroups", ValvatroBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups, k => ValvatroBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups = k),
-                new SettingsToggleModel("SettingsTabFolders.RenameOnManualScrap", ValvatroBusiness.Instance.Settings.RenameFileOnNasWhenScan,     k => ValvatroBusiness.Instance.Settings.RenameFileOnNasWhenScan = k),
+                new SettingsToggleModel("SettingsTabFolders.ScrapOnStarWindows", RvolutionBusiness.Instance.Settings.ScanAtLauch,                 k => RvolutionBusiness.Instance.Settings.ScanAtLauch = k),
+                new SettingsToggleModel("SettingsTabOptions.AutoGroupSagaElements", RvolutionBusiness.Instance.Settings.AddToSagaOnScrap,           k => RvolutionBusiness.Instance.Settings.AddToSagaOnScrap = k),
+                new SettingsToggleModel("SettingsTabOptions.AutoTagAllowedForChildrenInGroups", RvolutionBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups, k => RvolutionBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups = k),
+                new SettingsToggleModel("SettingsTabFolders.RenameOnManualScrap", RvolutionBusiness.Instance.Settings.RenameFileOnNasWhenScan,     k => RvolutionBusiness.Instance.Settings.RenameFileOnNasWhenScan = k),
 
                 new SettingsSpaceModel(),
                 new SettingsTitleModel("SettingsTabScrapers.Exclusions"),
-                new SettingsButtonModel("SettingsTabScrapers.ExcludedWordsButton", () =>  ValvatroController.Instance.StartCoroutine(ShowEditExcludedWordsCoroutine())),
-                new SettingsToggleModel("SettingsTabScrapers.SuppressAllAfterFirstExcludedWordFromTitle", ValvatroBusiness.Instance.Settings.IsExcludeAtFirstFind, k => ValvatroBusiness.Instance.Settings.IsExcludeAtFirstFind = k)
+                new SettingsButtonModel("SettingsTabScrapers.ExcludedWordsButton", () =>  RvolutionController.Instance.StartCoroutine(ShowEditExcludedWordsCoroutine())),
+                new SettingsToggleModel("SettingsTabScrapers.SuppressAllAfterFirstExcludedWordFromTitle", RvolutionBusiness.Instance.Settings.IsExcludeAtFirstFind, k => RvolutionBusiness.Instance.Settings.IsExcludeAtFirstFind = k)
 
             };
 
@@ -58,20 +58,20 @@ namespace Assets.Scripts.Components.Settings
             var languages = GetAvailableLanguages();
             // The picker shows only display labels, so the chosen label must be mapped back to its
             // language key.
-            ValvatroController.Instance.StartCoroutine(ShowOptionChoicesCoroutine("SettingsTabInterface.InterfaceLanguage", languages.Values.ToList(), k =>
+            RvolutionController.Instance.StartCoroutine(ShowOptionChoicesCoroutine("SettingsTabInterface.InterfaceLanguage", languages.Values.ToList(), k =>
             {
                 // First() throws if the label is absent, so two languages with the same label
                 // would resolve to whichever comes first.
                 var newkey = languages.Where(v => v.Value == k).First().Key;
-                ValvatroBusiness.Instance.Settings.Language = newkey;
+                RvolutionBusiness.Instance.Settings.Language = newkey;
                 // Updates the label of the currently selected list entry, which is assumed to be
                 // this language button.
                 OnRefreshChoiceElement(k);
 
                 // The interface language is only offered for change when it differs from the new
                 // metadata language.
-                if (ValvatroBusiness.Instance.Settings.InterfaceLanguage != newkey)
-                    ValvatroController.Instance.StartCoroutine(ShowChangeInterfaceLanguageConfirmPopup(newkey));
+                if (RvolutionBusiness.Instance.Settings.InterfaceLanguage != newkey)
+                    RvolutionController.Instance.StartCoroutine(ShowChangeInterfaceLanguageConfirmPopup(newkey));
             }));
         }
 
@@ -100,7 +100,7 @@ namespace Assets.Scripts.Components.Settings
                 yield break;
 
             // Trailing newlines are trimmed before saving, so "a\nb\n\n" is stored as "a\nb".
-            textFieldPopupComponent.Init("SettingsTabScrapers.ExcludedWords", string.Empty, ValvatroBusiness.Instance.Settings.ExcludedWords, k => ValvatroBusiness.Instance.Settings.ExcludedWords = k.TrimEnd('\n'));
+            textFieldPopupComponent.Init("SettingsTabScrapers.ExcludedWords", string.Empty, RvolutionBusiness.Instance.Settings.ExcludedWords, k => RvolutionBusiness.Instance.Settings.ExcludedWords = k.TrimEnd('\n'));
 
             // Keeps the coroutine alive until the popup closes.
             yield return textFieldPopupComponent.WaitForClose();

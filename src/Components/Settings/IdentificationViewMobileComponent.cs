@@ -10,7 +10,7 @@ using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
 using Assets.Scripts.Business;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Ude;
 using UnityEngine;
 using UnityEngine.Events;
@@ -46,8 +46,8 @@ namespace Assets.Scripts.Components.Settings
         {
             _parent = parent;
             InitPopupsValues();
-            ExcludedText = ValvatroBusiness.Instance.Settings.ExcludedWords;
-            ExcludeAFT.isOn = ValvatroBusiness.Instance.Settings.IsExcludeAtFirstFind;
+            ExcludedText = RvolutionBusiness.Instance.Settings.ExcludedWords;
+            ExcludeAFT.isOn = RvolutionBusiness.Instance.Settings.IsExcludeAtFirstFind;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Assets.Scripts.Components.Settings
             // Existing handlers are cleared only after the stored language is selected, so the
             // initial selection reaches only the handlers of an earlier Init; the new handler
             // added next sees only user changes.
-            ScrapLanguage.SetSelectedKey(ValvatroBusiness.Instance.Settings.Language, true);
+            ScrapLanguage.SetSelectedKey(RvolutionBusiness.Instance.Settings.Language, true);
             ScrapLanguage.ClearSelectedValueChangedEvent();
             // Clearing first keeps repeated Init calls from stacking duplicate handlers.
             ScrapLanguage.SelectedValueChanged += (newkey) => ScrapLanguageChange(newkey);
@@ -79,9 +79,9 @@ namespace Assets.Scripts.Components.Settings
         /// </summary>
         public override void Save()
         {
-            ValvatroBusiness.Instance.Settings.Language = ScrapLanguage.SelectedKey;
-            ValvatroBusiness.Instance.Settings.ExcludedWords = ExcludedText;
-            ValvatroBusiness.Instance.Settings.IsExcludeAtFirstFind = ExcludeAFT.isOn;
+            RvolutionBusiness.Instance.Settings.Language = ScrapLanguage.SelectedKey;
+            RvolutionBusiness.Instance.Settings.ExcludedWords = ExcludedText;
+            RvolutionBusiness.Instance.Settings.IsExcludeAtFirstFind = ExcludeAFT.isOn;
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Components.Settings
             if (Components == null || Components.popup.SelectedKey == ScrapLanguage.SelectedKey)
                 return; // nothing to do
             // Runs on the controller so the coroutine is not tied to this view's lifetime.
-            ValvatroController.Instance.StartCoroutine(ChangeInterfaceLanguageConfirm(newkey));
+            RvolutionController.Instance.StartCoroutine(ChangeInterfaceLanguageConfirm(newkey));
         }
 
         private IEnumerator ChangeInterfaceLanguageConfirm(string newkey)

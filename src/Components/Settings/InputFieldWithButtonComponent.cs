@@ -4,11 +4,11 @@ using UnityEngine;
 using System.Collections;
 using Object = System.Object;
 using UnityEngine.UI;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using System;
 using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Controllers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.UI;
 
@@ -51,7 +51,7 @@ namespace Assets.Scripts.Components.Settings
         void InitArticleField()
         {
             ArticleField.onValidateInput = InputFieldExtension.ValidateNoNewLine;
-            ArticleField.text = ValvatroBusiness.Instance.Settings.ArticlesFilters;
+            ArticleField.text = RvolutionBusiness.Instance.Settings.ArticlesFilters;
         }
 
 
@@ -105,10 +105,10 @@ namespace Assets.Scripts.Components.Settings
         /// </summary>
         static void SetExcludedArticleInMovieTitle(string value)
         {
-            ValvatroBusiness.Instance.Settings.ArticlesFilters = value.TrimEnd('\n');
+            RvolutionBusiness.Instance.Settings.ArticlesFilters = value.TrimEnd('\n');
             RootController.Instance.StartCoroutine(VelmeLin.SaveSettings(k =>
             {
-                ValvatroController.Instance.StartTask(TaskType.TestScrapers);
+                RvolutionController.Instance.StartTask(TaskType.TestScrapers);
             })
             );
         }

@@ -210,17 +210,17 @@ namespace Assets.Scripts.Components.Settings
         {
             // Saves first, then applies overscan: a "2-35" theme variation sets ratio 2.35,
             // otherwise a pending reset is applied.
-            ValvatroBusiness.Instance.SaveConfiguration();
-            ValvatroController.Instance.SaveSettings(ThemeChanged);
+            RvolutionBusiness.Instance.SaveConfiguration();
+            RvolutionController.Instance.SaveSettings(ThemeChanged);
             if (ThemeChanged)
             {
-                if (ValvatroBusiness.Instance.Configuration.ThemeVariation.Contains("2-35"))
+                if (RvolutionBusiness.Instance.Configuration.ThemeVariation.Contains("2-35"))
                 {
-                    ValvatroController.Instance.ApplyOverscanRatio(2.35f);
+                    RvolutionController.Instance.ApplyOverscanRatio(2.35f);
                 }
                 else if (NeedToResetOverscan)
                 {
-                    ValvatroController.Instance.ResetOverscanRatio();
+                    RvolutionController.Instance.ResetOverscanRatio();
                 }
             }
             // Saving also closes the screen.

@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -65,7 +65,7 @@ namespace Assets.Scripts.Components.Settings
 
             // The callback sets the result before the yield returns, so it is read only after the
             // request finishes.
-            yield return ValvatroCloudClient.ReleaseToken(TokenText.text, k =>
+            yield return RvolutionCloudClient.ReleaseToken(TokenText.text, k =>
             {
                 resultRemoveTokens = k;
             });

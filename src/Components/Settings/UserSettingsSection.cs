@@ -8,8 +8,8 @@ using Assets.Scripts.Components.PinCode;
 using Assets.Scripts.Components.Settings.Models;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -49,9 +49,9 @@ namespace Assets.Scripts.Components.Settings
             return new SettingsModel[]
             {
                 new SettingsTitleModel("AccountConfigView.Header"),
-                new SettingsSimpleTextModel(ValvatroBusiness.Instance.Settings.Email),
+                new SettingsSimpleTextModel(RvolutionBusiness.Instance.Settings.Email),
                 new SettingsButtonModel("AccountConfigView.ChangeEmail",
-                    () => { ValvatroController.Instance.StartCoroutine(ChangeEmailCoroutine()); }),
+                    () => { RvolutionController.Instance.StartCoroutine(ChangeEmailCoroutine()); }),
                 new SettingsButtonModel("SignIn.HeaderResetPassword", ResetPassword),
                 new SettingsSpaceModel(),
             };
@@ -67,10 +67,10 @@ namespace Assets.Scripts.Components.Settings
             var result = new List<SettingsModel>
                 {new SettingsTitleModel("AccountConfigView.TokenList"),
                 new SettingsButtonModel("AccountConfigView.TokenButton",
-                    () => ValvatroController.Instance.StartCoroutine(ShowAddNewTokenPopupCoroutine()))};
+                    () => RvolutionController.Instance.StartCoroutine(ShowAddNewTokenPopupCoroutine()))};
 
             TokensResult resultGetTokens = null;
-            yield return ValvatroCloudClient.GetTokens(k => resultGetTokens = k);
+            yield return RvolutionCloudClient.GetTokens(k => resultGetTokens = k);
 
             // A null result here throws, because the callback is assumed to have run before the
             // yield returns.
@@ -88,7 +88,7 @@ namespace Assets.Scripts.Components.Settings
                 // Assigned after construction so each closure can capture its own model; the loop
                 // variable is captured per iteration in C# 5 and later.
                 model.OnClick = () =>
-                    ValvatroController.Instance.StartCoroutine(RevokeTokenCoroutine(model));
+                    RvolutionController.Instance.StartCoroutine(RevokeTokenCoroutine(model));
             }
 
             result.AddRange(tokenModels);
@@ -121,9 +121,9 @@ namespace Assets.Scripts.Components.Settings
                 yield break;
 
             tokenComponent.SetTitle("AccountConfigView.NewToken");
-            tokenComponent.SetMailTarget(ValvatroBusiness.Instance.Configuration.Email);
+            tokenComponent.SetMailTarget(RvolutionBusiness.Instance.Configuration.Email);
             tokenComponent.OnSubmitEvent += () =>
-                ValvatroController.Instance.StartCoroutine(AddNewTokenCoroutine(tokenComponent.TokenInput.text));
+                RvolutionController.Instance.StartCoroutine(AddNewTokenCoroutine(tokenComponent.TokenInput.text));
             tokenComponent.DisableChangeAccountButton();
         }
 
@@ -136,10 +136,10 @@ namespace Assets.Scripts.Components.Settings
             if (string.IsNullOrWhiteSpace(token))
                 yield break;
 
-            var deviceId = ValvatroBusiness.GetDeviceId();
+            var deviceId = RvolutionBusiness.GetDeviceId();
             ErrorCodeResult errorCodeToken = null;
-            yield return ValvatroCloudClient.ActivateToken(
-                ValvatroBusiness.Instance.AuthKey, token, deviceId,
+            yield return RvolutionCloudClient.ActivateToken(
+                RvolutionBusiness.Instance.AuthKey, token, deviceId,
                 k => errorCodeToken = k);
 
             if (!ErrorCode.ACTIVATE_TOKEN_OK.Equals(errorCodeToken.ErrorCode))
@@ -155,7 +155,7 @@ namespace Assets.Scripts.Components.Settings
         private IEnumerator RevokeTokenCoroutine(SettingsButtonModel tokenModel)
         {
             ErrorCodeResult resultRemoveTokens = null;
-            yield return ValvatroCloudClient.ReleaseToken(
+            yield return RvolutionCloudClient.ReleaseToken(
                 tokenModel.Label.Split('"')[1],
                 k => resultRemoveTokens = k);
 
@@ -201,7 +201,7 @@ namespace Assets.Scripts.Components.Settings
                 yield break;
 
             ErrorCodeResult errorCodeResult = null;
-            yield return ValvatroCloudClient.ChangeMail(newMail,
+            yield return RvolutionCloudClient.ChangeMail(newMail,
                 r => { errorCodeResult = r; });
             // Restores focus even on failure; throws if nothing was selected when the flow
             // started.
@@ -246,7 +246,7 @@ namespace Assets.Scripts.Components.Settings
                 return null;
 
             var newMailTrimmed = newMail.ToLowerInvariant();
-            if (newMailTrimmed.Equals(ValvatroBusiness.Instance.Configuration.Email))
+            if (newMailTrimmed.Equals(RvolutionBusiness.Instance.Configuration.Email))
             {
                 NotificatorComponent.Instance.Show("AccountConfigView.InvalidEmail", NotificationType.Error);
                 return null;
@@ -265,20 +265,20 @@ namespace Assets.Scripts.Components.Settings
             NotificatorComponent.Instance.Show("ValidationCode.ChangeMailSuccess", NotificationType.Information);
 
             var newKnownUsers = new Dictionary<string, string>();
-            foreach (var knowedUser in ValvatroBusiness.Instance.Configuration.KnowedUsers)
+            foreach (var knowedUser in RvolutionBusiness.Instance.Configuration.KnowedUsers)
             {
-                if (knowedUser.Key == ValvatroBusiness.Instance.Configuration.Email)
+                if (knowedUser.Key == RvolutionBusiness.Instance.Configuration.Email)
                     newKnownUsers.Add(newMail, knowedUser.Value);
                 else if (knowedUser.Key != newMail)
                     newKnownUsers.Add(knowedUser.Key, knowedUser.Value);
             }
 
-            ValvatroBusiness.Instance.Configuration.KnowedUsers = newKnownUsers;
+            RvolutionBusiness.Instance.Configuration.KnowedUsers = newKnownUsers;
             // The address must change only after the map is rebuilt, because the loop compares
             // against the current address.
-            ValvatroBusiness.Instance.Configuration.Email = newMail;
-            ValvatroBusiness.Instance.SaveConfiguration();
-            ValvatroController.Instance.SaveSettings(true);
+            RvolutionBusiness.Instance.Configuration.Email = newMail;
+            RvolutionBusiness.Instance.SaveConfiguration();
+            RvolutionController.Instance.SaveSettings(true);
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace Assets.Scripts.Components.Settings
             if (!string.IsNullOrWhiteSpace(code))
             {
                 ValidationCodeResult validationCodeResult = null;
-                yield return ValvatroCloudClient.ValidationCode(newMail, code,
+                yield return RvolutionCloudClient.ValidationCode(newMail, code,
                     r => validationCodeResult = r);
 
                 if (validationCodeResult != null)
@@ -387,12 +387,12 @@ namespace Assets.Scripts.Components.Settings
             NotificatorComponent.Instance.Show("AccountConfigView.CancelChangeEmail",
                 NotificationType.Error);
             ErrorCodeResult errorCodeResult = null;
-            yield return ValvatroCloudClient.CancelChangeMail(r => { errorCodeResult = r; });
+            yield return RvolutionCloudClient.CancelChangeMail(r => { errorCodeResult = r; });
         }
 
         private void ResetPassword()
         {
-            ValvatroController.Instance.StartCoroutine(ShowResetPasswordCoroutine());
+            RvolutionController.Instance.StartCoroutine(ShowResetPasswordCoroutine());
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace Assets.Scripts.Components.Settings
             var passwordResetRequested = false;
             yield return resetPasswordComponent.WaitForClose(k => passwordResetRequested = k);
             if (passwordResetRequested)
-                ValvatroController.Instance.GoToLogin();
+                RvolutionController.Instance.GoToLogin();
         }
 
         #endregion

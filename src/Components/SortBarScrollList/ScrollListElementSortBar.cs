@@ -9,7 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.LoadingIndicators;
 

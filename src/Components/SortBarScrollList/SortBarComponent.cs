@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Menu;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -88,7 +88,7 @@ namespace Assets.Scripts.Components.SortBarScrollList{
             if (SortLogo)
             {
                 Sprite sprite = null;
-                yield return ValvatroBusiness.Instance.GetSpriteFromBundle(spriteUrl, s => { sprite = s; });
+                yield return RvolutionBusiness.Instance.GetSpriteFromBundle(spriteUrl, s => { sprite = s; });
             
                 if (sprite != null)
                 {
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Components.SortBarScrollList{
 
             if (BaseMenuComponent.SortMethod.StartsWith("ByName"))
             {
-                var comparex = new CultureInfo(ValvatroBusiness.Instance.Settings.Language);
+                var comparex = new CultureInfo(RvolutionBusiness.Instance.Settings.Language);
 
                 // Titles starting with '~' sort by the letter after it, and every leading digit
                 // folds into one '#' choice. Distinct keeps the first occurrence, so choices

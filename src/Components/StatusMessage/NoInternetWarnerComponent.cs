@@ -53,7 +53,7 @@ namespace Assets.Scripts.Components.StatusMessage
 
         private void UpdateWarner()
         {
-            if (ValvatroBusiness.Instance.CurrentBehaviour == ValvatroBehaviourModeEnum.ReadOnly || ValvatroBusiness.Instance.Configuration.IsOffline)
+            if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.ReadOnly || RvolutionBusiness.Instance.Configuration.IsOffline)
             {
                 CanvasGroup.alpha = 0;
                 return;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.Components.ScrollList;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

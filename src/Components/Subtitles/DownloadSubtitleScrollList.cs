@@ -1,5 +1,5 @@
 using Assets.Scripts.Components.ScrollList;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

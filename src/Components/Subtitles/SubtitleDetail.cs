@@ -1,4 +1,4 @@
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -10,7 +10,7 @@ using Ude;
 
 using UnityEngine;
 
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System.Threading.Tasks;
 
 namespace Assets.Scripts.Components.Subtitles

@@ -62,7 +62,7 @@ namespace Assets.Scripts.Components.TopBar
 
         private void BackToSourceApp()
         {
-            string lastsource = ValvatroBusiness.Instance.LaunchSource;
+            string lastsource = RvolutionBusiness.Instance.LaunchSource;
             // A null or empty launch source means the app was not opened from another app, so
             // nothing is opened.
             if(!string.IsNullOrEmpty(lastsource))
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Components.TopBar
 
         private void ShowVirtualRemote()
         {
-            ValvatroController.Instance.ShowVirtualRemote();
+            RvolutionController.Instance.ShowVirtualRemote();
         }
     }
 }

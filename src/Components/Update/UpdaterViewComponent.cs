@@ -9,7 +9,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
 using JsonFx.Json;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
 using Time = UnityEngine.Time;
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Components.Update
                 return;
             }
             
-            var culture = ValvatroBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? "fr-FR" : "en-US";
+            var culture = RvolutionBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? "fr-FR" : "en-US";
             var beginVersion = _targetVersion.Substring(0, _targetVersion.LastIndexOf("."));
             
             string urlToRetrieve = $"https://updates.example/Changelog?application={application}&culture={culture}&version={beginVersion}";

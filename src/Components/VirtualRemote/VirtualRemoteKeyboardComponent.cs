@@ -11,7 +11,7 @@ namespace Assets.Scripts.Components.VirtualRemote
         public VirtualRemoteKeyComponent Prev;
         public VirtualRemoteKeyComponent Play;
         public VirtualRemoteKeyComponent Next;
-        public VirtualRemoteKeyComponent Valvatro;
+        public VirtualRemoteKeyComponent Rvolution;
         public VirtualRemoteKeyComponent Repeat;
         public VirtualRemoteKeyComponent Red;
         public VirtualRemoteKeyComponent Green;

@@ -1,6 +1,6 @@
 using System.Collections;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
@@ -19,12 +19,12 @@ namespace Assets.Scripts.Controllers.Applications
 {
     public class GroupController
     {
-        private ValvatroController ParentController;
+        private RvolutionController ParentController;
         private LoadingOverlayComponent _overlay;
 
-        public GroupController(ValvatroController valvatroController, LoadingOverlayComponent overlay)
+        public GroupController(RvolutionController rvolutionController, LoadingOverlayComponent overlay)
         {
-            ParentController = valvatroController;
+            ParentController = rvolutionController;
             _overlay = overlay;
         }
 
@@ -75,14 +75,14 @@ namespace Assets.Scripts.Controllers.Applications
             // Guid(keySelected), which would throw on it.
             if (keySelected == "new")
             {
-                ValvatroController.Instance.StartCoroutine(NameGroup(button));
+                RvolutionController.Instance.StartCoroutine(NameGroup(button));
                 return;
             }
 
             // Remembering the choice before the request runs means it is offered first next time
             // even if adding then fails.
-            ValvatroBusiness.Instance.PreviousGroupSelected = new Group { Id = new Guid(keySelected), Title = valueSelected };
-            ValvatroController.Instance.StartCoroutine(AddToExistingGroupCoroutine(button, new Guid(keySelected), valueSelected));
+            RvolutionBusiness.Instance.PreviousGroupSelected = new Group { Id = new Guid(keySelected), Title = valueSelected };
+            RvolutionController.Instance.StartCoroutine(AddToExistingGroupCoroutine(button, new Guid(keySelected), valueSelected));
         }
 
         private Dictionary<string, string> GetGroupingOptionsAvailable(AllGroupResult allGroupResult)
@@ -96,7 +96,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (allGroupResult.ListGroup != null && allGroupResult.ListGroup.Any())
             {
-                var previousGroup = ValvatroBusiness.Instance.PreviousGroupSelected;
+                var previousGroup = RvolutionBusiness.Instance.PreviousGroupSelected;
                 // The last collection used is listed right after "new", but only when the server
                 // still returns it, so a deleted collection is never offered.
                 if (previousGroup != null && allGroupResult.ListGroup.Any(k => k.Id == previousGroup.Id))
@@ -143,11 +143,11 @@ namespace Assets.Scripts.Controllers.Applications
             if (addToGroupResult != null && addToGroupResult.ErrorCode == ErrorCode.NoError)
             {
                 NotificatorComponent.Instance.Show(String.Format(LocalizationComponent.TranslateText("Messages.AddToExistingGroupSuccess"), groupName), Business.NotificationType.Information);
-                yield return ValvatroController.Instance.ApplyButtonRefresh(addToGroupResult.ButtonsToRefresh);
+                yield return RvolutionController.Instance.ApplyButtonRefresh(addToGroupResult.ButtonsToRefresh);
 
                 // Background preloading only happens on success, after the refresh, so it uses the
                 // updated title.
-                ValvatroController.Instance.PreloadBackgroundData(selected.Background);
+                RvolutionController.Instance.PreloadBackgroundData(selected.Background);
             }
             else
             {
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         private void CreateAndAddToGroup(string groupName, Button selected)
         {
-            ValvatroController.Instance.StartCoroutine(CreateAndAddToGroupCoroutine(groupName, selected));
+            RvolutionController.Instance.StartCoroutine(CreateAndAddToGroupCoroutine(groupName, selected));
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Assets.Scripts.Controllers.Applications
             // duplicate; that add runs as its own coroutine and this one stops.
             if (group != null)
             {
-                ValvatroController.Instance.StartCoroutine(AddToExistingGroupCoroutine(selected, group.Id, groupName));
+                RvolutionController.Instance.StartCoroutine(AddToExistingGroupCoroutine(selected, group.Id, groupName));
             }
 
             // A failed lookup also stops here, so no collection is created when existence could
@@ -298,8 +298,8 @@ namespace Assets.Scripts.Controllers.Applications
                 NotificatorComponent.Instance.Show("Messages.CreateGroupSuccess", Business.NotificationType.Information);
                 // The new collection becomes the remembered choice only after the server confirms
                 // creation and returns its id.
-                ValvatroBusiness.Instance.PreviousGroupSelected = new Group { Id = putGroupResult.GroupId, Title = groupName};
-                yield return ValvatroController.Instance.ApplyButtonRefresh(putGroupResult.ButtonsToRefresh);
+                RvolutionBusiness.Instance.PreviousGroupSelected = new Group { Id = putGroupResult.GroupId, Title = groupName};
+                yield return RvolutionController.Instance.ApplyButtonRefresh(putGroupResult.ButtonsToRefresh);
             }
             else
             {
@@ -309,7 +309,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         public void DeleteSelectedFromGroup(Button button)
         {
-            ValvatroController.Instance.StartCoroutine(DeleteSelectedFromGroupCoroutine(button));
+            RvolutionController.Instance.StartCoroutine(DeleteSelectedFromGroupCoroutine(button));
         }
 
         public IEnumerator DeleteSelectedFromGroupCoroutine(Button button)
@@ -324,7 +324,7 @@ namespace Assets.Scripts.Controllers.Applications
             if (removeFromGroupResult != null && removeFromGroupResult.ErrorCode == ErrorCode.NoError)
             {
                 NotificatorComponent.Instance.Show("Messages.DeleteSelectedFromGroupSuccess", Business.NotificationType.Information);
-                yield return ValvatroController.Instance.ApplyButtonRefresh(removeFromGroupResult.ButtonsToRefresh);
+                yield return RvolutionController.Instance.ApplyButtonRefresh(removeFromGroupResult.ButtonsToRefresh);
             }
             else
             {
@@ -334,7 +334,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         public void UpdateSelectedGroup(Button button)
         {
-            ValvatroController.Instance.StartCoroutine(RenameGroupCoroutine(button));
+            RvolutionController.Instance.StartCoroutine(RenameGroupCoroutine(button));
         }
 
         public IEnumerator RenameGroupCoroutine(Button button)
@@ -356,7 +356,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             simpleNamerComponent.OnSubmit.AddListener(() =>
             {
-                ValvatroController.Instance.StartCoroutine(UpdateSelectedGroupCoroutine(simpleNamerComponent.Input.text, button));
+                RvolutionController.Instance.StartCoroutine(UpdateSelectedGroupCoroutine(simpleNamerComponent.Input.text, button));
             });
         }
 
@@ -369,7 +369,7 @@ namespace Assets.Scripts.Controllers.Applications
             if (putTitleResult != null && putTitleResult.ErrorCode == ErrorCode.NoError)
             {
                 NotificatorComponent.Instance.Show("Messages.RenameGroupSuccess", NotificationType.Information);
-                yield return ValvatroController.Instance.ApplyButtonRefresh(putTitleResult.ButtonsToRefresh);
+                yield return RvolutionController.Instance.ApplyButtonRefresh(putTitleResult.ButtonsToRefresh);
             }
             else
             {
@@ -379,15 +379,15 @@ namespace Assets.Scripts.Controllers.Applications
 
         public void PlayGroupPlaylist(Button selected)
         {
-            ValvatroController.Instance.StartCoroutine(PlayGroupPlaylistCoroutine(selected));
+            RvolutionController.Instance.StartCoroutine(PlayGroupPlaylistCoroutine(selected));
         }
 
         private IEnumerator PlayGroupPlaylistCoroutine(Button selected)
         {
             GroupPlaylist playlist = null;
 
-            bool isRandom = ValvatroBusiness.Instance.Settings.IsGroupPlaylistRandom;
-            bool isLooping = ValvatroBusiness.Instance.Settings.IsGroupPlaylistLooping;
+            bool isRandom = RvolutionBusiness.Instance.Settings.IsGroupPlaylistRandom;
+            bool isLooping = RvolutionBusiness.Instance.Settings.IsGroupPlaylistLooping;
 
             // Si le menu actuel est celui sélectionné au moment de jouer une playlist , on conserve le même ordonnancement utilisé
             if (MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Code == MenuCode.RecentlyPlayedPlaylist)
@@ -397,7 +397,7 @@ namespace Assets.Scripts.Controllers.Applications
             else
             {
                 MenuResult result = null;
-                yield return VelmeLin.GetMenu(selected.Id, MenuType.CustomMenu, ValvatroBusiness.Instance.IsParentalControlActive, (k) => result = k);
+                yield return VelmeLin.GetMenu(selected.Id, MenuType.CustomMenu, RvolutionBusiness.Instance.IsParentalControlActive, (k) => result = k);
 
                 // A failed or empty menu response ends silently without a notification.
                 if (result == null || result.ErrorCode != ErrorCode.NoError || result.Menu.Buttons == null)
@@ -423,7 +423,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             // Only one play overlay may exist at a time; a second request while one is open is
             // dropped.
-            if (ValvatroController.Instance.PopupSection.GetComponentInChildren<SynopsisVideoLauncherComponent>() != null)
+            if (RvolutionController.Instance.PopupSection.GetComponentInChildren<SynopsisVideoLauncherComponent>() != null)
                 yield break;
 
             yield return Prefabs.Instance.InstanciatePopupComponentWithGrid

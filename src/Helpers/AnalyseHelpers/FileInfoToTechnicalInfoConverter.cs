@@ -1,10 +1,10 @@
 using Assets.Scripts.Framework;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using TechnicalInfo = Valvatro.Api.Common.TechnicalInfo;
+using TechnicalInfo = Rvolution.Api.Common.TechnicalInfo;
 
 namespace Assets.Scripts.Helpers.AnalyseHelpers
 {

@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Helpers.AnalyseHelpers
 {
@@ -18,7 +18,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
         /// </summary>
         /// <param name="contextualMediaPath">Chemin vers un media Iso</param>
         /// <returns>Fausses informations techniques simulant un media calqué sur la taille iso passé en paramètre</returns>
-        public Valvatro.Api.Common.TechnicalInfo GetFakeDiskInfosForIso(string contextualMediaPath)
+        public Rvolution.Api.Common.TechnicalInfo GetFakeDiskInfosForIso(string contextualMediaPath)
         {
             // The same language list is used for both the fake audio tracks and the subtitles.
             var twoLetterIsoLanguages = GetFakeCultureLanguage();
@@ -42,7 +42,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
         {
             // The settings language must be a valid culture name, or the CultureInfo constructor
             // throws.
-            var primaryLanguage = new CultureInfo(ValvatroBusiness.Instance.Settings.Language).TwoLetterISOLanguageName.ToLowerInvariant();
+            var primaryLanguage = new CultureInfo(RvolutionBusiness.Instance.Settings.Language).TwoLetterISOLanguageName.ToLowerInvariant();
             if (primaryLanguage.Equals("en"))
             {
                 return primaryLanguage;

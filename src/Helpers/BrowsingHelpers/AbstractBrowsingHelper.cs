@@ -11,10 +11,10 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Helpers.DeviceHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using JsonFx.Json;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
-using ErrorCode = Valvatro.Api.Common.ErrorCode;
+using ErrorCode = Rvolution.Api.Common.ErrorCode;
 
 namespace Assets.Scripts.Helpers.BrowsingHelpers
 {
@@ -33,13 +33,13 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             Instance = this;
         }
 
-        protected string ValvatroShareDrivesText;
+        protected string RvolutionShareDrivesText;
         protected string LocalDrivesText;
 
         private void Start()
         {
             // Translated in Start, not Awake, so these texts stay null until Start has run.
-            ValvatroShareDrivesText =
+            RvolutionShareDrivesText =
                 LocalizationComponent.TranslateText("FolderSelect.ValvatroShareDrives");
             LocalDrivesText = LocalizationComponent.TranslateText("FolderSelect.LocalDrives");
         }
@@ -71,14 +71,14 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
         /// Broadcasts for players, waits a fixed three seconds, then reads whatever answered in
         /// that window; later replies are not included.
         /// </summary>
-        public IEnumerator GetValvatroShareDevices(Action<FoldersResult> onGetDevicesCompleted)
+        public IEnumerator GetRvolutionShareDevices(Action<FoldersResult> onGetDevicesCompleted)
         {
-            ValvatroNetworkAnalyse valvatroNetworkAnalyse = new ValvatroNetworkAnalyse();
-            valvatroNetworkAnalyse.StartBroadcast();
+            RvolutionNetworkAnalyse rvolutionNetworkAnalyse = new RvolutionNetworkAnalyse();
+            rvolutionNetworkAnalyse.StartBroadcast();
 
             yield return new WaitForSeconds(3);
 
-            Player4KInfoResult[] results = valvatroNetworkAnalyse.PlayerDiscovered;
+            Player4KInfoResult[] results = rvolutionNetworkAnalyse.PlayerDiscovered;
             FoldersResult foldersResult = new FoldersResult();
             List<FolderInfo> folderInfos = new List<FolderInfo>();
             foreach (Player4KInfoResult player4KInfoResult in results)
@@ -93,7 +93,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                     FolderInfo fInfo = FolderInfo.Create(ipString, @"\\" + ipString,
                         FolderInfoType.Network, BrowseStorageMethod.DevicePath);
                     fInfo.DisplayName = player4KInfoResult.Name;
-                    fInfo.DeviceTypeEnum = DeviceTypeEnum.Valvatro;
+                    fInfo.DeviceTypeEnum = DeviceTypeEnum.Rvolution;
                     folderInfos.Add(fInfo);
                 }
             }
@@ -150,7 +150,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             }
 
             //Get login from database with path
-            var credToTest = ValvatroBusiness.Instance.Configuration.GetCredential(path.Name);
+            var credToTest = RvolutionBusiness.Instance.Configuration.GetCredential(path.Name);
             if (credToTest != null)
             {
                 var username = credToTest.User;
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             var pathInfo = pathList.LastOrDefault();
             if (pathInfo != null)
             {
-                var credential = ValvatroBusiness.Instance.Configuration.GetCredential(pathInfo.Path);
+                var credential = RvolutionBusiness.Instance.Configuration.GetCredential(pathInfo.Path);
                 if (credential != null)
                 {
                     // A stored empty password becomes null, so the test uses no password rather
@@ -242,7 +242,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             var hostInfo = pathList.LastOrDefault(k => k.FolderInfoType == FolderInfoType.Network);
             if (hostInfo != null)
             {
-                var credential = ValvatroBusiness.Instance.Configuration.GetCredential(hostInfo.Name);
+                var credential = RvolutionBusiness.Instance.Configuration.GetCredential(hostInfo.Name);
                 if (credential != null)
                 {
                     newUserCredential.User = credential.User;
@@ -329,7 +329,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                     separator = @"\";
                 var storagefilePath = path + separator + ".Valvatro" + separator + "info.dat";
 
-                // The file beside the folder is read first; the one inside the .Valvatro subfolder
+                // The file beside the folder is read first; the one inside the .Rvolution subfolder
                 // is read only when it is absent. New ids are always written to the file beside
                 // the folder.
                 var newstoragefilePath = path + separator + ".ValvatroInfo.dat";
@@ -500,15 +500,15 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 CryptedPassword = CryptedPassword
             };
 
-            var config = ValvatroBusiness.Instance.Configuration;
+            var config = RvolutionBusiness.Instance.Configuration;
             config.AddCredentials(path, credential);
 
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         public void AddOrUpdateManualCredential(string deviceIdentifier)
         {
-            var config = ValvatroBusiness.Instance.Configuration;
+            var config = RvolutionBusiness.Instance.Configuration;
             var credential = config.GetCredential(deviceIdentifier);
             if (credential != null)
             {
@@ -527,12 +527,12 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             // Adds again after the branch so an existing credential whose flag was changed is
             // stored back too.
             config.AddCredentials(deviceIdentifier, credential);
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         public void DeleteManualCredential(string deviceIdentifier)
         {
-            var config = ValvatroBusiness.Instance.Configuration;
+            var config = RvolutionBusiness.Instance.Configuration;
             var credential = config.GetCredential(deviceIdentifier);
             if (credential != null)
             {
@@ -540,7 +540,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 credential.IsHostNameManual = false;
             }
 
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
         #endregion

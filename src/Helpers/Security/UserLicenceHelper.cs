@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers.Applications;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 
 namespace Assets.Scripts.Helpers.Security
@@ -13,7 +13,7 @@ namespace Assets.Scripts.Helpers.Security
         public IEnumerator GetUserLicenceStatus(System.Action<LicenceStatusEnum> onResult)
         {
             GetUserLicenceStatusResult getUserLicenceStatusResult = null;
-            yield return ValvatroCloudClient.GetUserLicenceStatus(k => getUserLicenceStatusResult = k);
+            yield return RvolutionCloudClient.GetUserLicenceStatus(k => getUserLicenceStatusResult = k);
             // A null result or an unknown error means the status cannot be decided. Unknown lets
             // callers keep the current state.
             if (getUserLicenceStatusResult == null || getUserLicenceStatusResult.ErrorCode == ErrorCode.UnknownError)
@@ -24,7 +24,7 @@ namespace Assets.Scripts.Helpers.Security
                 yield break;
             }
             // A valid player token grants full access before any subscription check.
-            if (getUserLicenceStatusResult.IsAnyValidValvatroPlayerToken)
+            if (getUserLicenceStatusResult.IsAnyValidRvolutionPlayerToken)
             {
                 if (onResult != null) onResult(LicenceStatusEnum.FullAccess);
                 yield break;
@@ -52,7 +52,7 @@ namespace Assets.Scripts.Helpers.Security
         /// </summary>
         private bool IsNewUser(GetUserLicenceStatusResult getUserLicenceStatusResult)
         {
-            return getUserLicenceStatusResult.SubscriptionStatus == ErrorCode.LICENSE_IS_TRIAL && !getUserLicenceStatusResult.HasEverUsedAValvatroPlayerToken;
+            return getUserLicenceStatusResult.SubscriptionStatus == ErrorCode.LICENSE_IS_TRIAL && !getUserLicenceStatusResult.HasEverUsedARvolutionPlayerToken;
         }
 
         public IEnumerator CheckUserLicenceStatus()
@@ -68,24 +68,24 @@ namespace Assets.Scripts.Helpers.Security
             //has licence
             if (licenceStatus == LicenceStatusEnum.FullAccess)
             {
-                if (ValvatroBusiness.Instance.IsCurrentUserInTrialMode)
+                if (RvolutionBusiness.Instance.IsCurrentUserInTrialMode)
                 {
-                    ValvatroBusiness.Instance.IsCurrentUserInTrialMode = false;
+                    RvolutionBusiness.Instance.IsCurrentUserInTrialMode = false;
                 }
                 yield break;
             }
             //is new user
             if (licenceStatus == LicenceStatusEnum.TrialAccess)
             {
-                if (!ValvatroBusiness.Instance.IsCurrentUserInTrialMode)
+                if (!RvolutionBusiness.Instance.IsCurrentUserInTrialMode)
                 {
-                    ValvatroBusiness.Instance.IsCurrentUserInTrialMode = true;
+                    RvolutionBusiness.Instance.IsCurrentUserInTrialMode = true;
                 }
                 yield break;
             }
 
             // Only DeniedAccess reaches this line, and it sends the user to login.
-            ValvatroController.Instance.GoToLogin();
+            RvolutionController.Instance.GoToLogin();
         }
 
 

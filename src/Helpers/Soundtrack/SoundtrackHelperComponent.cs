@@ -11,8 +11,8 @@ using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
@@ -122,7 +122,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
 
             // Enum.Parse is case-insensitive here, and an unknown setting string throws. A value
             // outside these cases leaves the volume unchanged.
-            switch ((SoundtrackVolumeEnum)Enum.Parse(typeof(SoundtrackVolumeEnum), ValvatroBusiness.Instance.Settings.SoundVolume, true))
+            switch ((SoundtrackVolumeEnum)Enum.Parse(typeof(SoundtrackVolumeEnum), RvolutionBusiness.Instance.Settings.SoundVolume, true))
             {
                 case SoundtrackVolumeEnum.Minimum:
                     AudioComponent.volume = 0.05f;
@@ -147,8 +147,8 @@ namespace Assets.Scripts.Helpers.Soundtrack
         public void FindIdAndLaunchSoundtrack()
         {
             // if soundtrack choice is disable, do nothing
-            if (ValvatroBusiness.Instance.Settings == null
-                || (!ValvatroBusiness.Instance.Settings.SoundOnSynopsis && !ValvatroBusiness.Instance.Settings.SoundOnPoster)
+            if (RvolutionBusiness.Instance.Settings == null
+                || (!RvolutionBusiness.Instance.Settings.SoundOnSynopsis && !RvolutionBusiness.Instance.Settings.SoundOnPoster)
                 || MenuManagerComponent.Instance.ControllerState != ControllerState.INITIALIZED
                 || MenuManagerComponent.Instance.LastMenuComponent == null
                 || MenuManagerComponent.Instance.LastMenuComponent.MenuModel == null
@@ -212,16 +212,16 @@ namespace Assets.Scripts.Helpers.Soundtrack
 
         private bool LaunchSynopsisSoundtrack()
         {
-            if (!ValvatroBusiness.Instance.Settings.SoundOnSynopsis)
+            if (!RvolutionBusiness.Instance.Settings.SoundOnSynopsis)
                 return false;
 
             // The synopsis delay is 0, so its theme starts on the next frame.
-            return ValvatroController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(MenuManagerComponent.Instance.CurrentSynopsis.GetCurrentlySelectedButton(), SynopsisDelay);
+            return RvolutionController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(MenuManagerComponent.Instance.CurrentSynopsis.GetCurrentlySelectedButton(), SynopsisDelay);
         }
 
         private bool LaunchSelectedButtonSoundtrack()
         {
-            if (!ValvatroBusiness.Instance.Settings.SoundOnPoster)
+            if (!RvolutionBusiness.Instance.Settings.SoundOnPoster)
                 return false;
 
             // Showcase tiles take priority. When the selection is not a showcase, actor and
@@ -231,7 +231,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             {
                 var button = showcaseComponent.Model.Button;
 
-                return ValvatroController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(button, DefaultDelay);
+                return RvolutionController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(button, DefaultDelay);
             }
             else
                 return LaunchSelectedActorButtonSoundtrack();
@@ -245,9 +245,9 @@ namespace Assets.Scripts.Helpers.Soundtrack
             if (actorButtonComponent.Button == null)
                 return false;
             if (IsSoundtrackMustBePlayedImmediately(actorButtonComponent.Button))
-                return ValvatroController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(actorButtonComponent.Button, 0);
+                return RvolutionController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(actorButtonComponent.Button, 0);
             else
-                return ValvatroController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(actorButtonComponent.Button, DefaultDelay);
+                return RvolutionController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(actorButtonComponent.Button, DefaultDelay);
         }
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             if (getUpdatedSoundtrack == null) yield break;
             if (getUpdatedSoundtrack.ErrorCode == ErrorCode.NoErrorCode)
             {
-                yield return ValvatroController.Instance.ApplyButtonRefresh(getUpdatedSoundtrack.ButtonsToRefresh);
+                yield return RvolutionController.Instance.ApplyButtonRefresh(getUpdatedSoundtrack.ButtonsToRefresh);
                 if (soundtrackId != null && getUpdatedSoundtrack.SoundtrackId != null)
                     soundtrackId(getUpdatedSoundtrack.SoundtrackId);
             }

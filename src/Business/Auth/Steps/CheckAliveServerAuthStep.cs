@@ -1,5 +1,5 @@
-using Valvatro.Api.Common.Results;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common;
 using System.Collections;
 using System;
 
@@ -36,9 +36,9 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         private void UpdateConfiguration(AuthSequenceContext context)
         {
-            context.Configuration.Ip = ValvatroBusiness.CloudServerUrl;
+            context.Configuration.Ip = RvolutionBusiness.CloudServerUrl;
             context.Configuration.Port = 443;
-            ValvatroBusiness.Instance.SaveConfiguration();
+            RvolutionBusiness.Instance.SaveConfiguration();
         }
 
 
@@ -49,7 +49,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            return ValvatroBusiness.Instance.IsValvatroCloud
+            return RvolutionBusiness.Instance.IsRvolutionCloud
                 ? string.Format(Components.LocalizationComponent.TranslateText("AuthView.ConnectToCloud"), Array.Empty<object>())
                 : string.Format(Components.LocalizationComponent.TranslateText("AuthView.ConnectToServer"), context.Configuration.Ip, context.Configuration.Port);
         }

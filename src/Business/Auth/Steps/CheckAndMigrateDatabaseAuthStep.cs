@@ -1,8 +1,8 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.Popups;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using System.Collections;
 
 using Assets.Scripts.Controllers.Applications;
@@ -43,7 +43,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            return string.Format(Components.LocalizationComponent.TranslateText("AuthView.CheckDatabase"), ValvatroBusiness.Instance.Configuration.LastCollectionUsedAlias);
+            return string.Format(Components.LocalizationComponent.TranslateText("AuthView.CheckDatabase"), RvolutionBusiness.Instance.Configuration.LastCollectionUsedAlias);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                     break;
                 case ErrorCode.MigrationBase:
                 case ErrorCode.MigrationCloud:
-                    yield return ValvatroController.Instance.ShowTaskListCoroutine(ValvatroBusiness.Instance.Collection, delegate (TaskNotificatorComponent component) { taskNotificator = component; });
+                    yield return RvolutionController.Instance.ShowTaskListCoroutine(RvolutionBusiness.Instance.Collection, delegate (TaskNotificatorComponent component) { taskNotificator = component; });
                     taskNotificator.CheckDestroyModal = new System.Func<List<TaskItemModel>, bool>(TaskNotificatorComponent.IsRequiredTaskOver);
                     // Waits until the task list closes; TaskFinished then tells completion apart
                     // from abandonment.

@@ -1,5 +1,5 @@
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using System.Collections;
 using Assets.Scripts.Helpers;
 
@@ -14,10 +14,10 @@ namespace Assets.Scripts.Business.Auth.Steps
         public IEnumerator DoResumingWork(AuthSequenceContext context)
         {
             // Set previous server in business configuration
-            if (context.Configuration.ServerRuntimeType == global::Valvatro.Api.Common.UdpMessage.ServerRuntimeType.ValvatroCloud)
+            if (context.Configuration.ServerRuntimeType == global::Rvolution.Api.Common.UdpMessage.ServerRuntimeType.RvolutionCloud)
             {
                 // Only the cloud runtime takes the previous server URL back when resuming.
-                ValvatroBusiness.Instance.SetServerUrl(context.ResumingAuthStepData.PreviousServer);
+                RvolutionBusiness.Instance.SetServerUrl(context.ResumingAuthStepData.PreviousServer);
             }
 
             context.CurrentConnectError = ConnectErrorEnum.None;
@@ -26,7 +26,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public IEnumerator DoWork(AuthSequenceContext context)
         {
-            if (!ValvatroBusiness.Instance.IsConfigurationCompleted())
+            if (!RvolutionBusiness.Instance.IsConfigurationCompleted())
             {
                 context.CurrentConnectError = ConnectErrorEnum.Failed;
             }
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             }
 
             // Cloud attribution runs even when the configuration check above has set Failed.
-            if (context.Configuration.ServerRuntimeType == global::Valvatro.Api.Common.UdpMessage.ServerRuntimeType.ValvatroCloud)
+            if (context.Configuration.ServerRuntimeType == global::Rvolution.Api.Common.UdpMessage.ServerRuntimeType.RvolutionCloud)
             {
                 ClientCloudServerAttributionHelper attribHelper = new ClientCloudServerAttributionHelper();
                 yield return attribHelper.ComputeCloudServerAttribution();

@@ -1,5 +1,5 @@
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System.Collections;
 
 namespace Assets.Scripts.Business.Auth.Steps

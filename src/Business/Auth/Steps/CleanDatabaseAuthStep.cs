@@ -1,6 +1,6 @@
 using System.Collections;
 using Assets.Scripts.Components;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {

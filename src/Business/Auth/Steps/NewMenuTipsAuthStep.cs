@@ -8,7 +8,7 @@ namespace Assets.Scripts.Business.Auth.Steps
     {
         public IEnumerator DoWork(AuthSequenceContext context)
         {
-            yield return ValvatroController.Instance.ShowNewMenuInfo();
+            yield return RvolutionController.Instance.ShowNewMenuInfo();
         }
 
         public string GetMessage(AuthSequenceContext context)

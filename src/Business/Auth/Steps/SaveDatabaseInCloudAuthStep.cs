@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Components;
-using Valvatro.Api.Common.Results;
-using Valvatro.Api.Common.UdpMessage;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -15,16 +15,16 @@ namespace Assets.Scripts.Business.Auth.Steps
 
             // Only the Obnebex runtime backs up to the cloud. Every other runtime skips the step,
             // with no error.
-            if (!(ValvatroBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Obnebex))
+            if (!(RvolutionBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Obnebex))
             {
                 _context.CurrentConnectError = ConnectErrorEnum.None;
                 yield break;
             }
 
             SaveDatabaseInCloudResult result = null;
-            yield return ValvatroCloudClient.SaveDatabaseInCloud(
-                ValvatroBusiness.Instance.AuthKey,
-                ValvatroBusiness.Instance.Collection,
+            yield return RvolutionCloudClient.SaveDatabaseInCloud(
+                RvolutionBusiness.Instance.AuthKey,
+                RvolutionBusiness.Instance.Collection,
                 k => result = k
                 );
 
@@ -35,7 +35,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // The translated text must hold a {0} placeholder for the collection alias.
             return string.Format(LocalizationComponent.TranslateText("AuthView.CheckDatabase"),
-                ValvatroBusiness.Instance.Configuration.LastCollectionUsedAlias);
+                RvolutionBusiness.Instance.Configuration.LastCollectionUsedAlias);
         }
     }
 }

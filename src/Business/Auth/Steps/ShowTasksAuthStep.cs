@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business.Auth;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components;
@@ -31,7 +31,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                 
                 if (stateResult != null && stateResult.TaskCount != 0)
                 {
-                    ValvatroController.Instance.ShowTaskList(null);
+                    RvolutionController.Instance.ShowTaskList(null);
                 }
             }
             // The step always reports success; a failed or empty state query never blocks sign-in.

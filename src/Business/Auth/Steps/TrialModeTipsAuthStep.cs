@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Models.Configuration;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -35,8 +35,8 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // The tip is shown only to a trial user who has no folders configured yet, with a
             // delay of 3 passed to the controller.
-            if(ValvatroBusiness.Instance.IsCurrentUserInTrialMode && !ValvatroBusiness.Instance.Settings.Folders.Any())
-                ValvatroController.Instance.StartTrialTipWithDelay(3);
+            if(RvolutionBusiness.Instance.IsCurrentUserInTrialMode && !RvolutionBusiness.Instance.Settings.Folders.Any())
+                RvolutionController.Instance.StartTrialTipWithDelay(3);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business.Auth;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business.Results;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Controllers.Prefab;
@@ -149,7 +149,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         private VersionInfo GetAcceptableNewVersion(VersionChannel channel, AvailableVersionResult availableVersionResult, IsAliveResult isAlive)
         {
             var maxChannel = VersionChannel.ReleaseCandidate;
-            if (channel == VersionChannel.Alpha || ValvatroBusiness.Instance.IsCurrentUserAlphaTester)
+            if (channel == VersionChannel.Alpha || RvolutionBusiness.Instance.IsCurrentUserAlphaTester)
                 maxChannel = VersionChannel.Alpha;
             do
             {

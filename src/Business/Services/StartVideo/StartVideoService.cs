@@ -36,8 +36,8 @@ namespace Assets.Scripts.Business.Services.StartVideo
 			int tries = 0;
 			while (UnityIsPaused && tries < nbTries)
 			{
-				ValvatroRemoteControlClient.Target = "127.0.0.1";
-                var enumerator = ValvatroRemoteControlClient.Press("BACK", 3, null);
+				RvolutionRemoteControlClient.Target = "127.0.0.1";
+                var enumerator = RvolutionRemoteControlClient.Press("BACK", 3, null);
                 while (enumerator.MoveNext())
                 {
                     yield return null;

@@ -38,7 +38,7 @@ public static class YoutubeApiClient
             type = "video",
             order = "relevance",
             topicId = topic,
-            relevanceLanguage = ValvatroBusiness.Instance.Settings.Language
+            relevanceLanguage = RvolutionBusiness.Instance.Settings.Language
         }, onResult, 120);
     }
 

@@ -1,5 +1,5 @@
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 
 namespace Assets.Scripts.Business.Youtube.YoutubeExtractor

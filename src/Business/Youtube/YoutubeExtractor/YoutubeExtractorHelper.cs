@@ -11,7 +11,7 @@ namespace Assets.Scripts.Business.Youtube.YoutubeExtractor
     using Assets.Scripts.Business.Youtube.YoutubeExtractor;
     using VideoLibrary;
     using System.Net.Http;
-    using Valvatro.Api.Common.Results;
+    using Rvolution.Api.Common.Results;
     using System.Linq;
 
     public static class YoutubeExtractorHelper
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Business.Youtube.YoutubeExtractor
                 yield break;
 
             GetYoutubeRegexResult result = null;
-            yield return ValvatroCloudClient.GetYoutubeRegex(k =>
+            yield return RvolutionCloudClient.GetYoutubeRegex(k =>
             {
                 result = k;
             });

@@ -6,8 +6,8 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Button = Valvatro.Api.Common.Button;
+using Button = Rvolution.Api.Common.Button;
 
 namespace Assets.Scripts.Components.Menu.PersonFilmography
 {
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             // Preset to an error so a callback that never fires is treated as a failure.
             GetPersonFilmographyResult result = new GetPersonFilmographyResult { ErrorCode = ErrorCode.UNKNOWN_ERROR };
 
-            yield return VelmeLin.GetPersonFilmography(_personName, ValvatroBusiness.Instance.Settings.InterfaceLanguage, _personRole, (k) =>
+            yield return VelmeLin.GetPersonFilmography(_personName, RvolutionBusiness.Instance.Settings.InterfaceLanguage, _personRole, (k) =>
             {
                 result = k;
             });

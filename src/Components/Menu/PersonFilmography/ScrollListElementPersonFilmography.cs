@@ -7,7 +7,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.HeaderLogo;
 using Assets.Scripts.Models.MenuBar;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -65,9 +65,9 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             // other case the picture takes the full height.
             var headerShown = false;
 
-            if (ValvatroBusiness.Instance.Settings.HeaderOnMovie)
+            if (RvolutionBusiness.Instance.Settings.HeaderOnMovie)
             {
-                if (Model.Button.Type == ButtonType.MOVIE || Model.Button.Type == ButtonType.VALVATRO_PERSON)
+                if (Model.Button.Type == ButtonType.MOVIE || Model.Button.Type == ButtonType.RVOLUTION_PERSON)
                 {
                     if (Model.Button.AdditionalItem != AdditionalItemType.none && Model.Button.AdditionalItem != AdditionalItemType.autoMode)
                     {
@@ -112,7 +112,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
 
             Sprite itemHeaderImage = null;
 
-            itemHeaderImage = ValvatroBusiness.Instance.GetSpriteFromResource(path);
+            itemHeaderImage = RvolutionBusiness.Instance.GetSpriteFromResource(path);
 
             if (itemHeaderImage != null)
             {
@@ -165,16 +165,16 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
 
             if (this._seenIcon != null)
             {
-                _seenIcon.SetActive(Model.Button.SeenState == SeenState.Seen && ValvatroBusiness.Instance.Settings.ShowSeenState);
+                _seenIcon.SetActive(Model.Button.SeenState == SeenState.Seen && RvolutionBusiness.Instance.Settings.ShowSeenState);
             }
             if (this._ongoingIcon != null)
             {
-                _ongoingIcon.SetActive(Model.Button.SeenState == SeenState.Ongoing && ValvatroBusiness.Instance.Settings.ShowSeenState);
+                _ongoingIcon.SetActive(Model.Button.SeenState == SeenState.Ongoing && RvolutionBusiness.Instance.Settings.ShowSeenState);
             }
 
             HeaderNeeded();
             if (_isAllowedForChildren != null)
-                _isAllowedForChildren.SetActive(Model.Button.IsAllowedForChildren && ValvatroBusiness.Instance.Settings.IsAllowedToChildrenIconVisible);
+                _isAllowedForChildren.SetActive(Model.Button.IsAllowedForChildren && RvolutionBusiness.Instance.Settings.IsAllowedToChildrenIconVisible);
 
             PrepareImage(Model);
 
@@ -190,13 +190,13 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             // Button types other than these three keep the new holder's default context type.
             switch (Model.Button.Type)
             {
-                case ButtonType.VALVATRO_MOVIE:
+                case ButtonType.RVOLUTION_MOVIE:
                     _context.ContextType = Business.CrossBarEnums.MenuBarContextsEnum.MovieButton;
                     break;
-                case ButtonType.VALVATRO_TVSHOW:
+                case ButtonType.RVOLUTION_TVSHOW:
                     _context.ContextType = Business.CrossBarEnums.MenuBarContextsEnum.TvShowButton;
                     break;
-                case ButtonType.VALVATRO_CUSTOM:
+                case ButtonType.RVOLUTION_CUSTOM:
                     _context.ContextType = Business.CrossBarEnums.MenuBarContextsEnum.CustomButton;
                     break;
             }
@@ -211,7 +211,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
         {
             // Cache and download both use the key icon plus 491x307, so entries must match those
             // dimensions to hit.
-            var sprite = ValvatroController.Instance.GetSpriteFromBuffer(model.Button.Icon, 491, 307);
+            var sprite = RvolutionController.Instance.GetSpriteFromBuffer(model.Button.Icon, 491, 307);
 
             if (sprite != null)
             {
@@ -233,11 +233,11 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             }
 
 
-            _coroutineImageLoader = StartCoroutine(ValvatroBusiness.Instance.GetSprite(model.Button.Icon, Business.Pictures.PictureTypeEnum.Poster, 491, 307, result =>
+            _coroutineImageLoader = StartCoroutine(RvolutionBusiness.Instance.GetSprite(model.Button.Icon, Business.Pictures.PictureTypeEnum.Poster, 491, 307, result =>
             {
                 if (result != null)
                 {
-                    ValvatroController.Instance.AddSpriteToBuffer(model.Button.Icon, result, 491, 307);
+                    RvolutionController.Instance.AddSpriteToBuffer(model.Button.Icon, result, 491, 307);
                     ShowArt(result);
                 }
             }));

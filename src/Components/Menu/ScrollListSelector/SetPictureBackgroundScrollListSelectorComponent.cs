@@ -1,6 +1,6 @@
 using Assets.Scripts.Components.SetPicture;
 using UnityEngine;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 
 namespace Assets.Scripts.Components.Menu.ScrollListSelector
 {

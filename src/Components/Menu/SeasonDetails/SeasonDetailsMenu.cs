@@ -1,6 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Stage;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
 using System.Linq;
@@ -29,7 +29,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
         /// <summary>
         /// The menu in showcase.
         /// </summary>
-        public Valvatro.Api.Common.Menu MenuInShowcase { get; set; }
+        public Rvolution.Api.Common.Menu MenuInShowcase { get; set; }
 
         
         public override bool CanOrderButtons
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
 
         #endregion Menu Callbacks
 
-        public override Valvatro.Api.Common.Button GetCurrentlySelectedButton()
+        public override Rvolution.Api.Common.Button GetCurrentlySelectedButton()
         {
             return _scrollListEpisodeTitle.SelectedItem?.Model?.Button;
         }
@@ -132,7 +132,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
         /// Only the selected episode's synopsis is refreshed, because the panel shows the current
         /// selection and other rows need no redraw.
         /// </summary>
-        protected override IEnumerator OnRefreshButtonCoroutine(Valvatro.Api.Common.Button button)
+        protected override IEnumerator OnRefreshButtonCoroutine(Rvolution.Api.Common.Button button)
         {
             _scrollListEpisodeTitle.UpdateEpisodeTitleButton(button);
 
@@ -150,7 +150,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
         {
             // FindIndex returns -1 when every episode is seen; Math.Max below turns that into
             // index 0, so the first episode is focused instead.
-            int index = CurrentOrdering.FindIndex(k => k.SeenState != Valvatro.Api.Common.SeenState.Seen);
+            int index = CurrentOrdering.FindIndex(k => k.SeenState != Rvolution.Api.Common.SeenState.Seen);
 
             // Select the first not-watched element
             _scrollListEpisodeTitle.SelectElementAtIndex(Math.Max(0, index), true);
@@ -161,7 +161,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
 
         protected override IEnumerator OnMenuRequestFromServer()
         {
-            yield return VelmeLin.GetMenu(MenuModel.Id, MenuType, ValvatroBusiness.Instance.IsParentalControlActive, (result) =>
+            yield return VelmeLin.GetMenu(MenuModel.Id, MenuType, RvolutionBusiness.Instance.IsParentalControlActive, (result) =>
             {
                 MenuModel = result?.Menu;
             });
@@ -210,7 +210,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
         /// <summary>
         /// Moves selection one row down and reports the new button only if the index actually grew.
         /// </summary>
-        public IEnumerator SelectNextEpisode( Action<Valvatro.Api.Common.Button> onNextEpisodeFound )
+        public IEnumerator SelectNextEpisode( Action<Rvolution.Api.Common.Button> onNextEpisodeFound )
         {
             if(_scrollListEpisodeTitle == null)
             {

@@ -28,7 +28,7 @@ namespace Assets.Scripts.Components.Settings.Theme
         {
             this._scrollList.Init(this._themeEntryPrefab, this);
             this._scrollList.Add(
-                ValvatroVideoThemeManager
+                RvolutionVideoThemeManager
                     .GetAvailableThemes()
                     .OrderBy(k => k.ThemeName)
                 .Select(k =>

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
 
         public override bool IsMediaInfoAvailable()
         {
-            return ValvatroPluginFirmwareBridge.Instance.IsPlayerMediaInfoAvailable();
+            return RvolutionPluginFirmwareBridge.Instance.IsPlayerMediaInfoAvailable();
         }
 
         public override string GetBestMediaPath(string mediaContextualPath)
@@ -55,7 +55,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
             // A blank path is treated as a failure without calling the plugin.
             if (!string.IsNullOrWhiteSpace(bestMediaContextualPath))
             {
-                yield return ValvatroPluginFirmwareBridge.Instance.GetMediaInfo(bestMediaContextualPath, k => result = k);
+                yield return RvolutionPluginFirmwareBridge.Instance.GetMediaInfo(bestMediaContextualPath, k => result = k);
 
             }
             else

@@ -5,7 +5,7 @@ namespace Assets.Scripts.Helpers.DeviceHelpers
     /// <summary>
     /// Reports device details on OSX using the values Unity exposes through SystemInfo.
     /// </summary>
-    public class ValvatroOSXDeviceHelper : DeviceHelper
+    public class RvolutionOSXDeviceHelper : DeviceHelper
     {
         #region OVERRIDDEN
 

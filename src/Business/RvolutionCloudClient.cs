@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Valvatro.Api.Common;
-using Valvatro.Api.Common.Containers;
-using Valvatro.Api.Common.Requests;
-using Valvatro.Api.Common.Results;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
 
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers.DeviceHelpers;
@@ -17,13 +17,13 @@ namespace Assets.Scripts.Business
     /// <summary>
     /// Represents a client wired to the cloud server
     /// </summary>
-    internal class ValvatroCloudClient : AbstractVelmeLin
+    internal class RvolutionCloudClient : AbstractVelmeLin
     {
         #region Constructor
         /// <summary>
         /// CloudClient constructor
         /// </summary>
-        private ValvatroCloudClient()
+        private RvolutionCloudClient()
         {
         }
         #endregion
@@ -33,9 +33,9 @@ namespace Assets.Scripts.Business
             get
             {
                 // The format is filled with the server URL and port 443, and is rebuilt on every
-                // read, so a change to ValvatroBusiness.CloudServerUrl takes effect on the next
+                // read, so a change to RvolutionBusiness.CloudServerUrl takes effect on the next
                 // call.
-                return string.Format(ApiCloudFormat, ValvatroBusiness.CloudServerUrl, 443);
+                return string.Format(ApiCloudFormat, RvolutionBusiness.CloudServerUrl, 443);
             }
         }
 
@@ -382,7 +382,7 @@ namespace Assets.Scripts.Business
 
             // The language is read from the configuration when the request is built, so a culture
             // change applies only to later downloads.
-            return Get(CloudApi, new DownloadTranslateRequest() { Language = ValvatroBusiness.Instance.Configuration.LastCultureUsed }, onCompleted);
+            return Get(CloudApi, new DownloadTranslateRequest() { Language = RvolutionBusiness.Instance.Configuration.LastCultureUsed }, onCompleted);
         }
 
         /// <summary> 
@@ -540,11 +540,11 @@ namespace Assets.Scripts.Business
 
         public static IEnumerator CancelChangeMail(Action<ErrorCodeResult> OnResult)
         {
-            // The user is identified by the current ValvatroBusiness.AuthKey read when the request
+            // The user is identified by the current RvolutionBusiness.AuthKey read when the request
             // is built.
             var request = new CancelMailChangeRequest()
             {
-                UserID = ValvatroBusiness.AuthKey,
+                UserID = RvolutionBusiness.AuthKey,
             };
 
             return Get(CloudApi, request, OnResult);
@@ -689,10 +689,10 @@ namespace Assets.Scripts.Business
 			return Get(CloudApi, new GetMoviesWithFavouriteScenesRequest(), onCompleted);
 		}
 
-        public static IEnumerator GetValvatroTrailer(Button button, Action<GetValvatroTrailerResult> onResult)
+        public static IEnumerator GetRvolutionTrailer(Button button, Action<GetRvolutionTrailerResult> onResult)
         {
             // button must not be null; its Id and Type are read when the request is built.
-            return Get(CloudApi, new GetValvatroTrailerRequest()
+            return Get(CloudApi, new GetRvolutionTrailerRequest()
             {
                 MediaId = button.Id,
                 MediaType = button.Type,

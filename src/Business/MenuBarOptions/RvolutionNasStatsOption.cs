@@ -9,7 +9,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
     /// Storage statistics button; its visibility test always returns true, so it shows in every
     /// context, mode and connection state.
     /// </summary>
-    internal class ValvatroNasStatsOption : IMenuBarOption
+    internal class RvolutionNasStatsOption : IMenuBarOption
     {
         public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
         {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using Assets.Scripts.Helpers;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
@@ -11,7 +11,7 @@ namespace Assets.Scripts.Business
 	/// Static client that builds remote-control URLs from Target and VirtualRemoteModel. Commands
 	/// are appended as they are to the query string.
 	/// </summary>
-	class ValvatroRemoteControlClient
+	class RvolutionRemoteControlClient
 	{
 		private const string requestformat = "http://{0}:8080/remoteCmd?id=0&command=";
 		private const string requestformatDolbyVision = "http://{0}/cgi-bin/do?cmd=ir_code&ir_code=";

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
     /// <summary>
     /// The item is always built, but its visibility check always says no.
     /// </summary>
-    class UpdateValvatroOption : IMenuBarOption
+    class UpdateRvolutionOption : IMenuBarOption
     {
         public MenuBarItem GetMenuBarItem(MenuBarContextsEnum context, MenuBarItemsEnum type)
         {
@@ -18,7 +18,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
                 ItemType = MenuBarItemTypes.Button,
                 Label = "ContextMenu.UpdateValvatro",
                 LogoResources = "ContextualViews/icons/128x128/download-update",
-                OnClick = RootController.Instance.MenuBar.UpdateValvatro,
+                OnClick = RootController.Instance.MenuBar.UpdateRvolution,
                 IsVisible = IsVisible(context, type)
             };
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Valvatro.Api.Common;
+using Rvolution.Api.Common;
 using Assets.Scripts.Scriptable;
 using Ionic.Zip;
 using Assets.Scripts.Business;
@@ -15,10 +15,10 @@ namespace Assets.Scripts.Theme
     /// Static facade over the theme list of the one scene instance; every static member reads
     /// _instance, so the component must have started before any call.
     /// </summary>
-    public class ValvatroVideoThemeManager : MonoBehaviour
+    public class RvolutionVideoThemeManager : MonoBehaviour
     {
         #region Private fields
-        private static ValvatroVideoThemeManager _instance;
+        private static RvolutionVideoThemeManager _instance;
 
         [SerializeField]
         private ThemeDefinition[] _themes;
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Theme
         /// </summary>
         public static void Initialize()
         {
-            _instance._currentTheme = _instance._themes.Where(k => k.ThemeName.ToLowerInvariant() == Assets.Scripts.Business.ValvatroBusiness.Instance.Settings.Theme.ToLowerInvariant()).SingleOrDefault();
+            _instance._currentTheme = _instance._themes.Where(k => k.ThemeName.ToLowerInvariant() == Assets.Scripts.Business.RvolutionBusiness.Instance.Settings.Theme.ToLowerInvariant()).SingleOrDefault();
 
             if (_instance._currentTheme == null)
             {
@@ -254,7 +254,7 @@ namespace Assets.Scripts.Theme
             {
                 return null;
             }
-            var prefabName = ValvatroController.Instance.ResourceLibrary.GetButtonPrefab(menuCode);
+            var prefabName = RvolutionController.Instance.ResourceLibrary.GetButtonPrefab(menuCode);
             // The button name comes from the resource library for this menu; an unmatched name
             // yields null through ?. instead of throwing.
             return _instance._currentTheme.Buttons.Where(k => k.Name == prefabName).SingleOrDefault()?.Prefab;
@@ -266,7 +266,7 @@ namespace Assets.Scripts.Theme
             {
                 return null;
             }
-            var selectorPrefabName = ValvatroController.Instance.ResourceLibrary.GetSelectorPrefab(menuCode);
+            var selectorPrefabName = RvolutionController.Instance.ResourceLibrary.GetSelectorPrefab(menuCode);
             return _instance._currentTheme.Selectors.Where(k => k.Name == selectorPrefabName).SingleOrDefault()?.Prefab;
         }
 

@@ -8,7 +8,7 @@ namespace Assets.Scripts.Business.Auth.Steps
     /// <summary>
     /// Step that registers network storage folders in the background.
     /// </summary>
-    public class AutoAssignValvatroNASTokenAuthStep : IAuthStep
+    public class AutoAssignRvolutionNASTokenAuthStep : IAuthStep
     {
         public IEnumerator DoResumingWork(AuthSequenceContext context)
         {
@@ -20,7 +20,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // Runs on the controller's coroutine without waiting, so the sequence moves on at
             // once. The step reports None whatever the registration outcome.
-            ValvatroController.Instance.StartCoroutine(TryToRegisterValvatroNas());
+            RvolutionController.Instance.StartCoroutine(TryToRegisterRvolutionNas());
             context.CurrentConnectError = ConnectErrorEnum.None;
             yield break;
         }
@@ -30,9 +30,9 @@ namespace Assets.Scripts.Business.Auth.Steps
             return Components.LocalizationComponent.TranslateText("Messages.PleaseWait");
         }
 
-        public IEnumerator TryToRegisterValvatroNas()
+        public IEnumerator TryToRegisterRvolutionNas()
         {
-            yield return NasHelper.TryToRegisterValvatroNas(ValvatroBusiness.Instance.Settings.Folders.ToList());
+            yield return NasHelper.TryToRegisterRvolutionNas(RvolutionBusiness.Instance.Settings.Folders.ToList());
         }
     }
 }

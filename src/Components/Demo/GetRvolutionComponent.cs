@@ -5,11 +5,11 @@ namespace Assets.Scripts.Components.Demo
 	using System.Diagnostics;
 	using Assets.Scripts.Business;
 	using Assets.Scripts.Helpers.UpdateHelpers;
-	using Valvatro.Api.Common.Results;
+	using Rvolution.Api.Common.Results;
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	public class GetValvatroComponent : MonoBehaviour {
+	public class GetRvolutionComponent : MonoBehaviour {
 		public Button UpdateButton;
 		
 		private IEnumerator Start ()
@@ -21,7 +21,7 @@ namespace Assets.Scripts.Components.Demo
 				allVersions = s;
 			});
 
-			var availableUpdate = UpdateHelper.Instance.GetLastVersion(ValvatroBusiness.Instance.Configuration.VersionChannel, allVersions);
+			var availableUpdate = UpdateHelper.Instance.GetLastVersion(RvolutionBusiness.Instance.Configuration.VersionChannel, allVersions);
 
 			// When there is no version to offer, the update button is removed, so it only appears
 			// when an update exists.
@@ -29,17 +29,17 @@ namespace Assets.Scripts.Components.Demo
 				Destroy(gameObject, 0.1f);
 			else
 			{
-				UpdateButton.onClick.AddListener(() => GotoValvatroGeneralPage());
+				UpdateButton.onClick.AddListener(() => GotoRvolutionGeneralPage());
 			}
 		}
 
-		public void GotoValvatroGeneralPage()
+		public void GotoRvolutionGeneralPage()
 		{
 			string website;
 
 			// The French page is used only for the exact culture "fr-FR"; every other culture gets
 			// the default page.
-			if (ValvatroBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
+			if (RvolutionBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
 				website = "http://www.media-player-vendor.example/FR/telechargement.html";
 			else
 				website = "http://www.media-player-vendor.example/download.html";

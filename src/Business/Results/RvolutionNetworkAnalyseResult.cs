@@ -4,7 +4,7 @@ namespace Assets.Scripts.Business.Results
 	/// Shape of a player's JSON discovery reply. The property names, including IpAdress, are the
 	/// JSON keys.
 	/// </summary>
-	public class ValvatroNetworkAnalyseResult
+	public class RvolutionNetworkAnalyseResult
 	{
 		public string FriendlyName { get; set; }
 		public string IpAdress { get; set; }

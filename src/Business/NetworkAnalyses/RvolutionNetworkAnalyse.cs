@@ -14,7 +14,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 	/// Finds players by broadcasting an empty datagram to port 8080 and collecting their JSON
 	/// replies, one entry per IPv4 address.
 	/// </summary>
-	public class ValvatroNetworkAnalyse
+	public class RvolutionNetworkAnalyse
 	{
 		private const int Port = 8080;
 		private readonly IPAddress _address;
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 		/// Failures are only logged, so _udpClient can stay null. StartBroadcast and Close then log
 		/// the resulting exception.
 		/// </summary>
-		public ValvatroNetworkAnalyse()
+		public RvolutionNetworkAnalyse()
 		{
 			try
 			{
@@ -64,7 +64,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 				_ipBroadcastPoint = new IPEndPoint(IPAddress.Broadcast, Port);
 				_udpClient.BeginReceive(ServerLookup, null);
 
-				var bytes = new byte[0]; //Send nothing when asking if you are Valvatro
+				var bytes = new byte[0]; //Send nothing when asking if you are Rvolution
 				_udpClient.Send(bytes, bytes.Length, _ipBroadcastPoint);
 			}
 			catch (Exception e)
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 			{
 				Debug.Log(answer);
 
-				var result = JsonReader.Deserialize<ValvatroNetworkAnalyseResult>(answer);
+				var result = JsonReader.Deserialize<RvolutionNetworkAnalyseResult>(answer);
 				var ip = CleanLocation(result.IpAdress);
 				lock (_lock)
 				{

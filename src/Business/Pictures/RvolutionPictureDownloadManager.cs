@@ -10,7 +10,7 @@ namespace Assets.Scripts.Business.Pictures
     /// <summary>
     /// This class manages every picture download. It lets other classes not use DataComponent.
     /// </summary>
-    public class ValvatroPictureDownloadManager : MonoBehaviour
+    public class RvolutionPictureDownloadManager : MonoBehaviour
     {
         /// <summary>
         /// This holder allows to know how much pending downloads there is, and if a specific picture is in this download queue.
@@ -30,9 +30,9 @@ namespace Assets.Scripts.Business.Pictures
         /// <summary>
         /// Set in Start, so Instance returns null until this component's Start has run.
         /// </summary>
-        private static ValvatroPictureDownloadManager _instance;
+        private static RvolutionPictureDownloadManager _instance;
 
-        public static ValvatroPictureDownloadManager Instance
+        public static RvolutionPictureDownloadManager Instance
         {
             get
             {
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Business.Pictures
         }
 
         /// <summary>
-        /// This enumerator lets you ask for a picture from valvatro server.
+        /// This enumerator lets you ask for a picture from rvolution server.
         /// If there is already a download for this url, just wait.
         /// </summary>
         /// <param name="hash"></param>
@@ -114,14 +114,14 @@ namespace Assets.Scripts.Business.Pictures
         /// <param name="dest">Destination filename</param>
         /// <param name="showLoadingBar">Show loading bar ?</param>
         /// <returns></returns>
-        public IEnumerator AskDownloadFromValvatroServer(string hash, int width, int height, string dest, bool showLoadingBar = false)
+        public IEnumerator AskDownloadFromRvolutionServer(string hash, int width, int height, string dest, bool showLoadingBar = false)
         {
-            // This key must match the one built in DownloadPictureFromValvatroServer. For example,
+            // This key must match the one built in DownloadPictureFromRvolutionServer. For example,
             // hash "ab", 128 by 64 gives "ab_128x64".
             var url = string.Format("{0}_{1}x{2}", hash, width, height);
             if (!PendingDownloads.IsDownloadPending(url))
             {
-                StartCoroutine(DownloadPictureFromValvatroServer(hash, width, height, dest, showLoadingBar));
+                StartCoroutine(DownloadPictureFromRvolutionServer(hash, width, height, dest, showLoadingBar));
             }
             yield return WaitDownloadOverEnumerator(url);
         }
@@ -167,14 +167,14 @@ namespace Assets.Scripts.Business.Pictures
             }
         }
 
-        private IEnumerator DownloadPictureFromValvatroServer(string hash, int width, int height, string dest, bool showLoadingBar)
+        private IEnumerator DownloadPictureFromRvolutionServer(string hash, int width, int height, string dest, bool showLoadingBar)
         {
             byte[] bytes = null;
-            // The key format must stay identical to the one in AskDownloadFromValvatroServer, or
+            // The key format must stay identical to the one in AskDownloadFromRvolutionServer, or
             // waiters never see it.
             using (new PictureDownloadTask(string.Format("{0}_{1}x{2}", hash, width, height)))
             {
-                yield return VelmeLin.GetPictureFromValvatroServer(hash, width, height, showLoadingBar, data => bytes = data);
+                yield return VelmeLin.GetPictureFromRvolutionServer(hash, width, height, showLoadingBar, data => bytes = data);
 
                 yield return WriteBytesInCache(dest, bytes);
 
@@ -252,7 +252,7 @@ namespace Assets.Scripts.Business.Pictures
         }
 
         /// <summary>
-        /// Get the bytes of the thumbnail from the download server, and sends it to ValvatroPictureDownloadManager.WriteBytesInCache
+        /// Get the bytes of the thumbnail from the download server, and sends it to RvolutionPictureDownloadManager.WriteBytesInCache
         /// </summary>
         /// <param name="thumbnailHash">The download server Identifier</param>
         /// <param name="dest">The filename destination of the picture</param>
@@ -265,7 +265,7 @@ namespace Assets.Scripts.Business.Pictures
             {
                 // The write happens inside the using block, so waiters resume only after the file
                 // is on disk.
-                yield return ValvatroCloudClient.GetFavouriteSceneThumbnail(thumbnailHash, showLoadingBar, data => bytes = data);
+                yield return RvolutionCloudClient.GetFavouriteSceneThumbnail(thumbnailHash, showLoadingBar, data => bytes = data);
                 yield return WriteBytesInCache(dest, bytes);
             }
         }

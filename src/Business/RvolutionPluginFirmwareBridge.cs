@@ -10,14 +10,14 @@ namespace Assets.Scripts.Business
     /// exception, log it and return a neutral value (null, false, -1 or Failed). A failed call
     /// therefore reads the same as a negative answer.
     /// </summary>
-    internal class ValvatroPluginFirmwareBridge
+    internal class RvolutionPluginFirmwareBridge
     {
         private UnityEngine.AndroidJavaClass _androidJc;
         private UnityEngine.AndroidJavaObject _activity;
         private UnityEngine.AndroidJavaClass _bridge;
         private UnityEngine.AndroidJavaClass _hashBridge;
 
-        private static ValvatroPluginFirmwareBridge _instance;
+        private static RvolutionPluginFirmwareBridge _instance;
 
         private UnityEngine.AndroidJavaClass AndroidJC
         {
@@ -320,7 +320,7 @@ namespace Assets.Scripts.Business
             }
         }
 
-        public bool IsPlayerValvatroRealtek()
+        public bool IsPlayerRvolutionRealtek()
         {
             try
             {
@@ -579,7 +579,7 @@ namespace Assets.Scripts.Business
         }
 
 
-        public Valvatro.Api.Common.Results.FolderInfo[] GetSubnetServersResult()
+        public Rvolution.Api.Common.Results.FolderInfo[] GetSubnetServersResult()
         {
             string[] serversAndIps = null;
             try
@@ -614,13 +614,13 @@ namespace Assets.Scripts.Business
                 string serverIp = splittedServer[1];
                 
                 string deviceLink = null;
-                var deviceTypeEnum = Valvatro.Api.Common.DeviceTypeEnum.Default;
+                var deviceTypeEnum = Rvolution.Api.Common.DeviceTypeEnum.Default;
 
                 #region managed devices
-                if (serverName != null && ValvatroPlayerModels.IsPlayerValvatro(serverName))
+                if (serverName != null && RvolutionPlayerModels.IsPlayerRvolution(serverName))
                 {
                     deviceLink = @"\\" + serverIp;
-                    deviceTypeEnum = Valvatro.Api.Common.DeviceTypeEnum.ValvatroDevice;
+                    deviceTypeEnum = Rvolution.Api.Common.DeviceTypeEnum.RvolutionDevice;
                 }
                 else
                 {
@@ -628,11 +628,11 @@ namespace Assets.Scripts.Business
                 }
                 #endregion
 
-                var result = Valvatro.Api.Common.Results.FolderInfo.Create(
+                var result = Rvolution.Api.Common.Results.FolderInfo.Create(
                    serverIp,
                    deviceLink,
-                   Valvatro.Api.Common.Results.FolderInfoType.Server,
-                   Valvatro.Api.Common.Results.BrowseStorageMethod.Shell,
+                   Rvolution.Api.Common.Results.FolderInfoType.Server,
+                   Rvolution.Api.Common.Results.BrowseStorageMethod.Shell,
                    null);
                     
                 result.DisplayName = serverName;
@@ -708,7 +708,7 @@ namespace Assets.Scripts.Business
         /// passes them to onResult as remote folders, or null on any failure. When onResult is
         /// null, nothing is resolved or called.
         /// </summary>
-        public IEnumerator GetSharedFolders(Valvatro.Api.Common.Results.FolderInfo folderInfo, string user, string cryptedPassword, string workgroup, Action<Valvatro.Api.Common.Results.FolderInfo[]> onResult)
+        public IEnumerator GetSharedFolders(Rvolution.Api.Common.Results.FolderInfo folderInfo, string user, string cryptedPassword, string workgroup, Action<Rvolution.Api.Common.Results.FolderInfo[]> onResult)
         {
             // Removes every backslash from the folder path, so "\\nas" gives "nas". A null Path
             // leaves device null.
@@ -762,16 +762,16 @@ namespace Assets.Scripts.Business
             }
 
             // Construction du FolderInfo avec les infos récupérées
-            Valvatro.Api.Common.Results.FolderInfo[] remoteFolders = shares.Select((shareName) =>
+            Rvolution.Api.Common.Results.FolderInfo[] remoteFolders = shares.Select((shareName) =>
             {
                 // Share paths use the host text, not the resolved IP: device "nas" and share
                 // "movies" give "\\nas\movies".
                 string path = @"\\" + device + @"\" + shareName;
-                return Valvatro.Api.Common.Results.FolderInfo.Create(
+                return Rvolution.Api.Common.Results.FolderInfo.Create(
                     shareName,
                     path,
-                    Valvatro.Api.Common.Results.FolderInfoType.RemoteFolder,
-                    Valvatro.Api.Common.Results.BrowseStorageMethod.Shell,
+                    Rvolution.Api.Common.Results.FolderInfoType.RemoteFolder,
+                    Rvolution.Api.Common.Results.BrowseStorageMethod.Shell,
                     null);
             }).ToArray();
 
@@ -1198,13 +1198,13 @@ namespace Assets.Scripts.Business
         /// Created on first access. The Java handles inside are created lazily too, so building the
         /// instance makes no JNI call.
         /// </summary>
-        public static ValvatroPluginFirmwareBridge Instance
+        public static RvolutionPluginFirmwareBridge Instance
         {
             get
             {
                 if (_instance == null)
                 {
-                    _instance = new ValvatroPluginFirmwareBridge();
+                    _instance = new RvolutionPluginFirmwareBridge();
                 }
 
                 return _instance;
