@@ -1,7 +1,5 @@
 using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Extensions;
-using Assets.Scripts.Framework.InputFields;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

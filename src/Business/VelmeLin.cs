@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine.Networking;
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.SearchByInformation;
 using Assets.Scripts.Components.Backstage;
-using Assets.Scripts.Components.Group;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Framework;
@@ -16,9 +14,7 @@ using Rvolution.Api.Common;
 using Rvolution.Api.Common.Containers;
 using Rvolution.Api.Common.Requests;
 using Rvolution.Api.Common.Results;
-using RvolutionSoundtrackHelper.Exceptions;
 using UnityEngine;
-using static UnityEngine.Networking.DownloadHandlerBuffer;
 
 namespace Assets.Scripts.Business
 {

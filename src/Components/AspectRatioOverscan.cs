@@ -1,5 +1,4 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Configuration.Constants;
 using Assets.Scripts.Controllers.Applications;
 using Rvolution.Api.Common;
 using System.Collections;

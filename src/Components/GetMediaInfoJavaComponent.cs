@@ -1,5 +1,4 @@
 using System.Threading;
-using RVIO;
 using UnityEngine;
 
 namespace Assets.Scripts.Components

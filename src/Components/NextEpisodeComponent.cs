@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rvolution.Api.Common;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Extensions.Strings;
 using UnityEngine.EventSystems;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Business.Pictures;

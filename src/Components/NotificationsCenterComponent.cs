@@ -1,13 +1,10 @@
 using System;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Helpers;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Components.WidgetControl;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
-using RVIO;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

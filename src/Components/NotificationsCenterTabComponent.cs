@@ -1,6 +1,4 @@
-using Assets.Scripts.Components.Helpers;
 using Assets.Scripts.Components.ScrollList;
-using RVIO;
 using Assets.Scripts.Controllers;
 using UnityEngine;
 using UnityEngine.EventSystems;

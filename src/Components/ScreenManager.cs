@@ -1,8 +1,6 @@
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Tools;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.Components
 {

@@ -1,8 +1,6 @@
 using System;
-using Assets.Scripts.Components.Menu.Lists;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Managers;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Languages;
 using Assets.Scripts.UI;
 using UnityEngine;
 

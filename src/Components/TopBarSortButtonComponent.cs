@@ -1,4 +1,3 @@
-using Assets.Scripts.Components.Menu.Lists;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Controllers.Applications;
 using UnityEngine;

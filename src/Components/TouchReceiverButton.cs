@@ -3,7 +3,6 @@ using Assets.Scripts.Components.CanvasScalers;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Managers;
 using UnityEngine;
 
 namespace Assets.Scripts.Components

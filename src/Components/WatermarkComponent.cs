@@ -1,7 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.UI.TabMenus;
 
 using Rvolution;
 using Rvolution.Api.Common;

@@ -3,7 +3,6 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.Update;
-using Assets.Scripts.Components.Video;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework.Language;
 using Assets.Scripts.Helpers;

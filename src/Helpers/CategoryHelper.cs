@@ -1,6 +1,4 @@
 using ArabicSupport;
-using Michsky.UI.ModernUIPack;
-using Michsky.UI.MoreMountains.InfiniteScroll;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using System;
@@ -11,8 +9,6 @@ using TMPro;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Business;
-using Assets.Scripts.Controllers.Components.Editor;
-using Assets.Scripts.FocusManagement;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Models;
 using Assets.Scripts.Theme;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using Assets.Scripts.Business;
 using Rvolution.Api.Common;
-using Assets.Scripts.Behaviours;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers.PathHelpers;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Rvolution.Api.Common;
 using Assets.Scripts.Scriptable;
-using Ionic.Zip;
 using Assets.Scripts.Business;
 using Assets.Scripts.Theme;
 using Assets.Scripts.Controllers.Applications;

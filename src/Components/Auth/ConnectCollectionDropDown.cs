@@ -2,7 +2,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;

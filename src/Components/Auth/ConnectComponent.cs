@@ -5,7 +5,6 @@ using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
 using System;

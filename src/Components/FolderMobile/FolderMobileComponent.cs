@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Collections;
-using Assets.Scripts.Components.ArchivesBrowsing;
 using Assets.Scripts.Components.Settings;
-using Assets.Scripts.Controls;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Locali;
-using Assets.Scripts.Platform;
 using Assets.Scripts.UI;
 using JsonFx.Json;
 using Rvolution.Api.Common;
-using Rvolution.Api.Managers;
-using Services;
 using UnityEngine;
 using UnityEngine.UI;
 

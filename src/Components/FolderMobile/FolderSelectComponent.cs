@@ -15,7 +15,6 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Settings;
 using Rvolution.Api.Common;
-using Assets.Scripts.Components.SoundTrack;
 
 namespace Assets.Scripts.Components.FolderMobile
 {

@@ -2,7 +2,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Components.UI;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Components.Controls;
 using Assets.Scripts.Helpers.BrowsingHelpers;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;

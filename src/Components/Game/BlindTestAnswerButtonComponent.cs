@@ -1,4 +1,3 @@
-using Assets.Scripts.Components.Controller;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using System;

@@ -25,7 +25,6 @@ using Assets.Scripts.Models.General;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Assets.Scripts.Utils;
-using UnityEngine.SceneManagement;
 using RvolutionSoundtrackHelper;
 
 namespace Assets.Scripts.Components.Menu

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Helpers;
-using Rvolution.Api.Common.Constant.Datas;
 using System;
 using System.Collections;
 using System.IO;

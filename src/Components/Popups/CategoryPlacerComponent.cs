@@ -13,7 +13,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static Rvolution.Debug.DebugMessage;
 using Button = Rvolution.Api.Common.Button;
 
 namespace Assets.Scripts.Components.Popups

@@ -1,13 +1,9 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Effect;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Components.Presentators.Test;
-using Assets.Scripts.Components.Presentators.Test.Sheet;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
-using Rvolution.Api.Common.Cabinet;
 using Rvolution.Api.Common.Results;
 using System;
 using UnityEngine;

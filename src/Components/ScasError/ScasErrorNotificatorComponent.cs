@@ -1,4 +1,3 @@
-using Assets.Scripts.Components.Bubble;
 using Assets.Scripts.Controllers.Applications;
 using Rvolution.Api.Common;
 using System;

@@ -10,7 +10,6 @@ using Rvolution.Api.Common.Results;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Components.Popup;
 
 namespace Assets.Scripts.Components.ScasError
 {

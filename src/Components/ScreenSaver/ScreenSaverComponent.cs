@@ -4,9 +4,6 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using System;
 using UnityEngine.UI;
-using Assets.Scripts.Inputs.GamePad;
-using Assets.Scripts.Controllers.Idle;
-using Assets.Scripts.Controllers.GoogleAnalytic;
 using UnityEngine.EventSystems;
 using Assets.Scripts.Components.Menu;
 

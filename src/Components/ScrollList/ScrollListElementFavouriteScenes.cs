@@ -1,5 +1,4 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Favourites;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Controllers;

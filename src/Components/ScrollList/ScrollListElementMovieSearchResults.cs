@@ -4,7 +4,6 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.Layout;
-using Assets.Scripts.Components.Lobby;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Showcase;
 using Assets.Scripts.Controllers.Applications;

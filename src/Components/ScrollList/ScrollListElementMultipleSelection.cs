@@ -7,15 +7,9 @@ using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Showcase;
 using Assets.Scripts.Components.Popups;
-using Assets.Scripts.Components.Source;
 using Assets.Scripts.Controllers.Applications;
 using Rvolution.Api.Common;
-using Assets.Scripts.Debugging;
-using Assets.Scripts.Inputs;
-using Assets.Scripts.Inputs.Keyboard;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Components.Bubble;
-using Assets.Scripts.Components.Source.Edition;
 
 namespace Assets.Scripts.Components.ScrollList
 {

@@ -10,8 +10,6 @@ using Assets.Scripts.Business;
 using System.IO;
 using Assets.Scripts.Components.Layout;
 using PathIO = System.IO.Path;
-using Assets.Scripts.Components.Bubble;
-using Assets.Scripts.Components.Source.Edition;
 using Assets.Scripts.Components.ScasError;
 
 namespace Assets.Scripts.Components.ScrollList

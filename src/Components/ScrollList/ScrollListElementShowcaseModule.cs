@@ -15,8 +15,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Assets.Scripts.Components.Bubble;
-using Assets.Scripts.Components.Source.Edition;
 
 
 namespace Assets.Scripts.Components.ScrollList

@@ -1,7 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.RescrapView;
-using Assets.Scripts.Debugging;
 using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Components.ScrollList

@@ -2,7 +2,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Showcase;
-using Assets.Scripts.Inputs;
 using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,11 +1,5 @@
-using Assets.Scripts.Behaviours.ImageController;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Alert;
-using Assets.Scripts.Components.Exceptions;
-using Assets.Scripts.Components.Media;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Components.Player;
-using Assets.Scripts.Components.ScrollList.Models;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Components.SelectImageHelper;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,10 +1,5 @@
-using Assets.Scripts.Attributes;
 using Assets.Scripts.Business;
-using Assets.Scripts.Commands.Login;
 using Assets.Scripts.Components.Settings;
-using Assets.Scripts.Domain.Services;
-using Assets.Scripts.Exceptions;
-using dalvitro;
 using UnityEngine;
 using UnityEngine.UI;
 

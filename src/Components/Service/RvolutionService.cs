@@ -1,8 +1,6 @@
-using Assets.Scripts.Components.Channels;
 using Assets.Scripts.Components.Service.Swagger;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Regions;
 using UnityEngine;
 
 namespace Assets.Scripts.Components.Service

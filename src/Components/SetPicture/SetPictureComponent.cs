@@ -10,7 +10,6 @@ using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.PutInCache;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Regions;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
 using Rvolution.Api.Common;

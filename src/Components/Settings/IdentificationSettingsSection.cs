@@ -5,7 +5,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.Settings.Models;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Enums.SettingsValues;
 
 #pragma warning disable 649
 

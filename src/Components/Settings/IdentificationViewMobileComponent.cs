@@ -11,7 +11,6 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
 using Assets.Scripts.Business;
 using Rvolution.Api.Common;
-using Ude;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

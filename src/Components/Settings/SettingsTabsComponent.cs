@@ -1,8 +1,5 @@
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Tools;
-using Assets.Scripts.Tools.Logging;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using Assets.Scripts.Models.MenuBar;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Controllers;
-using DG.Tweening;
 
 namespace Assets.Scripts.Components.SlideMenu
 {

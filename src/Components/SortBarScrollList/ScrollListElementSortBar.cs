@@ -11,7 +11,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Rvolution.Api.Common;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.LoadingIndicators;
 
 namespace Assets.Scripts.Components.SortBarScrollList
 {

@@ -1,6 +1,4 @@
-using Assets.Scripts.Components.GenericObjectSelectorScrollList;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Models.FilterBar;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

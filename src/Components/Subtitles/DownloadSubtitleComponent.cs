@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Assets.Scripts.Business.Responses;
 using Assets.Scripts.Business;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.Helpers;

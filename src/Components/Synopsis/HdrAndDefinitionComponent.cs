@@ -1,10 +1,8 @@
 using System.Collections;
-using Assets.Scripts.Business.Models.BundleData;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Business;
 using System;
-using Assets.Scripts.Models.BundleData;
 using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Components.Synopsis

@@ -5,7 +5,6 @@ using Assets.Scripts.Models.MenuBar;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Assets.Scripts.Components.SlideMenu;
-using DG.Tweening;
 
 namespace Assets.Scripts.Components.Synopsis
 {

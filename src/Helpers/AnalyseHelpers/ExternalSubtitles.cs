@@ -9,7 +9,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Framework.Language;
-using Rvolution.Api.Common.SimpleHelpers;
 
 namespace Assets.Scripts.Helpers.AnalyseHelpers
 {

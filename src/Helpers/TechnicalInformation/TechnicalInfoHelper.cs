@@ -1,5 +1,4 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.DetailsUpdate;
 using Rvolution.Api.Common;
 using System;
 

@@ -1,7 +1,6 @@
 using Assets.Scripts.Helpers;
 using System.Collections;
 
-using UnityEngine.SceneManagement;
 
 using Assets.Scripts.Controllers;
 

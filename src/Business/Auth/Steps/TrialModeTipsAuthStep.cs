@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Models.Configuration;
 using Rvolution.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps

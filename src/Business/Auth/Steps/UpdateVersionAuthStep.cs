@@ -4,7 +4,6 @@ using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business.Results;
 using Assets.Scripts.Components.Popups;
-using Assets.Scripts.Controllers.Prefab;
 using Assets.Scripts.Helpers.UpdateHelpers;
 using Assets.Scripts.Models.Popups;
 using Assets.Scripts.Controllers.Applications;

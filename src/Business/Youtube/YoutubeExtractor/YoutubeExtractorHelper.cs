@@ -2,7 +2,6 @@ using Assets.Scripts.Helpers;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using WinObjects;
 
 namespace Assets.Scripts.Business.Youtube.YoutubeExtractor
 {

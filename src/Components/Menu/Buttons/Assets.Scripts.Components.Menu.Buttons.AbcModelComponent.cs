@@ -2,7 +2,6 @@ using System.Collections;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Models;
-using Assets.Scripts.Models.Menu;
 using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;

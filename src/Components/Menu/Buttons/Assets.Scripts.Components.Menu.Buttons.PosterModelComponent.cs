@@ -7,7 +7,6 @@ using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Models;
-using Assets.Scripts.Models.Menu;
 using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -5,7 +5,6 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.HeaderLogo;
 using Assets.Scripts.Models.MenuBar;
 using Rvolution.Api.Common;
 using System.Linq;

@@ -4,7 +4,6 @@ using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Models.Navigation;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using System;

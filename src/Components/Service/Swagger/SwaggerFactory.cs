@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using Assets.Scripts.Components.Exceptions;
 
 namespace Assets.Scripts.Components.Service.Swagger
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Components.Sources;
 
 namespace Assets.Scripts.Components.Settings.Theme
 {
