@@ -1,0 +1,12 @@
+// Stands in for the TextMesh Pro package (TMPro): a text label that holds its values.
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : MaskableGraphic
+    {
+        public string text { get; set; } = string.Empty;
+
+        public float fontSize { get; set; } = 36f;
+    }
+}

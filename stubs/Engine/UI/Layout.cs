@@ -1,0 +1,400 @@
+// Stands in for Unity's UI package (com.unity.ugui, UnityEngine.UI): layout groups, LayoutElement,
+// AspectRatioFitter, LayoutUtility, CanvasScaler and GraphicRaycaster. No layout pass runs by itself;
+// the groups compute when called.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>What LayoutUtility reads from a component.</summary>
+    internal interface ILayoutElement
+    {
+        float minWidth { get; }
+        float minHeight { get; }
+        float preferredWidth { get; }
+        float preferredHeight { get; }
+        int layoutPriority { get; }
+    }
+
+    /// <summary>Overrides the sizes the layout gives an element; -1 means not set.</summary>
+    public class LayoutElement : UIBehaviour, ILayoutElement
+    {
+        public virtual bool ignoreLayout { get; set; }
+        public virtual float minWidth { get; set; } = -1f;
+        public virtual float minHeight { get; set; } = -1f;
+        public virtual float preferredWidth { get; set; } = -1f;
+        public virtual float preferredHeight { get; set; } = -1f;
+        public virtual float flexibleWidth { get; set; } = -1f;
+        public virtual float flexibleHeight { get; set; } = -1f;
+        public virtual int layoutPriority { get; set; } = 1;
+    }
+
+    /// <summary>Base of the layout groups: padding, the children to lay out and the totals they need.</summary>
+    public abstract class LayoutGroup : UIBehaviour, ILayoutElement
+    {
+        private RectOffset _padding = new RectOffset();
+        private readonly List<RectTransform> _rectChildren = new List<RectTransform>();
+        private Vector2 _totalMinSize;
+        private Vector2 _totalPreferredSize;
+        private Vector2 _totalFlexibleSize;
+
+        public RectOffset padding
+        {
+            get { return _padding; }
+            set { SetProperty(ref _padding, value); }
+        }
+
+        protected RectTransform rectTransform
+        {
+            get { return transform as RectTransform; }
+        }
+
+        protected List<RectTransform> rectChildren
+        {
+            get { return _rectChildren; }
+        }
+
+        public virtual float minWidth { get { return _totalMinSize.x; } }
+        public virtual float preferredWidth { get { return _totalPreferredSize.x; } }
+        public virtual float flexibleWidth { get { return _totalFlexibleSize.x; } }
+        public virtual float minHeight { get { return _totalMinSize.y; } }
+        public virtual float preferredHeight { get { return _totalPreferredSize.y; } }
+        public virtual float flexibleHeight { get { return _totalFlexibleSize.y; } }
+        public virtual int layoutPriority { get { return 0; } }
+
+        /// <summary>Collects the active children that take part in the layout.</summary>
+        public virtual void CalculateLayoutInputHorizontal()
+        {
+            _rectChildren.Clear();
+            foreach (Transform child in transform)
+            {
+                var rect = child as RectTransform;
+                if (rect == null || !rect.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                LayoutElement element = rect.GetComponent<LayoutElement>();
+                if (element == null || !element.enabled || !element.ignoreLayout)
+                {
+                    _rectChildren.Add(rect);
+                }
+            }
+        }
+
+        public abstract void CalculateLayoutInputVertical();
+
+        public abstract void SetLayoutHorizontal();
+
+        public abstract void SetLayoutVertical();
+
+        protected float GetTotalMinSize(int axis)
+        {
+            return _totalMinSize[axis];
+        }
+
+        protected float GetTotalPreferredSize(int axis)
+        {
+            return _totalPreferredSize[axis];
+        }
+
+        protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
+        {
+            _totalMinSize[axis] = totalMin;
+            _totalPreferredSize[axis] = totalPreferred;
+            _totalFlexibleSize[axis] = totalFlexible;
+        }
+
+        /// <summary>Where the children start along the axis: children are aligned to the upper left.</summary>
+        protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
+        {
+            return axis == 0 ? padding.left : padding.top;
+        }
+
+        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
+        {
+            if (rect == null)
+            {
+                return;
+            }
+            rect.anchorMin = rect.anchorMax = new Vector2(0f, 1f);
+            Vector2 anchored = rect.anchoredPosition;
+            anchored[axis] = axis == 0 ? pos + rect.sizeDelta[axis] * rect.pivot[axis] : -pos - rect.sizeDelta[axis] * (1f - rect.pivot[axis]);
+            rect.anchoredPosition = anchored;
+        }
+
+        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
+        {
+            if (rect == null)
+            {
+                return;
+            }
+            Vector2 sizeDelta = rect.sizeDelta;
+            sizeDelta[axis] = size;
+            rect.sizeDelta = sizeDelta;
+            SetChildAlongAxis(rect, axis, pos);
+        }
+
+        protected void SetProperty<T>(ref T currentValue, T newValue)
+        {
+            if ((currentValue == null && newValue == null) || (currentValue != null && currentValue.Equals(newValue)))
+            {
+                return;
+            }
+            currentValue = newValue;
+            SetDirty();
+        }
+
+        /// <summary>Lays the children out again now.</summary>
+        protected void SetDirty()
+        {
+            if (!IsActive() || rectTransform == null)
+            {
+                return;
+            }
+            CalculateLayoutInputHorizontal();
+            SetLayoutHorizontal();
+            CalculateLayoutInputVertical();
+            SetLayoutVertical();
+        }
+    }
+
+    /// <summary>Lays its children in a row or a column.</summary>
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+
+        protected void CalcAlongAxis(int axis, bool isVertical)
+        {
+            float padding = axis == 0 ? this.padding.horizontal : this.padding.vertical;
+            bool alongOtherAxis = isVertical ^ (axis == 1);
+            float totalMin = padding;
+            float totalPreferred = padding;
+            for (int i = 0; i < rectChildren.Count; i++)
+            {
+                float min = axis == 0 ? LayoutUtility.GetMinWidth(rectChildren[i]) : LayoutUtility.GetMinHeight(rectChildren[i]);
+                float preferred = axis == 0 ? LayoutUtility.GetPreferredWidth(rectChildren[i]) : LayoutUtility.GetPreferredHeight(rectChildren[i]);
+                if (alongOtherAxis)
+                {
+                    totalMin = Mathf.Max(min + padding, totalMin);
+                    totalPreferred = Mathf.Max(preferred + padding, totalPreferred);
+                }
+                else
+                {
+                    totalMin += min + (i > 0 ? spacing : 0f);
+                    totalPreferred += preferred + (i > 0 ? spacing : 0f);
+                }
+            }
+            SetLayoutInputForAxis(totalMin, Mathf.Max(totalMin, totalPreferred), 0f, axis);
+        }
+
+        protected void SetChildrenAlongAxis(int axis, bool isVertical)
+        {
+            bool alongOtherAxis = isVertical ^ (axis == 1);
+            float pos = axis == 0 ? padding.left : padding.top;
+            foreach (RectTransform child in rectChildren)
+            {
+                float size = axis == 0 ? LayoutUtility.GetPreferredWidth(child) : LayoutUtility.GetPreferredHeight(child);
+                SetChildAlongAxis(child, axis, pos, size);
+                if (!alongOtherAxis)
+                {
+                    pos += size + spacing;
+                }
+            }
+        }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        public override void CalculateLayoutInputHorizontal()
+        {
+            base.CalculateLayoutInputHorizontal();
+            CalcAlongAxis(0, false);
+        }
+
+        public override void CalculateLayoutInputVertical()
+        {
+            CalcAlongAxis(1, false);
+        }
+
+        public override void SetLayoutHorizontal()
+        {
+            SetChildrenAlongAxis(0, false);
+        }
+
+        public override void SetLayoutVertical()
+        {
+            SetChildrenAlongAxis(1, false);
+        }
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        public override void CalculateLayoutInputHorizontal()
+        {
+            base.CalculateLayoutInputHorizontal();
+            CalcAlongAxis(0, true);
+        }
+
+        public override void CalculateLayoutInputVertical()
+        {
+            CalcAlongAxis(1, true);
+        }
+
+        public override void SetLayoutHorizontal()
+        {
+            SetChildrenAlongAxis(0, true);
+        }
+
+        public override void SetLayoutVertical()
+        {
+            SetChildrenAlongAxis(1, true);
+        }
+    }
+
+    /// <summary>Lays its children in a grid of equal cells, a given number per row.</summary>
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+
+        public Vector2 spacing { get; set; }
+
+        public int constraintCount { get; set; } = 2;
+
+        public override void CalculateLayoutInputHorizontal()
+        {
+            base.CalculateLayoutInputHorizontal();
+            float width = padding.horizontal + (cellSize.x + spacing.x) * constraintCount - spacing.x;
+            SetLayoutInputForAxis(width, width, -1f, 0);
+        }
+
+        public override void CalculateLayoutInputVertical()
+        {
+            int rows = Mathf.CeilToInt(rectChildren.Count / (float)Mathf.Max(1, constraintCount));
+            float height = padding.vertical + (cellSize.y + spacing.y) * rows - spacing.y;
+            SetLayoutInputForAxis(height, height, -1f, 1);
+        }
+
+        public override void SetLayoutHorizontal()
+        {
+            for (int i = 0; i < rectChildren.Count; i++)
+            {
+                SetChildAlongAxis(rectChildren[i], 0, padding.left + (cellSize.x + spacing.x) * (i % Mathf.Max(1, constraintCount)), cellSize.x);
+            }
+        }
+
+        public override void SetLayoutVertical()
+        {
+            for (int i = 0; i < rectChildren.Count; i++)
+            {
+                SetChildAlongAxis(rectChildren[i], 1, padding.top + (cellSize.y + spacing.y) * (i / Mathf.Max(1, constraintCount)), cellSize.y);
+            }
+        }
+    }
+
+    /// <summary>Keeps an aspect ratio setting; no layout pass applies it.</summary>
+    public class AspectRatioFitter : UIBehaviour
+    {
+        public enum AspectMode
+        {
+            None = 0,
+            WidthControlsHeight = 1,
+            HeightControlsWidth = 2,
+            FitInParent = 3,
+            EnvelopeParent = 4
+        }
+
+        public AspectMode aspectMode { get; set; }
+
+        public float aspectRatio { get; set; } = 1f;
+    }
+
+    /// <summary>Reads the layout sizes of an element from its layout components, the highest priority winning.</summary>
+    public static class LayoutUtility
+    {
+        public static float GetMinWidth(RectTransform rect)
+        {
+            return Get(rect, e => e.minWidth);
+        }
+
+        public static float GetMinHeight(RectTransform rect)
+        {
+            return Get(rect, e => e.minHeight);
+        }
+
+        public static float GetPreferredWidth(RectTransform rect)
+        {
+            return Mathf.Max(GetMinWidth(rect), Get(rect, e => e.preferredWidth));
+        }
+
+        public static float GetPreferredHeight(RectTransform rect)
+        {
+            return Mathf.Max(GetMinHeight(rect), Get(rect, e => e.preferredHeight));
+        }
+
+        private static float Get(RectTransform rect, System.Func<ILayoutElement, float> property)
+        {
+            if (rect == null)
+            {
+                return 0f;
+            }
+            float result = 0f;
+            int priority = int.MinValue;
+            foreach (ILayoutElement element in rect.GetComponents<ILayoutElement>())
+            {
+                if (element is Behaviour behaviour && !behaviour.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                float value = property(element);
+                if (value < 0f)
+                {
+                    continue;
+                }
+                if (element.layoutPriority > priority)
+                {
+                    priority = element.layoutPriority;
+                    result = value;
+                }
+                else if (element.layoutPriority == priority && value > result)
+                {
+                    result = value;
+                }
+            }
+            return result;
+        }
+    }
+
+    /// <summary>Keeps the scaling settings of a canvas.</summary>
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode
+        {
+            ConstantPixelSize = 0,
+            ScaleWithScreenSize = 1,
+            ConstantPhysicalSize = 2
+        }
+
+        public enum ScreenMatchMode
+        {
+            MatchWidthOrHeight = 0,
+            Expand = 1,
+            Shrink = 2
+        }
+
+        public ScaleMode uiScaleMode { get; set; }
+        public ScreenMatchMode screenMatchMode { get; set; }
+        public float matchWidthOrHeight { get; set; }
+        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+        public float referencePixelsPerUnit { get; set; } = 100f;
+        public float scaleFactor { get; set; } = 1f;
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+    }
+
+    /// <summary>Finds nothing: there is no renderer.</summary>
+    public class GraphicRaycaster : BaseRaycaster
+    {
+    }
+}
