@@ -4,7 +4,7 @@ using Rvolution.Api.Common;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Business.CrossBarEnums;
 
 namespace Assets.Scripts.Business
 {

@@ -749,5 +749,69 @@ namespace Assets.Scripts.Components
         }
 
         #endregion
+
+        #region Options that no panel lists
+
+        public void SetThisAsGroupPicture()
+        {
+            Close();
+            var button = Context.Source as Button;
+            if (button != null)
+            {
+                RvolutionController.Instance.SetThisButtonAsGroupPicture(button);
+            }
+        }
+
+        public void SetPictureFromSagaSelected()
+        {
+            Close();
+            var button = Context.Source as Button;
+            if (button != null)
+            {
+                RvolutionController.Instance.SetPictureFromSagaSelected(button);
+            }
+        }
+
+        public void ShowYoutubeBonus()
+        {
+            Close();
+            var button = Context.Source as Button;
+            if (button != null)
+            {
+                MenuManagerComponent.Instance.InitBonusMenu(button);
+            }
+        }
+
+        public void ContactSupport()
+        {
+            Close();
+            RootController.Instance.StartCoroutine(RvolutionCloudClient.ContactSupport(result => { }));
+        }
+
+        public void ShowAbout()
+        {
+            Close();
+            RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciatePopupComponentWithGrid<About.AboutComponent>("ContextualViews/About/AboutView", view => { }));
+        }
+
+        public void ShowRestrictMode()
+        {
+            Close();
+            RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciatePopupComponentWithGrid<RestrictMode.RestrictModeComponent>("ContextualViews/RestrictMode/RestrictModeView", view => { }));
+        }
+
+        public void ShowNotificationsCenter()
+        {
+            Close();
+            RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciatePopupComponentWithGrid<NotificationsCenterComponent>("ContextualViews/NotificationsCenter/NotificationsCenterView", view => { }));
+        }
+
+        public void LaunchBlindTestPicture()
+        {
+            Close();
+            RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciatePopupComponentWithGrid<Game.BlindTestPictureComponent>("ContextualViews/Games/BlindTestPicture", view => { }));
+        }
+
+        #endregion
     }
 }

@@ -19,7 +19,7 @@ namespace Assets.Scripts.Components
 {
     /// <summary>
     /// Drives the start-up sign-in: picks a connection type, runs its ordered steps one after
-    /// another with a progress bar, and stops at the first step that does not report Done.
+    /// another with a progress bar, and stops at the first step that does not report None.
     /// </summary>
     public class AuthSequence : MonoBehaviour
     {
@@ -343,7 +343,7 @@ namespace Assets.Scripts.Components
                 // a failure.
                 context.CurrentConnectError = ConnectErrorEnum.Failed;
                 yield return it.DoWork(context);
-                if (context.CurrentConnectError != ConnectErrorEnum.Done)
+                if (context.CurrentConnectError != ConnectErrorEnum.None)
                 {
                     CheckError(context.CurrentConnectError);
                     // Stops at the first error; later steps never run and EndSequence is not

@@ -105,7 +105,7 @@ namespace Assets.Scripts.Controllers
                 menuBarContextHolder = CurrentActiveView.GetComponent<MenuBarContextHolder>();
             }
 
-            if (menuBarContextHolder != null && menuBarContextHolder.ContextType != MenuBarContextEnum.Unknown)
+            if (menuBarContextHolder != null && menuBarContextHolder.ContextType != Business.CrossBarEnums.MenuBarContextsEnum.Unknown)
             {
                 CrossBarComponent.Instance.Toogle(menuBarContextHolder);
             }

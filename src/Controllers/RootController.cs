@@ -41,6 +41,11 @@ namespace Assets.Scripts.Controllers
 
         public AbstractApplicationController CurrentApplication { get; set; }
 
+        /// <summary>
+        /// The contextual menu bar; null until the bar's Awake has run.
+        /// </summary>
+        public AbstractContextualBarComponent MenuBar { get { return Components.Crossbar.CrossBarComponent.Instance; } }
+
         // Use this for initialization
         void Awake()
         {

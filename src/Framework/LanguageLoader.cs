@@ -20,12 +20,12 @@ namespace Assets.Scripts.Framework
             // The version file records which app version the user-side language files belong to.
             // If the file is missing or the versions differ, every user file is deleted so that
             // old overrides cannot shadow the bundled translations.
-            if (File.Exists(BusinessPath.GetLanguageFileVersionPath()))
+            if (File.Exists(BusinessPath.Instance.GetLanguageFileVersionPath()))
             {
-                var version = File.ReadAllText(BusinessPath.GetLanguageFileVersionPath());
+                var version = File.ReadAllText(BusinessPath.Instance.GetLanguageFileVersionPath());
                 if (UnityVersion.Version != version)
                 {
-                    File.Delete(BusinessPath.GetLanguageFileVersionPath());
+                    File.Delete(BusinessPath.Instance.GetLanguageFileVersionPath());
                     RemoveAllUserLanguages();
                 }
             }
@@ -41,7 +41,7 @@ namespace Assets.Scripts.Framework
                 if (file.name == "hi-IN") continue;
 
                 // Get file path to override ressource if necessary
-                var filename = BusinessPath.GetLanguageFile(file.name + ".xml");
+                var filename = BusinessPath.Instance.GetLanguageFile(file.name + ".xml");
 
                 RessourceLanguageDictionnary dictionary;
 
@@ -85,7 +85,7 @@ namespace Assets.Scripts.Framework
             // part way through leaves the remaining files in place.
             try
             {
-                string[] strings = Directory.GetFiles(BusinessPath.LanguagesPath);
+                string[] strings = Directory.GetFiles(BusinessPath.Instance.LanguagesPath);
                 foreach (var filePath in strings)
                 {
                     File.Delete(filePath);

@@ -8,6 +8,7 @@ using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Events;
 using Assets.Scripts.Models;
 using Assets.Scripts.Models.MenuBar;
+using CrossBarEnums = Assets.Scripts.Business.CrossBarEnums;
 using Rvolution.Api.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
