@@ -293,7 +293,7 @@ namespace Assets.Scripts.Components.Crossbar
 			if (!IsOpenable())
 				return;
 
-			if (MenuManagerComponent.Instance != null && MenuManagerComponent.Instance.ControllerState != MenuManagerState.Default)
+			if (MenuManagerComponent.Instance != null && MenuManagerComponent.Instance.ControllerState != ControllerState.Ready)
 			{
 				return;
 			}

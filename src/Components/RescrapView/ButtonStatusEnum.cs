@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Components.RescrapView
+{
+    public enum ButtonStatusEnum
+    {
+        Unselected,
+        Selected
+    }
+}

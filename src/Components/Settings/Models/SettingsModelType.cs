@@ -1,0 +1,13 @@
+namespace Assets.Scripts.Components.Settings.Models
+{
+    /// <summary>
+    /// Kind of a settings row.
+    /// </summary>
+    public enum SettingsModelType
+    {
+        SectionTitle,
+        SimpleText,
+        Button,
+        Toggle
+    }
+}
