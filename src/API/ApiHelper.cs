@@ -199,12 +199,12 @@ namespace Assets.Scripts.API
                     return ButtonType.Custom;
                 case Rvolution.Api.Common.ButtonType.Movie:
                     return ButtonType.Movie;
-                case Rvolution.Api.Common.ButtonType.TVShow:
-                    return ButtonType.TVShow;
-                case Rvolution.Api.Common.ButtonType.TVShowSeason:
-                    return ButtonType.TVShowSeason;
-                case Rvolution.Api.Common.ButtonType.TVShowEpisode:
-                    return ButtonType.TVShowEpisode;
+                case Rvolution.Api.Common.ButtonType.Tvshow:
+                    return ButtonType.Tvshow;
+                case Rvolution.Api.Common.ButtonType.TvshowSeason:
+                    return ButtonType.TvshowSeason;
+                case Rvolution.Api.Common.ButtonType.TvshowEpisode:
+                    return ButtonType.TvshowEpisode;
                 case Rvolution.Api.Common.ButtonType.CustomGroup:
                     return ButtonType.CustomGroup;
                 case Rvolution.Api.Common.ButtonType.Category:

@@ -91,7 +91,7 @@ namespace Assets.Scripts.Business
                 case SeenState.Ongoing:
                     result = "component/Themes/Synopsis/Ongoing";
                     break;
-                case SeenState.UnSeen:
+                case SeenState.Unseen:
                 case SeenState.NotAvailable:
                     result = "component/Themes/Synopsis/Unseen";
                     break;

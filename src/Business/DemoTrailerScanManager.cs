@@ -185,7 +185,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public void ScanDemoTrailer(List<NewDemoTrailer> demoTrailersFound, Folder folderToScan, string contextualFolderPath, string prefix)
         {
-            if(folderToScan.Type != FolderType.Demotrailer)
+            if(folderToScan.Type != FolderType.DemoTrailer)
                 return;
             
             Queue<string> foldersQueue = new Queue<string>();

@@ -5,7 +5,6 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Framework;
 
 using Rvolution.Api.Common;
-using Rvolution.Api.Common.MediaDB;
 
 namespace Assets.Scripts.Business
 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.Framework;
 using Rvolution.Api.Common;
-using Rvolution.Api.Common.MediaDB;
 using Rvolution.Api.Common.Results;
 
 namespace Assets.Scripts.Business

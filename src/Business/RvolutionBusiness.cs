@@ -338,7 +338,7 @@ namespace Assets.Scripts.Business
             get { return Configuration.LastCollectionUsed; }
         }
 
-        public Settings Settings { get; set; }
+        public Rvolution.Api.Common.Settings Settings { get; set; }
 
         public ThemeSettings ThemeSettings { get; set; }
 

@@ -242,7 +242,7 @@ namespace Assets.Scripts.Components
             var button = Context.Source as Button;
             if (button != null)
             {
-                RvolutionController.Instance.ChangeSeenState(button, SeenState.OnGoing);
+                RvolutionController.Instance.ChangeSeenState(button, SeenState.Ongoing);
             }
         }
 
@@ -312,7 +312,7 @@ namespace Assets.Scripts.Components
 
         public bool IsOnGoingOn()
         {
-            return IsFilterOn(SeenState.OnGoing.ToString());
+            return IsFilterOn(SeenState.Ongoing.ToString());
         }
 
         public void PlayGroupPlaylist()
@@ -473,7 +473,7 @@ namespace Assets.Scripts.Components
         {
             if (RvolutionController.Instance != null)
             {
-                RvolutionController.Instance.OnFilterChanged(SeenState.OnGoing.ToString(), isOn, false);
+                RvolutionController.Instance.OnFilterChanged(SeenState.Ongoing.ToString(), isOn, false);
             }
         }
 

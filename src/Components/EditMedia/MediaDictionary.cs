@@ -283,7 +283,7 @@ namespace Assets.Scripts.Components.EditMedia
 
         public static readonly Dictionary<string, TechnicalLogo> AdditionalItemTypeList = new TechnicalLogo[]
         {
-            TechnicalLogo.Create(AdditionalItemType.None.ToString()),
+            TechnicalLogo.Create(AdditionalItemType.NONE.ToString()),
             TechnicalLogo.Create(AdditionalItemType.Fichier.ToString()),
             TechnicalLogo.Create(AdditionalItemType.Audio.ToString()),
             TechnicalLogo.Create(AdditionalItemType.FourK_UHD_Previously_Unseen_Directors_Cut, "4K Previously Unseen Director's Cut", "4K UHD/4K Previously Unseen Director's Cut"),
@@ -370,7 +370,7 @@ namespace Assets.Scripts.Components.EditMedia
             TechnicalLogo.Create(AdditionalItemType.Blurayt_Imax, "Blu-ray Imax", "Blu-ray/Blu-ray Imax"),
             TechnicalLogo.Create(AdditionalItemType.Bluray_Remux, "Blu-ray Remux", "Blu-ray/Blu-ray Remux"),
             TechnicalLogo.Create(AdditionalItemType.Bluray_Restored_Edition, "Blu-ray Restored Edition", "Blu-ray/Blu-ray Restored Edition"),
-            TechnicalLogo.Create(AdditionalItemType.Bluray, "Blu-ray", "Blu-ray/Blu-ray"),
+            TechnicalLogo.Create(AdditionalItemType.BluRay, "Blu-ray", "Blu-ray/Blu-ray"),
             TechnicalLogo.Create(AdditionalItemType.Bluray_Special_Edition_Disc1, "Special Edition - Disc-1", "Blu-ray/Special Edition - Disc-1"),
             TechnicalLogo.Create(AdditionalItemType.Bluray_Special_Edition_Disc2, "Special Edition - Disc-2", "Blu-ray/Special Edition - Disc-2"),
             TechnicalLogo.Create(AdditionalItemType.Bluray_Special_Edition_Disc3, "Special Edition - Disc-3", "Blu-ray/Special Edition - Disc-3"),

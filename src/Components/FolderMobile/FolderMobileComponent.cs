@@ -33,7 +33,7 @@ namespace Assets.Scripts.Components.FolderMobile
             {
                 {FolderType.Movies.ToString(), LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeMovie")},
                 {FolderType.Custom.ToString(), LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeCustom")},
-                {FolderType.TVShows.ToString(), LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeTVShow")},
+                {FolderType.TvShows.ToString(), LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeTVShow")},
                 {FolderType.Trailers.ToString(), LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeDemoTrailer")}
             };
             Typepopup.Fill(typedico, "SettingsTabScrapers.FolderType");

@@ -328,7 +328,7 @@ namespace Assets.Scripts.Components.Game
             {
                 foreach (var result in tvShowsResult.Menu.Buttons)
                 {
-                    if (result.Type == ButtonType.TvShow && !string.IsNullOrEmpty(result.Background) && !string.IsNullOrEmpty(result.Text))
+                    if (result.Type == ButtonType.Tvshow && !string.IsNullOrEmpty(result.Background) && !string.IsNullOrEmpty(result.Text))
                     {
                         videos.Add(result);
                         _availableVideosName.Add(result.Text);

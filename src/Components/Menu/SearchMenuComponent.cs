@@ -257,7 +257,7 @@ namespace Assets.Scripts.Components.Menu
         private void RefreshTvShowsList()
         {
             this._tvShowsVerticalResults.Replace(this.MenuModel.Buttons
-                .Where(k => k.Type == ButtonType.TvShow)
+                .Where(k => k.Type == ButtonType.Tvshow)
                 .Select(k => new VerticalSearchResultModel()
                 {
                     Name = k.Text,

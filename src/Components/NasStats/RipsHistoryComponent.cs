@@ -45,7 +45,7 @@ namespace Assets.Scripts.Components.NasStats
             yield return RvolutionCloudClient.GetAutoripHistory(_token.Token, _token.DateTimeAssignationTicks, (response) => result = response);
 
             // Any failure leaves the list cleared and empty rather than partially filled.
-            if (result == null || result.ErrorCode != ErrorCode.SUCCESS || result.AutoripHistory == null)
+            if (result == null || result.ErrorCode != ErrorCode.Success || result.AutoripHistory == null)
             {
                 yield break;
             }

@@ -197,7 +197,7 @@ namespace Assets.Scripts.Components.ScrollList
 
             switch (Model.Button.Type)
             {
-                case ButtonType.MOVIE:
+                case ButtonType.Movie:
                     _context.ContextType = MenuBarContextsEnum.MovieButton;
                     break;
                 case ButtonType.CUSTOM_ITEM:

@@ -163,7 +163,7 @@ namespace Assets.Scripts.Components.ScrollList
             }
             if (_ongoingIcon != null)
             {
-                _ongoingIcon.SetActive(Model.Button.SeenState == SeenState.OnGoing && RvolutionBusiness.Instance.Settings.ShowSeenState);
+                _ongoingIcon.SetActive(Model.Button.SeenState == SeenState.Ongoing && RvolutionBusiness.Instance.Settings.ShowSeenState);
             }
             HeaderNeeded();
 
@@ -189,13 +189,13 @@ namespace Assets.Scripts.Components.ScrollList
                 case ButtonType.Movie:
                     _context.ContextType = MenuBarContextsEnum.MovieButton;
                     break;
-                case ButtonType.TvShowEpisode:
+                case ButtonType.TvshowEpisode:
                     _context.ContextType = MenuBarContextsEnum.TVShowEpisodeButton;
                     break;
-                case ButtonType.TvShow:
+                case ButtonType.Tvshow:
                     _context.ContextType = MenuBarContextsEnum.TvShowButton;
                     break;
-                case ButtonType.TvShowSeason:
+                case ButtonType.TvshowSeason:
                     _context.ContextType = MenuBarContextsEnum.TvShowSeasonButton;
                     break;
                 case ButtonType.Custom:

@@ -26,13 +26,13 @@ namespace Assets.Scripts.Components.Synopsis
                 case Rvolution.Api.Common.ButtonType.Movie:
                     this._value.text = "ItemType.Movie";
                     break;
-                case Rvolution.Api.Common.ButtonType.TvShow:
+                case Rvolution.Api.Common.ButtonType.Tvshow:
                     this._value.text = "ItemType.TvShow";
                     break;
-                case Rvolution.Api.Common.ButtonType.TvShowSeason:
+                case Rvolution.Api.Common.ButtonType.TvshowSeason:
                     this._value.text = "ItemType.TVShowSeason";
                     break;
-                case Rvolution.Api.Common.ButtonType.TvShowEpisode:
+                case Rvolution.Api.Common.ButtonType.TvshowEpisode:
                     this._value.text = "ItemType.TVShowEpisode";
                     break;
                 case Rvolution.Api.Common.ButtonType.GroupTvShow:

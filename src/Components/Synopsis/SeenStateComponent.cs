@@ -26,7 +26,7 @@ namespace Assets.Scripts.Components.Synopsis
         {
             // The unseen sprite is the default for every state other than OnGoing and Seen.
             var spriteName = "ContextualViews/Synopsis/SeenState/unseenSyno";
-            if (seenState == SeenState.OnGoing)
+            if (seenState == SeenState.Ongoing)
             {
                 spriteName = "ContextualViews/Synopsis/SeenState/ongoingSyno";
             }

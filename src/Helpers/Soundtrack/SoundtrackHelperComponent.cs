@@ -152,7 +152,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
                 || MenuManagerComponent.Instance.ControllerState != ControllerState.INITIALIZED
                 || MenuManagerComponent.Instance.LastMenuComponent == null
                 || MenuManagerComponent.Instance.LastMenuComponent.MenuModel == null
-                || MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Code == MenuCode.search)
+                || MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Code == MenuCode.Search)
                 return;
             //check if the current view allow the loading and the launche of a soundtrack
             if (!IsCurrentViewAllowsSoundtrackLaunching())//not allow to launch
@@ -259,7 +259,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             if (button == null)
                 return false;
 
-            if ((MenuManagerComponent.Instance.LastMenuComponent != null && !MenuManagerComponent.Instance.IsCurrentMenuContainsNextShowcase() && button.Type == ButtonType.actor) || button.Type == ButtonType.commande)
+            if ((MenuManagerComponent.Instance.LastMenuComponent != null && !MenuManagerComponent.Instance.IsCurrentMenuContainsNextShowcase() && button.Type == ButtonType.Actor) || button.Type == ButtonType.commande)
             {
                 return true;
             }

@@ -100,7 +100,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
             }
             if (_ongoingIcon != null)
             {
-                _ongoingIcon.SetActive(Button.SeenState == SeenState.OnGoing && RvolutionBusiness.Instance.Settings.ShowSeenState);
+                _ongoingIcon.SetActive(Button.SeenState == SeenState.Ongoing && RvolutionBusiness.Instance.Settings.ShowSeenState);
             }
 
             HeaderNeeded();

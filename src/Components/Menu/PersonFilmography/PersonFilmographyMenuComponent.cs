@@ -193,7 +193,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
                 result = k;
             });
 
-            if (result != null && result.ErrorCode == ErrorCode.OK)
+            if (result != null && result.ErrorCode == ErrorCode.Ok)
             {
                 SetPersonBiography(result.Biography);
 

@@ -66,9 +66,9 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
 
             if (RvolutionBusiness.Instance.Settings.HeaderOnMovie)
             {
-                if (Model.Button.Type == ButtonType.MOVIE || Model.Button.Type == ButtonType.RVOLUTION_PERSON)
+                if (Model.Button.Type == ButtonType.Movie || Model.Button.Type == ButtonType.RVOLUTION_PERSON)
                 {
-                    if (Model.Button.AdditionalItem != AdditionalItemType.none && Model.Button.AdditionalItem != AdditionalItemType.autoMode)
+                    if (Model.Button.AdditionalItem != AdditionalItemType.NONE && Model.Button.AdditionalItem != AdditionalItemType.autoMode)
                     {
                         // The header sprite is found by matching the additional item name against
                         // the media dictionary entries.

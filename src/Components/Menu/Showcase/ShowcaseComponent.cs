@@ -27,7 +27,7 @@ namespace Assets.Scripts.Components.Menu.Showcase
         [SerializeField]
         private ShowcaseMenuComponent _showcaseMenuComponent;
 
-        public Menu MenuInShowcase
+        public Rvolution.Api.Common.Menu MenuInShowcase
         {
             get
             {

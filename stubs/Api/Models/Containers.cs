@@ -1,0 +1,42 @@
+// Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
+using System;
+using System.Collections.Generic;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Helpers;
+using Rvolution.Api.Common.Licence;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.RequestInterfaces;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
+
+namespace Rvolution.Api.Common.Containers
+{
+    public class DemoTrailerAssociation
+    {
+        public string Hash { get; set; }
+        public Guid Id { get; set; }
+        public string Path { get; set; }
+        public int Position { get; set; }
+    }
+
+    public class DemoTrailerModel
+    {
+        public string Hash { get; set; }
+        public Guid Id { get; set; }
+        public string Path { get; set; }
+    }
+
+    public class FavouriteSceneContainer
+    {
+        public int DurationInSeconds { get; set; }
+        public int EndTimer { get; set; }
+        public int ID { get; set; }
+        public Guid ItemId { get; set; }
+        public int MovieDuration { get; set; }
+        public string Name { get; set; }
+        public int? Rating { get; set; }
+        public int StartTimer { get; set; }
+        public string ThumbnailHash { get; set; }
+    }
+}

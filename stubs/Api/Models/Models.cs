@@ -1,0 +1,268 @@
+// Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
+using System;
+using System.Collections.Generic;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Helpers;
+using Rvolution.Api.Common.Licence;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.RequestInterfaces;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
+
+namespace Rvolution.Api.Common
+{
+    public class AudioTrackTechnicalInfo
+    {
+        public string BedChannelCount { get; set; }
+        public string Channels { get; set; }
+        public string Format { get; set; }
+        public string FormatCommercial { get; set; }
+        public string FormatProfile { get; set; }
+        public int Index { get; set; }
+        public string Language { get; set; }
+        public string NumberOfDynamicObjects { get; set; }
+        public int UserIndex { get; set; }
+    }
+
+    public class ButtonRefresh
+    {
+        public ButtonRefreshAction[] ActionsToPerform { get; set; }
+        public Button Button { get; set; }
+    }
+
+    public class ButtonRefreshAction
+    {
+        public bool IsInThisMenu { get; set; }
+        public int PositionInMenu { get; set; }
+        public Guid TargetMenuId { get; set; }
+    }
+
+    public class Category
+    {
+        public string IconHash { get; set; }
+        public Guid Id { get; set; }
+        public bool IsDisabled { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class FavouriteSceneButton
+    {
+        public int? Duration { get; set; }
+        public int DurationInSeconds { get; set; }
+        public int EndTimerInSeconds { get; set; }
+        public string Icon { get; set; }
+        public int? Rating100 { get; set; }
+        public int SceneID { get; set; }
+        public int StartTimerInSeconds { get; set; }
+        public string Text { get; set; }
+        public ButtonType Type { get; set; }
+        public int VariantGroupStartTimer { get; set; }
+    }
+
+    public class Folder
+    {
+        public string Domain { get; set; }
+        public string Host { get; set; }
+        public string Path { get; set; }
+        public Guid StorageId { get; set; }
+        public FolderType Type { get; set; }
+        public string UserCryptedPassword { get; set; }
+        public string UserName { get; set; }
+        public string VolumeLabel { get; set; }
+    }
+
+    public class Group
+    {
+        public Guid Id { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class Media
+    {
+        public string[] Actors { get; set; }
+        public AdditionalItemType AdditionalItem { get; set; }
+        public string AlbumId { get; set; }
+        public bool AllowedForChildren { get; set; }
+        public string AmericanCertification { get; set; }
+        public string Background { get; set; }
+        public int BookmarkVideoPosition { get; set; }
+        public string[] Directors { get; set; }
+        public int Episode { get; set; }
+        public Guid Id { get; set; }
+        public bool IsDemoTrailerEnabled { get; set; }
+        public string Path { get; set; }
+        public string Poster { get; set; }
+        public int Rating100 { get; set; }
+        public long? ReleaseDate { get; set; }
+        public int Season { get; set; }
+        public SeenState SeenState { get; set; }
+        public string Synopsis { get; set; }
+        public TechnicalInfo TechnicalInfo { get; set; }
+        public string Title { get; set; }
+        public string TvShowName { get; set; }
+        public MediaType Type { get; set; }
+    }
+
+    public class MediaPathHash
+    {
+        public string Hash { get; set; }
+        public string Path { get; set; }
+        public MediaType mediaType { get; set; }
+    }
+
+    public class MediaScas
+    {
+        public string Hash { get; set; }
+        public Guid Id { get; set; }
+        public string Path { get; set; }
+        public long Size { get; set; }
+        public string Title { get; set; }
+        public ItemType Type { get; set; }
+    }
+
+    public class Menu
+    {
+        public string AmericanCertification { get; set; }
+        public string Background { get; set; }
+        public Button[] Buttons { get; set; }
+        public MenuCode Code { get; set; }
+        public Guid Id { get; set; }
+        public MenuName Name { get; set; }
+        public int? Rating100 { get; set; }
+        public long? ReleaseDate { get; set; }
+        public SeenState SeenState { get; set; }
+        public string Summary { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class MenuSortAndFilters
+    {
+        public List<string> DisabledFilters { get; set; }
+        public SortMethods? Sort { get; set; }
+    }
+
+    public class MenuToPreloadPicturesFrom
+    {
+    }
+
+    public class ModuleButton
+    {
+        public ModuleActionType Action { get; set; }
+        public string Icon { get; set; }
+        public Guid Id { get; set; }
+        public bool IsLegacy { get; set; }
+        public string Text { get; set; }
+    }
+
+    public class MoveCategory
+    {
+        public Guid Id { get; set; }
+        public int Position { get; set; }
+    }
+
+    public class NewDemoTrailer
+    {
+        public string Path { get; set; }
+    }
+
+    public class Notification
+    {
+        public string Color { get; set; }
+        public string Params { get; set; }
+        public string Vid { get; set; }
+    }
+
+    public class PutItem
+    {
+    }
+
+    public class PutVideo
+    {
+    }
+
+    public class RMediaDBIDWithRuntime
+    {
+        public string RMediaDBId { get; set; }
+        public int Runtime { get; set; }
+    }
+
+    public class SearchEntity
+    {
+        public string[] CulturesName { get; set; }
+        public string Id { get; set; }
+        public string Poster { get; set; }
+        public double Rating { get; set; }
+        public int ScraperPriority { get; set; }
+        public string SeasonAndEpisode { get; set; }
+        public string Title { get; set; }
+        public string Year { get; set; }
+    }
+
+    public class SearchItem
+    {
+        public string BackgroundHash { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class SearchSubtitleElement
+    {
+        public string FileName { get; set; }
+        public string Frequency { get; set; }
+        public bool FromTrusted { get; set; }
+        public string IDSubtitleFile { get; set; }
+        public bool IsAiTranslated { get; set; }
+        public bool IsForced { get; set; }
+        public bool IsFoundByHash { get; set; }
+        public bool IsHearingImpairedCompliant { get; set; }
+        public string Language { get; set; }
+        public string Note { get; set; }
+        public string NumberOfDownload { get; set; }
+        public string NumberOfVotes { get; set; }
+    }
+
+    public class Settings
+    {
+    }
+
+    public class StorageIdInfo
+    {
+        public Guid StorageId { get; set; }
+    }
+
+    public class TaskInfo
+    {
+        public bool Canceled { get; set; }
+        public string Id { get; set; }
+        public string Info { get; set; }
+        public int ValueActuel { get; set; }
+        public int ValueMax { get; set; }
+    }
+
+    public class TechnicalInfo
+    {
+        public AudioTrackTechnicalInfo[] AudioTrackTechnicalInfos { get; set; }
+        public string Container { get; set; }
+        public string HDR { get; set; }
+        public int Height { get; set; }
+        public int Runtime { get; set; }
+        public string ScanType { get; set; }
+        public string Subtitles { get; set; }
+        public TechnicalInfoTypeEnum TechnicalInfoType { get; set; }
+        public string VideoCodec { get; set; }
+        public int VideoColorDepth { get; set; }
+        public string VideoFramerate { get; set; }
+        public int Width { get; set; }
+    }
+
+    public class Tokens
+    {
+        public long DateTimeAssignationTicks { get; set; }
+        public string Token { get; set; }
+        public string TokenType { get; set; }
+    }
+
+    public class YoutubeVideoStatus
+    {
+    }
+}

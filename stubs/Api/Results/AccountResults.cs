@@ -1,0 +1,48 @@
+// Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
+using System;
+using System.Collections.Generic;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Helpers;
+using Rvolution.Api.Common.Licence;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.RequestInterfaces;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
+
+namespace Rvolution.Api.Common.Results
+{
+    public class AuthResult : ErrorCodeResult
+    {
+        public CollectionInfo[] CollectionInfos { get; set; }
+        public bool IsAnyRvolutionPlayerTokenRegistered { get; set; }
+        public Guid Key { get; set; }
+        public string[] Products { get; set; }
+        public string[] RoleNames { get; set; }
+    }
+
+    public class BetaFeedbackResult : ErrorCodeResult
+    {
+    }
+
+    public class CheckThirdPartyResult : ErrorCodeResult
+    {
+    }
+
+    public class ContactSupportResult : ErrorCodeResult
+    {
+    }
+
+    public class RegisterResult : ErrorCodeResult
+    {
+    }
+
+    public class ValidationCodeResult : ErrorCodeResult
+    {
+    }
+
+    public class VerifyAccountListResult : ErrorCodeResult
+    {
+        public Dictionary<string, string> AccountList { get; set; }
+    }
+}

@@ -1,0 +1,53 @@
+// Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
+using System;
+using System.Collections.Generic;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Helpers;
+using Rvolution.Api.Common.Licence;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.RequestInterfaces;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
+
+namespace Rvolution.Api.Common.Results
+{
+    public class CodecRipAudioResult : ErrorCodeResult
+    {
+        public string[] CodecsEnabled { get; set; }
+    }
+
+    public class DeviceLicenceResult : ErrorCodeResult
+    {
+    }
+
+    public class GetAutoripHistoryResult : ErrorCodeResult
+    {
+        public AutoripHistory[] AutoripHistory { get; set; }
+    }
+
+    public class GetStatsNasResult : ErrorCodeResult
+    {
+    }
+
+    public class GetSubscriptionStatusResult : ErrorCodeResult
+    {
+    }
+
+    public class GetUserLicenceStatusResult : ErrorCodeResult
+    {
+        public bool HasEverUsedARvolutionPlayerToken { get; set; }
+        public bool IsAnyValidRvolutionPlayerToken { get; set; }
+        public ErrorCode SubscriptionStatus { get; set; }
+    }
+
+    public class ServerAttributionResult : ErrorCodeResult
+    {
+        public string ServerAddress { get; set; }
+    }
+
+    public class TokensResult : ErrorCodeResult
+    {
+        public Tokens[] Tokens { get; set; }
+    }
+}

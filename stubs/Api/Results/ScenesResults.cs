@@ -1,0 +1,71 @@
+// Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
+using System;
+using System.Collections.Generic;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Api.Common.Helpers;
+using Rvolution.Api.Common.Licence;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.RequestInterfaces;
+using Rvolution.Api.Common.Requests;
+using Rvolution.Api.Common.Results;
+using Rvolution.Api.Common.UdpMessage;
+
+namespace Rvolution.Api.Common.Results
+{
+    public class AssociateFavouriteSceneResult : ErrorCodeResult
+    {
+    }
+
+    public class CreateFavouriteSceneResult : ErrorCodeResult
+    {
+        public int FavouriteSceneId { get; set; }
+        public string ThumbnailHash { get; set; }
+    }
+
+    public class DeleteFavouriteSceneResult : ErrorCodeResult
+    {
+    }
+
+    public class DisableDemoTrailersResult : ErrorCodeResult
+    {
+    }
+
+    public class GetAllDemoTrailersResult : ErrorCodeResult
+    {
+        public DemoTrailerModel[] DemoTrailers { get; set; }
+    }
+
+    public class GetAllUserFavouriteScenesResult : ErrorCodeResult
+    {
+    }
+
+    public class GetDemoTrailersAssociatedToMediaResult : ErrorCodeResult
+    {
+        public DemoTrailerAssociation[] DemoTrailerAssociations { get; set; }
+    }
+
+    public class GetFavouriteScenesResult : ErrorCodeResult
+    {
+        public FavouriteSceneContainer[] CommunityFavouriteScenes { get; set; }
+        public string MovieHash { get; set; }
+        public FavouriteSceneContainer[] PersonalFavouriteScenes { get; set; }
+    }
+
+    public class GetMoviesWithFavouriteScenesFromUserResult : ErrorCodeResult
+    {
+        public RMediaDBIDWithRuntime[] RMediaDBIdsWithRuntime { get; set; }
+    }
+
+    public class GetMoviesWithFavouriteScenesResult : ErrorCodeResult
+    {
+        public RMediaDBIDWithRuntime[] RMediaDBIdsWithRuntime { get; set; }
+    }
+
+    public class RenameFavouriteSceneResult : ErrorCodeResult
+    {
+    }
+
+    public class SetFavouriteSceneResult : ErrorCodeResult
+    {
+    }
+}
