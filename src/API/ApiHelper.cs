@@ -133,10 +133,10 @@ namespace Assets.Scripts.API
                     return SeenState.Seen;
                 case Rvolution.Api.Common.SeenState.Ongoing:
                     return SeenState.Ongoing;
-                case Rvolution.Api.Common.SeenState.Unseen:
+                case Rvolution.Api.Common.SeenState.NotSeen:
                 // Unknown seen state is shown as unseen.
                 case Rvolution.Api.Common.SeenState.Unknown:
-                    return SeenState.Unseen;
+                    return SeenState.NotSeen;
                 default:
                     throw new ArgumentOutOfRangeException("fromSeenState", fromSeenState, null);
             }

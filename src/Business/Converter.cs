@@ -91,7 +91,7 @@ namespace Assets.Scripts.Business
                 case SeenState.Ongoing:
                     result = "component/Themes/Synopsis/Ongoing";
                     break;
-                case SeenState.Unseen:
+                case SeenState.NotSeen:
                 case SeenState.NotAvailable:
                     result = "component/Themes/Synopsis/Unseen";
                     break;

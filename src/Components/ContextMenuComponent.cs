@@ -1009,7 +1009,7 @@ RvolutionController.Instance != null &&
 
         private void UnseenSelected(Button source)
         {
-            RvolutionController.Instance.ChangeSeenState(source, Rvolution.Api.Common.SeenState.Unseen);
+            RvolutionController.Instance.ChangeSeenState(source, Rvolution.Api.Common.SeenState.NotSeen);
         }
 
         public void SelectShowcasedModule()

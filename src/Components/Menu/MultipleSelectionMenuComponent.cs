@@ -102,7 +102,7 @@ namespace Assets.Scripts.Components.Menu
 				case SeenState.Ongoing:
 					_selectedItemStateOngoing.SetActive(true);
 					break;
-				case SeenState.Unseen:
+				case SeenState.NotSeen:
 					_selectedItemStateUnseen.SetActive(true);
 					break;
 			}

@@ -758,7 +758,7 @@ namespace Assets.Scripts.Components.Settings
         public static Dictionary<string, object> GetAvailableUpdateChannels()
         {
             var items = new Dictionary<string, object>();
-            items.Add(VersionChannel.Release.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Release}Channel"));
+            items.Add(VersionChannel.Stable.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Stable}Channel"));
             items.Add(VersionChannel.Beta.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Beta}Channel"));
             if (RvolutionBusiness.Instance.IsAdminUser)
                 items.Add(VersionChannel.Alpha.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Alpha}Channel"));

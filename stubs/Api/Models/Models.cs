@@ -25,6 +25,39 @@ namespace Rvolution.Api.Common
         public int UserIndex { get; set; }
     }
 
+    public partial class Button
+    {
+        public AdditionalItemType AdditionalItem { get; set; }
+        public string AmericanCertification { get; set; }
+        public string AnimatedBackgroundId { get; set; }
+        public string Background { get; set; }
+        public CategoryType CategoryType { get; set; }
+        public string Container { get; set; }
+        public long? CreationDate { get; set; }
+        public string DefaultSoundtrackId { get; set; }
+        public int? Duration { get; set; }
+        public string Episode { get; set; }
+        public int Height { get; set; }
+        public string Icon { get; set; }
+        public Guid Id { get; set; }
+        public bool IsAllowedForChildren { get; set; }
+        public bool IsAnimatedBackgroundEnabled { get; set; }
+        public bool IsDisabled { get; set; }
+        public bool IsVideoType { get; set; }
+        public long? LastTimeAnimatedBackgroundChecked { get; set; }
+        public long LastTimeDefaultSoundtrackChecked { get; set; }
+        public string PersonalSoundtrackId { get; set; }
+        public string RMediaDbId { get; set; }
+        public int? Rating100 { get; set; }
+        public long? ReleaseDate { get; set; }
+        public SeenState SeenState { get; set; }
+        public string Text { get; set; }
+        public int TitleInInteger { get; set; }
+        public string TitleWithoutDiacritics { get; set; }
+        public ButtonType Type { get; set; }
+        public int Width { get; set; }
+    }
+
     public class ButtonRefresh
     {
         public ButtonRefreshAction[] ActionsToPerform { get; set; }
@@ -46,17 +79,12 @@ namespace Rvolution.Api.Common
         public string Name { get; set; }
     }
 
-    public class FavouriteSceneButton
+    public class FavouriteSceneButton : Button
     {
-        public int? Duration { get; set; }
         public int DurationInSeconds { get; set; }
         public int EndTimerInSeconds { get; set; }
-        public string Icon { get; set; }
-        public int? Rating100 { get; set; }
         public int SceneID { get; set; }
         public int StartTimerInSeconds { get; set; }
-        public string Text { get; set; }
-        public ButtonType Type { get; set; }
         public int VariantGroupStartTimer { get; set; }
     }
 
@@ -139,7 +167,7 @@ namespace Rvolution.Api.Common
     public class MenuSortAndFilters
     {
         public List<string> DisabledFilters { get; set; }
-        public SortMethods? Sort { get; set; }
+        public string Sort { get; set; }
     }
 
     public class MenuToPreloadPicturesFrom
@@ -189,11 +217,8 @@ namespace Rvolution.Api.Common
 
     public class SearchEntity
     {
-        public string[] CulturesName { get; set; }
         public string Id { get; set; }
         public string Poster { get; set; }
-        public double Rating { get; set; }
-        public int ScraperPriority { get; set; }
         public string SeasonAndEpisode { get; set; }
         public string Title { get; set; }
         public string Year { get; set; }
@@ -223,6 +248,43 @@ namespace Rvolution.Api.Common
 
     public class Settings
     {
+        public bool AddToSagaOnScrap { get; set; }
+        public string ArticlesFilters { get; set; }
+        public bool AutoTagAllowedForChildrenInGroups { get; set; }
+        public string BluRayMenuLaunchBehaviour { get; set; }
+        public string Email { get; set; }
+        public string ExcludedWords { get; set; }
+        public Folder[] Folders { get; set; }
+        public bool HeaderOnMovie { get; set; }
+        public string InterfaceLanguage { get; set; }
+        public bool IsAllowedToChildrenIconVisible { get; set; }
+        public bool IsAnimatedBackgroundEnabledByDefault { get; set; }
+        public bool IsDemoTrailerActivated { get; set; }
+        public bool IsExcludeAtFirstFind { get; set; }
+        public bool IsGroupIconVisible { get; set; }
+        public bool IsGroupPlaylistLooping { get; set; }
+        public bool IsGroupPlaylistRandom { get; set; }
+        public bool IsSortBarActivated { get; set; }
+        public string Language { get; set; }
+        public string MarkPreviousEpisodes { get; set; }
+        public bool NextEpisode { get; set; }
+        public string ParentalControlCode { get; set; }
+        public bool RenameFileOnNasWhenScan { get; set; }
+        public string SaveMenusSortAndFilters { get; set; }
+        public bool ScanAtLauch { get; set; }
+        public string ScrollSensivity { get; set; }
+        public bool SeenStateAuto { get; set; }
+        public bool ShowAiSubtitles { get; set; }
+        public bool ShowHearingImpairedSubtitles { get; set; }
+        public bool ShowSeenState { get; set; }
+        public bool SoundOnPoster { get; set; }
+        public bool SoundOnSynopsis { get; set; }
+        public string SoundVolume { get; set; }
+        public bool SoundtrackTos { get; set; }
+        public string SubtitlesLanguageOrder { get; set; }
+        public string Theme { get; set; }
+        public int TimeBetweenEpisodes { get; set; }
+        public bool UseIntegratedPlayer { get; set; }
     }
 
     public class StorageIdInfo

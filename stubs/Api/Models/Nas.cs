@@ -16,7 +16,7 @@ namespace Rvolution.Api.Common.NAS
     {
         public long DateTimeTicks { get; set; }
         public string DriveLetter { get; set; }
-        public ErrorCode ErrorCode { get; set; }
+        public string ErrorCode { get; set; }
         public string FileName { get; set; }
     }
 

@@ -181,7 +181,7 @@ namespace Rvolution.Api.Common.Requests
         public Guid AuthKey { get; set; }
         public string Collection { get; set; }
         public Guid[] CurrentActiveMenusGuids { get; set; }
-        public Guid Id { get; set; }
+        public Guid? Id { get; set; }
         public Guid[] ItemsToAdd { get; set; }
         public Guid[] ItemsToRemove { get; set; }
         public string Title { get; set; }

@@ -150,11 +150,11 @@ namespace Rvolution.Api.Common.Requests
         public string Device { get; set; }
     }
 
-    public class StartCollectionFromCloudRequest : ICollectionRequest
+    public class StartCollectionFromCloudRequest : IRequest
     {
         public Guid ApiKey { get; set; }
         public Guid AuthKey { get; set; }
-        public string Collection { get; set; }
+        public CollectionInfo Collection { get; set; }
     }
 
     public class StateRequest : ICollectionRequest

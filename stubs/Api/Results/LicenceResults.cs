@@ -28,6 +28,7 @@ namespace Rvolution.Api.Common.Results
 
     public class GetStatsNasResult : ErrorCodeResult
     {
+        public StatNasLog StatNasLog { get; set; }
     }
 
     public class GetSubscriptionStatusResult : ErrorCodeResult

@@ -42,6 +42,7 @@ namespace Rvolution.Api.Common.Results
 
     public class EditResult : ErrorCodeResult
     {
+        public ButtonRefresh[] ButtonsToRefresh { get; set; }
     }
 
     public class ErrorCodeResult : IResult
@@ -132,8 +133,11 @@ namespace Rvolution.Api.Common.Results
 
     public class PictureResult : ErrorCodeResult
     {
+        public string[] CulturesName { get; set; }
         public ScraperName PictureSource { get; set; }
         public PictureType PictureType { get; set; }
+        public double Rating { get; set; }
+        public int ScraperPriority { get; set; }
         public string Uri { get; set; }
     }
 
@@ -175,7 +179,7 @@ namespace Rvolution.Api.Common.Results
 
     public class SearchPictureResult : ErrorCodeResult
     {
-        public SearchEntity[] SearchEntities { get; set; }
+        public PictureResult[] SearchEntities { get; set; }
     }
 
     public class SearchResult : ErrorCodeResult

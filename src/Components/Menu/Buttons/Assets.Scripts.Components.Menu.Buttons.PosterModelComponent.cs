@@ -128,7 +128,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
                     {
                         // An item set to neither "none" nor zero maps to a themed header sprite
                         // through the technical logo table.
-                        if (Button.AdditionalItem != AdditionalItemType.NoneAdditionalItem && (int)Button.AdditionalItem != 0)
+                        if (Button.AdditionalItem != AdditionalItemType.NONE && (int)Button.AdditionalItem != 0)
                         {
                             TechnicalLogo technicalLogo = MediaDictionary.AdditionalItemTypeList.Values.FirstOrDefault(k => k.Match(Button.AdditionalItem.ToString()));
 

@@ -68,7 +68,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             {
                 if (Model.Button.Type == ButtonType.Movie || Model.Button.Type == ButtonType.RVOLUTION_PERSON)
                 {
-                    if (Model.Button.AdditionalItem != AdditionalItemType.NONE && Model.Button.AdditionalItem != AdditionalItemType.autoMode)
+                    if (Model.Button.AdditionalItem != AdditionalItemType.NONE && Model.Button.AdditionalItem != AdditionalItemType.AUTO)
                     {
                         // The header sprite is found by matching the additional item name against
                         // the media dictionary entries.
@@ -82,7 +82,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
                             headerShown = IsHeaderApplied(path);
                         }
                     }
-                    else if (Model.Button.AdditionalItem == AdditionalItemType.autoMode)
+                    else if (Model.Button.AdditionalItem == AdditionalItemType.AUTO)
                     {
                         var path = Converter.GetHeaderRessourceForAutoMode(Model.Button.Container, Model.Button.Width, Model.Button.Height);
 
