@@ -14,6 +14,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
+using Button = Rvolution.Api.Common.Button;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

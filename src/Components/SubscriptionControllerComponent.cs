@@ -4,6 +4,7 @@ using Assets.Scripts.Business;
 using Assets.Scripts.UI;
 
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 
 using UnityEngine;

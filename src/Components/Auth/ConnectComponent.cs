@@ -7,6 +7,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using System;
 using System.Collections;
 using System.Collections.Generic;

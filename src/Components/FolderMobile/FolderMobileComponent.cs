@@ -5,6 +5,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
 using JsonFx.Json;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 

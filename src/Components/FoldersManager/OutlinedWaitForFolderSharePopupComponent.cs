@@ -2,6 +2,7 @@ using Assets.Scripts.Framework;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;

@@ -6,6 +6,7 @@ using Assets.Scripts.Components.UI;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Models;
 using Rvolution.Api.Common;
+using Button = Rvolution.Api.Common.Button;
 using Rvolution.Api.Common.Results;
 using System.Collections;
 using UnityEngine;

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using System;
 using JsonFx.Json;

@@ -15,6 +15,7 @@ using Assets.Scripts.Helpers.BrowsingHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using Rvolution.Api.Common.UdpMessage;
 using UnityEngine;

@@ -11,6 +11,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
 using Assets.Scripts.Business;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -9,6 +9,7 @@ using System;
 using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Controllers;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.UI;
 

@@ -9,6 +9,7 @@ using Assets.Scripts.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using System.Collections.Generic;
 using Assets.Scripts.Models.Scrapability;
 using Assets.Scripts.Components.Scrapper;

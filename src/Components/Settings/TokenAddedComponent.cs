@@ -1,6 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Assets.Scripts.Business;
 
 namespace Assets.Scripts.Components.SortBarScrollList

@@ -12,6 +12,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
 using Assets.Scripts.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -14,6 +14,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.Popups;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

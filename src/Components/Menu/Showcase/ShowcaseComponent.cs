@@ -2,6 +2,7 @@ using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
+using Button = Rvolution.Api.Common.Button;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
+using Button = Rvolution.Api.Common.Button;
 using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
