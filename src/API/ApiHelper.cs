@@ -133,10 +133,10 @@ namespace Assets.Scripts.API
                     return SeenState.Seen;
                 case Rvolution.Api.Common.SeenState.Ongoing:
                     return SeenState.Ongoing;
-                case Rvolution.Api.Common.SeenState.Unseen:
+                case Rvolution.Api.Common.SeenState.NotSeen:
                 // Unknown seen state is shown as unseen.
                 case Rvolution.Api.Common.SeenState.Unknown:
-                    return SeenState.Unseen;
+                    return SeenState.NotSeen;
                 default:
                     throw new ArgumentOutOfRangeException("fromSeenState", fromSeenState, null);
             }
@@ -199,12 +199,12 @@ namespace Assets.Scripts.API
                     return ButtonType.Custom;
                 case Rvolution.Api.Common.ButtonType.Movie:
                     return ButtonType.Movie;
-                case Rvolution.Api.Common.ButtonType.TVShow:
-                    return ButtonType.TVShow;
-                case Rvolution.Api.Common.ButtonType.TVShowSeason:
-                    return ButtonType.TVShowSeason;
-                case Rvolution.Api.Common.ButtonType.TVShowEpisode:
-                    return ButtonType.TVShowEpisode;
+                case Rvolution.Api.Common.ButtonType.Tvshow:
+                    return ButtonType.Tvshow;
+                case Rvolution.Api.Common.ButtonType.TvshowSeason:
+                    return ButtonType.TvshowSeason;
+                case Rvolution.Api.Common.ButtonType.TvshowEpisode:
+                    return ButtonType.TvshowEpisode;
                 case Rvolution.Api.Common.ButtonType.CustomGroup:
                     return ButtonType.CustomGroup;
                 case Rvolution.Api.Common.ButtonType.Category:
