@@ -1,5 +1,6 @@
 using Assets.Scripts.Components;
 using Rvolution.Api.Common;
+using UdpMessage = Rvolution.Api.Common.UdpMessage;
 
 namespace Assets.Scripts.Business.Results
 {

@@ -6,6 +6,7 @@ namespace Assets.Scripts.Components.Auth
     using Assets.Scripts.Components.StatusMessage;
     using Assets.Scripts.Framework;
     using Rvolution.Api.Common;
+    using UdpMessage = Rvolution.Api.Common.UdpMessage;
     using Rvolution.Api.Common.Results;
     using System;
     using System.Collections;

@@ -46,6 +46,7 @@ namespace Rvolution.Api.Common.NAS
     public class StatNasLog
     {
         public DiskInfo[] DiskInfos { get; set; }
+        public string Hostname { get; set; }
         public PartitionInfo[] Partitions { get; set; }
         public List<RipsInProgress> Rips { get; set; }
     }

@@ -1,6 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business.Auth;
 using Rvolution.Api.Common;
+using UdpMessage = Rvolution.Api.Common.UdpMessage;
 using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business.Results;
 using Assets.Scripts.Components.Popups;
