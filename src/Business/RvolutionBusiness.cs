@@ -289,6 +289,14 @@ namespace Assets.Scripts.Business
             }
         }
 
+        /// <summary>
+        /// A session is open once an auth key is stored.
+        /// </summary>
+        public bool IsLoggedIn
+        {
+            get { return AuthKey != Guid.Empty; }
+        }
+
         public bool IsCurrentUserAdminOrTester
         {
             get { return RoleNames != null && (RoleNames.Contains("Admin") || RoleNames.Contains("Test")); }
@@ -766,6 +774,11 @@ namespace Assets.Scripts.Business
             }
             return true;
         }
+
+        /// <summary>
+        /// The name of the configuration file, the one file clearing the cache keeps.
+        /// </summary>
+        public const string ConfigurationID = "configuration.dat";
 
         public static Configuration GetConfigurationAtPath(string path)
         {
@@ -1332,7 +1345,7 @@ namespace Assets.Scripts.Business
         {
             if (Directory.Exists(contextualPath))
             {
-                contextualPath = contextualPath.GetFilepathInStructureIso();
+                contextualPath = AbstractPathHelper.GetFilepathInStructureIso(contextualPath);
             }
             string result = null;
             // Return null in following cases :

@@ -141,11 +141,11 @@ namespace Assets.Scripts.Components
         }
 
         /// <summary>
-        /// A None filter shows every notification. Each other filter keeps only its matching type.
+        /// The All filter shows every notification. Each other filter keeps only its matching type.
         /// </summary>
         private bool CheckFilter(NotificationEntity notif)
         {
-            if (this.Tabs[this._indexTab].TabFilter == TabFilterType.None)
+            if (this.Tabs[this._indexTab].TabFilter == TabFilterType.All)
             {
                 return true;
             }

@@ -135,7 +135,7 @@ namespace Assets.Scripts.Controllers
             CurrentApplication = rvolutionController.GetComponent<RvolutionController>();
         }
 
-        internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper)
+        internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper = null)
         {
             // Stops every coroutine on this object, including a startup still in progress, before
             // showing the updater.

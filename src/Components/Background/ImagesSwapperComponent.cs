@@ -14,6 +14,7 @@ namespace Assets.Scripts.Components.Background
         [SerializeField] private GraphicSwapperElement _imageElementB = null; //< second picture
 
         private int _slot; //< current active picture slot index
+        private Material _quizzMaterial;
         protected Coroutine _fadeInCoroutine;
         protected Coroutine _fadeOutCoroutine;
 
@@ -131,6 +132,28 @@ namespace Assets.Scripts.Components.Background
             // step.
             image.color = new Color(1, 1, 1, alphaEnd);
             yield break;
+        }
+
+        /// <summary>
+        /// Picks the quiz effect material from Resources/Materials; it is put on the picture shown
+        /// by the next SetFactorEffect. An unknown effect leaves the picture plain.
+        /// </summary>
+        public void SetQuizzMaterial(string effectName)
+        {
+            var material = Resources.Load<Material>("Materials/" + effectName);
+            _quizzMaterial = material == null ? null : new Material(material);
+        }
+
+        /// <summary>
+        /// Applies the quiz material to the shown picture with this strength, 1 for the full
+        /// effect and 0 for none.
+        /// </summary>
+        public void SetFactorEffect(float factor)
+        {
+            GraphicSwapperElement active = GetActiveGraphicElement;
+            if (active == null || _quizzMaterial == null) return;
+            active.Picture.material = _quizzMaterial;
+            _quizzMaterial.SetFloat("_Factor", factor);
         }
 
         public void ResetMaterials()

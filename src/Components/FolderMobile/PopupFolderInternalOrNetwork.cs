@@ -48,7 +48,7 @@ namespace Assets.Scripts.Components.FolderMobile
         public void OnExternalPress()
         {
             // The external choice splits on IsFromGtk; the local choice ignores it.
-            FolderShareType = IsFromGtk ? FolderShareType.ExternalFromGtk : FolderShareType.External;
+            FolderShareType = IsFromGtk ? FolderShareType.SmbShare : FolderShareType.SmbShareViaUnity;
 
             if (OnConfirm != null)
             {

@@ -204,7 +204,7 @@ namespace Assets.Scripts.Components.Menu
             }
         }
 
-        public IEnumerator LoadFavouriteScenesMenu(Rvolution.Api.Common.Button movieButton,System.Action<FavouriteScenesMenuComponent> onInstanciated)
+        public IEnumerator LoadFavouriteScenesMenu(Rvolution.Api.Common.Button movieButton,System.Action<FavouriteScenesMenuComponent> onInstanciated = null)
         {
             using (new LoadingItem())
             {
@@ -828,6 +828,14 @@ namespace Assets.Scripts.Components.Menu
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Opens the bonus content menu the server keeps for this item.
+        /// </summary>
+        public void InitBonusMenu(Button source)
+        {
+            StartCoroutine(DoShowMediaCoroutine(LoadMenuById(source.Id, MenuType.Item)));
         }
 
         public void ShowMedia(Button button)

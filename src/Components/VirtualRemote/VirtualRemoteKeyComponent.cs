@@ -40,8 +40,8 @@ namespace Assets.Scripts.Components.VirtualRemote
                 {
                     // First touch and held both count as highlighted, and every other state
                     // returns to normal.
-                    case TouchButtonState.FirstTouch:
-                    case TouchButtonState.Pressed:
+                    case TouchButtonState.ShortPressed:
+                    case TouchButtonState.LongPressed:
                         Animator.SetBool("Normal", false);
                         Animator.SetBool("Highlighted", true);
                         break;

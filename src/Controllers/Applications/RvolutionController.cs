@@ -1546,6 +1546,51 @@ namespace Assets.Scripts.Controllers.Applications
             StartCoroutine(SetPictureSelectedCoroutine(button));
         }
 
+        public void SetThisButtonAsGroupPicture(Button button)
+        {
+            StartCoroutine(SetThisButtonAsGroupPictureCoroutine(button));
+        }
+
+        /// <summary>
+        /// The group is the menu on screen; it takes the picture of this item. The menus are
+        /// fetched again so the group's button shows it.
+        /// </summary>
+        private IEnumerator SetThisButtonAsGroupPictureCoroutine(Button button)
+        {
+            var result = null as SetGroupPictureResult;
+            yield return VelmeLin.SetGroupPicture(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
+
+            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            {
+                NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
+                yield break;
+            }
+
+            yield return MenuManagerComponent.Instance.ReloadActiveMenusCoroutine();
+        }
+
+        public void SetPictureFromSagaSelected(Button button)
+        {
+            StartCoroutine(SetPictureFromSagaSelectedCoroutine(button));
+        }
+
+        /// <summary>
+        /// The group on screen takes the saga picture of this item's saga.
+        /// </summary>
+        private IEnumerator SetPictureFromSagaSelectedCoroutine(Button button)
+        {
+            var result = null as ErrorCodeResult;
+            yield return VelmeLin.SetGroupSaga(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
+
+            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            {
+                NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
+                yield break;
+            }
+
+            yield return MenuManagerComponent.Instance.ReloadActiveMenusCoroutine();
+        }
+
         public IEnumerator DownloadSelectedSubtitlesCoroutine(Button button)
         {
             if (_isLoadingView)
@@ -2924,6 +2969,48 @@ namespace Assets.Scripts.Controllers.Applications
         {
             yield return new WaitForSeconds(seconds);
             StartCoroutine(Prefabs.Instance.InstanciatePopupComponentWithGrid<Assets.Scripts.Components.Popups.TrialLimitPopupComponent>("ContextualViews/PopupWindows/OutlinedTrialLimitPopup"));
+        }
+
+        /// <summary>
+        /// Slides the virtual remote in, or out when it is shown. The remote is made on first use.
+        /// </summary>
+        public void ShowVirtualRemote()
+        {
+            StartCoroutine(ShowVirtualRemoteCoroutine());
+        }
+
+        private IEnumerator ShowVirtualRemoteCoroutine()
+        {
+            var remote = PopupSection.GetComponentInChildren<Components.VirtualRemote.VirtualRemoteComponent>();
+            if (remote == null)
+            {
+                yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<Components.VirtualRemote.VirtualRemoteComponent>("ContextualViews/PopupWindows/VirtualRemote", result => remote = result);
+                if (remote == null)
+                {
+                    yield break;
+                }
+
+                // Its Start places the panel off-screen before it may slide in.
+                yield return null;
+            }
+
+            remote.HideOrShow();
+        }
+
+        /// <summary>
+        /// Shows where the menu button is on the remote, until the user presses it.
+        /// </summary>
+        public IEnumerator ShowNewMenuInfo()
+        {
+            WizardComponent wizardComponent = null;
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<WizardComponent>("ContextualViews/Helpers/Wizard", result => wizardComponent = result);
+
+            if (wizardComponent == null)
+            {
+                yield break;
+            }
+
+            yield return wizardComponent.Show(WizardEnum.MenuButton);
         }
 
         public void ShowFavouriteScenesFromItem(Button movieButton)

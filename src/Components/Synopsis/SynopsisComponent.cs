@@ -1,0 +1,182 @@
+using System;
+using System.Collections;
+using System.Linq;
+using Assets.Scripts.Business;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.Stage;
+using Assets.Scripts.Controllers.Applications;
+using UnityEngine;
+using UnityEngine.UI;
+using Button = Rvolution.Api.Common.Button;
+
+namespace Assets.Scripts.Components.Synopsis
+{
+    /// <summary>
+    /// The synopsis screen of one media, stacked on the menus like any menu. Its menu model holds
+    /// the single button it was opened from; the details are drawn by the GlobalSynopsisComponent
+    /// on the same object.
+    /// </summary>
+    public class SynopsisComponent : BaseMenuComponent
+    {
+        [SerializeField]
+        private Selectable _entranceSelectable;
+
+        /// <summary>
+        /// The media shown, set by the menu manager before the first frame.
+        /// </summary>
+        public Rvolution.Api.Common.Media Media { get; set; }
+
+        /// <summary>
+        /// The direction the synopsis came in from, if it replaced another one.
+        /// </summary>
+        public string SynopsisAnimationDirection { get; set; }
+
+        public override bool CanOrderButtons => false;
+        public override bool CanFilterButtons => false;
+
+        public override bool IsSortBarAllowed()
+        {
+            return false;
+        }
+
+        public override Button GetCurrentlySelectedButton()
+        {
+            return MenuModel?.Buttons?.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Redraws the details, for example after the media's seen state changed.
+        /// </summary>
+        public void Refresh()
+        {
+            if (GlobalSynopsisComponent != null)
+            {
+                GlobalSynopsisComponent.Refresh();
+            }
+        }
+
+        /// <summary>
+        /// Leaves for the synopsis of another button: this one fades out, the next one is shown,
+        /// then this one is taken off the stack and destroyed if asked.
+        /// </summary>
+        public void AnimateOut(AnimationDirection direction, Button nextButton, bool destroyAfter, string animationdirection)
+        {
+            StartCoroutine(AnimateOutCoroutine(nextButton, destroyAfter, animationdirection));
+        }
+
+        private IEnumerator AnimateOutCoroutine(Button nextButton, bool destroyAfter, string animationdirection)
+        {
+            yield return FadeOutCoroutine();
+            yield return MenuManagerComponent.Instance.ShowMediaCoroutine(nextButton, animationdirection);
+            if (destroyAfter)
+            {
+                DestroyMe();
+            }
+        }
+
+        /// <summary>
+        /// Plays the media once the synopsis has finished loading.
+        /// </summary>
+        public void LaunchWhenReady()
+        {
+            StartCoroutine(LaunchWhenReadyCoroutine());
+        }
+
+        private IEnumerator LaunchWhenReadyCoroutine()
+        {
+            yield return new WaitUntil(() => IsReady);
+            OnPlayPress();
+        }
+
+        public void ShowFavouriteScenes()
+        {
+            RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.LoadFavouriteScenesMenu(GetCurrentlySelectedButton()));
+        }
+
+        /// <summary>
+        /// Takes this synopsis off the menu stack and destroys it.
+        /// </summary>
+        public void DestroyMe()
+        {
+            MenuManagerComponent.Instance.CloseSynopsis(this);
+        }
+
+        protected override IEnumerator InitMenuCoroutine()
+        {
+            yield break;
+        }
+
+        protected override IEnumerator OnFadeInCoroutine()
+        {
+            var canvasGroup = GetComponent<CanvasGroup>();
+            if (canvasGroup != null)
+            {
+                canvasGroup.alpha = 1f;
+            }
+            yield break;
+        }
+
+        protected override IEnumerator OnActionBeforeFadeOutCoroutine()
+        {
+            yield break;
+        }
+
+        protected override IEnumerator OnFadeOutCoroutine()
+        {
+            var canvasGroup = GetComponent<CanvasGroup>();
+            if (canvasGroup != null)
+            {
+                canvasGroup.alpha = 0f;
+            }
+            yield break;
+        }
+
+        /// <summary>
+        /// Fetches the media again; a failed fetch keeps the media already shown.
+        /// </summary>
+        protected override IEnumerator OnMenuRequestFromServer()
+        {
+            yield return VelmeLin.GetMedia(MenuModel.Id, result =>
+            {
+                if (result?.MediaInfo != null)
+                {
+                    Media = result.MediaInfo;
+                }
+            });
+        }
+
+        protected override IEnumerator OnRefreshMenuCoroutine()
+        {
+            Refresh();
+            yield break;
+        }
+
+        protected override IEnumerator OnRefreshButtonCoroutine(Button btn)
+        {
+            if (btn != null && btn.Id == GetCurrentlySelectedButton()?.Id)
+            {
+                Refresh();
+            }
+            yield break;
+        }
+
+        public override void SetActive(bool value)
+        {
+        }
+
+        protected override Selectable GetEntranceSelectable()
+        {
+            return _entranceSelectable;
+        }
+
+        protected override StageComponent[] GetMenuStages()
+        {
+            return new StageComponent[0];
+        }
+
+        public override bool SimulateClickOnButton(Guid buttonId)
+        {
+            return GetCurrentlySelectedButton()?.Id == buttonId;
+        }
+    }
+}
