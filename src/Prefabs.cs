@@ -44,7 +44,7 @@ namespace Assets.Scripts
         /// Loads the view at path (under Resources) as a popup and hands its T component to
         /// onResult.
         /// </summary>
-        public IEnumerator InstanciatePopupComponentWithGrid<T>(string path, Action<T> onResult)
+        public IEnumerator InstanciatePopupComponentWithGrid<T>(string path, Action<T> onResult = null)
         {
             var controller = RvolutionController.Instance;
             return InstanciateAssetBundleView(path, controller != null ? controller.PopupSection : null, onResult);
@@ -53,7 +53,7 @@ namespace Assets.Scripts
         /// <summary>
         /// Loads the view at path under parent and hands its T component to onResult.
         /// </summary>
-        public IEnumerator InstanciateAssetBundleView<T>(string path, GameObject parent, Action<T> onResult)
+        public IEnumerator InstanciateAssetBundleView<T>(string path, GameObject parent, Action<T> onResult = null)
         {
             T component = default(T);
             var prefab = Resources.Load<GameObject>(path);
