@@ -30,6 +30,11 @@ namespace UnityEngine
             get { return true; }
         }
 
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
         public static bool runInBackground { get; set; } = true;
 
         public static string persistentDataPath

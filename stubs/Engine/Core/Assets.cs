@@ -255,6 +255,11 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
 
+        public bool Create()
+        {
+            return true;
+        }
+
         public void Release()
         {
         }

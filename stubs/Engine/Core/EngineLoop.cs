@@ -10,7 +10,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// The frame loop that Unity's player would run. Each frame: pending Awake/OnEnable, Start,
+    /// The frame loop that Unity's player would run. Each frame: pending Awake/OnEnable, Start, FixedUpdate,
     /// Update, Invoke timers and coroutines, LateUpdate, end-of-frame coroutines, then destroys.
     /// </summary>
     public static class EngineLoop
@@ -24,6 +24,7 @@ namespace UnityEngine
         private static readonly Queue<Action> Posted = new Queue<Action>();
         private static readonly Dictionary<string, MethodInfo> MessageCache = new Dictionary<string, MethodInfo>();
         private static bool _quitRequested;
+        private static float _fixedTime;
 
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested
@@ -57,6 +58,7 @@ namespace UnityEngine
                     SendMessage(b, "Start");
                 }
             }
+            RunFixedUpdates();
             CallOnActive("Update");
             RunInvokes();
             RunCoroutines(false);
@@ -167,6 +169,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Catches the fixed-step clock up with Time.time, one FixedUpdate per step.</summary>
+        private static void RunFixedUpdates()
+        {
+            if (Time.time - _fixedTime > 0.3333333f)
+            {
+                _fixedTime = Time.time - 0.3333333f;
+            }
+            while (_fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                _fixedTime += Time.fixedDeltaTime;
+                CallOnActive("FixedUpdate");
+            }
+        }
+
         private static void CallOnActive(string message)
         {
             foreach (MonoBehaviour b in Behaviours.ToArray())
@@ -227,18 +243,6 @@ namespace UnityEngine
                 }
                 MessageCache[key] = found;
                 return found;
-            }
-        }
-
-        /// <summary>Sends OnApplicationPause(bool) to every awake script.</summary>
-        internal static void SendPause(bool paused)
-        {
-            foreach (MonoBehaviour b in Behaviours.ToArray())
-            {
-                if (!b._destroyed && b._awakeCalled)
-                {
-                    SendMessage(b, "OnApplicationPause", paused);
-                }
             }
         }
 
