@@ -289,6 +289,14 @@ namespace Assets.Scripts.Business
             }
         }
 
+        /// <summary>
+        /// A session is open once an auth key is stored.
+        /// </summary>
+        public bool IsLoggedIn
+        {
+            get { return AuthKey != Guid.Empty; }
+        }
+
         public bool IsCurrentUserAdminOrTester
         {
             get { return RoleNames != null && (RoleNames.Contains("Admin") || RoleNames.Contains("Test")); }
@@ -331,6 +339,39 @@ namespace Assets.Scripts.Business
         public void ResetBehaviour()
         {
             _currentBehaviour = null;
+        }
+
+        /// <summary>
+        /// Puts the session in another behaviour mode (the codes of the About and restrict-mode
+        /// screens). Refused while parental control is on, so its read-only lock stays.
+        /// </summary>
+        public void ChangeCurrentMode(RvolutionBehaviourModeEnum mode)
+        {
+            if (IsParentalControlActive)
+            {
+                return;
+            }
+            CurrentBehaviour = mode;
+        }
+
+        /// <summary>
+        /// Tradeshow mode is the PublicShowcase behaviour: switches into it, or out of it back to
+        /// the configured mode. Refused while parental control is on.
+        /// </summary>
+        public void SwitchTradeshowMode()
+        {
+            if (IsParentalControlActive)
+            {
+                return;
+            }
+            if (CurrentBehaviour == RvolutionBehaviourModeEnum.PublicShowcase)
+            {
+                ResetBehaviour();
+            }
+            else
+            {
+                CurrentBehaviour = RvolutionBehaviourModeEnum.PublicShowcase;
+            }
         }
 
         public string Collection 
@@ -766,6 +807,11 @@ namespace Assets.Scripts.Business
             }
             return true;
         }
+
+        /// <summary>
+        /// The name of the configuration file, the one file clearing the cache keeps.
+        /// </summary>
+        public const string ConfigurationID = "configuration.dat";
 
         public static Configuration GetConfigurationAtPath(string path)
         {
@@ -1332,7 +1378,7 @@ namespace Assets.Scripts.Business
         {
             if (Directory.Exists(contextualPath))
             {
-                contextualPath = contextualPath.GetFilepathInStructureIso();
+                contextualPath = AbstractPathHelper.GetFilepathInStructureIso(contextualPath);
             }
             string result = null;
             // Return null in following cases :

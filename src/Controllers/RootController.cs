@@ -41,6 +41,11 @@ namespace Assets.Scripts.Controllers
 
         public AbstractApplicationController CurrentApplication { get; set; }
 
+        /// <summary>
+        /// The contextual menu bar; null until the bar's Awake has run.
+        /// </summary>
+        public AbstractContextualBarComponent MenuBar { get { return Components.Crossbar.CrossBarComponent.Instance; } }
+
         // Use this for initialization
         void Awake()
         {
@@ -135,7 +140,7 @@ namespace Assets.Scripts.Controllers
             CurrentApplication = rvolutionController.GetComponent<RvolutionController>();
         }
 
-        internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper)
+        internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper = null)
         {
             // Stops every coroutine on this object, including a startup still in progress, before
             // showing the updater.
