@@ -83,7 +83,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
                 // posterSettings is dereferenced here without a null check, so a theme with no
                 // Poster menu entry stops the task at the first poster.
-                yield return RvolutionBusiness.Instance.GetFromCache(poster.Icon, Pictures.PictureTypeEnum.Poster, posterSettings.TextureSizeInPixel.x, posterSettings.TextureSizeInPixel.y, result => { loadedImage = result; });
+                yield return RvolutionBusiness.Instance.GetFromCache(poster.Icon, Business.Pictures.PictureTypeEnum.Poster, posterSettings.TextureSizeInPixel.x, posterSettings.TextureSizeInPixel.y, result => { loadedImage = result; });
 
                 if (loadedImage != null)
                 {

@@ -431,12 +431,12 @@ namespace Assets.Scripts.Components.FolderMobile
             
             if (path.FolderInfoType == FolderInfoType.LinuxSharedFolder)
             {
-                var mountResult = PathHelpers.MountErrorCode.Failed;
+                var mountResult = Helpers.PathHelpers.MountErrorCode.Failed;
                 yield return AbstractBrowsingHelper.Instance.CheckIfCredentialAreValidForThisSharedFolder(_pathList, result => mountResult = result);
 
                 // Anything other than Mounted, including the Failed value left when the callback
                 // never runs, stops the refresh and asks for credentials.
-                if (mountResult != PathHelpers.MountErrorCode.Mounted)
+                if (mountResult != Helpers.PathHelpers.MountErrorCode.Mounted)
                 {
                     AskCredentials();
                     yield break;

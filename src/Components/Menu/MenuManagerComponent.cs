@@ -7,13 +7,7 @@ using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
-using Assets.Scripts.Components.ContextualViews.BonusDialog;
-using Assets.Scripts.Components.ContextualViews.MireVideoVisionner;
-using Assets.Scripts.Components.ContextualViews.ModalDialogViews;
-using Assets.Scripts.Components.Dropdown;
-using Assets.Scripts.Components.General;
 using Assets.Scripts.Components.Layout;
-using Assets.Scripts.Components.Menu.FavouriteScenesMenu;
 using Assets.Scripts.Components.Menu.PersonFilmography;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.UI;
@@ -21,10 +15,8 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
-using Assets.Scripts.Models.General;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
-using Assets.Scripts.Utils;
 using RvolutionSoundtrackHelper;
 
 namespace Assets.Scripts.Components.Menu

@@ -121,7 +121,7 @@ namespace Assets.Scripts.Components.Menu
 		public IEnumerator LoadSelectedItemPosterCoroutine(Button source)
 		{
 			if (source.Icon != null)
-				yield return RvolutionBusiness.Instance.GetSprite(source.Icon, Pictures.PictureTypeEnum.Poster, 200, 370, result =>
+				yield return RvolutionBusiness.Instance.GetSprite(source.Icon, Business.Pictures.PictureTypeEnum.Poster, 200, 370, result =>
 				{
 					if (result != null)
 					{

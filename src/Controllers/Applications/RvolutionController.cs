@@ -1140,7 +1140,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (s == null)
             {
-                yield return RvolutionBusiness.Instance.GetSprite(background, Pictures.PictureTypeEnum.Background, synoSettings.BackgroundWidth, synoSettings.BackgroundHeight, result => s = result, false);
+                yield return RvolutionBusiness.Instance.GetSprite(background, Business.Pictures.PictureTypeEnum.Background, synoSettings.BackgroundWidth, synoSettings.BackgroundHeight, result => s = result, false);
 
                 AddSpriteToBuffer(background, s, synoSettings.BackgroundWidth, synoSettings.BackgroundHeight);
             }

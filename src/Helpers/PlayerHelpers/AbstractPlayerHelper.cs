@@ -145,7 +145,7 @@ namespace Assets.Scripts.Helpers.PlayerHelpers
                     // Any exception becomes a Failed result instead of escaping the worker thread.
                     res = new StartVideoExResult
                     {
-                        ErrorCode = ErrorCode.Failed
+                        ErrorCode = Rvolution.Api.Common.ErrorCode.Failed
                     };
                     Debug.LogError(ex);
                 }
