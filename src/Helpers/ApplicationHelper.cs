@@ -1,15 +1,21 @@
-using UnityEngine;
-
 namespace Assets.Scripts.Helpers
 {
     public static class ApplicationHelper
     {
         /// <summary>
-        /// True only inside the Unity editor, where missing translations are reported.
+        /// True only inside the Unity editor, where missing translations are reported; the
+        /// player build is compiled without UNITY_EDITOR.
         /// </summary>
         public static bool IsRunningInEditor
         {
-            get { return Application.isEditor; }
+            get
+            {
+#if UNITY_EDITOR
+                return true;
+#else
+                return false;
+#endif
+            }
         }
     }
 }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Helpers.MacHelpers
 {

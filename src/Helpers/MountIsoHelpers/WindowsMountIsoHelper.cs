@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Helpers.MountIsoHelpers
 {
