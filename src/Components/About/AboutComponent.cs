@@ -1,5 +1,4 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Input;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Helpers;
 using UnityEngine;
