@@ -16,6 +16,11 @@ namespace Assets.Scripts.Controllers.Applications
     {
         public VersionInfo LastVersion;
 
+        /// <summary>
+        /// Called when the task list of the update is killed.
+        /// </summary>
+        public Action OnExit { get; set; }
+
         IEnumerator Start()
         {
             // The canvas only takes pointer raycasts while mouse navigation is enabled.
