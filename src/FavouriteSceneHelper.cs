@@ -271,7 +271,7 @@ public class FavouriteSceneHelper
                     {
                         media.TechnicalInfo.Runtime = _newScene.MovieDuration;
 
-                        yield return VelmeLin.SaveEditMedia(media);
+                        yield return VelmeLin.SaveEditMedia(media, result => { });
 
                         // Refreshes the synopsis the user came from so it shows the corrected
                         // runtime.

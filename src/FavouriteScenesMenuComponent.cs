@@ -509,7 +509,7 @@ public class FavouriteScenesMenuComponent : BaseMenuComponent
         LoadingOverlayComponent overlay = null;
         yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<LoadingOverlayComponent>(
             "ContextualViews/PopupWindows/LoadingOverlay", r => overlay = r);
-        overlay.Disclaimer.text = LocalizationComponent.TranslateText("FavouriteScene.WaitingMessage", null);
+        overlay.Disclaimer.text = LocalizationComponent.TranslateText("FavouriteScene.WaitingMessage");
 
         // The scene's ItemId must be set from Media before the upload, so Media has to be loaded
         // by InitValues first.
@@ -553,7 +553,7 @@ public class FavouriteScenesMenuComponent : BaseMenuComponent
                 // trimmed, so a confirmed name is never blank.
                 if (string.IsNullOrWhiteSpace(favouriteSceneNameChoicePopupComponent.Input.text))
                 {
-                    onResult?.Invoke(LocalizationComponent.TranslateText("FavouriteScene.DefaultName", null));
+                    onResult?.Invoke(LocalizationComponent.TranslateText("FavouriteScene.DefaultName"));
                     return;
                 }
                 onResult?.Invoke(favouriteSceneNameChoicePopupComponent.Input.text.Trim());

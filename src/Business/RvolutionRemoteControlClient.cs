@@ -39,7 +39,7 @@ namespace Assets.Scripts.Business
 		public static string Target { get; set; }
 		public static string VirtualRemoteModel { get; set; }
 
-		public static IEnumerator Press(string command, int timeout, Action<ErrorCode> onResult)
+		public static IEnumerator Press(string command, int timeout, Action<ErrorCode> onResult = null)
 		{
 			return Get(Api, command, timeout, onResult);
 		}

@@ -63,11 +63,11 @@ namespace Assets.Scripts.Components
                     {
                         // Separators get no MenuItemComponent and are not added to _components;
                         // they only take a slot in the container's layout.
-                        var separatorObject = SeparatorPrefab.Instanciate(ItemContainer);
+                        var separatorObject = GUIHelper.Instanciate(SeparatorPrefab, ItemContainer);
                     }
                     else
                     {
-                        var itemObject = MenuItemPrefab.Instanciate(ItemContainer);
+                        var itemObject = GUIHelper.Instanciate(MenuItemPrefab, ItemContainer);
                         var component = itemObject.AddComponent<MenuItemComponent>();
                         component.Label = item.Label.TranslateText();
                         if (item.OnClick != null)

@@ -48,7 +48,7 @@ namespace Assets.Scripts.Helpers
 
         IEnumerator DisplayNotification(NotificationEntity notification)
         {
-            this._message.text = LocalizationComponent.TranslateText(notification.Message, null);
+            this._message.text = LocalizationComponent.TranslateText(notification.Message);
             this._container.SetActive(true);
 
             yield return new WaitForSeconds(notification.Duration);
@@ -92,7 +92,7 @@ namespace Assets.Scripts.Helpers
                 traits = JsonReader.Deserialize<string[]>(notification.Params).Select(k => (object)k).ToArray();
             }
 
-            var message = LocalizationComponent.TranslateText("Notifications." + notification.Vid, null);
+            var message = LocalizationComponent.TranslateText("Notifications." + notification.Vid);
             this.Show(string.Format(message, traits), type);
         }
 

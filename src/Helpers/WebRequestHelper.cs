@@ -37,7 +37,7 @@ namespace Assets.Scripts.Helpers
         /// <param name="contentType">Content type de la requette</param>
         /// <param name="httpRequestHeader">Dictionnaire de valeurs spécifiques à la requete</param>
         /// <returns>La chaîne résultat</returns>
-        public string GetStringUtf8(string url, string userAgent, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
+        public string GetStringUtf8(string url, string userAgent = null, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
         {
             byte[] buffer = GetData(url, userAgent, data, timeout, contentType, httpRequestHeader);
             if (buffer == null)
@@ -57,7 +57,7 @@ namespace Assets.Scripts.Helpers
         /// <param name="contentType">Content type de la requette</param>
         /// <param name="httpRequestHeader">Dictionnaire de valeurs spécifiques à la requete</param>
         /// <returns>Tableau d'octet résultat</returns>
-        public byte[] GetData(string url, string userAgent, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
+        public byte[] GetData(string url, string userAgent = null, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
         {
             // A null url gives null, while a malformed one throws from the Uri constructor.
             if (url == null)

@@ -47,7 +47,7 @@ namespace Assets.Scripts.Components.Popups
         /// The onCancel action is added to the view's cancel event and runs when the user presses
         /// Escape.
         /// </summary>
-        public void Init(SimpleFlexibleQuestionButtonModel[] answers, string title, string disclaimer, UnityAction onCancel)
+        public void Init(SimpleFlexibleQuestionButtonModel[] answers, string title, string disclaimer, UnityAction onCancel = null)
         {
 
             _answers = InstanciateAnswers(answers).ToArray();

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Components.RescrapView
                 //tvshow
                 if (Media.Type == ItemType.Episode || Media.Type == ItemType.Serie)
                 {
-                    _titleText.text = LocalizationComponent.TranslateText("RescrapView.CurrentTitle", null);
+                    _titleText.text = LocalizationComponent.TranslateText("RescrapView.CurrentTitle");
                     _saison = SeasonEpisodeNumber.ParseNumbers(filename);
                     if (_saison != null && _saison.Any())
                     {
@@ -379,7 +379,7 @@ namespace Assets.Scripts.Components.RescrapView
                         break;
 
                     case ErrorCode.MissingMedia:
-                        NotificatorComponent.Instance.Show(string.Format(LocalizationComponent.TranslateText("Messages.ErrorMissingMedia", null), Media.Path) , NotificationType.Error);
+                        NotificatorComponent.Instance.Show(string.Format(LocalizationComponent.TranslateText("Messages.ErrorMissingMedia"), Media.Path) , NotificationType.Error);
                         break;
                     case ErrorCode.CantDialogWithRvolutionServer:
                         NotificatorComponent.Instance.Show("Messages.CantDialogWithValvatroNas", NotificationType.Error);
@@ -516,7 +516,7 @@ namespace Assets.Scripts.Components.RescrapView
         {
             var textplaceHolder = _searchInputField.placeholder.GetComponent<Text>();
             // Tells the user the field also accepts a TMDb id, which SearchById relies on.
-            textplaceHolder.text = LocalizationComponent.TranslateText(textplaceHolder.text, null) + ", TMDb ID";
+            textplaceHolder.text = LocalizationComponent.TranslateText(textplaceHolder.text) + ", TMDb ID";
         }
 
         /// <summary>

@@ -26,11 +26,11 @@ namespace Assets.Scripts.Components.Synopsis
             // count appends "s", so 3 movies look up "ItemType.Movies".
             if (count < 2)
             {
-                _countMessage.text = string.Format("{0} {1}", count, LocalizationComponent.TranslateText("ItemType." + itemType, null));
+                _countMessage.text = string.Format("{0} {1}", count, LocalizationComponent.TranslateText("ItemType." + itemType));
             }
             else
             {
-                _countMessage.text = string.Format("{0} {1}", count, LocalizationComponent.TranslateText("ItemType." + itemType + "s", null));
+                _countMessage.text = string.Format("{0} {1}", count, LocalizationComponent.TranslateText("ItemType." + itemType + "s"));
             }
         }
     }
