@@ -176,7 +176,7 @@ namespace UnityEngine
             set { _localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {
@@ -191,12 +191,6 @@ namespace UnityEngine
             set { _localRotation = parent != null ? Quaternion.Inverse(parent.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parent != null ? parent.TransformPoint(_localPosition) : _localPosition; }
@@ -208,7 +202,7 @@ namespace UnityEngine
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 s = lossyScale;
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
@@ -334,18 +328,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parent)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         /// <summary>Finds a child by name, or by a path of names separated by '/'.</summary>
         public Transform Find(string n)
         {
@@ -386,14 +368,6 @@ namespace UnityEngine
         {
             Horizontal = 0,
             Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
         }
 
         internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
@@ -494,6 +468,11 @@ namespace UnityEngine
                 {
                     Vector2 parentSize = p.rect.size;
                     size += Vector2.Scale(parentSize, _anchorMax - _anchorMin);
+                }
+                else if (GetComponent<Canvas>() is Canvas canvas && canvas.renderMode != RenderMode.WorldSpace)
+                {
+                    // A root canvas drawn on the screen covers the screen.
+                    size = new Vector2(Screen.width, Screen.height) / canvas.scaleFactor;
                 }
                 return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
             }

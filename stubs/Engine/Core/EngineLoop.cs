@@ -524,8 +524,6 @@ namespace UnityEngine
 
         public static float unscaledTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float timeScale { get; set; } = 1f;
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -544,7 +542,6 @@ namespace UnityEngine
             _started = true;
             _lastFrameReal = now;
             frameCount++;
-            unscaledDeltaTime = (float)delta;
             unscaledTime = (float)now;
             deltaTime = (float)delta * timeScale;
             time += deltaTime;

@@ -179,7 +179,7 @@ namespace UnityEngine.EventSystems
             get { return _currentSelected; }
         }
 
-        public bool alreadySelecting
+        internal bool alreadySelecting
         {
             get { return _selectionGuard; }
         }

@@ -23,12 +23,10 @@ namespace UnityEngine.Networking
                 if (path != null)
                 {
                     result.Data = await File.ReadAllBytesAsync(path).ConfigureAwait(false);
-                    result.ResponseCode = 200;
                     return result;
                 }
                 using (HttpResponseMessage response = await Client.GetAsync(url).ConfigureAwait(false))
                 {
-                    result.ResponseCode = (long)response.StatusCode;
                     result.Data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
                     {
@@ -59,7 +57,6 @@ namespace UnityEngine.Networking
         public byte[] Data;
         public string Error;
         public bool ProtocolError;
-        public long ResponseCode;
     }
 
     /// <summary>A web request; SendWebRequest starts it and gives the operation a coroutine can yield.</summary>
@@ -90,8 +87,6 @@ namespace UnityEngine.Networking
 
         public string error { get; private set; }
 
-        public long responseCode { get; private set; }
-
         public bool isDone
         {
             get { return _operation != null && _operation.isDone; }
@@ -112,7 +107,6 @@ namespace UnityEngine.Networking
             WebTransport.FetchAsync(url).ContinueWith(task =>
             {
                 WebResult r = task.Result;
-                responseCode = r.ResponseCode;
                 error = r.Error;
                 downloadHandler?.Receive(r.Data ?? new byte[0]);
                 result = r.Error == null ? Result.Success : r.ProtocolError ? Result.ProtocolError : Result.ConnectionError;

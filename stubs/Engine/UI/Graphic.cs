@@ -23,10 +23,6 @@ namespace UnityEngine.UI
         {
             get { return transform as RectTransform; }
         }
-
-        public virtual void SetAllDirty()
-        {
-        }
     }
 
     public abstract class MaskableGraphic : Graphic

@@ -26,7 +26,11 @@ namespace UnityEngine.UI
         public virtual float preferredHeight { get; set; } = -1f;
         public virtual float flexibleWidth { get; set; } = -1f;
         public virtual float flexibleHeight { get; set; } = -1f;
-        public virtual int layoutPriority { get; set; } = 1;
+
+        int ILayoutElement.layoutPriority
+        {
+            get { return 1; }
+        }
     }
 
     /// <summary>Base of the layout groups: padding, the children to lay out and the totals they need.</summary>
@@ -60,7 +64,7 @@ namespace UnityEngine.UI
         public virtual float minHeight { get { return _totalMinSize.y; } }
         public virtual float preferredHeight { get { return _totalPreferredSize.y; } }
         public virtual float flexibleHeight { get { return _totalFlexibleSize.y; } }
-        public virtual int layoutPriority { get { return 0; } }
+        int ILayoutElement.layoutPriority { get { return 0; } }
 
         /// <summary>Collects the active children that take part in the layout.</summary>
         public virtual void CalculateLayoutInputHorizontal()

@@ -103,11 +103,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
-
         protected virtual void LateUpdate()
         {
         }

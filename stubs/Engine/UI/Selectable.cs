@@ -27,10 +27,6 @@ namespace UnityEngine.UI
         public Selectable selectOnLeft { get; set; }
         public Selectable selectOnRight { get; set; }
 
-        public static Navigation defaultNavigation
-        {
-            get { return new Navigation { mode = Mode.Automatic }; }
-        }
     }
 
     /// <summary>A UI element that can be selected, with navigation between elements.</summary>
@@ -46,7 +42,7 @@ namespace UnityEngine.UI
         }
 
         private static readonly List<Selectable> Selectables = new List<Selectable>();
-        private Navigation _navigation = Navigation.defaultNavigation;
+        private Navigation _navigation = new Navigation { mode = Navigation.Mode.Automatic };
         private bool _interactable = true;
         private bool _hasSelection;
         private bool _isPointerInside;
@@ -74,14 +70,6 @@ namespace UnityEngine.UI
                     EventSystem.current.SetSelectedGameObject(null);
                 }
             }
-        }
-
-        public Graphic targetGraphic { get; set; }
-
-        public Image image
-        {
-            get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
         }
 
         public Animator animator
@@ -181,7 +169,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>The interactable Selectable that lies most nearly in the direction, as Unity scores it.</summary>
-        public Selectable FindSelectable(Vector3 dir)
+        private Selectable FindSelectable(Vector3 dir)
         {
             dir = dir.normalized;
             Vector3 pos = Center(this);
@@ -328,12 +316,36 @@ namespace UnityEngine.UI
             {
                 _group?.Unregister(this);
                 _group = value;
-                _group?.Register(this);
-                if (_group != null && _isOn)
+                if (IsActive())
                 {
-                    _group.NotifyToggleOn(this);
+                    JoinGroup();
                 }
             }
+        }
+
+        private void JoinGroup()
+        {
+            if (_group == null)
+            {
+                return;
+            }
+            _group.Register(this);
+            if (_isOn)
+            {
+                _group.NotifyToggleOn(this);
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            JoinGroup();
+        }
+
+        protected override void OnDisable()
+        {
+            _group?.Unregister(this);
+            base.OnDisable();
         }
 
         public bool isOn
@@ -342,12 +354,7 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
-        private void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (_isOn == value)
             {
@@ -390,7 +397,7 @@ namespace UnityEngine.UI
     {
         private readonly List<Toggle> _toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get; set; }
+        internal bool allowSwitchOff { get; set; }
 
         internal void Register(Toggle toggle)
         {
@@ -417,13 +424,13 @@ namespace UnityEngine.UI
                     }
                     else
                     {
-                        other.SetIsOnWithoutNotify(false);
+                        other.Set(false, false);
                     }
                 }
             }
         }
 
-        public bool AnyTogglesOn()
+        internal bool AnyTogglesOn()
         {
             return _toggles.Exists(t => t.isOn);
         }
@@ -440,7 +447,7 @@ namespace UnityEngine.UI
                 }
                 else
                 {
-                    toggle.SetIsOnWithoutNotify(false);
+                    toggle.Set(false, false);
                 }
             }
             allowSwitchOff = oldAllowSwitchOff;
@@ -487,12 +494,7 @@ namespace UnityEngine.UI
             set { this.value = Mathf.Lerp(_minValue, _maxValue, value); }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        protected virtual void Set(float input, bool sendCallback)
+        private void Set(float input, bool sendCallback)
         {
             float newValue = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
             if (wholeNumbers)
@@ -585,8 +587,6 @@ namespace UnityEngine.UI
 
         public Graphic placeholder { get; set; }
 
-        public Text textComponent { get; set; }
-
         public ContentType contentType { get; set; }
 
         public bool wasCanceled { get; private set; }
@@ -609,11 +609,6 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
         private void SetText(string value, bool sendCallback)
         {
             value = value ?? string.Empty;
@@ -626,23 +621,19 @@ namespace UnityEngine.UI
                 return;
             }
             _text = value;
-            if (textComponent != null)
-            {
-                textComponent.text = value;
-            }
             if (sendCallback)
             {
                 onValueChanged.Invoke(value);
             }
         }
 
-        public void ActivateInputField()
+        private void ActivateInputField()
         {
             isFocused = true;
             wasCanceled = false;
         }
 
-        public void DeactivateInputField()
+        private void DeactivateInputField()
         {
             if (isFocused)
             {

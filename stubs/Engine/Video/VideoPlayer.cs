@@ -18,14 +18,11 @@ namespace UnityEngine.Video
 
         public bool isPlaying { get; private set; }
 
-        public bool isPrepared { get; private set; }
-
         /// <summary>Reports prepared on the next frame, as a real preparation would later.</summary>
         public void Prepare()
         {
             EngineLoop.Post(() =>
             {
-                isPrepared = true;
                 prepareCompleted?.Invoke(this);
             });
         }
@@ -38,7 +35,6 @@ namespace UnityEngine.Video
         public void Stop()
         {
             isPlaying = false;
-            isPrepared = false;
         }
     }
 }
