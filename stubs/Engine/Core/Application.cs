@@ -20,11 +20,6 @@ namespace UnityEngine
             get { return "Rvolution"; }
         }
 
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
         public static bool isPlaying
         {
             get { return true; }
@@ -86,11 +81,6 @@ namespace UnityEngine
             EngineLoop.RequestQuit();
         }
 
-        public static void Quit(int exitCode)
-        {
-            Quit();
-        }
-
         /// <summary>No browser here: the address is logged.</summary>
         public static void OpenURL(string url)
         {
@@ -110,11 +100,6 @@ namespace UnityEngine
     {
         public uint numerator;
         public uint denominator;
-
-        public double value
-        {
-            get { return denominator == 0 ? 0.0 : (double)numerator / denominator; }
-        }
     }
 
     public struct Resolution

@@ -147,15 +147,25 @@ namespace UnityEngine
 
         internal void CopyFrom(Transform other)
         {
-            _localPosition = other._localPosition;
+            localPosition = other.localPosition;
             _localRotation = other._localRotation;
             _localScale = other._localScale;
         }
 
         public Vector3 localPosition
         {
-            get { return _localPosition; }
-            set { _localPosition = value; }
+            get { return GetLocalPosition(); }
+            set { SetLocalPosition(value); }
+        }
+
+        internal virtual Vector3 GetLocalPosition()
+        {
+            return _localPosition;
+        }
+
+        internal virtual void SetLocalPosition(Vector3 value)
+        {
+            _localPosition = value;
         }
 
         public Quaternion localRotation
@@ -193,8 +203,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parent != null ? parent.TransformPoint(_localPosition) : _localPosition; }
-            set { _localPosition = parent != null ? parent.InverseTransformPoint(value) : value; }
+            get { return parent != null ? parent.TransformPoint(localPosition) : localPosition; }
+            set { localPosition = parent != null ? parent.InverseTransformPoint(value) : value; }
         }
 
         public Vector3 TransformPoint(Vector3 point)
@@ -374,23 +384,24 @@ namespace UnityEngine
         internal Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
         internal Vector2 _sizeDelta = new Vector2(100f, 100f);
         internal Vector2 _pivot = new Vector2(0.5f, 0.5f);
+        internal Vector2 _anchoredPosition;
 
         public Vector2 anchorMin
         {
             get { return _anchorMin; }
-            set { _anchorMin = value; }
+            set { SetSizing(ref _anchorMin, value); }
         }
 
         public Vector2 anchorMax
         {
             get { return _anchorMax; }
-            set { _anchorMax = value; }
+            set { SetSizing(ref _anchorMax, value); }
         }
 
         public Vector2 sizeDelta
         {
             get { return _sizeDelta; }
-            set { _sizeDelta = value; }
+            set { SetSizing(ref _sizeDelta, value); }
         }
 
         public Vector2 pivot
@@ -401,11 +412,62 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(_localPosition.x, _localPosition.y) - AnchorReference(); }
-            set
+            get { return _anchoredPosition; }
+            set { _anchoredPosition = value; }
+        }
+
+        /// <summary>The local position follows the anchors: anchoredPosition is what is kept.</summary>
+        internal override Vector3 GetLocalPosition()
+        {
+            Vector2 p = _anchoredPosition + AnchorReference();
+            return new Vector3(p.x, p.y, _localPosition.z);
+        }
+
+        internal override void SetLocalPosition(Vector3 value)
+        {
+            _anchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
+            _localPosition.z = value.z;
+        }
+
+        /// <summary>Sets an anchor or the size; when the rect's size changes, the scripts hear of it.</summary>
+        private void SetSizing(ref Vector2 field, Vector2 value)
+        {
+            if (field.x == value.x && field.y == value.y)
             {
-                Vector2 p = value + AnchorReference();
-                _localPosition = new Vector3(p.x, p.y, _localPosition.z);
+                return;
+            }
+            Vector2 before = rect.size;
+            field = value;
+            if (rect.size != before)
+            {
+                NotifyDimensionsChanged(this);
+            }
+        }
+
+        /// <summary>
+        /// Sends OnRectTransformDimensionsChange to the active scripts of the object, and of the children
+        /// whose stretched anchors make their size follow it.
+        /// </summary>
+        private static void NotifyDimensionsChanged(RectTransform rectTransform)
+        {
+            GameObject go = rectTransform._gameObject;
+            if (go == null || !go.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component c in go._components.ToArray())
+            {
+                if (c is MonoBehaviour behaviour && behaviour.isActiveAndEnabled)
+                {
+                    EngineLoop.SendMessage(behaviour, "OnRectTransformDimensionsChange");
+                }
+            }
+            foreach (GameObject child in go._children.ToArray())
+            {
+                if (child.transform is RectTransform r && (r._anchorMin.x != r._anchorMax.x || r._anchorMin.y != r._anchorMax.y))
+                {
+                    NotifyDimensionsChanged(r);
+                }
             }
         }
 
@@ -443,7 +505,7 @@ namespace UnityEngine
             set
             {
                 Vector2 offset = value - offsetMin;
-                _sizeDelta -= offset;
+                sizeDelta = _sizeDelta - offset;
                 anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
             }
         }
@@ -454,7 +516,7 @@ namespace UnityEngine
             set
             {
                 Vector2 offset = value - offsetMax;
-                _sizeDelta += offset;
+                sizeDelta = _sizeDelta + offset;
                 anchoredPosition += Vector2.Scale(offset, _pivot);
             }
         }
@@ -484,7 +546,7 @@ namespace UnityEngine
             Vector2 delta = _sizeDelta;
             float parentSize = parent is RectTransform p ? p.rect.size[i] : 0f;
             delta[i] = size - parentSize * (_anchorMax[i] - _anchorMin[i]);
-            _sizeDelta = delta;
+            sizeDelta = delta;
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)

@@ -167,11 +167,11 @@ namespace UnityEngine
                 if (!(_transform is RectTransform))
                 {
                     var rect = new RectTransform();
+                    rect._gameObject = this;
                     rect.CopyFrom(_transform);
                     int index = _components.IndexOf(_transform);
                     _transform._destroyed = true;
                     _transform = rect;
-                    rect._gameObject = this;
                     _components[index] = rect;
                     return rect;
                 }
