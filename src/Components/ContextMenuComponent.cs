@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Menu;
-using Assets.Scripts.Components.SubTitle;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
@@ -64,11 +63,11 @@ namespace Assets.Scripts.Components
                     {
                         // Separators get no MenuItemComponent and are not added to _components;
                         // they only take a slot in the container's layout.
-                        var separatorObject = SeparatorPrefab.Instanciate(ItemContainer);
+                        var separatorObject = GUIHelper.Instanciate(SeparatorPrefab, ItemContainer);
                     }
                     else
                     {
-                        var itemObject = MenuItemPrefab.Instanciate(ItemContainer);
+                        var itemObject = GUIHelper.Instanciate(MenuItemPrefab, ItemContainer);
                         var component = itemObject.AddComponent<MenuItemComponent>();
                         component.Label = item.Label.TranslateText();
                         if (item.OnClick != null)
