@@ -1,14 +1,7 @@
 // Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
-using System;
-using System.Collections.Generic;
-using Rvolution.Api.Common.Containers;
-using Rvolution.Api.Common.Helpers;
-using Rvolution.Api.Common.Licence;
+// Results about tokens, licences, subscriptions and the cloud/NAS services: plain classes read from
+// JSON; each is an ErrorCodeResult.
 using Rvolution.Api.Common.NAS;
-using Rvolution.Api.Common.RequestInterfaces;
-using Rvolution.Api.Common.Requests;
-using Rvolution.Api.Common.Results;
-using Rvolution.Api.Common.UdpMessage;
 
 namespace Rvolution.Api.Common.Results
 {
