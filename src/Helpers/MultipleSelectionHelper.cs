@@ -163,7 +163,7 @@ namespace Assets.Scripts.Helpers
                     OnSelected = delegate()
                     {
                         popup.DestroyThis();
-                        onAnswer?.Invoke(ItemType.TvShow);
+                        onAnswer?.Invoke(ItemType.Show);
                     }
                 },
                 new SimpleFlexibleQuestionButtonModel()

@@ -636,6 +636,7 @@ namespace Rvolution.Api.Common
         Application,
         Button,
         Cron,
+        Custom,
         CustomVideo,
         Episode,
         IPTVChannel,

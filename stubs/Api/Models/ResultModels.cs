@@ -19,6 +19,7 @@ namespace Rvolution.Api.Common.Results
 
     public class VersionInfo
     {
+        public string ApplicationPlatform { get; set; }
         public VersionChannel Channel { get; set; }
         public string Version { get; set; }
     }
