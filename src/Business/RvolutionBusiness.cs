@@ -1717,7 +1717,7 @@ namespace Assets.Scripts.Business
                 result = k;
             });
 
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }

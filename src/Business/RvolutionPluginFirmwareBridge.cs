@@ -1095,21 +1095,21 @@ namespace Assets.Scripts.Business
         #endregion
         #region FavouriteScenes
 
-        public Assets.Scripts.API.ErrorCode StartRecordingFavouriteScene()
+        public Rvolution.Api.Common.ErrorCode StartRecordingFavouriteScene()
         {
             try
             {
                 bool success = Bridge.CallStatic<bool>("startRecordingFavouriteScene", Activity);
                 if (success)
                 {
-                    return Assets.Scripts.API.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
             catch (Exception ex)
             {
                 UnityEngine.Debug.LogException(ex);
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
         }
 
@@ -1126,39 +1126,39 @@ namespace Assets.Scripts.Business
             }
         }
 
-        public Assets.Scripts.API.ErrorCode StartVideoTimer(int startTimer, int endTimer)
+        public Rvolution.Api.Common.ErrorCode StartVideoTimer(int startTimer, int endTimer)
         {
             try
             {
                 bool success = Bridge.CallStatic<bool>("startVideoTimer", startTimer, endTimer);
                 if (success)
                 {
-                    return Assets.Scripts.API.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
             catch (Exception ex)
             {
                 UnityEngine.Debug.LogError(ex);
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
         }
 
-        public Assets.Scripts.API.ErrorCode StopFavouriteScene()
+        public Rvolution.Api.Common.ErrorCode StopFavouriteScene()
         {
             try
             {
                 bool success = Bridge.CallStatic<bool>("stopFavouriteScene");
                 if (success)
                 {
-                    return Assets.Scripts.API.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
             catch (Exception ex)
             {
                 UnityEngine.Debug.LogError(ex);
-                return Assets.Scripts.API.ErrorCode.Failed;
+                return Rvolution.Api.Common.ErrorCode.Failed;
             }
         }
         #endregion

@@ -86,7 +86,7 @@ namespace Assets.Scripts.Business
             }
 
 			Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + (response == null));
-			if (onResult != null) onResult(ErrorCode.Ok);
+			if (onResult != null) onResult(ErrorCode.Success);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Assets.Scripts.Components
         {
             switch (errorCode)
             {
-                case ErrorCode.Ok:
+                case ErrorCode.Success:
                     DisplayErrorMessage(null);
                     break;
                 case ErrorCode.MissingParameter:

@@ -31,7 +31,7 @@ namespace Assets.Scripts.Helpers
             // A missing reply or an error is treated as busy, so no new batch is started when the
             // state is unknown.
             if (null == taskListResult ||
-                !(ErrorCode.None).Equals(taskListResult.ErrorCode) ||
+                !(ErrorCode.Success).Equals(taskListResult.ErrorCode) ||
                 taskListResult.TaskArrays.Any(info => info.Id.StartsWith("BatchOperation")))
             {
                 alreadyRunning?.Invoke(true);

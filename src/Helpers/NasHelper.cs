@@ -147,7 +147,7 @@ namespace Assets.Scripts.Helpers
                 errorCodeCheckToken = result;
             });
             // A null result also stops here, since null never equals ErrorCode.None.
-            if (errorCodeCheckToken?.ErrorCode != Rvolution.Api.Common.ErrorCode.None)
+            if (errorCodeCheckToken?.ErrorCode != Rvolution.Api.Common.ErrorCode.Success)
                 yield break;
 
             Rvolution.Api.Common.Results.ErrorCodeResult errorCodeToken = null;

@@ -103,7 +103,7 @@ namespace Assets.Scripts.Helpers
 
                             if (result != null)
                             {
-                                if (result.ErrorCode == ErrorCode.RvoNoError)
+                                if (result.ErrorCode == ErrorCode.Success)
                                 {
                                     this.Serveurs.Add(serverIp);
                                     // Only the first error-free reply sets the flags, and flags

@@ -77,7 +77,7 @@ namespace Assets.Scripts.Components.ClientTasks
             {
                 taskListResult = k;
             });
-            if (taskListResult == null || taskListResult.ErrorCode != ErrorCode.NoError)
+            if (taskListResult == null || taskListResult.ErrorCode != ErrorCode.Success)
             {
                 if (onResult != null)
                 {
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Components.ClientTasks
                 moviesPathHashResult = result;
             });
 
-            if (moviesPathHashResult == null || moviesPathHashResult.ErrorCode != ErrorCode.NoError)
+            if (moviesPathHashResult == null || moviesPathHashResult.ErrorCode != ErrorCode.Success)
                 yield break;
 
             GetAllPathHashTvShowsEpisodeResult tvShowsPathHashResult = null;
@@ -137,7 +137,7 @@ namespace Assets.Scripts.Components.ClientTasks
                 tvShowsPathHashResult = result;
             });
 
-            if (tvShowsPathHashResult == null || tvShowsPathHashResult.ErrorCode != ErrorCode.NoError)
+            if (tvShowsPathHashResult == null || tvShowsPathHashResult.ErrorCode != ErrorCode.Success)
                 yield break;
 
             OrderMediaPathHashInDictionnary(moviesPathHashResult.MoviesPathHash);
@@ -416,7 +416,7 @@ namespace Assets.Scripts.Components.ClientTasks
         private void NotifyItemDeactivation(RemoveMediasResult removeMediasResult)
         {
             // Buttons are refreshed only when removal succeeds.
-            if (removeMediasResult.ErrorCode != ErrorCode.NoError)
+            if (removeMediasResult.ErrorCode != ErrorCode.Success)
                 return;
 
             RvolutionController.Instance.StartCoroutine(RvolutionController.Instance.ApplyButtonRefresh(removeMediasResult.ButtonsToRefresh));
@@ -447,7 +447,7 @@ namespace Assets.Scripts.Components.ClientTasks
         private void TestResultScanMedias(ScanMediasResult result)
         {
             // A failed batch only shows an error; the remaining batches are still sent.
-            if (result.ErrorCode != ErrorCode.NoError)
+            if (result.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.ServerScanError", NotificationType.Error);
             }
@@ -569,7 +569,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
             // Stops without calling onResult when the count fails or is zero, so the caller's list
             // stays empty.
-            if (count == null || !count.ErrorCode.Equals(ErrorCode.NoError) || count.CountMedias == 0)
+            if (count == null || !count.ErrorCode.Equals(ErrorCode.Success) || count.CountMedias == 0)
             {
                 yield break;
             }
@@ -590,7 +590,7 @@ namespace Assets.Scripts.Components.ClientTasks
                     listResult = result;
                 });
 
-                if (listResult == null || !listResult.ErrorCode.Equals(ErrorCode.NoError))
+                if (listResult == null || !listResult.ErrorCode.Equals(ErrorCode.Success))
                 {
                     Debug.LogError("Impossible de récupérer la liste des MediaScasError");
                     yield break;

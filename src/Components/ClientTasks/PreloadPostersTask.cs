@@ -51,7 +51,7 @@ namespace Assets.Scripts.Components.ClientTasks
             // check below only sees the result of the call just before it.
             yield return VelmeLin.GetMenu(MenuName.CategoriesTargetedPosters, MenuType.Poster, RvolutionBusiness.Instance.IsParentalControlActive, result => menuResult = result);
 
-            if (menuResult?.Menu?.Buttons != null && menuResult.ErrorCode == ErrorCode.NoError)
+            if (menuResult?.Menu?.Buttons != null && menuResult.ErrorCode == ErrorCode.Success)
             {
                 // The first list replaces the empty one rather than being appended, so a failed
                 // first request leaves the list empty for the second request to fill.
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Components.ClientTasks
             //Movie posters
             yield return VelmeLin.GetMenu(MenuName.MoviePosters, MenuType.Poster, RvolutionBusiness.Instance.IsParentalControlActive, result => menuResult = result);
 
-            if (menuResult?.Menu?.Buttons != null && menuResult.ErrorCode == ErrorCode.NoError)
+            if (menuResult?.Menu?.Buttons != null && menuResult.ErrorCode == ErrorCode.Success)
             {
                 postersToLoad.AddRange(menuResult.Menu.Buttons);
             }

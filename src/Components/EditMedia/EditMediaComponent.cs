@@ -1467,7 +1467,7 @@ namespace Assets.Scripts.Components.EditMedia
 
             yield return VelmeLin.SaveEditMedia(_editedMedia, (EditResult result) => editResult = result);
 
-            if (editResult == null || editResult.ErrorCode != ErrorCode.Ok)
+            if (editResult == null || editResult.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("EditMedia.EditCategoryLinksError", NotificationType.Error);
 

@@ -271,7 +271,7 @@ namespace Assets.Scripts.Components.FolderMobile
                 }
             }
             // An error result keeps the current rows and the cache unchanged.
-            if (foldersResult == null || foldersResult.ErrorCode != ErrorCode.NoError)
+            if (foldersResult == null || foldersResult.ErrorCode != ErrorCode.Success)
             {
                 Loading.SetActive(false);
                 return prevFolder;

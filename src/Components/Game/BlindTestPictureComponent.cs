@@ -309,7 +309,7 @@ namespace Assets.Scripts.Components.Game
                 tvShowsResult = result;
             }, false));
 
-            if (moviesResult != null && moviesResult.ErrorCode == ErrorCode.Ok && moviesResult.Menu != null && moviesResult.Menu.Buttons != null && moviesResult.Menu.Buttons.Any())
+            if (moviesResult != null && moviesResult.ErrorCode == ErrorCode.Success && moviesResult.Menu != null && moviesResult.Menu.Buttons != null && moviesResult.Menu.Buttons.Any())
             {
                 foreach (var result in moviesResult.Menu.Buttons)
                 {
@@ -324,7 +324,7 @@ namespace Assets.Scripts.Components.Game
                 }
             }
 
-            if (tvShowsResult != null && tvShowsResult.ErrorCode == ErrorCode.Ok && tvShowsResult.Menu != null && tvShowsResult.Menu.Buttons != null && tvShowsResult.Menu.Buttons.Any())
+            if (tvShowsResult != null && tvShowsResult.ErrorCode == ErrorCode.Success && tvShowsResult.Menu != null && tvShowsResult.Menu.Buttons != null && tvShowsResult.Menu.Buttons.Any())
             {
                 foreach (var result in tvShowsResult.Menu.Buttons)
                 {

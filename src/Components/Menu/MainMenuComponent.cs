@@ -64,7 +64,7 @@ namespace Assets.Scripts.Components.Menu
                 yield return VelmeLin.SetModuleAsShowcase(source.Id, x => { result = x; });
 
                 // On a missing result or any error code, the showcase menu is not refreshed.
-                if (result == null || result.ErrorCode != ErrorCode.NoError)
+                if (result == null || result.ErrorCode != ErrorCode.Success)
                 {
                     yield break;
                 }

@@ -115,7 +115,7 @@ namespace Assets.Scripts.Components.Menu
             MenuResult result = null;
             yield return VelmeLin.GetMenu(MenuName.FavoriteScenes, MenuType.None, RvolutionBusiness.Instance.IsParentalControlActive, k => result = k, false);
             // On a null or failed result, onResult is never called and MenuModel stays unchanged.
-            if (result == null || result.ErrorCode != ErrorCode.Ok)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
                 yield break;
 
             if (onResult != null)
@@ -126,7 +126,7 @@ namespace Assets.Scripts.Components.Menu
         {
             GetMoviesWithFavouriteScenesFromUserResult result = null;
             yield return RvolutionCloudClient.GetMoviesWithFavouriteScenesFromUser(k => result = k);
-            if (result == null || result.ErrorCode != ErrorCode.Ok)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
                 yield break;
 
             if (onResult != null)
@@ -137,7 +137,7 @@ namespace Assets.Scripts.Components.Menu
         {
             GetMoviesWithFavouriteScenesResult result = null;
             yield return RvolutionCloudClient.GetMoviesWithFavouriteScenes(k => result = k);
-            if (result == null || result.ErrorCode != ErrorCode.Ok)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
                 yield break;
 
             if (onResult != null)

@@ -273,7 +273,7 @@ namespace Assets.Scripts.Components.Menu
 					break;
 			}
 
-			if (result == null || result.ErrorCode != ErrorCode.Ok)
+			if (result == null || result.ErrorCode != ErrorCode.Success)
 				NotificatorComponent.Instance.Show("MultipleSelection.Failed", NotificationType.Error);
 			else
 			{

@@ -166,7 +166,7 @@ namespace Assets.Scripts.Components.Menu
 
             // A missing result or any error code leaves the menu as it was, with onResult never
             // called.
-            if (result == null || result.ErrorCode != ErrorCode.Ok)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
                 yield break;
 
             onResult?.Invoke(result);

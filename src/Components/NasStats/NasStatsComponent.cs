@@ -183,7 +183,7 @@ namespace Assets.Scripts.Components.NasStats
 
             if (resultGetTokens != null
                 && resultGetTokens.Tokens != null
-                && resultGetTokens.ErrorCode == ErrorCode.None)
+                && resultGetTokens.ErrorCode == ErrorCode.Success)
             {
                 // Only tokens of type "rvolutionnas" are kept, compared case-insensitively. A failed
                 // call leaves an empty array, which shows the no-NAS screen.
@@ -225,7 +225,7 @@ namespace Assets.Scripts.Components.NasStats
 
             var statsnasLog = result?.StatNasLog;
 
-            bool hasStatsNas = statsnasLog != null && result.ErrorCode == ErrorCode.None;
+            bool hasStatsNas = statsnasLog != null && result.ErrorCode == ErrorCode.Success;
 
             _statsObj.SetActive(hasStatsNas);
             _noStatsObj.SetActive(!hasStatsNas);

@@ -65,7 +65,7 @@ namespace Assets.Scripts.Components.OfflineMode
                 // settings request succeeded, so a failed run leaves the configuration reset by
                 // ClearAll.
                 if(settingsResult != null)
-                    if (settingsResult.ErrorCode.Equals(ErrorCode.NoError))
+                    if (settingsResult.ErrorCode.Equals(ErrorCode.Success))
                     {
                         // Stored with the invariant culture so the string parses the same way on
                         // any device locale.
@@ -88,8 +88,8 @@ namespace Assets.Scripts.Components.OfflineMode
         {
             // Both results start as NoError because only one of them is filled for a given button
             // type; the other must not stop the recursion below.
-            MenuResult menuResult = new MenuResult { ErrorCode = ErrorCode.NoError};
-            MediaResult mediaResult = new MediaResult { ErrorCode = ErrorCode.NoError };
+            MenuResult menuResult = new MenuResult { ErrorCode = ErrorCode.Success};
+            MediaResult mediaResult = new MediaResult { ErrorCode = ErrorCode.Success };
             if (button == null)
             {
                 yield return VelmeLin.GetMenusSortAndFilters(null);
@@ -121,8 +121,8 @@ namespace Assets.Scripts.Components.OfflineMode
 
             // A failed request on this node stops the walk below it, and its collection stats are
             // not fetched.
-            if (mediaResult == null || menuResult == null || mediaResult.ErrorCode != ErrorCode.NoError ||
-                menuResult.ErrorCode != ErrorCode.NoError)
+            if (mediaResult == null || menuResult == null || mediaResult.ErrorCode != ErrorCode.Success ||
+                menuResult.ErrorCode != ErrorCode.Success)
                 yield break;
 
             if (menuResult.Menu != null)

@@ -222,7 +222,7 @@ namespace Assets.Scripts.Components.Popups
                 moveCategoriesResults = result;
             });
 
-            if (moveCategoriesResults.ErrorCode == Rvolution.Api.Common.ErrorCode.NoneError)
+            if (moveCategoriesResults.ErrorCode == Rvolution.Api.Common.ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Category.MovesCompleted", NotificationType.Information);
             }

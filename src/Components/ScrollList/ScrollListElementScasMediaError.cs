@@ -151,7 +151,7 @@ namespace Assets.Scripts.Components.ScrollList
             // The overlay is destroyed on both success and failure, before the result is checked.
             overlay.Destroy();
             // A null result, which means no callback was received, counts as a failure.
-            if (onAction == null || onAction.ErrorCode != ErrorCode.ErrorNone)
+            if (onAction == null || onAction.ErrorCode != ErrorCode.Success)
             {
                 Helpers.NotificatorComponent.Instance.Show("Messages.UnableToAddTheVideo", Business.NotificationType.Error);
             }

@@ -74,7 +74,7 @@ namespace Assets.Scripts.Components.Settings
             _activateTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
                 { ErrorCode.BadCredentials, LocalizationComponent.TranslateText("ActivateToken.BadCredentials") },
-                { ErrorCode.None, LocalizationComponent.TranslateText("ActivateToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("ActivateToken.None") },
                 {ErrorCode.AlreadyInUse, LocalizationComponent.TranslateText("ActivateToken.AlreadyInUse")},
                 {ErrorCode.TooMuchTry, LocalizationComponent.TranslateText("ActivateToken.TooMuchTry")},
                 {ErrorCode.NotFound, LocalizationComponent.TranslateText("ActivateToken.NotFound")},
@@ -84,13 +84,13 @@ namespace Assets.Scripts.Components.Settings
             // failure message.
             _getTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
-                { ErrorCode.None, LocalizationComponent.TranslateText("GetToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("GetToken.None") },
                 {ErrorCode.Failed ,LocalizationComponent.TranslateText("ActivateToken.Failed")}
             };
 
             ReleaseTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
-                { ErrorCode.None, LocalizationComponent.TranslateText("ReleaseToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("ReleaseToken.None") },
                 {ErrorCode.NotFound, LocalizationComponent.TranslateText("ReleaseToken.NotFound")},
                 {ErrorCode.Failed ,LocalizationComponent.TranslateText("ActivateToken.Failed")}
             };
@@ -239,7 +239,7 @@ namespace Assets.Scripts.Components.Settings
             // always invoking the callback before it finishes.
             yield return RvolutionCloudClient.ActivateToken(RvolutionBusiness.Instance.AuthKey, token,deviceId, k => errorCodeToken = k);
 
-            if (errorCodeToken.ErrorCode != ErrorCode.None)
+            if (errorCodeToken.ErrorCode != ErrorCode.Success)
             {
                 Debug.Log("Something gone wrong on ActivateToken request.");
                 TokenErrorMessage.color = Color.red;
@@ -250,7 +250,7 @@ namespace Assets.Scripts.Components.Settings
             else
             {
                 TokenErrorMessage.color = Color.green;
-                TokenErrorMessage.text = _activateTokenMsgDictionary.ContainsKey(ErrorCode.None) ? _activateTokenMsgDictionary[ErrorCode.None] : _activateTokenMsgDictionary[ErrorCode.Failed];
+                TokenErrorMessage.text = _activateTokenMsgDictionary.ContainsKey(ErrorCode.Success) ? _activateTokenMsgDictionary[ErrorCode.Success] : _activateTokenMsgDictionary[ErrorCode.Failed];
                 TokenErrorMessage.gameObject.SetActive(true);
 
                 // A placeholder row is shown at once. The refresh below rebuilds the whole list
@@ -278,7 +278,7 @@ namespace Assets.Scripts.Components.Settings
 
             // When the fetch fails, the rows already on screen and _token are left as they were.
             // Only the loader is hidden.
-            if (resultGetTokens.ErrorCode != ErrorCode.None)
+            if (resultGetTokens.ErrorCode != ErrorCode.Success)
             {
                 TokenLoader.SetActive(false);
                 yield break;
@@ -417,7 +417,7 @@ namespace Assets.Scripts.Components.Settings
             {
                 switch (errorCodeResult.ErrorCode)
                 {
-                    case ErrorCode.None: UpdateMail(newMail); break;
+                    case ErrorCode.Success: UpdateMail(newMail); break;
                     case ErrorCode.MailChangeAlreadyPending:
                         // The server already holds a pending change for this address, so the flow
                         // moves straight to emailed-code validation.
@@ -499,7 +499,7 @@ namespace Assets.Scripts.Components.Settings
                 {
                     switch (validationCodeResult.ErrorCode)
                     {
-                        case ErrorCode.None:
+                        case ErrorCode.Success:
                             UpdateMail(newMail);
                             onResult?.Invoke(false); 
                             break;
@@ -657,7 +657,7 @@ namespace Assets.Scripts.Components.Settings
                 ErrorCodeResult result = null;
                 yield return RvolutionCloudClient.DeleteAccount(RvolutionBusiness.Instance.Settings.Email, k => result = k);
                 // A missing result counts as an error.
-                if (result != null && result.ErrorCode == ErrorCode.None)
+                if (result != null && result.ErrorCode == ErrorCode.Success)
                 {
                     NotificatorComponent.Instance.Show("DeleteAccount.Confirmation", NotificationType.Information);
                 }

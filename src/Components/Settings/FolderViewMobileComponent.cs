@@ -389,7 +389,7 @@ namespace Assets.Scripts.Components.Settings
 
                 // The server id is used only when the call succeeded with ErrorCode.Ok and
                 // returned id info. Otherwise the id stays Guid.Empty.
-                if (result != null && result.ErrorCode == ErrorCode.Ok && result.StorageIdInfo != null)
+                if (result != null && result.ErrorCode == ErrorCode.Success && result.StorageIdInfo != null)
                 {
                     id = result.StorageIdInfo.StorageId;
                 }

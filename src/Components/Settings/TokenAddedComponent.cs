@@ -71,7 +71,7 @@ namespace Assets.Scripts.Components.Settings
                 resultRemoveTokens = k;
             });
 
-            if (!ErrorCode.None.Equals(resultRemoveTokens.ErrorCode))
+            if (!ErrorCode.Success.Equals(resultRemoveTokens.ErrorCode))
             {
                 // Error codes with no entry in the parent's message table fall back to the Unknown
                 // message.

@@ -67,7 +67,7 @@ namespace Assets.Scripts.Components.Subtitles
 
                 ExternalSubtitles.CleanSubtitle(filePathDest, false);
                 
-                return File.Exists(filePathDest) ? ErrorCode.NoError : ErrorCode.NoSubtitleFound;
+                return File.Exists(filePathDest) ? ErrorCode.Success : ErrorCode.NoSubtitleFound;
             }
         }
 

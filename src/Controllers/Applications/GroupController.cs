@@ -33,7 +33,7 @@ namespace Assets.Scripts.Controllers.Applications
             AllGroupResult allGroupResult = null;
             yield return VelmeLin.GetAllActivatedGroups(selected.Id, (result) => allGroupResult = result);
 
-            if (allGroupResult == null || allGroupResult.ErrorCode != ErrorCode.NoError)
+            if (allGroupResult == null || allGroupResult.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.GetAllGroupsFailure", NotificationType.Error);
                 yield break;
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Controllers.Applications
             // The overlay is removed before checking the result so it never stays up after a
             // failed or null response.
             UnityEngine.Object.Destroy(_overlay.gameObject);
-            if (addToGroupResult != null && addToGroupResult.ErrorCode == ErrorCode.NoError)
+            if (addToGroupResult != null && addToGroupResult.ErrorCode == ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show(String.Format(LocalizationComponent.TranslateText("Messages.AddToExistingGroupSuccess"), groupName), Business.NotificationType.Information);
                 yield return RvolutionController.Instance.ApplyButtonRefresh(addToGroupResult.ButtonsToRefresh);
@@ -176,7 +176,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             UnityEngine.Object.Destroy(_overlay.gameObject);
 
-            if (getSagaNameResult != null && getSagaNameResult.ErrorCode == ErrorCode.NoError)
+            if (getSagaNameResult != null && getSagaNameResult.ErrorCode == ErrorCode.Success)
             {
                 saganame = getSagaNameResult.SagaName;
             }
@@ -220,7 +220,7 @@ namespace Assets.Scripts.Controllers.Applications
             AllGroupResult allGroupResult = null;
             yield return VelmeLin.GetAllGroups(selected.Id, (result) => allGroupResult = result);
 
-            if (allGroupResult == null || allGroupResult.ErrorCode != ErrorCode.NoError)
+            if (allGroupResult == null || allGroupResult.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.GetAllGroupsFailure", Business.NotificationType.Error);
                 OnResult(null, true);
@@ -293,7 +293,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             UnityEngine.Object.Destroy(_overlay.gameObject);
 
-            if (putGroupResult != null && putGroupResult.ErrorCode == ErrorCode.NoError)
+            if (putGroupResult != null && putGroupResult.ErrorCode == ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.CreateGroupSuccess", Business.NotificationType.Information);
                 // The new collection becomes the remembered choice only after the server confirms
@@ -321,7 +321,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.RemoveFromGroup(mainMenuId, button.Id, (result) => removeFromGroupResult = result);
 
-            if (removeFromGroupResult != null && removeFromGroupResult.ErrorCode == ErrorCode.NoError)
+            if (removeFromGroupResult != null && removeFromGroupResult.ErrorCode == ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.DeleteSelectedFromGroupSuccess", Business.NotificationType.Information);
                 yield return RvolutionController.Instance.ApplyButtonRefresh(removeFromGroupResult.ButtonsToRefresh);
@@ -366,7 +366,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.UpdateGroup(button.Id, groupName, (result) => putTitleResult = result);
 
-            if (putTitleResult != null && putTitleResult.ErrorCode == ErrorCode.NoError)
+            if (putTitleResult != null && putTitleResult.ErrorCode == ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Messages.RenameGroupSuccess", NotificationType.Information);
                 yield return RvolutionController.Instance.ApplyButtonRefresh(putTitleResult.ButtonsToRefresh);
@@ -400,7 +400,7 @@ namespace Assets.Scripts.Controllers.Applications
                 yield return VelmeLin.GetMenu(selected.Id, MenuType.CustomMenu, RvolutionBusiness.Instance.IsParentalControlActive, (k) => result = k);
 
                 // A failed or empty menu response ends silently without a notification.
-                if (result == null || result.ErrorCode != ErrorCode.NoError || result.Menu.Buttons == null)
+                if (result == null || result.ErrorCode != ErrorCode.Success || result.Menu.Buttons == null)
                 {
                     yield break;
                 }

@@ -307,7 +307,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.SendCollectionCsv(k => result = k);
 
-            if (result != null && result.ErrorCode == ErrorCode.NoError)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("CollectionCsv.GenerationSuccess", NotificationType.Information);
             }
@@ -552,7 +552,7 @@ namespace Assets.Scripts.Controllers.Applications
                 source.PersonalSoundtrackId,
                 res => result = res);
 
-            if (result != null && result.ErrorCode == ErrorCode.NoError)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
 
                 File.Delete(Path.Combine(BusinessPath.Instance.SoundtrackPath, source.PersonalSoundtrackId));
@@ -765,7 +765,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.SaveSettings(k => result = k);
 
-            if (result != null && result.ErrorCode == ErrorCode.NoError)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
                 if (reloadScene)
                 {
@@ -820,7 +820,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                 yield return VelmeLin.GetTaskList(result => taskListResult = result);
 
-                if (taskListResult == null || !ErrorCode.NoError.Equals(taskListResult.ErrorCode) || taskListResult.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
+                if (taskListResult == null || !ErrorCode.Success.Equals(taskListResult.ErrorCode) || taskListResult.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
                 {
                     NotificatorComponent.Instance.Show("Messages.AnotherIdentificationRunning", NotificationType.Information);
                     yield break;
@@ -875,7 +875,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                     yield return VelmeLin.GetState(result => { stateResult = result; });
 
-                    if (stateResult == null || stateResult.ErrorCode != ErrorCode.NoError)
+                    if (stateResult == null || stateResult.ErrorCode != ErrorCode.Success)
                     {
                         yield break;
                     }
@@ -1037,7 +1037,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (errorCodeResult != null)
             {
-                if (errorCodeResult.ErrorCode.Equals(ErrorCode.NoError))
+                if (errorCodeResult.ErrorCode.Equals(ErrorCode.Success))
                 {
                     this.NotificatorShow();
                 }
@@ -1300,7 +1300,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.GetTaskList(result => taskListResult = result);
             if (taskListResult == null ||
-                !ErrorCode.NoError.Equals(taskListResult.ErrorCode) ||
+                !ErrorCode.Success.Equals(taskListResult.ErrorCode) ||
                     taskListResult.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
             {
                 Assets.Scripts.Helpers.NotificatorComponent.Instance.Show(Assets.Scripts.Components.LocalizationComponent.TranslateText("Messages.AnotherIdentificationRunning"), Assets.Scripts.Business.NotificationType.Information);
@@ -1446,7 +1446,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.GetTaskList(result => taskListResult = result);
             if (taskListResult == null ||
-                !ErrorCode.NoError.Equals(taskListResult.ErrorCode) ||
+                !ErrorCode.Success.Equals(taskListResult.ErrorCode) ||
                     taskListResult.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
             {
                 Assets.Scripts.Helpers.NotificatorComponent.Instance.Show(Assets.Scripts.Components.LocalizationComponent.TranslateText("Messages.AnotherIdentificationRunning"), Assets.Scripts.Business.NotificationType.Information);
@@ -1482,7 +1482,7 @@ namespace Assets.Scripts.Controllers.Applications
                 RescrapToEmptyResult onResult = null;
                 // 0 is passed as the last argument of RescrapToEmptyItem.
                 yield return VelmeLin.RescrapToEmptyItem(getPath.MediaPathHash.Path, getPath.MediaPathHash.Hash, itemType, 0, result => onResult = result);
-                if (onResult == null || onResult.ErrorCode != ErrorCode.NoError)
+                if (onResult == null || onResult.ErrorCode != ErrorCode.Success)
                 {
                     NotificatorComponent.Instance.Show("Messages.ScrapRequestError", NotificationType.Information);
                     _isLoadingView = false;
@@ -1651,7 +1651,7 @@ namespace Assets.Scripts.Controllers.Applications
                         yield break;
                     }
 
-                    if (result.ErrorCode == ErrorCode.NoError)
+                    if (result.ErrorCode == ErrorCode.Success)
                     {
                         if (result.TrailerUrl != null)
                         {
@@ -1800,7 +1800,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.Delete(button.Id, deleteType, result => deleteItemResult = result);
 
-            if (deleteItemResult != null && deleteItemResult.ErrorCode == ErrorCode.NoError)
+            if (deleteItemResult != null && deleteItemResult.ErrorCode == ErrorCode.Success)
             {
                 yield return MenuManagerComponent.Instance.ReloadActiveMenusCoroutine();
             }
@@ -1860,7 +1860,7 @@ namespace Assets.Scripts.Controllers.Applications
                 deleteItemFromNextModuleResult = result;
             });
 
-            if (deleteItemFromNextModuleResult == null || deleteItemFromNextModuleResult.ErrorCode != ErrorCode.NoError)
+            if (deleteItemFromNextModuleResult == null || deleteItemFromNextModuleResult.ErrorCode != ErrorCode.Success)
             {
                 var status = deleteItemFromNextModuleResult == null ? "NULL" : deleteItemFromNextModuleResult.ErrorCode.ToString();
                 Debug.LogError("Something went wrong while delete video from next " + targetId + "(" + status + ")");
@@ -1964,7 +1964,7 @@ namespace Assets.Scripts.Controllers.Applications
                 selected.Id,
                 k => selectedMedia = k);
 
-            if (selectedMedia == null || selectedMedia.ErrorCode != ErrorCode.NoError)
+            if (selectedMedia == null || selectedMedia.ErrorCode != ErrorCode.Success)
             {
                 var message = LocalizationComponent.TranslateText("Messages.UnableToGetMediaInfo");
                 NotificatorComponent.Instance.Show(message, NotificationType.Information);
@@ -2133,7 +2133,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         private IEnumerator RefreshNewSeenState(SeenState state, SetSeenStateResult setSeenStateResult)
         {
-            if (setSeenStateResult == null || setSeenStateResult.ErrorCode != ErrorCode.NoError)
+            if (setSeenStateResult == null || setSeenStateResult.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }
@@ -2253,7 +2253,7 @@ namespace Assets.Scripts.Controllers.Applications
                     allowedForChildrenResult = result;
                 });
 
-            if (allowedForChildrenResult != null && allowedForChildrenResult.ErrorCode == ErrorCode.NoError)
+            if (allowedForChildrenResult != null && allowedForChildrenResult.ErrorCode == ErrorCode.Success)
             {
                 // The open synopsis is patched locally, so it shows the new state without a
                 // reload.
@@ -2290,7 +2290,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             yield return VelmeLin.UpdateIsAnimatedBackgroundEnabledValue(button.Id, isEnabled, (k) => result = k);
 
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }
@@ -2720,7 +2720,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             try
             {
-                if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.NoError)
+                if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.Success)
                 {
                     yield break;
                 }

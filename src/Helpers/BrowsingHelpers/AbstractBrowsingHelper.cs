@@ -436,7 +436,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
                 var filesResult = new FilesResult
                 {
-                    ErrorCode = ErrorCode.NoError,
+                    ErrorCode = ErrorCode.Success,
                     Files = files.ToArray(),
                     FilesWithPath = filesWithPath.ToArray()
                 };

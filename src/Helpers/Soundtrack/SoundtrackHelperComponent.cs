@@ -448,7 +448,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             yield return VelmeLin.GetUpdatedSoundtrack(buttonToUpdate.Id, result => getUpdatedSoundtrack = result);
             // A null result means the request produced nothing, and the method ends quietly.
             if (getUpdatedSoundtrack == null) yield break;
-            if (getUpdatedSoundtrack.ErrorCode == ErrorCode.NoErrorCode)
+            if (getUpdatedSoundtrack.ErrorCode == ErrorCode.Success)
             {
                 yield return RvolutionController.Instance.ApplyButtonRefresh(getUpdatedSoundtrack.ButtonsToRefresh);
                 if (soundtrackId != null && getUpdatedSoundtrack.SoundtrackId != null)
@@ -465,7 +465,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             {//get it from the back if necessary
                 GetSoundtrackResult soundtrackResult = null;
                 yield return VelmeLin.GetSoundtrack(soundtrackToLaunch.SoundtrackId, soundtrackToLaunch.IsDefaultSoundtrack, result => soundtrackResult = result);
-                if (soundtrackResult == null || soundtrackResult.ErrorCode != ErrorCode.NoErrorCode)
+                if (soundtrackResult == null || soundtrackResult.ErrorCode != ErrorCode.Success)
                 {
                     if(soundtrackFilePath != null)
                         soundtrackFilePath(null);

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                         _context.CurrentConnectError = ConnectErrorEnum.GoToManualConnect;
                     }
                     break;
-                case ErrorCode.Ok:
+                case ErrorCode.Success:
                     _context.CurrentConnectError = ConnectErrorEnum.None;
                     break;
                 default:

@@ -170,7 +170,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             _activateTokenMsgDictionary = new Dictionary<ErrorCode, string>()
                     {
                         {ErrorCode.BadCredentials, LocalizationComponent.TranslateText("ActivateToken.BadCredentials")},
-                        {ErrorCode.NoError, LocalizationComponent.TranslateText("ActivateToken.None")},
+                        {ErrorCode.Success, LocalizationComponent.TranslateText("ActivateToken.None")},
                         {ErrorCode.KeyAlreadyInUse, LocalizationComponent.TranslateText("ActivateToken.AlreadyInUse")},
                         {ErrorCode.TooManyTrialsAsked, LocalizationComponent.TranslateText("ActivateToken.TooMuchTry")},
                         {ErrorCode.KeyNotFound, LocalizationComponent.TranslateText("ActivateToken.NotFound")},
@@ -271,7 +271,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             // show.
             var errorCode = errorCodeToken == null ? ErrorCode.GenericError : errorCodeToken.ErrorCode; ;
             // A token that was already unlocked counts as success.
-            if (errorCode == ErrorCode.NoError || errorCode == ErrorCode.TokenAlreadyUnlocked)
+            if (errorCode == ErrorCode.Success || errorCode == ErrorCode.TokenAlreadyUnlocked)
             {
                 yield break;
             }

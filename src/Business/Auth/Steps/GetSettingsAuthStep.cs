@@ -36,7 +36,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             });
 
             // A result carrying an error code is rejected even when it is not null.
-            if (settings == null || settings.ErrorCode != ErrorCode.NoError)
+            if (settings == null || settings.ErrorCode != ErrorCode.Success)
             {
                 context.CurrentConnectError = ConnectErrorEnum.UnableToGetSettings;
                 yield break;

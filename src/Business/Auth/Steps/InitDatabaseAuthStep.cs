@@ -37,7 +37,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                     initDatabaseResult = r;
                 });
 
-                if (initDatabaseResult == null || initDatabaseResult.ErrorCode != ErrorCode.NoError)
+                if (initDatabaseResult == null || initDatabaseResult.ErrorCode != ErrorCode.Success)
                 {
                     context.CurrentConnectError = ConnectErrorEnum.InitDatabaseFailed;
                     yield break;

@@ -68,7 +68,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             yield return VelmeLin.CheckVersion(r => { result = r; });
             // A failed check or a server that cannot upgrade itself leaves the user with
             // UpdateServerNeeded and no prompt.
-            if (result.ErrorCode != ErrorCode.Ok || !result.CanUpgrade)
+            if (result.ErrorCode != ErrorCode.Success || !result.CanUpgrade)
             {
                 _context.CurrentConnectError = ConnectErrorEnum.UpdateServerNeeded;
                 yield break;
@@ -280,7 +280,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             yield return VelmeLin.CheckVersion(r => { versionResult = r; });
             // Polls every 5 seconds until the server answers OK and reports no pending upgrade,
             // which is taken as the update being installed. There is no upper limit on the wait.
-            while (versionResult == null || versionResult.ErrorCode != ErrorCode.Ok || versionResult.CanUpgrade)
+            while (versionResult == null || versionResult.ErrorCode != ErrorCode.Success || versionResult.CanUpgrade)
             {
                 yield return VelmeLin.CheckVersion(r => { versionResult = r; });
                 yield return new UnityEngine.WaitForSeconds(5);

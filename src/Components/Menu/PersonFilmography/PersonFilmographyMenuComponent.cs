@@ -193,7 +193,7 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
                 result = k;
             });
 
-            if (result != null && result.ErrorCode == ErrorCode.Ok)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
                 SetPersonBiography(result.Biography);
 

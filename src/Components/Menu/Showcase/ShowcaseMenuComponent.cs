@@ -151,7 +151,7 @@ namespace Assets.Scripts.Components.Menu.Showcase
                 });
             }
 
-            if (menuResult?.Menu == null || menuResult.ErrorCode != ErrorCode.None)
+            if (menuResult?.Menu == null || menuResult.ErrorCode != ErrorCode.Success)
             {
                 Debug.LogError("impossible de récupérer le menu");
                 yield break;
