@@ -167,11 +167,11 @@ namespace UnityEngine
                 if (!(_transform is RectTransform))
                 {
                     var rect = new RectTransform();
+                    rect._gameObject = this;
                     rect.CopyFrom(_transform);
                     int index = _components.IndexOf(_transform);
                     _transform._destroyed = true;
                     _transform = rect;
-                    rect._gameObject = this;
                     _components[index] = rect;
                     return rect;
                 }
@@ -183,12 +183,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in (RequireComponent[])Attribute.GetCustomAttributes(componentType, typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (require.m_Type0 != null && GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
