@@ -13,8 +13,6 @@ namespace UnityEngine
     /// </summary>
     public static class Application
     {
-        private static string _persistentDataPath;
-
         public static string productName
         {
             get { return "Rvolution"; }
@@ -36,18 +34,14 @@ namespace UnityEngine
         {
             get
             {
-                if (_persistentDataPath == null)
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
                 {
-                    string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                    if (string.IsNullOrEmpty(path))
-                    {
-                        string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-                        path = Path.Combine(home, ".local", "share", "Rvolution", productName);
-                    }
-                    Directory.CreateDirectory(path);
-                    _persistentDataPath = path;
+                    string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                    path = Path.Combine(home, ".local", "share", "Rvolution", productName);
                 }
-                return _persistentDataPath;
+                Directory.CreateDirectory(path);
+                return path;
             }
         }
 

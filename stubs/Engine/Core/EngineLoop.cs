@@ -24,6 +24,7 @@ namespace UnityEngine
         private static readonly Queue<Action> Posted = new Queue<Action>();
         private static readonly Dictionary<string, MethodInfo> MessageCache = new Dictionary<string, MethodInfo>();
         private static bool _quitRequested;
+        private static bool _quitSent;
         private static float _fixedTime;
 
         /// <summary>True once Application.Quit was called.</summary>
@@ -84,8 +85,9 @@ namespace UnityEngine
                     System.Threading.Thread.Sleep(wait);
                 }
             }
-            if (_quitRequested)
+            if (_quitRequested && !_quitSent)
             {
+                _quitSent = true;
                 foreach (MonoBehaviour b in Behaviours.ToArray())
                 {
                     if (!b._destroyed && b._awakeCalled)
@@ -119,6 +121,7 @@ namespace UnityEngine
             PlayerPrefs.ClearCache();
             EventSystems.EventSystem.current = null;
             _quitRequested = false;
+            _quitSent = false;
         }
 
         internal static IEnumerable<GameObject> Roots()
