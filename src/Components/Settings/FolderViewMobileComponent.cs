@@ -15,6 +15,7 @@ using Assets.Scripts.Helpers.BrowsingHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.UI;
 using Rvolution.Api.Common;
+using Button = UnityEngine.UI.Button;
 using Rvolution.Api.Common.Results;
 using Rvolution.Api.Common.UdpMessage;
 using UnityEngine;
@@ -388,7 +389,7 @@ namespace Assets.Scripts.Components.Settings
 
                 // The server id is used only when the call succeeded with ErrorCode.Ok and
                 // returned id info. Otherwise the id stays Guid.Empty.
-                if (result != null && result.ErrorCode == ErrorCode.Ok && result.StorageIdInfo != null)
+                if (result != null && result.ErrorCode == ErrorCode.Success && result.StorageIdInfo != null)
                 {
                     id = result.StorageIdInfo.StorageId;
                 }

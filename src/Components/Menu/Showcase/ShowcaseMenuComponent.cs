@@ -5,6 +5,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
+using Button = Rvolution.Api.Common.Button;
 using Rvolution.Api.Common.Results;
 using System;
 using System.Collections;
@@ -150,7 +151,7 @@ namespace Assets.Scripts.Components.Menu.Showcase
                 });
             }
 
-            if (menuResult?.Menu == null || menuResult.ErrorCode != ErrorCode.None)
+            if (menuResult?.Menu == null || menuResult.ErrorCode != ErrorCode.Success)
             {
                 Debug.LogError("impossible de récupérer le menu");
                 yield break;
