@@ -17,6 +17,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Overrides the sizes the layout gives an element; -1 means not set.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
         public virtual bool ignoreLayout { get; set; }
@@ -34,6 +35,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Base of the layout groups: padding, the children to lay out and the totals they need.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         private RectOffset _padding = new RectOffset();
@@ -296,6 +298,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Keeps an aspect ratio setting; no layout pass applies it.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
         public enum AspectMode
@@ -369,6 +372,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Keeps the scaling settings of a canvas.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode
@@ -398,6 +402,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Finds nothing: there is no renderer.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
     }

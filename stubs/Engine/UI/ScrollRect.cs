@@ -10,6 +10,7 @@ namespace UnityEngine.UI
     /// A scrolling view. The content is taken as anchored at the top left of the viewport, as the
     /// scroll lists lay it out.
     /// </summary>
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         [Serializable]

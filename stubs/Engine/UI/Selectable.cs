@@ -455,6 +455,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A value between minValue and maxValue.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
         [Serializable]
@@ -514,6 +515,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A scroll bar: a value and a handle size between 0 and 1.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Scrollbar : Selectable
     {
         [Serializable]
