@@ -164,7 +164,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Lays its children in a row or a column.</summary>
+    /// <summary>
+    /// Lays its children in a row or a column, in their own sizes from the upper left (Unity's
+    /// settings childControlWidth/Height and childForceExpandWidth/Height off).
+    /// </summary>
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
@@ -173,24 +176,13 @@ namespace UnityEngine.UI
         {
             float padding = axis == 0 ? this.padding.horizontal : this.padding.vertical;
             bool alongOtherAxis = isVertical ^ (axis == 1);
-            float totalMin = padding;
-            float totalPreferred = padding;
+            float total = padding;
             for (int i = 0; i < rectChildren.Count; i++)
             {
-                float min = axis == 0 ? LayoutUtility.GetMinWidth(rectChildren[i]) : LayoutUtility.GetMinHeight(rectChildren[i]);
-                float preferred = axis == 0 ? LayoutUtility.GetPreferredWidth(rectChildren[i]) : LayoutUtility.GetPreferredHeight(rectChildren[i]);
-                if (alongOtherAxis)
-                {
-                    totalMin = Mathf.Max(min + padding, totalMin);
-                    totalPreferred = Mathf.Max(preferred + padding, totalPreferred);
-                }
-                else
-                {
-                    totalMin += min + (i > 0 ? spacing : 0f);
-                    totalPreferred += preferred + (i > 0 ? spacing : 0f);
-                }
+                float size = rectChildren[i].sizeDelta[axis];
+                total = alongOtherAxis ? Mathf.Max(size + padding, total) : total + size + (i > 0 ? spacing : 0f);
             }
-            SetLayoutInputForAxis(totalMin, Mathf.Max(totalMin, totalPreferred), 0f, axis);
+            SetLayoutInputForAxis(total, total, 0f, axis);
         }
 
         protected void SetChildrenAlongAxis(int axis, bool isVertical)
@@ -199,11 +191,10 @@ namespace UnityEngine.UI
             float pos = axis == 0 ? padding.left : padding.top;
             foreach (RectTransform child in rectChildren)
             {
-                float size = axis == 0 ? LayoutUtility.GetPreferredWidth(child) : LayoutUtility.GetPreferredHeight(child);
-                SetChildAlongAxis(child, axis, pos, size);
+                SetChildAlongAxis(child, axis, pos);
                 if (!alongOtherAxis)
                 {
-                    pos += size + spacing;
+                    pos += child.sizeDelta[axis] + spacing;
                 }
             }
         }
