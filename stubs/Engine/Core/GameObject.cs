@@ -16,7 +16,6 @@ namespace UnityEngine
         [EngineState] internal bool _dontDestroyOnLoad;
         [EngineState] internal bool _constructing;
         private Transform _transform;
-        private string _goName;
 
         public GameObject() : this("New Game Object")
         {
@@ -39,21 +38,11 @@ namespace UnityEngine
 
         internal GameObject(string name, bool rectTransform, bool constructing)
         {
-            _goName = name ?? string.Empty;
+            this.name = name;
             _constructing = constructing;
             _transform = rectTransform ? new RectTransform() : new Transform();
             Attach(_transform);
             EngineLoop.AddRoot(this);
-        }
-
-        internal override string GetName()
-        {
-            return _goName;
-        }
-
-        internal override void SetName(string value)
-        {
-            _goName = value ?? string.Empty;
         }
 
         public GameObject gameObject

@@ -18,13 +18,18 @@ namespace UnityEngine.Video
 
         public bool isPlaying { get; private set; }
 
-        /// <summary>Reports prepared on the next frame, as a real preparation would later.</summary>
+        /// <summary>
+        /// Reports prepared on the next frame when the url names a file that exists or a web address;
+        /// a missing file never completes, as its preparation would fail.
+        /// </summary>
         public void Prepare()
         {
-            EngineLoop.Post(() =>
+            string path = url != null && url.StartsWith("file://", System.StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url;
+            if (string.IsNullOrEmpty(path) || (!path.Contains("://") && !System.IO.File.Exists(path)))
             {
-                prepareCompleted?.Invoke(this);
-            });
+                return;
+            }
+            EngineLoop.Post(() => prepareCompleted?.Invoke(this));
         }
 
         public void Play()
