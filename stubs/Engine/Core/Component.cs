@@ -288,12 +288,20 @@ namespace UnityEngine
                 }
             }
             Vector3 world = position;
+            Quaternion worldRotation = rotation;
+            Vector3 worldScale = lossyScale;
             bool wasActive = go.activeInHierarchy;
             SiblingList().Remove(go);
             go._parent = newParent;
             SiblingList().Add(go);
             if (worldPositionStays)
             {
+                rotation = worldRotation;
+                Vector3 parentScale = p != null ? p.lossyScale : Vector3.one;
+                _localScale = new Vector3(
+                    parentScale.x != 0f ? worldScale.x / parentScale.x : 0f,
+                    parentScale.y != 0f ? worldScale.y / parentScale.y : 0f,
+                    parentScale.z != 0f ? worldScale.z / parentScale.z : 0f);
                 position = world;
             }
             if (go._constructing)
