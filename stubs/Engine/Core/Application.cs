@@ -254,9 +254,17 @@ namespace UnityEngine
     {
         private static readonly object Lock = new object();
 
+        /// <summary>
+        /// False, as in a release player, unless the environment variable UNITY_DEBUG_BUILD is 1 or true
+        /// (a development build).
+        /// </summary>
         public static bool isDebugBuild
         {
-            get { return true; }
+            get
+            {
+                string value = Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD");
+                return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+            }
         }
 
         public static void Log(object message)
