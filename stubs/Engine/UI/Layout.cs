@@ -17,6 +17,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Overrides the sizes the layout gives an element; -1 means not set.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
         public virtual bool ignoreLayout { get; set; }
@@ -34,6 +35,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Base of the layout groups: padding, the children to lay out and the totals they need.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         private RectOffset _padding = new RectOffset();
@@ -162,7 +164,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Lays its children in a row or a column.</summary>
+    /// <summary>
+    /// Lays its children in a row or a column, in their own sizes from the upper left (Unity's
+    /// settings childControlWidth/Height and childForceExpandWidth/Height off).
+    /// </summary>
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
@@ -171,24 +176,13 @@ namespace UnityEngine.UI
         {
             float padding = axis == 0 ? this.padding.horizontal : this.padding.vertical;
             bool alongOtherAxis = isVertical ^ (axis == 1);
-            float totalMin = padding;
-            float totalPreferred = padding;
+            float total = padding;
             for (int i = 0; i < rectChildren.Count; i++)
             {
-                float min = axis == 0 ? LayoutUtility.GetMinWidth(rectChildren[i]) : LayoutUtility.GetMinHeight(rectChildren[i]);
-                float preferred = axis == 0 ? LayoutUtility.GetPreferredWidth(rectChildren[i]) : LayoutUtility.GetPreferredHeight(rectChildren[i]);
-                if (alongOtherAxis)
-                {
-                    totalMin = Mathf.Max(min + padding, totalMin);
-                    totalPreferred = Mathf.Max(preferred + padding, totalPreferred);
-                }
-                else
-                {
-                    totalMin += min + (i > 0 ? spacing : 0f);
-                    totalPreferred += preferred + (i > 0 ? spacing : 0f);
-                }
+                float size = rectChildren[i].sizeDelta[axis];
+                total = alongOtherAxis ? Mathf.Max(size + padding, total) : total + size + (i > 0 ? spacing : 0f);
             }
-            SetLayoutInputForAxis(totalMin, Mathf.Max(totalMin, totalPreferred), 0f, axis);
+            SetLayoutInputForAxis(total, total, 0f, axis);
         }
 
         protected void SetChildrenAlongAxis(int axis, bool isVertical)
@@ -197,11 +191,10 @@ namespace UnityEngine.UI
             float pos = axis == 0 ? padding.left : padding.top;
             foreach (RectTransform child in rectChildren)
             {
-                float size = axis == 0 ? LayoutUtility.GetPreferredWidth(child) : LayoutUtility.GetPreferredHeight(child);
-                SetChildAlongAxis(child, axis, pos, size);
+                SetChildAlongAxis(child, axis, pos);
                 if (!alongOtherAxis)
                 {
-                    pos += size + spacing;
+                    pos += child.sizeDelta[axis] + spacing;
                 }
             }
         }
@@ -296,6 +289,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Keeps an aspect ratio setting; no layout pass applies it.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
         public enum AspectMode
@@ -369,6 +363,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Keeps the scaling settings of a canvas.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode
@@ -398,6 +393,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Finds nothing: there is no renderer.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
     }
