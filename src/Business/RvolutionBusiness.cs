@@ -42,7 +42,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Debug = UnityEngine.Debug;
 using Group = Rvolution.Api.Common.Group;
 using Image = UnityEngine.UI.Image;
 

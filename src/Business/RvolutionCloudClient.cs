@@ -331,7 +331,7 @@ namespace Assets.Scripts.Business
         /// <param name="onCompleted">The action to invoke after call</param>
         /// <returns></returns>
         public static IEnumerator SetVersionChannel(string application, VersionChannel channel,
-                                            System.Action<SetVersionChannelResult> onCompleted)
+                                            System.Action<SetVersionChannelResult> onCompleted = null)
         {
             if (!IsInternetActive(onCompleted))
             {

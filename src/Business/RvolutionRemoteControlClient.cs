@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
 {

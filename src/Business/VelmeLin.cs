@@ -168,7 +168,7 @@ namespace Assets.Scripts.Business
         {
             // Only the by-id menu queries can be cached, and only when the global cache switch is
             // on at call time.
-            return Get(Api, new MenuMultipleSelectionRequest() { Type = type, ById = menuId, VideoType = videoType, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: RvolutionBusiness.PutRequestResultsInCache);
+            return Get(Api, new MenuMultipleSelectionRequest() { Type = type, ById = menuId, VideoType = videoType, IsParentalControlActive = isParentalControlActive }, onMenu, 120, useCache: RvolutionBusiness.PutRequestResultsInCache);
         }
 
         /// <summary>
@@ -219,15 +219,15 @@ namespace Assets.Scripts.Business
         /// The by-id overload allows 120 seconds and may be cached, unlike the by-name and
         /// by-letter overloads.
         /// </summary>
-        public static IEnumerator GetMenu(Guid menuId, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu)
+        public static IEnumerator GetMenu(Guid menuId, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu = null)
         {
-            return Get(Api, new MenuRequest() { Type = type, ById = menuId, IsParentalControlActive = isParentalControlActive }, onMenu, 120, cacheResult: RvolutionBusiness.PutRequestResultsInCache);
+            return Get(Api, new MenuRequest() { Type = type, ById = menuId, IsParentalControlActive = isParentalControlActive }, onMenu, 120, useCache: RvolutionBusiness.PutRequestResultsInCache);
         }
 
         /// <summary>
         /// Lookup by the enum name's text, never cached and using the default timeout.
         /// </summary>
-        public static IEnumerator GetMenu(MenuName menuName, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu, bool isStreamFilter = false)
+        public static IEnumerator GetMenu(MenuName menuName, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu = null, bool isStreamFilter = false)
         {
             return Get(Api, new MenuRequest() { Type = type, ByName = menuName.ToString(), IsParentalControlActive = isParentalControlActive }, onMenu);
         }
@@ -236,7 +236,7 @@ namespace Assets.Scripts.Business
         /// Same name as the overload above; a string argument picks this letter-based lookup
         /// instead of the MenuName one.
         /// </summary>
-        public static IEnumerator GetMenu(string letterName, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu)
+        public static IEnumerator GetMenu(string letterName, MenuType type, bool isParentalControlActive, Action<MenuResult> onMenu = null)
         {
             yield return Get(Api, new MenuRequest() { Type = type, LetterName = letterName, IsParentalControlActive = isParentalControlActive }, onMenu);
         }
@@ -246,7 +246,7 @@ namespace Assets.Scripts.Business
             yield return Get(Api, new GetMenusSortAndFiltersRequest(), onMenusSortAndFilters);
         }
 
-        public static IEnumerator SetMenuSortAndFilters(MenuName menuName, MenuSortAndFilters menuSortAndFilters, Action<SetMenuSortAndFiltersResult> onSetMenusSortAndFilters)
+        public static IEnumerator SetMenuSortAndFilters(MenuName menuName, MenuSortAndFilters menuSortAndFilters, Action<SetMenuSortAndFiltersResult> onSetMenusSortAndFilters = null)
         {
             yield return Get(Api, new SetMenuSortAndFiltersRequest() { MenuName = menuName, MenuSortAndFilters = menuSortAndFilters }, onSetMenusSortAndFilters);
         }

@@ -31,7 +31,7 @@ namespace Assets.Scripts.Components
             Translate(false);
         }
 
-        public void Translate(bool erase)
+        public void Translate(bool erase = true)
         {
             if (_text == null)
             {

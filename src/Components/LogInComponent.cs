@@ -176,7 +176,7 @@ namespace Assets.Scripts.Components
             // This throws if there is no ViewComponent on the same object.
             if (view.OnCancel != null)
             {
-                view.OnCancel();
+                view.OnCancel.Invoke();
             }
         }
 

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Helpers
             this._lastNotification = null;
         }
 
-        public void Show(string message, NotificationType type)
+        public void Show(string message, NotificationType type = NotificationType.Information)
         {
             if (Mode == NotificatorMode.Silent)
                 return;

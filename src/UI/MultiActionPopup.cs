@@ -168,7 +168,7 @@ namespace Assets.Scripts.UI
             ShowCurrentActiveTab(true);
             if (OnPopupOpen != null)
             {
-                OnPopupOpen();
+                OnPopupOpen.Invoke();
             }
         }
 

@@ -15,7 +15,7 @@ namespace Assets.Scripts.Components.EditMedia
         public string SpriteName;
         public string[] Tags;
 
-        public static TechnicalLogo Create(string friendlyName, string sprite, params string[] tags)
+        public static TechnicalLogo Create(string friendlyName, string sprite = null, params string[] tags)
         {
             return new TechnicalLogo()
             {

@@ -18,7 +18,6 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 using FileInfo = Assets.Scripts.Helpers.AnalyseHelpers.FileInfo;
 
 namespace Assets.Scripts.Components.MediaInfo

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Components.RescrapView
 		/// onResult gets true only when a new count was stored; on failure the previous count is
 		/// kept.
 		/// </summary>
-		public IEnumerator UpdateMediaScasErrorCount(Action<bool> onResult)
+		public IEnumerator UpdateMediaScasErrorCount(Action<bool> onResult = null)
 		{
 			CountMediaScasErrorResult countMediaScasErrorResult = null;
 			yield return VelmeLin.CountScasMediaError((result =>

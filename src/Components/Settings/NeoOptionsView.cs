@@ -18,7 +18,6 @@ using System.Collections;
 using Assets.Scripts.Models.Popups;
 using System.Diagnostics;
 using System.IO;
-using Debug = UnityEngine.Debug;
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers;
 using System.Globalization;
@@ -294,7 +293,7 @@ namespace Assets.Scripts.Components.Settings
             // The Remove option appears only when a downloaded file exists for the last used
             // culture. The lambda captures that path, so removal targets this file even if the
             // culture changes before the click.
-            string traductionFileToDelete = BusinessPath.GetLanguageFile(RvolutionBusiness.Instance.Configuration.LastCultureUsed + ".xml");
+            string traductionFileToDelete = BusinessPath.Instance.GetLanguageFile(RvolutionBusiness.Instance.Configuration.LastCultureUsed + ".xml");
             if (File.Exists(traductionFileToDelete))
             {
                 buttons.Add(new SimpleFlexibleQuestionButtonModel() { OnSelected = () => RemoveTranslate(traductionFileToDelete), AnswerValue = "SettingsTabOptions.RemoveTranslate" });
@@ -828,9 +827,9 @@ namespace Assets.Scripts.Components.Settings
                 // The file is stored under LastCultureUsed rather than the file's own culture
                 // name. ShowTranslateChoicesCoroutine looks for that same path to decide whether
                 // to offer removal.
-                File.WriteAllText(BusinessPath.GetLanguageFile(RvolutionBusiness.Instance.Configuration.LastCultureUsed + ".xml"), xmlText);
+                File.WriteAllText(BusinessPath.Instance.GetLanguageFile(RvolutionBusiness.Instance.Configuration.LastCultureUsed + ".xml"), xmlText);
                 // Records the app version alongside the downloaded translation.
-                File.WriteAllText(BusinessPath.GetLanguageFileVersionPath(), UnityVersion.Version);
+                File.WriteAllText(BusinessPath.Instance.GetLanguageFileVersionPath(), UnityVersion.Version);
                 NotificatorComponent.Instance.Show("Translate.Good", NotificationType.Information);
             }
             else

@@ -193,7 +193,7 @@ namespace Assets.Scripts.Components.TaskList
                 }
                 else
                 {
-                    currentTaskComponent = _taskPrefab.Instanciate(_container).GetComponent<TaskComponent>();
+                    currentTaskComponent = GUIHelper.Instanciate(_taskPrefab, _container).GetComponent<TaskComponent>();
                     currentTaskComponent.GetComponent<GridElement>().Parent = _viewport;
                     _taskList.Add(currentTaskComponent);
                 }

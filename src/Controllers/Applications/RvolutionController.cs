@@ -745,7 +745,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// The sprite buffer is cleaned before a reload, so the rebuilt controller does not keep
         /// old sprites.
         /// </summary>
-        public void SaveSettings(bool reloadScene)
+        public void SaveSettings(bool reloadScene = false)
         {
             if (reloadScene)
             {

@@ -9,7 +9,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Helpers.MacHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 
 namespace Assets.Scripts.Helpers.BrowsingHelpers

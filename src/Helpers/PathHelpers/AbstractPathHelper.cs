@@ -259,7 +259,7 @@ namespace Assets.Scripts.Helpers.PathHelpers
                 {
                     foreach (var file in Directory.GetFiles(filenameToCompute, "*.*", SearchOption.AllDirectories))
                     {
-                        var fileInfo = new FileInfo(file);
+                        var fileInfo = new System.IO.FileInfo(file);
                         if (fileInfo.Length > maxSize)
                         {
                             maxSize = fileInfo.Length;

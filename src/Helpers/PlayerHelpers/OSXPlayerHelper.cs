@@ -13,7 +13,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Helpers.PlayerHelpers
 {

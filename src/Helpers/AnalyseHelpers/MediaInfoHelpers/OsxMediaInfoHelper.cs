@@ -4,7 +4,6 @@ using System.IO;
 using UnityEngine;
 using System.Diagnostics;
 using Assets.Scripts.Helpers.MountIsoHelpers;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
 {
