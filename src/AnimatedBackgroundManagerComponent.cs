@@ -8,7 +8,6 @@ using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
 using Rvolution.Api.Common;
 using UnityEngine;
-using ILogger = Assets.Scripts.Business.ILogger;
 
 using Rvolution.Api.Common.Results;
 

@@ -14,8 +14,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static Assets.Scripts.Components.ScrollList.ScrollListGridParent;
-using static Assets.Scripts.Components.ScrollList.ScrollListLinearParent;
 
 namespace Assets.Scripts.Components.ScrollList
 {

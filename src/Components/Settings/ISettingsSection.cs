@@ -13,7 +13,6 @@ using Assets.Scripts.UI;
 using Rvolution.Api.Common;
 
 
-using FileHelper = Assets.Scripts.Helpers.FileHelper;
 
 namespace Assets.Scripts.Components.Settings
 {

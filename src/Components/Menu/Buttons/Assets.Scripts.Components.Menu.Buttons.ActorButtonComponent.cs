@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Events;
 using Assets.Scripts.Models;
 using Assets.Scripts.Models.MenuBar;
 using CrossBarEnums = Assets.Scripts.Business.CrossBarEnums;
