@@ -85,7 +85,7 @@ namespace Assets.Scripts.Business
             }
 
 			Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + (response == null));
-			if (onResult != null) onResult(ErrorCode.Ok);
+			if (onResult != null) onResult(ErrorCode.Success);
 		}
 	}
 }
