@@ -42,7 +42,7 @@ namespace Assets.Scripts.Components
                         yield return VelmeLin.AddSoundtrackToItem(source.Id, source.Type, Convert.ToBase64String(File.ReadAllBytes(path)), null, k => result = k);
                     }
 
-                    if (result != null && result.ErrorCode == ErrorCode.NoError)
+                    if (result != null && result.ErrorCode == ErrorCode.Success)
                     {
                         NotificatorComponent.Instance.Show("Soundtrack.AddDone", NotificationType.Information);
                         RvolutionController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();

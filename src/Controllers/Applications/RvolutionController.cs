@@ -1560,7 +1560,7 @@ namespace Assets.Scripts.Controllers.Applications
             var result = null as SetGroupPictureResult;
             yield return VelmeLin.SetGroupPicture(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
 
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
                 yield break;
@@ -1582,7 +1582,7 @@ namespace Assets.Scripts.Controllers.Applications
             var result = null as ErrorCodeResult;
             yield return VelmeLin.SetGroupSaga(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
 
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
                 yield break;
