@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
 {
@@ -39,7 +38,7 @@ namespace Assets.Scripts.Business
 		public static string Target { get; set; }
 		public static string VirtualRemoteModel { get; set; }
 
-		public static IEnumerator Press(string command, int timeout, Action<ErrorCode> onResult)
+		public static IEnumerator Press(string command, int timeout, Action<ErrorCode> onResult = null)
 		{
 			return Get(Api, command, timeout, onResult);
 		}
