@@ -493,6 +493,15 @@ namespace Assets.Scripts.Business
             yield return Get(apiUrl, new IsAliveRequest(), onIsAlive);
         }
 
+        /// <summary>
+        /// Asks the server at ip:port which of the given rip codecs it has enabled.
+        /// </summary>
+        public static IEnumerator GetCodecRipAudio(Action<CodecRipAudioResult> onResult, List<string> codecs, string ip, int port)
+        {
+            var apiUrl = string.Format(port == 443 ? ApiCloudFormat : ApiLocalFormat, ip, port);
+            yield return Get(apiUrl, new CodecRipAudioRequest { Codecs = codecs }, onResult);
+        }
+
         internal static IEnumerator Delete(Guid id, DeleteType type, Action<DeleteItemResult> onDeleted)
         {
             yield return Get(Api, new DeleteItemRequest() { Id = id, Type = type, CurrentActiveMenus = MenuManagerComponent.Instance.GetActiveMenusGuid() }, onDeleted);

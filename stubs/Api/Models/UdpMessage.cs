@@ -5,5 +5,10 @@ namespace Rvolution.Api.Common.UdpMessage
 {
     public class ServerInfo
     {
+        public string Name { get; set; }
+        public int Port { get; set; }
+        public string Version { get; set; }
+        public string UnityVersionRequired { get; set; }
+        public ServerRuntimeType ServerRuntimeType { get; set; }
     }
 }

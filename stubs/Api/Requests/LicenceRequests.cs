@@ -2,6 +2,7 @@
 // Requests about tokens, licences, subscriptions and the cloud/NAS services: plain classes posted as
 // JSON; each is an IRequest, and an ICollectionRequest when it works on one collection.
 using System;
+using System.Collections.Generic;
 using Rvolution.Api.Common.RequestInterfaces;
 
 namespace Rvolution.Api.Common.Requests
@@ -19,6 +20,13 @@ namespace Rvolution.Api.Common.Requests
         public Guid ApiKey { get; set; }
         public Guid AuthKey { get; set; }
         public string Token { get; set; }
+    }
+
+    public class CodecRipAudioRequest : IRequest
+    {
+        public Guid ApiKey { get; set; }
+        public Guid AuthKey { get; set; }
+        public List<string> Codecs { get; set; }
     }
 
     public class DeviceLicenceRequest : IRequest
