@@ -42,7 +42,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using Debug = UnityEngine.Debug;
 using Group = Rvolution.Api.Common.Group;
 using Image = UnityEngine.UI.Image;
 
@@ -1763,7 +1762,7 @@ namespace Assets.Scripts.Business
                 result = k;
             });
 
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }

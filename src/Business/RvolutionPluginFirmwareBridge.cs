@@ -1102,7 +1102,7 @@ namespace Assets.Scripts.Business
                 bool success = Bridge.CallStatic<bool>("startRecordingFavouriteScene", Activity);
                 if (success)
                 {
-                    return Rvolution.Api.Common.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
                 return Rvolution.Api.Common.ErrorCode.Failed;
             }
@@ -1133,7 +1133,7 @@ namespace Assets.Scripts.Business
                 bool success = Bridge.CallStatic<bool>("startVideoTimer", startTimer, endTimer);
                 if (success)
                 {
-                    return Rvolution.Api.Common.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
                 return Rvolution.Api.Common.ErrorCode.Failed;
             }
@@ -1151,7 +1151,7 @@ namespace Assets.Scripts.Business
                 bool success = Bridge.CallStatic<bool>("stopFavouriteScene");
                 if (success)
                 {
-                    return Rvolution.Api.Common.ErrorCode.None;
+                    return Rvolution.Api.Common.ErrorCode.Success;
                 }
                 return Rvolution.Api.Common.ErrorCode.Failed;
             }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using Assets.Scripts.Helpers;
 using Rvolution.Api.Common;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
 {
@@ -86,7 +85,7 @@ namespace Assets.Scripts.Business
             }
 
 			Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + (response == null));
-			if (onResult != null) onResult(ErrorCode.Ok);
+			if (onResult != null) onResult(ErrorCode.Success);
 		}
 	}
 }

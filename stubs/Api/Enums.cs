@@ -1,14 +1,6 @@
 // Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
-using System;
-using System.Collections.Generic;
-using Rvolution.Api.Common.Containers;
-using Rvolution.Api.Common.Helpers;
-using Rvolution.Api.Common.Licence;
-using Rvolution.Api.Common.NAS;
-using Rvolution.Api.Common.RequestInterfaces;
-using Rvolution.Api.Common.Requests;
-using Rvolution.Api.Common.Results;
-using Rvolution.Api.Common.UdpMessage;
+// Enums: the members the callers use; explicit values only where callers cast numbers or compare
+// order.
 
 namespace Rvolution.Api.Common
 {
@@ -559,7 +551,6 @@ namespace Rvolution.Api.Common
         EmailOrPasswordNull,
         EpisodeNotFound,
         Error,
-        ErrorNone,
         ErrorTimeout,
         ErrorWithDownload,
         Failed,
@@ -579,20 +570,14 @@ namespace Rvolution.Api.Common
         MigrationFail,
         MissingMedia,
         MissingParameter,
-        NoError,
-        NoErrorCode,
         NoSubtitleFound,
         No_Token,
         No_Valid_Subscription,
-        None,
-        NoneError,
         NotFound,
         NotValidated,
-        Ok,
         ProcessFailure,
         RELEASE_TOKEN_OK,
         Received_ExpiredSubscription,
-        RvoNoError,
         ScrapRequestError,
         SubscriptionNotFound,
         Success,
@@ -644,6 +629,7 @@ namespace Rvolution.Api.Common
         Application,
         Button,
         Cron,
+        Custom,
         CustomVideo,
         Episode,
         IPTVChannel,
