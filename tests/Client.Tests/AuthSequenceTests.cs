@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Assets.Scripts.Business.Auth;
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.NavigationHelpers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The sign-in sequence runs its steps in order and stops at the first one that does not
+    /// report None.
+    /// </summary>
+    public class AuthSequenceTests
+    {
+        private readonly List<string> _ran = new List<string>();
+
+        public AuthSequenceTests()
+        {
+            if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
+            }
+        }
+
+        [Fact]
+        public void Sequence_RunsEveryStepInOrderAndOpensTheMenuBar()
+        {
+            var bar = RunSequence(Step("first", ConnectErrorEnum.None), Step("second", ConnectErrorEnum.None), Step("third", ConnectErrorEnum.None));
+
+            Assert.Equal(new[] { "first", "second", "third" }, _ran);
+            Assert.True(bar.IsOpenable());
+        }
+
+        [Fact]
+        public void Sequence_StopsAtAFailedStep()
+        {
+            var bar = RunSequence(Step("first", ConnectErrorEnum.None), Step("second", ConnectErrorEnum.Failed), Step("third", ConnectErrorEnum.None));
+
+            Assert.Equal(new[] { "first", "second" }, _ran);
+            Assert.False(bar.IsOpenable());
+        }
+
+        private IAuthStep Step(string name, ConnectErrorEnum result)
+        {
+            return new RecordingStep(_ran, name, result);
+        }
+
+        /// <summary>
+        /// Runs AuthSequence's own step loop on an inactive object, so no frame starts its Start.
+        /// </summary>
+        private CrossBarComponent RunSequence(params IAuthStep[] steps)
+        {
+            var root = new GameObject("auth");
+            root.SetActive(false);
+            var bar = root.AddComponent<CrossBarComponent>();
+            typeof(CrossBarComponent).GetProperty("Instance").SetValue(null, bar);
+
+            var sequence = root.AddComponent<AuthSequence>();
+            var connect = new GameObject("connect");
+            connect.transform.SetParent(root.transform);
+            sequence.ConnectComponent = connect.AddComponent<Assets.Scripts.Components.Auth.ConnectComponent>();
+            SetField(sequence, "_statusText", root.AddComponent<Text>());
+            SetField(sequence, "_statusSlider", root.AddComponent<Slider>());
+            SetField(sequence, "_viewComponent", root.AddComponent<ViewComponent>());
+
+            var run = (IEnumerator)typeof(AuthSequence).GetMethod("StartSequence", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(sequence, new object[] { new List<IAuthStep>(steps) });
+            Drain(run);
+            return bar;
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+
+        private static void Drain(IEnumerator routine)
+        {
+            var stack = new Stack<IEnumerator>();
+            stack.Push(routine);
+            while (stack.Count > 0)
+            {
+                var top = stack.Peek();
+                if (!top.MoveNext())
+                {
+                    stack.Pop();
+                }
+                else if (top.Current is IEnumerator nested)
+                {
+                    stack.Push(nested);
+                }
+            }
+        }
+
+        private class RecordingStep : IAuthStep
+        {
+            private readonly List<string> _ran;
+            private readonly string _name;
+            private readonly ConnectErrorEnum _result;
+
+            public RecordingStep(List<string> ran, string name, ConnectErrorEnum result)
+            {
+                _ran = ran;
+                _name = name;
+                _result = result;
+            }
+
+            public string GetMessage(AuthSequenceContext context)
+            {
+                return _name;
+            }
+
+            public IEnumerator DoWork(AuthSequenceContext context)
+            {
+                _ran.Add(_name);
+                yield return null;
+                if (_result != ConnectErrorEnum.Failed)
+                {
+                    context.CurrentConnectError = _result;
+                }
+            }
+        }
+    }
+}
