@@ -1,6 +1,4 @@
-using System;
 using System.Globalization;
-using System.IO;
 using Assets.Scripts.Framework.Language;
 using Xunit;
 
@@ -11,14 +9,6 @@ namespace Client.Tests
     /// </summary>
     public class LanguageTests
     {
-        public LanguageTests()
-        {
-            if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
-            }
-        }
-
         [Fact]
         public void Translate_FindsTheEnglishText()
         {
