@@ -1,7 +1,5 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Components;
@@ -20,14 +18,6 @@ namespace Client.Tests
     public class AuthSequenceTests
     {
         private readonly List<string> _ran = new List<string>();
-
-        public AuthSequenceTests()
-        {
-            if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
-            }
-        }
 
         [Fact]
         public void Sequence_RunsEveryStepInOrderAndOpensTheMenuBar()
