@@ -5,6 +5,8 @@ using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
+using Assets.Scripts.Scriptable;
+using Assets.Scripts.Theme;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -70,6 +72,9 @@ namespace Start
             controller.Loader = Section(prefab, "Loader");
             controller.BackgroundCanvas = Section(prefab, "BackgroundCanvas").AddComponent<Canvas>();
             controller.CanvasGridRaycaster = Section(prefab, "CanvasGrid").AddComponent<GraphicRaycaster>();
+            controller.ResourceLibrary = ScriptableObject.CreateInstance<ResourceLibrary>();
+            prefab.AddComponent<ThemeSettingsComponent>();
+            prefab.AddComponent<RvolutionVideoThemeManager>();
             var warner = Section(controller.ForegroundSection, "NoInternetWarner").AddComponent<NoInternetWarnerComponent>();
             warner.CanvasGroup = warner.gameObject.AddComponent<CanvasGroup>();
             return prefab;
