@@ -11,7 +11,7 @@ namespace Client.Tests
         [Fact]
         public void Decrypt_WithTheDefaultPassPhrase_GivesBackTheText()
         {
-            const string password = "Pa55word é€";
+            const string password = "a share password longer than one block é€";
 
             var crypted = CryptoHelper.Encrypt(password);
 
