@@ -1,5 +1,5 @@
 // Stands in for the Unity engine (UnityEngine.dll): Application, Screen, Input, Cursor, SystemInfo,
-// Debug and PlayerPrefs.
+// and Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -71,7 +71,6 @@ namespace UnityEngine
         /// <summary>Asks the loop to end after the current frame.</summary>
         public static void Quit()
         {
-            PlayerPrefs.Save();
             EngineLoop.RequestQuit();
         }
 
@@ -84,9 +83,7 @@ namespace UnityEngine
 
     public enum FullScreenMode
     {
-        ExclusiveFullScreen = 0,
         FullScreenWindow = 1,
-        MaximizedWindow = 2,
         Windowed = 3
     }
 
@@ -312,116 +309,6 @@ namespace UnityEngine
             lock (Lock)
             {
                 writer.WriteLine(message == null ? "Null" : message.ToString());
-            }
-        }
-    }
-
-    /// <summary>Preferences kept in PlayerPrefs.json in Application.persistentDataPath.</summary>
-    public static class PlayerPrefs
-    {
-        private static Store _store;
-
-        private sealed class Store
-        {
-            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
-        }
-
-        private static string FilePath
-        {
-            get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
-        }
-
-        private static Store Data
-        {
-            get
-            {
-                if (_store == null)
-                {
-                    try
-                    {
-                        _store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : null;
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                    _store = _store ?? new Store();
-                }
-                return _store;
-            }
-        }
-
-        internal static void ClearCache()
-        {
-            _store = null;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            DeleteKey(key);
-            Data.Ints[key] = value;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Data.Floats[key] = value;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            DeleteKey(key);
-            Data.Strings[key] = value ?? string.Empty;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
-            Data.Strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            _store = new Store();
-        }
-
-        /// <summary>Writes the preferences to the file.</summary>
-        public static void Save()
-        {
-            if (_store == null)
-            {
-                return;
-            }
-            try
-            {
-                File.WriteAllText(FilePath, JsonSerializer.Serialize(_store));
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
             }
         }
     }

@@ -180,10 +180,6 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY)
         {
         }
-
-        public void Apply()
-        {
-        }
     }
 
     /// <summary>Reads the pixel size from the header of PNG and JPEG files.</summary>
@@ -267,8 +263,7 @@ namespace UnityEngine
 
     public enum SpriteMeshType
     {
-        FullRect = 0,
-        Tight = 1
+        FullRect = 0
     }
 
     public class Sprite : Object
@@ -296,9 +291,7 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
+        Bold = 1
     }
 
     public class Font : Object

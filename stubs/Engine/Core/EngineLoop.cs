@@ -27,12 +27,6 @@ namespace UnityEngine
         private static bool _quitSent;
         private static float _fixedTime;
 
-        /// <summary>True once Application.Quit was called.</summary>
-        public static bool QuitRequested
-        {
-            get { return _quitRequested; }
-        }
-
         internal static void RequestQuit()
         {
             _quitRequested = true;
@@ -100,7 +94,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object and clears coroutines, Invoke timers, the PlayerPrefs cache, the quit flag
+        /// Destroys every object and clears coroutines, Invoke timers, the quit flag
         /// and EventSystem.current, so a test starts clean.
         /// </summary>
         public static void Reset()
@@ -118,7 +112,6 @@ namespace UnityEngine
             {
                 Posted.Clear();
             }
-            PlayerPrefs.ClearCache();
             EventSystems.EventSystem.current = null;
             _quitRequested = false;
             _quitSent = false;
@@ -371,11 +364,6 @@ namespace UnityEngine
             Invokes.RemoveAll(e => e.Cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return Invokes.Exists(e => !e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method));
-        }
-
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in Invokes.ToArray())
@@ -525,10 +513,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
-        public static float timeScale { get; set; } = 1f;
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static int frameCount { get; private set; }
@@ -545,8 +529,7 @@ namespace UnityEngine
             _started = true;
             _lastFrameReal = now;
             frameCount++;
-            unscaledTime = (float)now;
-            deltaTime = (float)delta * timeScale;
+            deltaTime = (float)delta;
             time += deltaTime;
         }
     }

@@ -96,11 +96,6 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this, null);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            EngineLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             if (repeatRate <= 0.00001f && repeatRate != 0f)
@@ -108,21 +103,6 @@ namespace UnityEngine
                 throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
             }
             EngineLoop.AddInvoke(this, methodName, time, repeatRate == 0f ? -1f : repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
         }
     }
 
@@ -192,7 +172,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits the given real time, ignoring Time.timeScale.</summary>
+    /// <summary>Waits the given real time.</summary>
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private float _waitUntil = -1f;
@@ -238,64 +218,20 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits while the predicate is true.</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
     /// <summary>An operation that completes later; a coroutine yielding it resumes once it is done.</summary>
     public class AsyncOperation : YieldInstruction
     {
         private volatile bool _isDone;
-        private Action<AsyncOperation> _completed;
 
         public bool isDone
         {
             get { return _isDone; }
         }
 
-        public float progress
-        {
-            get { return _isDone ? 1f : 0f; }
-        }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                {
-                    EngineLoop.Post(() => value(this));
-                }
-                else
-                {
-                    _completed += value;
-                }
-            }
-            remove { _completed -= value; }
-        }
-
-        /// <summary>Marks the operation done; completed handlers run on the loop's next frame.</summary>
+        /// <summary>Marks the operation done.</summary>
         internal void Complete()
         {
             _isDone = true;
-            Action<AsyncOperation> handlers = _completed;
-            _completed = null;
-            if (handlers != null)
-            {
-                EngineLoop.Post(() => handlers(this));
-            }
         }
     }
 }
