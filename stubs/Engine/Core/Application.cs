@@ -148,7 +148,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Tab = 9,
         Space = 32,
         B = 98,

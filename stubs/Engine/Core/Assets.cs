@@ -87,10 +87,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset() : this(string.Empty)
-        {
-        }
-
         public TextAsset(string text)
         {
             _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
@@ -114,11 +110,6 @@ namespace UnityEngine
                 string s = Encoding.UTF8.GetString(_bytes);
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return _bytes; }
         }
 
         public override string ToString()

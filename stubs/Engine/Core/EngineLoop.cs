@@ -117,11 +117,6 @@ namespace UnityEngine
             _quitSent = false;
         }
 
-        internal static IEnumerable<GameObject> Roots()
-        {
-            return RootList.ToArray();
-        }
-
         internal static void AddRoot(GameObject go)
         {
             RootList.Add(go);

@@ -25,17 +25,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, false)
-        {
-            foreach (Type type in components)
-            {
-                if (type != typeof(RectTransform) && type != typeof(Transform))
-                {
-                    AddComponent(type);
-                }
-            }
-        }
-
         internal GameObject(string name, bool rectTransform, bool constructing)
         {
             this.name = name;
@@ -56,8 +45,6 @@ namespace UnityEngine
         }
 
         public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public bool activeSelf
         {
@@ -89,59 +76,6 @@ namespace UnityEngine
             {
                 DeactivateTree(this);
             }
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject root in EngineLoop.Roots())
-            {
-                if (!root.activeInHierarchy)
-                {
-                    continue;
-                }
-                GameObject found = name.IndexOf('/') >= 0 ? FindPath(root, name.TrimStart('/')) : FindByName(root, name);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
-        private static GameObject FindPath(GameObject root, string path)
-        {
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            if (root.name != first)
-            {
-                return null;
-            }
-            if (slash < 0)
-            {
-                return root;
-            }
-            Transform t = root.transform.Find(path.Substring(slash + 1));
-            return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-        }
-
-        private static GameObject FindByName(GameObject go, string name)
-        {
-            if (go.name == name)
-            {
-                return go;
-            }
-            foreach (GameObject child in go._children)
-            {
-                if (child._activeSelf)
-                {
-                    GameObject found = FindByName(child, name);
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return null;
         }
 
         public T AddComponent<T>() where T : Component
@@ -220,18 +154,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (c.GetType().Name == type && !c._destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -251,23 +173,6 @@ namespace UnityEngine
             return list.Count > 0 ? list[0] : default;
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -277,25 +182,6 @@ namespace UnityEngine
         {
             var list = new List<T>();
             Collect(this, list, includeInactive, false);
-            return list.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            Collect(this, result, includeInactive, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
-                }
-            }
             return list.ToArray();
         }
 
@@ -318,19 +204,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (GameObject go = this; go != null; go = go._parent)
-            {
-                if (includeInactive || go.activeInHierarchy)
-                {
-                    go.CollectOwn(list);
-                }
-            }
-            return list.ToArray();
         }
 
         private void CollectOwn<T>(List<T> list)

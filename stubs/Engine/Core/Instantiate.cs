@@ -59,7 +59,6 @@ namespace UnityEngine
             created.Add(clone);
             clone._activeSelf = original._activeSelf;
             clone.tag = original.tag;
-            clone.layer = original.layer;
             if (parentClone != null)
             {
                 EngineLoop.RootList.Remove(clone);

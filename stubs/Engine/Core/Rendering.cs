@@ -117,7 +117,6 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 direction { get; set; }
     }
 
     public struct RaycastHit2D

@@ -24,11 +24,6 @@ namespace UnityEngine.EventSystems
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
     public interface IPointerClickHandler : IEventSystemHandler
     {
         void OnPointerClick(PointerEventData eventData);
@@ -37,11 +32,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler
     {
         void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
     }
 
     public interface IEndDragHandler : IEventSystemHandler
@@ -86,12 +76,6 @@ namespace UnityEngine.EventSystems
         }
 
         internal EventSystem eventSystem { get; }
-
-        public GameObject selectedObject
-        {
-            get { return eventSystem?.currentSelectedGameObject; }
-            set { eventSystem?.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class PointerEventData : BaseEventData

@@ -64,11 +64,9 @@ namespace UnityEngine.Networking
     {
         public enum Result
         {
-            InProgress = 0,
             Success = 1,
             ConnectionError = 2,
-            ProtocolError = 3,
-            DataProcessingError = 4
+            ProtocolError = 3
         }
 
         private UnityWebRequestAsyncOperation _operation;
@@ -84,8 +82,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
 
         public Result result { get; private set; }
-
-        public string error { get; private set; }
 
         public bool isDone
         {
@@ -103,11 +99,10 @@ namespace UnityEngine.Networking
             {
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be retried");
             }
-            _operation = new UnityWebRequestAsyncOperation(this);
+            _operation = new UnityWebRequestAsyncOperation();
             WebTransport.FetchAsync(url).ContinueWith(task =>
             {
                 WebResult r = task.Result;
-                error = r.Error;
                 downloadHandler?.Receive(r.Data ?? new byte[0]);
                 result = r.Error == null ? Result.Success : r.ProtocolError ? Result.ProtocolError : Result.ConnectionError;
                 _operation.Complete();
@@ -122,16 +117,10 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-        }
-
-        public UnityWebRequest webRequest { get; }
     }
 
     /// <summary>Receives the body of a request.</summary>
-    public abstract class DownloadHandler : IDisposable
+    public abstract class DownloadHandler
     {
         private byte[] _data;
 
@@ -140,18 +129,9 @@ namespace UnityEngine.Networking
             get { return _data; }
         }
 
-        public string text
-        {
-            get { return _data == null ? null : Encoding.UTF8.GetString(_data); }
-        }
-
         internal virtual void Receive(byte[] body)
         {
             _data = body;
-        }
-
-        public void Dispose()
-        {
         }
     }
 

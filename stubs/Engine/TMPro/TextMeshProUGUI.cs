@@ -5,8 +5,6 @@ namespace TMPro
 {
     public class TextMeshProUGUI : MaskableGraphic
     {
-        public string text { get; set; } = string.Empty;
-
         public float fontSize { get; set; } = 36f;
     }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine.UI
         private readonly List<RectTransform> _rectChildren = new List<RectTransform>();
         private Vector2 _totalMinSize;
         private Vector2 _totalPreferredSize;
-        private Vector2 _totalFlexibleSize;
 
         public RectOffset padding
         {
@@ -62,10 +61,8 @@ namespace UnityEngine.UI
 
         public virtual float minWidth { get { return _totalMinSize.x; } }
         public virtual float preferredWidth { get { return _totalPreferredSize.x; } }
-        public virtual float flexibleWidth { get { return _totalFlexibleSize.x; } }
         public virtual float minHeight { get { return _totalMinSize.y; } }
         public virtual float preferredHeight { get { return _totalPreferredSize.y; } }
-        public virtual float flexibleHeight { get { return _totalFlexibleSize.y; } }
         int ILayoutElement.layoutPriority { get { return 0; } }
 
         /// <summary>Collects the active children that take part in the layout.</summary>
@@ -93,21 +90,10 @@ namespace UnityEngine.UI
 
         public abstract void SetLayoutVertical();
 
-        protected float GetTotalMinSize(int axis)
-        {
-            return _totalMinSize[axis];
-        }
-
-        protected float GetTotalPreferredSize(int axis)
-        {
-            return _totalPreferredSize[axis];
-        }
-
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
         {
             _totalMinSize[axis] = totalMin;
             _totalPreferredSize[axis] = totalPreferred;
-            _totalFlexibleSize[axis] = totalFlexible;
         }
 
         /// <summary>Where the children start along the axis: children are aligned to the upper left.</summary>
@@ -164,88 +150,10 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>
-    /// Lays its children in a row or a column, in their own sizes from the upper left (Unity's
-    /// settings childControlWidth/Height and childForceExpandWidth/Height off).
-    /// </summary>
+    /// <summary>Base of the row and column layout groups: the space between children.</summary>
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-
-        protected void CalcAlongAxis(int axis, bool isVertical)
-        {
-            float padding = axis == 0 ? this.padding.horizontal : this.padding.vertical;
-            bool alongOtherAxis = isVertical ^ (axis == 1);
-            float total = padding;
-            for (int i = 0; i < rectChildren.Count; i++)
-            {
-                float size = rectChildren[i].sizeDelta[axis];
-                total = alongOtherAxis ? Mathf.Max(size + padding, total) : total + size + (i > 0 ? spacing : 0f);
-            }
-            SetLayoutInputForAxis(total, total, 0f, axis);
-        }
-
-        protected void SetChildrenAlongAxis(int axis, bool isVertical)
-        {
-            bool alongOtherAxis = isVertical ^ (axis == 1);
-            float pos = axis == 0 ? padding.left : padding.top;
-            foreach (RectTransform child in rectChildren)
-            {
-                SetChildAlongAxis(child, axis, pos);
-                if (!alongOtherAxis)
-                {
-                    pos += child.sizeDelta[axis] + spacing;
-                }
-            }
-        }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void CalculateLayoutInputHorizontal()
-        {
-            base.CalculateLayoutInputHorizontal();
-            CalcAlongAxis(0, false);
-        }
-
-        public override void CalculateLayoutInputVertical()
-        {
-            CalcAlongAxis(1, false);
-        }
-
-        public override void SetLayoutHorizontal()
-        {
-            SetChildrenAlongAxis(0, false);
-        }
-
-        public override void SetLayoutVertical()
-        {
-            SetChildrenAlongAxis(1, false);
-        }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void CalculateLayoutInputHorizontal()
-        {
-            base.CalculateLayoutInputHorizontal();
-            CalcAlongAxis(0, true);
-        }
-
-        public override void CalculateLayoutInputVertical()
-        {
-            CalcAlongAxis(1, true);
-        }
-
-        public override void SetLayoutHorizontal()
-        {
-            SetChildrenAlongAxis(0, true);
-        }
-
-        public override void SetLayoutVertical()
-        {
-            SetChildrenAlongAxis(1, true);
-        }
     }
 
     /// <summary>Lays its children in a grid of equal cells, a given number per row.</summary>
@@ -369,15 +277,12 @@ namespace UnityEngine.UI
         public enum ScaleMode
         {
             ConstantPixelSize = 0,
-            ScaleWithScreenSize = 1,
-            ConstantPhysicalSize = 2
+            ScaleWithScreenSize = 1
         }
 
         public enum ScreenMatchMode
         {
-            MatchWidthOrHeight = 0,
-            Expand = 1,
-            Shrink = 2
+            MatchWidthOrHeight = 0
         }
 
         public ScaleMode uiScaleMode { get; set; }

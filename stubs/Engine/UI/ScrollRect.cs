@@ -11,7 +11,7 @@ namespace UnityEngine.UI
     /// scroll lists lay it out.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler, IScrollHandler
     {
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>

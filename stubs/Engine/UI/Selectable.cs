@@ -30,7 +30,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A UI element that can be selected, with navigation between elements.</summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         protected enum SelectionState
         {
@@ -205,16 +205,6 @@ namespace UnityEngine.UI
 
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-        }
-
-        protected bool IsHighlighted()
-        {
-            return _isPointerInside && !_isPointerDown && IsInteractable();
-        }
-
-        protected bool IsPressed()
-        {
-            return _isPointerDown && IsInteractable();
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -518,28 +508,13 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Scrollbar : Selectable
     {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float>
-        {
-        }
-
         private float _value;
         private float _size = 0.2f;
-
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
 
         public float value
         {
             get { return _value; }
-            set
-            {
-                float v = Mathf.Clamp01(value);
-                if (_value != v)
-                {
-                    _value = v;
-                    onValueChanged.Invoke(v);
-                }
-            }
+            set { _value = Mathf.Clamp01(value); }
         }
 
         public float size
@@ -554,16 +529,7 @@ namespace UnityEngine.UI
     {
         public enum ContentType
         {
-            Standard = 0,
-            Autocorrected = 1,
-            IntegerNumber = 2,
-            DecimalNumber = 3,
-            Alphanumeric = 4,
-            Name = 5,
-            EmailAddress = 6,
-            Password = 7,
-            Pin = 8,
-            Custom = 9
+            DecimalNumber = 3
         }
 
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);

@@ -16,8 +16,6 @@ namespace UnityEngine.Video
 
         public RenderTexture targetTexture { get; set; }
 
-        public bool isPlaying { get; private set; }
-
         /// <summary>
         /// Reports prepared on the next frame when the url names a file that exists or a web address;
         /// a missing file never completes, as its preparation would fail.
@@ -34,12 +32,10 @@ namespace UnityEngine.Video
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 }
