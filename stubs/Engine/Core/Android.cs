@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -24,10 +24,6 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName)
         {
             throw new PlatformNotSupportedException("No Java VM.");
-        }
-
-        public void Dispose()
-        {
         }
     }
 

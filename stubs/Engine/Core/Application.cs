@@ -89,8 +89,6 @@ namespace UnityEngine
 
     public struct RefreshRate
     {
-        public uint numerator;
-        public uint denominator;
     }
 
     public struct Resolution
@@ -127,7 +125,7 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = 1920, height = 1080, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } }; }
+            get { return new Resolution { width = 1920, height = 1080 }; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)

@@ -20,8 +20,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
 
-        public RectTransform viewport { get; set; }
-
         public bool horizontal { get; set; } = true;
 
         public bool vertical { get; set; } = true;
@@ -36,7 +34,7 @@ namespace UnityEngine.UI
 
         private RectTransform ViewRect
         {
-            get { return viewport != null ? viewport : transform as RectTransform; }
+            get { return transform as RectTransform; }
         }
 
         private float HiddenLength(int axis)

@@ -203,10 +203,6 @@ namespace UnityEngine.UI
             return rect != null ? rect.TransformPoint(rect.rect.center) : s.transform.position;
         }
 
-        protected virtual void DoStateTransition(SelectionState state, bool instant)
-        {
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
@@ -214,37 +210,31 @@ namespace UnityEngine.UI
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
             }
             _isPointerDown = true;
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
             _isPointerDown = false;
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
             _isPointerInside = true;
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             _isPointerInside = false;
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnSelect(BaseEventData eventData)
         {
             _hasSelection = true;
-            DoStateTransition(currentSelectionState, false);
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
             _hasSelection = false;
-            DoStateTransition(currentSelectionState, false);
         }
     }
 
