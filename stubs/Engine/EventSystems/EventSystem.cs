@@ -217,12 +217,8 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class BaseInputModule : UIBehaviour
-    {
-    }
-
     /// <summary>Reads no device here; it keeps its settings.</summary>
-    public class StandaloneInputModule : BaseInputModule
+    public class StandaloneInputModule : UIBehaviour
     {
         public float inputActionsPerSecond { get; set; } = 10f;
     }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TextMeshProUGUI : MaskableGraphic
+    public class TextMeshProUGUI : Graphic
     {
         public float fontSize { get; set; } = 36f;
     }

@@ -27,12 +27,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
     /// <summary>A text label. Its preferred size is estimated from the characters and the font size.</summary>
-    public class Text : MaskableGraphic, ILayoutElement
+    public class Text : Graphic, ILayoutElement
     {
         private string _text = string.Empty;
 
@@ -74,7 +70,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A sprite, with its fill settings.</summary>
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type
         {
@@ -98,7 +94,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A texture with a uv rectangle.</summary>
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
 

@@ -293,13 +293,9 @@ namespace UnityEngine.UI
         public float scaleFactor { get; set; } = 1f;
     }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-    }
-
     /// <summary>Finds nothing: there is no renderer.</summary>
     [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : UIBehaviour
     {
     }
 }
