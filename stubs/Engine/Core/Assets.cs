@@ -87,10 +87,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset() : this(string.Empty)
-        {
-        }
-
         public TextAsset(string text)
         {
             _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
@@ -114,11 +110,6 @@ namespace UnityEngine
                 string s = Encoding.UTF8.GetString(_bytes);
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return _bytes; }
         }
 
         public override string ToString()
@@ -178,10 +169,6 @@ namespace UnityEngine
         }
 
         public void ReadPixels(Rect source, int destX, int destY)
-        {
-        }
-
-        public void Apply()
         {
         }
     }
@@ -267,8 +254,7 @@ namespace UnityEngine
 
     public enum SpriteMeshType
     {
-        FullRect = 0,
-        Tight = 1
+        FullRect = 0
     }
 
     public class Sprite : Object
@@ -296,9 +282,7 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
+        Bold = 1
     }
 
     public class Font : Object

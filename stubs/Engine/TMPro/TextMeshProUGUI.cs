@@ -3,10 +3,8 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TextMeshProUGUI : MaskableGraphic
+    public class TextMeshProUGUI : Graphic
     {
-        public string text { get; set; } = string.Empty;
-
         public float fontSize { get; set; } = 36f;
     }
 }

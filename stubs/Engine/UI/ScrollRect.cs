@@ -11,7 +11,7 @@ namespace UnityEngine.UI
     /// scroll lists lay it out.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler, IScrollHandler
     {
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
@@ -19,8 +19,6 @@ namespace UnityEngine.UI
         }
 
         public RectTransform content { get; set; }
-
-        public RectTransform viewport { get; set; }
 
         public bool horizontal { get; set; } = true;
 
@@ -36,7 +34,7 @@ namespace UnityEngine.UI
 
         private RectTransform ViewRect
         {
-            get { return viewport != null ? viewport : transform as RectTransform; }
+            get { return transform as RectTransform; }
         }
 
         private float HiddenLength(int axis)
