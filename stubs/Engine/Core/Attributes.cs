@@ -75,5 +75,15 @@ namespace UnityEngine
     /// <summary>A data object that lives outside the scene.</summary>
     public class ScriptableObject : Object
     {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            var instance = (T)Activator.CreateInstance(typeof(T), true);
+            foreach (string message in new[] { "Awake", "OnEnable" })
+            {
+                var method = typeof(T).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                method?.Invoke(instance, null);
+            }
+            return instance;
+        }
     }
 }
