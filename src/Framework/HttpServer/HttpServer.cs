@@ -15,18 +15,12 @@ namespace Assets.Scripts.Framework.HttpServer
     public class HttpServer
     {
         /// <summary>
-        /// Bound when no prefix is given: this machine only.
+        /// Bound on this machine only.
         /// </summary>
-        public const string DefaultPrefix = "http://127.0.0.1:8080/";
+        private const string Prefix = "http://127.0.0.1:8080/";
 
-        private readonly string _prefix;
         private HttpListener _listener;
         private Func<Uri, string, byte[]> _onMessage;
-
-        public HttpServer(string prefix = DefaultPrefix)
-        {
-            _prefix = prefix;
-        }
 
         /// <summary>
         /// Starts listening on a worker thread; the returned thread ends once the server listens
@@ -38,7 +32,7 @@ namespace Assets.Scripts.Framework.HttpServer
             return new ThreadedMethod(() =>
             {
                 _listener = new HttpListener();
-                _listener.Prefixes.Add(_prefix);
+                _listener.Prefixes.Add(Prefix);
                 _listener.Start();
                 _listener.BeginGetContext(OnContext, null);
             });

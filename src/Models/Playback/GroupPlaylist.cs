@@ -12,12 +12,12 @@ namespace Assets.Scripts.Models.Playback
         private static readonly Random Random = new Random();
 
         /// <summary>
-        /// Takes the buttons in their menu order, or shuffled when isRandom is set.
+        /// Takes the buttons in their menu order, or shuffled when isRandom is set. isLooping is
+        /// taken in the caller's form; the play overlay plays the list once and reads no loop flag.
         /// </summary>
         public GroupPlaylist(IEnumerable<Button> buttons, bool isLooping, bool isRandom)
         {
             MediasToPlay = new List<Button>(buttons);
-            IsLooping = isLooping;
 
             if (isRandom)
             {
@@ -33,10 +33,5 @@ namespace Assets.Scripts.Models.Playback
         }
 
         public List<Button> MediasToPlay { get; private set; }
-
-        /// <summary>
-        /// The playlist starts again after its last media.
-        /// </summary>
-        public bool IsLooping { get; private set; }
     }
 }
