@@ -7,8 +7,8 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
 {
     /// <summary>
     /// One stream of a MediaInfo XML report (the output of "mediainfo --Output=XML", as the
-    /// MediaInfo helpers write it): the fields of its "track" element, by element name. Opened on a
-    /// report, it is the General stream and counts the streams of each kind.
+    /// MediaInfo helpers write it). Opened on a report, it is the General stream and counts the
+    /// streams of each kind.
     /// </summary>
     public abstract class GeneralStream
     {
@@ -21,7 +21,7 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
         /// Reads the report at filePath.
         /// </summary>
         protected GeneralStream(string filePath)
-            : this(XDocument.Load(filePath), "General", 0)
+            : this(XDocument.Load(filePath))
         {
         }
 
@@ -29,36 +29,17 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
         /// Reads the report from stream, chunkSize bytes at a time.
         /// </summary>
         protected GeneralStream(Stream stream, int chunkSize)
-            : this(XDocument.Load(new BufferedStream(stream, chunkSize)), "General", 0)
+            : this(XDocument.Load(new BufferedStream(stream, chunkSize)))
         {
         }
 
         /// <summary>
-        /// The index-th stream of the kind ("Video", "Audio", ...); no fields when the report has
-        /// no such stream.
+        /// A stream of the report; MediaFile's callers read no field of a stream.
         /// </summary>
-        protected GeneralStream(XDocument mediaInfo, string kind, int index)
+        protected GeneralStream(XDocument mediaInfo)
         {
             this.mediaInfo = mediaInfo;
-            var track = Tracks(kind).ElementAtOrDefault(index);
-            Properties = new Dictionary<string, string>();
-            if (track != null)
-            {
-                // A field repeated in one track keeps its first value.
-                foreach (var field in track.Elements())
-                {
-                    if (!Properties.ContainsKey(field.Name.LocalName))
-                    {
-                        Properties.Add(field.Name.LocalName, field.Value);
-                    }
-                }
-            }
         }
-
-        /// <summary>
-        /// Field values by name, e.g. "Format" gives "AVC".
-        /// </summary>
-        public IDictionary<string, string> Properties { get; private set; }
 
         protected int videoCount
         {
@@ -102,7 +83,7 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
     public sealed class VideoStream : GeneralStream
     {
         public VideoStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Video", index)
+            : base(mediaInfo)
         {
         }
     }
@@ -110,7 +91,7 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
     public sealed class AudioStream : GeneralStream
     {
         public AudioStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Audio", index)
+            : base(mediaInfo)
         {
         }
     }
@@ -118,7 +99,7 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
     public sealed class TextStream : GeneralStream
     {
         public TextStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Text", index)
+            : base(mediaInfo)
         {
         }
     }
@@ -126,18 +107,15 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
     public sealed class ImageStream : GeneralStream
     {
         public ImageStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Image", index)
+            : base(mediaInfo)
         {
         }
     }
 
-    /// <summary>
-    /// MediaInfo names this kind "Chapters".
-    /// </summary>
     public sealed class ChapterStream : GeneralStream
     {
         public ChapterStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Chapters", index)
+            : base(mediaInfo)
         {
         }
     }
@@ -145,7 +123,7 @@ namespace Assets.Scripts.Framework.MediaInfoClass.Models.StreamKindClass
     public sealed class MenuStream : GeneralStream
     {
         public MenuStream(XDocument mediaInfo, int index)
-            : base(mediaInfo, "Menu", index)
+            : base(mediaInfo)
         {
         }
     }
