@@ -146,7 +146,7 @@ namespace Assets.Scripts.Helpers
             {
                 errorCodeCheckToken = result;
             });
-            // A null result also stops here, since null never equals ErrorCode.None.
+            // A null result also stops here, since null never equals ErrorCode.Success.
             if (errorCodeCheckToken?.ErrorCode != Rvolution.Api.Common.ErrorCode.Success)
                 yield break;
 

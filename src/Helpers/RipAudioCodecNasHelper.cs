@@ -139,7 +139,7 @@ namespace Assets.Scripts.Helpers
                 }
             }
 
-            // This becomes true only if at least one server answered with RvoNoError.
+            // This becomes true only if at least one server answered with Success.
             this.Initialized = !firstAnalysis;
         }
 

@@ -86,7 +86,7 @@ namespace Assets.Scripts.Components.OfflineMode
         /// </summary>
         public IEnumerator LoadNode(Button button = null)
         {
-            // Both results start as NoError because only one of them is filled for a given button
+            // Both results start as Success because only one of them is filled for a given button
             // type; the other must not stop the recursion below.
             MenuResult menuResult = new MenuResult { ErrorCode = ErrorCode.Success};
             MediaResult mediaResult = new MediaResult { ErrorCode = ErrorCode.Success };
@@ -201,7 +201,7 @@ namespace Assets.Scripts.Components.OfflineMode
         private IEnumerator LoadMenusFromButton(Button button, Action<MenuResult> onMenuResult)
         {
             // Button types not listed here produce no menu request, leaving the caller's default
-            // NoError result.
+            // Success result.
             switch (button.Type)
             {
                 case ButtonType.DisplayCategory:

@@ -387,7 +387,7 @@ namespace Assets.Scripts.Components.Settings
                 yield return VelmeLin.GetStorageId(path, createIfNotExist,
                     k => { result = k; });
 
-                // The server id is used only when the call succeeded with ErrorCode.Ok and
+                // The server id is used only when the call succeeded with ErrorCode.Success and
                 // returned id info. Otherwise the id stays Guid.Empty.
                 if (result != null && result.ErrorCode == ErrorCode.Success && result.StorageIdInfo != null)
                 {

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Components.Synopsis
         /// <returns></returns>
         public IEnumerator SetValue(SeenState seenState)
         {
-            // The unseen sprite is the default for every state other than OnGoing and Seen.
+            // The unseen sprite is the default for every state other than Ongoing and Seen.
             var spriteName = "ContextualViews/Synopsis/SeenState/unseenSyno";
             if (seenState == SeenState.Ongoing)
             {
