@@ -3,13 +3,11 @@ namespace Assets.Scripts.Helpers.DeviceHelpers
     public static class DeviceCompatibilityHelper
     {
         /// <summary>
-        /// A build runs only on the device family it was made for ("OSX" for this build). With no
-        /// device helper there is nothing to compare, and the build is let through.
+        /// A build runs only on the device family it was made for ("OSX" for this build).
         /// </summary>
         public static bool IsBuildCompatibleWithDevice()
         {
-            var device = DeviceHelper.Instance;
-            return device == null || device.DeviceFamily == PlatformHelper.Platform;
+            return DeviceHelper.Instance.DeviceFamily == PlatformHelper.Platform;
         }
     }
 }
