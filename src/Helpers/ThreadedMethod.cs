@@ -27,7 +27,14 @@ namespace Assets.Scripts.Helpers
         /// </summary>
         private void TimeOut(object state)
         {
-            _thread.Abort();
+            try
+            {
+                _thread.Abort();
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // .NET has no thread abort: a thread still running is left to end on its own.
+            }
             HasTimedOut = true;
             _isThreadRunning = false;
         }

@@ -1,0 +1,26 @@
+using System;
+using System.Threading;
+using Assets.Scripts.Helpers;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Work run on its own thread with a timeout (the internet check's HEAD requests): the timeout
+    /// marks it timed out and not running, and does not bring the process down on .NET.
+    /// </summary>
+    public class ThreadedMethodTests
+    {
+        [Fact]
+        public void TimeOut_MarksTheWorkTimedOut()
+        {
+            var method = new ThreadedMethod(() => Thread.Sleep(300), TimeSpan.FromMilliseconds(50));
+
+            Thread.Sleep(150);
+
+            Assert.True(method.HasTimedOut);
+            Assert.False(method.IsRunning());
+            Assert.True(method.Join(TimeSpan.FromSeconds(2)));
+        }
+    }
+}
