@@ -1559,14 +1559,7 @@ namespace Assets.Scripts.Controllers.Applications
         {
             var result = null as SetGroupPictureResult;
             yield return VelmeLin.SetGroupPicture(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
-
-            if (result == null || result.ErrorCode != ErrorCode.Success)
-            {
-                NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
-                yield break;
-            }
-
-            yield return MenuManagerComponent.Instance.ReloadActiveMenusCoroutine();
+            yield return ReloadMenusUnlessGroupPictureFailed(result);
         }
 
         public void SetPictureFromSagaSelected(Button button)
@@ -1581,7 +1574,15 @@ namespace Assets.Scripts.Controllers.Applications
         {
             var result = null as ErrorCodeResult;
             yield return VelmeLin.SetGroupSaga(MenuManagerComponent.Instance.LastMenuComponent.MenuModel.Id, button.Id, k => result = k);
+            yield return ReloadMenusUnlessGroupPictureFailed(result);
+        }
 
+        /// <summary>
+        /// A failed change of the group's picture is notified; otherwise the menus are fetched
+        /// again so the group's button shows the new picture.
+        /// </summary>
+        private IEnumerator ReloadMenusUnlessGroupPictureFailed(ErrorCodeResult result)
+        {
             if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 NotificatorComponent.Instance.Show("Groups.SetGroupPictureFailure", NotificationType.Error);
