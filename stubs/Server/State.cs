@@ -1,0 +1,221 @@
+// Stands in for the maker's server: the state it keeps in memory, loaded from data.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Rvolution.Api.Common;
+
+namespace Rvolution.Server
+{
+    /// <summary>
+    /// Everything the stand-in knows: the account, the collection, its settings and items, and the
+    /// small catalogue that stands for the outside services the real server reaches. Requests that
+    /// change state change it here, so a later read shows the change.
+    /// </summary>
+    public class State
+    {
+        public Account Account { get; set; }
+        public List<Collection> Collections { get; set; } = new List<Collection>();
+        public Settings Settings { get; set; }
+        public string DefaultExcludeArticle { get; set; }
+        public string ServerVersion { get; set; }
+        public List<VersionEntry> Versions { get; set; } = new List<VersionEntry>();
+        public List<Item> Items { get; set; } = new List<Item>();
+        public List<Person> Persons { get; set; } = new List<Person>();
+        public List<CategoryEntry> Categories { get; set; } = new List<CategoryEntry>();
+        public List<GroupEntry> Groups { get; set; } = new List<GroupEntry>();
+        public List<ModuleEntry> Modules { get; set; } = new List<ModuleEntry>();
+        public List<TaskInfo> Tasks { get; set; } = new List<TaskInfo>();
+        public List<MediaScas> ScasErrors { get; set; } = new List<MediaScas>();
+        public List<DemoTrailerEntry> DemoTrailers { get; set; } = new List<DemoTrailerEntry>();
+        public List<TokenEntry> Tokens { get; set; } = new List<TokenEntry>();
+        public List<SceneEntry> FavouriteScenes { get; set; } = new List<SceneEntry>();
+        public List<Notification> Notifications { get; set; } = new List<Notification>();
+        public Dictionary<string, MenuSortAndFilters> MenuSortAndFilters { get; set; } = new Dictionary<string, MenuSortAndFilters>();
+        /// <summary>Soundtracks and animated backgrounds by id, as base64.</summary>
+        public Dictionary<string, string> Blobs { get; set; } = new Dictionary<string, string>();
+        /// <summary>Plain files served by path (GET), e.g. "download/cloud-version.txt".</summary>
+        public Dictionary<string, string> Files { get; set; } = new Dictionary<string, string>();
+        public Catalogue Catalogue { get; set; } = new Catalogue();
+
+        /// <summary>
+        /// Billing answers unpaid; only a test's own call on the in-process stand-in sets this.
+        /// Never read from the data file.
+        /// </summary>
+        [JsonIgnore]
+        public bool SubscriptionPaid { get; set; }
+
+        public static State Load(string path = null)
+        {
+            var json = File.ReadAllText(path ?? Path.Combine(AppContext.BaseDirectory, "data.json"));
+            return JsonConvert.DeserializeObject<State>(json, new StringEnumConverter());
+        }
+    }
+
+    public class Account
+    {
+        public string Email { get; set; }
+        public string Password { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public Guid AuthKey { get; set; }
+        public bool Validated { get; set; }
+        public string ValidationCode { get; set; }
+        public string PendingNewMail { get; set; }
+        public string[] RoleNames { get; set; }
+        public string[] Products { get; set; }
+        public string VersionChannel { get; set; }
+        public List<Account> Others { get; set; } = new List<Account>();
+    }
+
+    public class Collection
+    {
+        public string Id { get; set; }
+        public string Alias { get; set; }
+        public bool TrialMode { get; set; }
+    }
+
+    public class VersionEntry
+    {
+        public string ApplicationPlatform { get; set; }
+        public string Channel { get; set; }
+        public string Version { get; set; }
+    }
+
+    /// <summary>The kinds of item the collection holds.</summary>
+    public enum ItemKind
+    {
+        Movie,
+        TvShow,
+        Season,
+        Episode,
+        Custom,
+    }
+
+    /// <summary>
+    /// A movie, show, season, episode or custom video. Seasons and episodes point at their parent.
+    /// </summary>
+    public class Item
+    {
+        public Guid Id { get; set; }
+        public ItemKind Kind { get; set; }
+        public Guid? ParentId { get; set; }
+        public string Title { get; set; }
+        public int Season { get; set; }
+        public int Episode { get; set; }
+        public string Synopsis { get; set; }
+        public string[] Actors { get; set; } = new string[0];
+        public string[] Directors { get; set; } = new string[0];
+        public long? ReleaseDate { get; set; }
+        public int Rating100 { get; set; }
+        public string AmericanCertification { get; set; }
+        public string Poster { get; set; }
+        public string Background { get; set; }
+        public string Path { get; set; }
+        public string Hash { get; set; }
+        public long Size { get; set; }
+        public TechnicalInfo TechnicalInfo { get; set; }
+        public SeenState SeenState { get; set; } = SeenState.NotSeen;
+        public bool AllowedForChildren { get; set; }
+        public bool IsDemoTrailerEnabled { get; set; }
+        public string RMediaDbId { get; set; }
+        public int Runtime { get; set; }
+        public long CreationDate { get; set; }
+        public bool IsAnimatedBackgroundEnabled { get; set; }
+        public string AnimatedBackgroundId { get; set; }
+        public long LastModificationTicks { get; set; }
+        public string DefaultSoundtrackId { get; set; }
+        public string PersonalSoundtrackId { get; set; }
+        public long LastTimeDefaultSoundtrackChecked { get; set; }
+        public string ExternalSubtitle { get; set; }
+        public string ScraperId { get; set; }
+        public List<Guid> DemoTrailerIds { get; set; } = new List<Guid>();
+    }
+
+    public class Person
+    {
+        public string Name { get; set; }
+        public string Biography { get; set; }
+        public string PosterUrl { get; set; }
+    }
+
+    public class CategoryEntry
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string IconHash { get; set; }
+        public bool IsDisabled { get; set; }
+        public int Position { get; set; }
+        public bool IsCustom { get; set; }
+        public bool IsVideoType { get; set; }
+        public List<Guid> Items { get; set; } = new List<Guid>();
+    }
+
+    public class GroupEntry
+    {
+        public Guid Id { get; set; }
+        public string Title { get; set; }
+        public bool Activated { get; set; } = true;
+        public bool Saga { get; set; }
+        public Guid? PictureItemId { get; set; }
+        public List<Guid> Items { get; set; } = new List<Guid>();
+    }
+
+    public class ModuleEntry
+    {
+        public Guid Id { get; set; }
+        public string Text { get; set; }
+        public string Icon { get; set; }
+        public ModuleActionType Action { get; set; }
+        public bool IsLegacy { get; set; }
+        public bool Enabled { get; set; } = true;
+        public bool Recommended { get; set; }
+        public bool IsShowcase { get; set; }
+        public int Position { get; set; }
+        /// <summary>The items a "next" module lists.</summary>
+        public List<Guid> Items { get; set; } = new List<Guid>();
+    }
+
+    public class DemoTrailerEntry
+    {
+        public Guid Id { get; set; }
+        public string Hash { get; set; }
+        public string Path { get; set; }
+        public bool Disabled { get; set; }
+    }
+
+    public class TokenEntry
+    {
+        public string Token { get; set; }
+        public string TokenType { get; set; }
+        public Guid? Owner { get; set; }
+        public long DateTimeAssignationTicks { get; set; }
+    }
+
+    public class SceneEntry
+    {
+        public int Id { get; set; }
+        public Guid ItemId { get; set; }
+        public string MovieHash { get; set; }
+        public string RMediaDbId { get; set; }
+        /// <summary>Empty for a community scene.</summary>
+        public string Name { get; set; }
+        public Guid? Owner { get; set; }
+        public int StartTimer { get; set; }
+        public int EndTimer { get; set; }
+        public int MovieDuration { get; set; }
+        public string ThumbnailHash { get; set; }
+    }
+
+    /// <summary>
+    /// What the real server finds through outside services (online identification, picture and
+    /// subtitle search, trailers): small fixed data.
+    /// </summary>
+    public class Catalogue
+    {
+        public List<SearchEntity> Titles { get; set; } = new List<SearchEntity>();
+        public List<SearchSubtitleElement> Subtitles { get; set; } = new List<SearchSubtitleElement>();
+        public string TrailerUrl { get; set; }
+    }
+}
