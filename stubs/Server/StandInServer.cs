@@ -59,21 +59,22 @@ namespace Rvolution.Server
         }
 
         /// <summary>
-        /// Starts serving on 127.0.0.1 (HTTPS on httpsPort, HTTP on httpPort unless 0) and writes
-        /// the certificate as PEM to certificateFile.
+        /// Starts serving on address, 127.0.0.1 unless given (HTTPS on httpsPort, HTTP on httpPort
+        /// unless 0), and writes the certificate as PEM to certificateFile.
         /// </summary>
-        public static StandInServer Start(State state, int httpsPort = 443, int httpPort = 0, string certificateFile = null)
+        public static StandInServer Start(State state, int httpsPort = 443, int httpPort = 0, string certificateFile = null, IPAddress address = null)
         {
-            var certificate = CreateCertificate();
+            address = address ?? IPAddress.Loopback;
+            var certificate = CreateCertificate(address);
             File.WriteAllText(certificateFile ?? DefaultCertificateFile, certificate.ExportCertificatePem());
 
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
             builder.WebHost.ConfigureKestrel(kestrel =>
             {
-                kestrel.Listen(IPAddress.Loopback, httpsPort, listen => listen.UseHttps(certificate));
+                kestrel.Listen(address, httpsPort, listen => listen.UseHttps(certificate));
                 if (httpPort != 0)
-                    kestrel.Listen(IPAddress.Loopback, httpPort);
+                    kestrel.Listen(address, httpPort);
             });
             var app = builder.Build();
             var server = new StandInServer(state, certificate, app);
@@ -145,12 +146,12 @@ namespace Rvolution.Server
             }
         }
 
-        private static X509Certificate2 CreateCertificate()
+        private static X509Certificate2 CreateCertificate(IPAddress address)
         {
             using var key = RSA.Create(2048);
             var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             var names = new SubjectAlternativeNameBuilder();
-            names.AddIpAddress(IPAddress.Loopback);
+            names.AddIpAddress(address);
             names.AddDnsName("localhost");
             request.CertificateExtensions.Add(names.Build());
             request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
