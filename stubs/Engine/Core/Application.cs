@@ -51,9 +51,10 @@ namespace UnityEngine
             get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); }
         }
 
+        /// <summary>Where a macOS player keeps its streaming assets: Resources/Data/StreamingAssets under dataPath.</summary>
         public static string streamingAssetsPath
         {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
+            get { return Path.Combine(dataPath, "Resources", "Data", "StreamingAssets"); }
         }
 
         /// <summary>Scenes are not served by the stand-in: there is only the one the host built.</summary>
