@@ -9,14 +9,19 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Points the program's persistent data folder at a folder of this test run, before any test.
+    /// Points the program's persistent data folder at a folder of this test run, before any test, and
+    /// the player stand-ins' record (PLAYER_LOG) at a file in it; puts the open stand-in on the PATH.
     /// </summary>
     internal static class TestEnvironment
     {
         [ModuleInitializer]
         internal static void Initialize()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
+            var folder = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+            Environment.SetEnvironmentVariable("PLAYER_LOG", Path.Combine(folder, "player.log"));
+            // The open stand-in comes first on the PATH, as the start puts it.
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "Player") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
     }
 }
