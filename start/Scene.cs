@@ -1,22 +1,36 @@
 using System;
 using System.Reflection;
+using Assets.Scripts.Business;
 using Assets.Scripts.Components;
+using Assets.Scripts.Components.Background;
+using Assets.Scripts.Components.Backstage;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.MediaInfo;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.RescrapView;
+using Assets.Scripts.Components.ScreenSaver;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
+using Assets.Scripts.Helpers.Soundtrack;
 using Assets.Scripts.Scriptable;
 using Assets.Scripts.Theme;
+using Assets.Scripts.UI;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.Video;
 
 namespace Start
 {
     /// <summary>
     /// Does the host's part that a Unity scene does: the root object with RootController, its key
-    /// listener, camera and event system, and the application controller's prefab with the
-    /// objects its serialized fields name.
+    /// listener, camera and event system, the scene's objects that the code reaches through their
+    /// Instance, and the application controller's prefab with the objects its serialized fields
+    /// name. Only the serialized fields that the code reads are filled; no view is written.
     /// </summary>
     public static class Scene
     {
@@ -44,6 +58,7 @@ namespace Start
             rootController.MainCamera = camera;
             rootController.EventSystem = eventSystem;
             SetField(rootController, "_keyListener", keyListener);
+            CreateSceneObjects(root);
             SetField(rootController, "_rvolutionControllerPrefab", CreateControllerPrefab(eventSystem, camera));
 
             root.SetActive(true);
@@ -74,10 +89,95 @@ namespace Start
             controller.CanvasGridRaycaster = Section(prefab, "CanvasGrid").AddComponent<GraphicRaycaster>();
             controller.ResourceLibrary = ScriptableObject.CreateInstance<ResourceLibrary>();
             prefab.AddComponent<ThemeSettingsComponent>();
-            prefab.AddComponent<RvolutionVideoThemeManager>();
+            // A theme asset with no art: Unity's serializer leaves its arrays empty, never null.
+            var dark = ScriptableObject.CreateInstance<ThemeDefinition>();
+            dark.ThemeName = "Dark";
+            dark.Backgrounds = new SpriteResource[0];
+            dark.Buttons = dark.Selectors = new PrefabResource[0];
+            prefab.AddComponent<RvolutionVideoThemeManager>().SetThemes(new[] { dark });
+            // Found by GetComponent on the controller.
+            prefab.AddComponent<SoundtrackHelperComponent>();
+            prefab.AddComponent<AudioSource>();
+            prefab.AddComponent<SortComponent>();
+            controller.MediaScasErrorManagerComponent = prefab.AddComponent<MediaScasErrorManagerComponent>();
+            controller.AnimatedBackgroundManager = prefab.AddComponent<AnimatedBackgroundManagerComponent>();
+            controller.StageDirector = Section(prefab, "StageDirector").AddComponent<StageDirectorComponent>();
+            controller.StageDirector.StageCamera = Section(controller.StageDirector.gameObject, "StageCamera").AddComponent<Camera>();
+            controller.StageDirector.StageContainer = Section(controller.StageDirector.gameObject, "StageContainer");
+            controller.BackgroundManager = Swapper<BackgroundsSwapperComponent>(controller.BackgroundCanvas.gameObject, "Backgrounds");
+            controller.BackgroundManager.GetComponent<VideoPlayer>().targetTexture = new RenderTexture(new RenderTextureDescriptor(1920, 1080));
+            controller.OverlayManager = Swapper<ImagesSwapperComponent>(controller.BackgroundCanvas.gameObject, "Overlays");
+            // The menu stack and the menu bar live and go with the controller: a new sign-in
+            // starts with no menus and a bar that is not openable yet.
+            Section(prefab, "MenuManager").AddComponent<MenuManagerComponent>();
+            CreateMenuBar(Section(prefab, "CrossBar"));
             var warner = Section(controller.ForegroundSection, "NoInternetWarner").AddComponent<NoInternetWarnerComponent>();
             warner.CanvasGroup = warner.gameObject.AddComponent<CanvasGroup>();
             return prefab;
+        }
+
+        /// <summary>
+        /// The scene's own objects, reached through their Instance: they stay when the controller
+        /// is made again. The screen saver sits outside the application, whose canvases it hides.
+        /// </summary>
+        private static void CreateSceneObjects(GameObject root)
+        {
+            var notificator = Section(root, "Notificator").AddComponent<NotificatorComponent>();
+            var container = Section(notificator.gameObject, "Container");
+            Section(container, "Message").AddComponent<Text>();
+            SetField(notificator, "_container", container);
+
+            var screenSaver = Section(root, "ScreenSaver").AddComponent<ScreenSaverComponent>();
+            var window = Section(screenSaver.gameObject, "Window");
+            window.SetActive(false);
+            SetField(screenSaver, "_window", window);
+
+            Section(root, "ScreenManager").AddComponent<ScreenManager>();
+            Section(root, "MediaInfoWorker").AddComponent<MediaInfoWorkerComponent>();
+            var loadingBar = Section(root, "LoadingBar").AddComponent<LoadingBarComponent>();
+            SetField(loadingBar, "_loadingBar", loadingBar.gameObject.AddComponent<Image>());
+            var watermark = Section(root, "Watermark").AddComponent<WatermarkComponent>();
+            foreach (var name in new[] { "RvolutionLogo", "RvideoLogo", "_trialText" })
+            {
+                SetField(watermark, name, Section(watermark.gameObject, name));
+            }
+        }
+
+        /// <summary>
+        /// The menu bar with its canvas, its view and the texts it writes; its button prefabs are
+        /// views, not written.
+        /// </summary>
+        private static void CreateMenuBar(GameObject bar)
+        {
+            var crossBar = bar.AddComponent<CrossBarComponent>();
+            // The view's Start adds the soundtrack's listener to this serialized event.
+            bar.AddComponent<ViewComponent>().OnCurrentlySelectedChangedAction = new UnityEvent();
+            SetField(crossBar, "_canvas", bar.AddComponent<Canvas>());
+            SetField(crossBar, "_graphicRaycaster", bar.AddComponent<GraphicRaycaster>());
+            foreach (var name in new[] { "_versionText", "_serverText", "_collectionText" })
+            {
+                SetField(crossBar, name, Section(bar, name).AddComponent<Text>());
+            }
+        }
+
+        /// <summary>
+        /// An image swapper with the two pictures it fades between.
+        /// </summary>
+        private static T Swapper<T>(GameObject parent, string name) where T : ImagesSwapperComponent
+        {
+            var swapper = Section(parent, name).AddComponent<T>();
+            foreach (var element in new[] { "_imageElementA", "_imageElementB" })
+            {
+                var picture = Section(swapper.gameObject, element).AddComponent<Image>();
+                if (swapper is BackgroundsSwapperComponent)
+                {
+                    // The backgrounds keep the aspect ratio of the picture they show.
+                    picture.gameObject.AddComponent<AspectRatioFitter>();
+                }
+                typeof(ImagesSwapperComponent).GetField(element, BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(swapper, new GraphicSwapperElement { Picture = picture });
+            }
+            return swapper;
         }
 
         private static GameObject Section(GameObject parent, string name)
