@@ -1,6 +1,7 @@
 // Stands in for the maker's server (library and cloud service), which can't be had here.
 using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Rvolution.Server
@@ -41,6 +42,8 @@ namespace Rvolution.Server
                 e.Cancel = true;
                 stop.Set();
             };
+            // The web host takes SIGTERM for itself (it only stops listening): end the program too.
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => stop.Set());
             stop.Wait();
             return 0;
         }
