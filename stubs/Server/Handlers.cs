@@ -107,6 +107,7 @@ namespace Rvolution.Server
                 AmericanCertification = item.AmericanCertification,
                 Container = item.TechnicalInfo?.Container,
                 TitleWithoutDiacritics = item.Title,
+                AdditionalItem = item.AdditionalItem,
             };
         }
 
@@ -148,6 +149,7 @@ namespace Rvolution.Server
                 SeenState = item.SeenState,
                 AllowedForChildren = item.AllowedForChildren,
                 IsDemoTrailerEnabled = item.IsDemoTrailerEnabled,
+                AdditionalItem = item.AdditionalItem,
             };
         }
 

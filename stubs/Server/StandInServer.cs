@@ -67,6 +67,7 @@ namespace Rvolution.Server
             address = address ?? IPAddress.Loopback;
             var certificate = CreateCertificate(address);
             File.WriteAllText(certificateFile ?? DefaultCertificateFile, certificate.ExportCertificatePem());
+            state.BaseUrl = httpPort != 0 ? $"http://{address}:{httpPort}" : $"https://{address}:{httpsPort}";
 
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();

@@ -28,6 +28,10 @@ namespace Rvolution.Server
         public List<ModuleEntry> Modules { get; set; } = new List<ModuleEntry>();
         public List<TaskInfo> Tasks { get; set; } = new List<TaskInfo>();
         public List<MediaScas> ScasErrors { get; set; } = new List<MediaScas>();
+        /// <summary>When ScasErrors last changed (ticks).</summary>
+        public long LastMediasScasErrorUpdateTicks { get; set; }
+        /// <summary>The storage id of each folder path asked for.</summary>
+        public Dictionary<string, Guid> StorageIds { get; set; } = new Dictionary<string, Guid>();
         public List<DemoTrailerEntry> DemoTrailers { get; set; } = new List<DemoTrailerEntry>();
         public List<TokenEntry> Tokens { get; set; } = new List<TokenEntry>();
         public List<SceneEntry> FavouriteScenes { get; set; } = new List<SceneEntry>();
@@ -45,6 +49,10 @@ namespace Rvolution.Server
         /// </summary>
         [JsonIgnore]
         public bool SubscriptionPaid { get; set; }
+
+        /// <summary>The address the stand-in serves on (set at start), for the links it hands out.</summary>
+        [JsonIgnore]
+        public string BaseUrl { get; set; }
 
         public static State Load(string path = null)
         {
@@ -116,6 +124,7 @@ namespace Rvolution.Server
         public string Hash { get; set; }
         public long Size { get; set; }
         public TechnicalInfo TechnicalInfo { get; set; }
+        public AdditionalItemType AdditionalItem { get; set; }
         public SeenState SeenState { get; set; } = SeenState.NotSeen;
         public bool AllowedForChildren { get; set; }
         public bool IsDemoTrailerEnabled { get; set; }
