@@ -5,10 +5,8 @@ namespace Assets.Scripts.Business
     /// </summary>
     public enum SaveMenusSortAndFiltersEnum
     {
-        None,
         Never,
         UntilClosingApp,
-        OnApi,
         Always
     }
 

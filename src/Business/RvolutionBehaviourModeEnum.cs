@@ -17,8 +17,6 @@ namespace Assets.Scripts.Business
         PublicShowcase,
         ParentalControlLockedByBehaviour,
         Volume,
-        Admin,
-        PowerUser,
-        NormalUser
+        PowerUser
     }
 }

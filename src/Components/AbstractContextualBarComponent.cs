@@ -349,7 +349,7 @@ namespace Assets.Scripts.Components
 
         public bool IsCustomVideoOn()
         {
-            return IsFilterOn(ItemType.CustomVideo.ToString());
+            return IsFilterOn(ButtonType.Custom.ToString());
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace Assets.Scripts.Components
         {
             if (RvolutionController.Instance != null)
             {
-                RvolutionController.Instance.OnFilterChanged(ItemType.CustomVideo.ToString(), isOn, false);
+                RvolutionController.Instance.OnFilterChanged(ButtonType.Custom.ToString(), isOn, false);
             }
         }
 

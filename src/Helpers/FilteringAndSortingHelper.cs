@@ -35,7 +35,7 @@ namespace Assets.Scripts.Helpers
 
             // A sort saved for this menu replaces the default only when saving is enabled;
             // otherwise the default from the menu code or title is used.
-            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString())
+            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.Never.ToString())
             {
                 if (MenuSortAndFiltersByMenuName.ContainsKey(menuSource.Name.ToString()))
                 {
@@ -46,7 +46,7 @@ namespace Assets.Scripts.Helpers
             List<Button> sortedButtons = SortButtons(menuSource.Buttons, defaultSort);
 
             // With saving off, filters are skipped too, so a stale saved entry has no effect.
-            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.None.ToString())
+            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.Never.ToString())
             {
                 return sortedButtons;
             }

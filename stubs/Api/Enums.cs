@@ -1,6 +1,6 @@
 // Stands in for the maker's separate API library (Rvolution.Api.Common): written from its callers in src/.
 // Enums: the members the callers use; explicit values only where callers cast numbers or compare
-// order.
+// order. Where files name one thing two ways, the second name is an alias, declared last.
 
 namespace Rvolution.Api.Common
 {
@@ -427,25 +427,20 @@ namespace Rvolution.Api.Common
         BonusCategory,
         BonusLink,
         BonusVideo,
-        CUSTOM_ITEM,
         Camera,
         Category,
         Chat,
         Cron,
         Custom,
-        CustomFolder,
         CustomGroup,
         Director,
         DisplayCategory,
-        Episode,
         ExternalMovie,
         FirstLetter,
         FirstLetterMenu,
         Folder,
         Gallery,
         Game,
-        Group,
-        GroupTvShow,
         Html,
         IPTV,
         ITEM,
@@ -459,10 +454,8 @@ namespace Rvolution.Api.Common
         MenuClassement,
         MenuCompany,
         MenuDirectorFilmography,
-        MenuLetter,
         MenuScene,
         MenuSimulcastEpisode,
-        Meta,
         MetaSearch,
         MiniboxAudio,
         Movie,
@@ -471,22 +464,14 @@ namespace Rvolution.Api.Common
         MovieInLondon,
         MovieVod,
         Music,
-        PersonLinkActor,
-        PersonLinkDirector,
         PlaylistItemMovie,
         PlaylistItemRawVideo,
-        RVOLUTION_CUSTOM,
-        RVOLUTION_MOVIE,
         RVOLUTION_PERSON,
-        RVOLUTION_TVSHOW,
         RawVideo,
         Rvolution,
         SAGAS,
         Saga,
         Search,
-        Season,
-        Serie,
-        Series,
         SessionCategory,
         ShowcaseVideo,
         SimpleMovie,
@@ -494,18 +479,35 @@ namespace Rvolution.Api.Common
         Submodule,
         Synopsis,
         System,
-        TVEpisode,
         Trailer,
         Tvshow,
         TvshowEpisode,
         TvshowEpisodeSearch,
         TvshowSeason,
         Url,
-        Video,
         VideoFolder,
         VideoSearch,
         Youtube,
         commande,
+        // One item kind under the names different files give it; aliases come last, so that no
+        // member after them takes its number from one.
+        Video = Movie,
+        RVOLUTION_MOVIE = Movie,
+        Series = Tvshow,
+        Serie = Tvshow,
+        RVOLUTION_TVSHOW = Tvshow,
+        Season = TvshowSeason,
+        Episode = TvshowEpisode,
+        TVEpisode = TvshowEpisode,
+        Meta = Custom,
+        CUSTOM_ITEM = Custom,
+        RVOLUTION_CUSTOM = Custom,
+        Group = CustomGroup,
+        CustomFolder = CustomGroup,
+        GroupTvShow = CustomGroup,
+        PersonLinkActor = Actor,
+        PersonLinkDirector = Director,
+        MenuLetter = FirstLetter,
     }
 
     public enum CategoryType
@@ -532,7 +534,6 @@ namespace Rvolution.Api.Common
     public enum ErrorCode
     {
         Unknown,
-        ACTIVATE_TOKEN_OK,
         AccessDenied,
         AlreadyInUse,
         BackdropNotDownloaded,
@@ -540,7 +541,6 @@ namespace Rvolution.Api.Common
         BadHostName,
         CHANGE_MAIL_ALREADY_PENDING_USER,
         CHANGE_MAIL_MAIL_ALREADY_EXISTS,
-        CHANGE_MAIL_OK,
         CHANGE_MAIL_PIN_REQUIRED,
         CUSTOMER_HAS_A_TOKEN_INSERTION_VALID,
         CantDialogWithRvolutionServer,
@@ -555,7 +555,6 @@ namespace Rvolution.Api.Common
         ErrorWithDownload,
         Failed,
         Failure,
-        GET_TOKENS_OK,
         GenericError,
         InvalidCredentials,
         InvalidPath,
@@ -576,7 +575,6 @@ namespace Rvolution.Api.Common
         NotFound,
         NotValidated,
         ProcessFailure,
-        RELEASE_TOKEN_OK,
         Received_ExpiredSubscription,
         ScrapRequestError,
         SubscriptionNotFound,
@@ -592,12 +590,17 @@ namespace Rvolution.Api.Common
         UnknownError,
         UserAlreadyPending,
         UserAlreadyRegistered,
-        VALIDATION_CODE_OK,
         VALIDATION_CODE_VALIDATION_CODE_INVALID,
         VALIDATION_CODE_VALIDATION_CODE_TOO_MUCH_TRY,
         Valid_NoSubscription,
         Valid_Subscription,
         VideoFileNotFound,
+        // The account part of the settings names the success of the same replies its own way.
+        GET_TOKENS_OK = Success,
+        ACTIVATE_TOKEN_OK = Success,
+        RELEASE_TOKEN_OK = Success,
+        CHANGE_MAIL_OK = Success,
+        VALIDATION_CODE_OK = Success,
     }
 
     public enum FavouriteSceneFilterEnum
@@ -631,13 +634,11 @@ namespace Rvolution.Api.Common
         Cron,
         Custom,
         CustomVideo,
-        Episode,
         IPTVChannel,
         Media,
         MediaMovie,
         MediaSeries,
         Meta,
-        Movie,
         NasMovie,
         NasUnknown,
         Serie,
@@ -646,6 +647,9 @@ namespace Rvolution.Api.Common
         Unrecognized,
         Video,
         VideoFolder,
+        // DownloadSubtitleComponent casts a movie or episode button's type to ItemType by number.
+        Episode = ButtonType.TvshowEpisode,
+        Movie = ButtonType.Movie,
     }
 
     public enum LicenceStatusEnum
@@ -671,7 +675,7 @@ namespace Rvolution.Api.Common
         TvSeries,
         TvShow,
         Tvshows,
-        Video,
+        Video = Movie,
     }
 
     public enum MenuCode
@@ -785,17 +789,18 @@ namespace Rvolution.Api.Common
         Add,
         AddCategory,
         AddForChildren,
-        AddInCategory,
-        AddInGroup,
-        AddSeen,
-        AddUnseen,
-        RemovInCategory,
         Remove,
         RemoveCategory,
         RemoveForChildren,
-        RemoveInGroup,
         StateAsSeen,
         StateAsUnseen,
+        // The bar opens the selection menu under the first name; the menu saves under the second.
+        AddInGroup = Add,
+        RemoveInGroup = Remove,
+        AddInCategory = AddCategory,
+        RemovInCategory = RemoveCategory,
+        AddSeen = StateAsSeen,
+        AddUnseen = StateAsUnseen,
     }
 
     public enum ModuleActionType
@@ -806,10 +811,10 @@ namespace Rvolution.Api.Common
         Home,
         Menu,
         Search,
-        SearchAction,
         Show,
         Sub,
         Wake,
+        SearchAction = Search,
     }
 
     public enum PersonRole
@@ -940,9 +945,9 @@ namespace Rvolution.Api.Common.UdpMessage
         NasWindows,
         OSX,
         Obnebex,
-        RvolutionCloud,
         RvolutionHifi,
         RvolutionHifiNas,
         RvolutionNas,
+        RvolutionCloud = Cloud,
     }
 }

@@ -23,7 +23,7 @@ namespace Client.Tests
         {
             // What the options read as the bar opens on a menu: settings, the crossbar, the
             // modules row, the open menu and the root controller (inactive: no start).
-            RvolutionBusiness.Instance.Settings = new Rvolution.Api.Common.Settings { SaveMenusSortAndFilters = "None" };
+            RvolutionBusiness.Instance.Settings = new Rvolution.Api.Common.Settings { SaveMenusSortAndFilters = "Never" };
             new GameObject("crossbar").AddComponent<CrossBarComponent>();
             var modulesObject = new GameObject("modules");
             modulesObject.AddComponent<ScrollRect>();

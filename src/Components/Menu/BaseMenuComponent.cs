@@ -105,7 +105,7 @@ namespace Assets.Scripts.Components.Menu
                 }
 
                 if (CanMenuHaveSavedSorts()
-                        && RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString()
+                        && RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.Never.ToString()
                         && FilteringAndSortingHelper.MenuSortAndFiltersByMenuName.ContainsKey(MenuModel.Name.ToString()))
                 {
                     _sortMethod = FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()].Sort;
@@ -120,7 +120,7 @@ namespace Assets.Scripts.Components.Menu
             }
             // Ignored when ordering is not allowed. The value is always cached locally, but it is
             // persisted only if an entry for this menu name already exists; no entry is ever
-            // created here. With OnApi it is also sent to the server.
+            // created here. With Always it is also sent to the server.
             set
             {
                 if (!CanOrderButtons)
@@ -134,12 +134,12 @@ namespace Assets.Scripts.Components.Menu
                     || !FilteringAndSortingHelper.MenuSortAndFiltersByMenuName.ContainsKey(MenuModel.Name.ToString()))
                     return;
 
-                if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString())
+                if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.Never.ToString())
                 {
                     FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()].Sort = _sortMethod = value;
                 }
 
-                if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.OnApi.ToString())
+                if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.Always.ToString())
                 {
                     StartCoroutine(VelmeLin.SetMenuSortAndFilters(MenuModel.Name, FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()]));
                 }
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Components.Menu
                 return new List<string>();
             }
 
-            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString()
+            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.Never.ToString()
                 && FilteringAndSortingHelper.MenuSortAndFiltersByMenuName.ContainsKey(MenuModel.Name.ToString()))
             {
                 _disabledFilters = FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()].DisabledFilters;
@@ -775,12 +775,12 @@ namespace Assets.Scripts.Components.Menu
         /// </summary>
         void SaveMenuFilters()
         {
-            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString())
+            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.Never.ToString())
             {
                 FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()].DisabledFilters = _disabledFilters;
             }
 
-            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.OnApi.ToString())
+            if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters == SaveMenusSortAndFiltersEnum.Always.ToString())
             {
                 StartCoroutine(VelmeLin.SetMenuSortAndFilters(MenuModel.Name, FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()]));
             }

@@ -3097,9 +3097,9 @@ namespace Assets.Scripts.Controllers.Applications
             var preloadImageComponent = this.gameObject.AddComponent<PreloadPostersTask>();
             yield return preloadImageComponent.Run();
 
-            if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.Admin ||
+            if (RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.Administrator ||
                 RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.PowerUser || 
-                RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.NormalUser)
+                RvolutionBusiness.Instance.CurrentBehaviour == RvolutionBehaviourModeEnum.Standard)
             {
                 if (!RvolutionBusiness.Instance.Configuration.IsOffline &&
                     RvolutionBusiness.Instance.Settings.ScanAtLauch &&
