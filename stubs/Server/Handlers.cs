@@ -71,10 +71,10 @@ namespace Rvolution.Server
             switch (kind)
             {
                 case ItemKind.Episode:
-                    return MediaType.TVShowEpisode;
+                    return MediaType.TVEpisode;
                 case ItemKind.TvShow:
                 case ItemKind.Season:
-                    return MediaType.TvShow;
+                    return MediaType.TvSeries;
                 case ItemKind.Custom:
                     return MediaType.Custom;
                 default:
