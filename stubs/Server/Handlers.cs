@@ -114,12 +114,12 @@ namespace Rvolution.Server
         {
             var first = group.Items.Select(FindItem).FirstOrDefault(i => i != null);
             var picture = group.PictureItemId.HasValue ? FindItem(group.PictureItemId.Value) : first;
-            return new Button { Id = group.Id, Type = ButtonType.CustomGroup, Text = group.Title, Icon = picture?.Poster, Background = picture?.Background };
+            return new Button { Id = group.Id, Type = ButtonType.CustomGroup, Text = group.Title, TitleWithoutDiacritics = group.Title, Icon = picture?.Poster, Background = picture?.Background };
         }
 
         private Button ButtonOf(CategoryEntry category)
         {
-            return new Button { Id = category.Id, Type = ButtonType.MenuByType, Text = category.Name, Icon = category.IconHash, IsDisabled = category.IsDisabled, IsVideoType = category.IsVideoType, CategoryType = CategoryType.Custom };
+            return new Button { Id = category.Id, Type = ButtonType.MenuByType, Text = category.Name, TitleWithoutDiacritics = category.Name, Icon = category.IconHash, IsDisabled = category.IsDisabled, IsVideoType = category.IsVideoType, CategoryType = CategoryType.Custom };
         }
 
         private Media MediaOf(Item item)
@@ -152,9 +152,9 @@ namespace Rvolution.Server
         }
 
         /// <summary>
-        /// The buttons of the menu with this id: a module's, a category's, a group's, a show's
-        /// seasons, a season's episodes. Null when no menu has the id. With parental control on,
-        /// only items allowed for children are listed.
+        /// The buttons of the menu with this id: a module's (the categories module lists the
+        /// categories), a category's, a group's, a show's seasons, a season's episodes. Null when
+        /// no menu has the id. With parental control on, only items allowed for children are listed.
         /// </summary>
         private List<Button> MenuButtons(Guid id, bool parentalControl = false)
         {
@@ -164,10 +164,12 @@ namespace Rvolution.Server
             var category = _state.Categories.FirstOrDefault(c => c.Id == id);
             var group = _state.Groups.FirstOrDefault(g => g.Id == id);
             var parent = FindItem(id);
+            if (module != null && module.Icon != null && module.Icon.Contains("Categor"))
+                return _state.Categories.OrderBy(c => c.Position).Select(ButtonOf).ToList();
             if (module != null)
             {
-                items = ModuleItems(module);
-                if (module.Items.Count == 0)
+                items = ModuleItems(module).Where(i => !parentalControl || i.AllowedForChildren);
+                if (!module.OwnItems)
                 {
                     // A module over all the collection lists groups in place of their members.
                     var grouped = _state.Groups.Where(g => g.Activated && g.Items.Any(i => items.Any(x => x.Id == i))).ToList();
@@ -193,7 +195,7 @@ namespace Rvolution.Server
         /// </summary>
         private IEnumerable<Item> ModuleItems(ModuleEntry module)
         {
-            if (module.Items.Count > 0)
+            if (module.OwnItems)
                 return module.Items.Select(FindItem).Where(i => i != null);
             var kind = module.Icon != null && module.Icon.Contains("TvShow") ? ItemKind.TvShow
                 : module.Icon != null && module.Icon.Contains("Custom") ? ItemKind.Custom

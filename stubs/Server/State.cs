@@ -173,6 +173,8 @@ namespace Rvolution.Server
         public bool Recommended { get; set; }
         public bool IsShowcase { get; set; }
         public int Position { get; set; }
+        /// <summary>The module lists its own Items (the "next" module), not the collection's.</summary>
+        public bool OwnItems { get; set; }
         /// <summary>The items a "next" module lists.</summary>
         public List<Guid> Items { get; set; } = new List<Guid>();
     }
