@@ -27,7 +27,11 @@ namespace Rvolution.Server
             var parental = request.IsParentalControlActive;
             Menu menu;
             if (!string.IsNullOrEmpty(request.LetterName))
-                menu = new Menu { Code = MenuCode.Letter, Name = MenuName.Movies, Title = request.LetterName, Buttons = BrowseButtons(_state.Items.Where(i => i.Kind != ItemKind.Season && i.Kind != ItemKind.Episode && i.Title.StartsWith(request.LetterName, StringComparison.OrdinalIgnoreCase)), parental) };
+            {
+                // "#" stands for the titles that start with a digit, as on the client's sort bar.
+                Func<Item, bool> starts = i => request.LetterName == "#" ? char.IsDigit(i.Title.FirstOrDefault()) : i.Title.StartsWith(request.LetterName, StringComparison.OrdinalIgnoreCase);
+                menu = new Menu { Id = BrowseIdOf("letter " + request.LetterName), Code = MenuCode.Letter, Name = MenuName.Movies, Title = request.LetterName, Buttons = BrowseButtons(_state.Items.Where(i => i.Kind != ItemKind.Season && i.Kind != ItemKind.Episode && starts(i)).OrderBy(i => i.Title, StringComparer.OrdinalIgnoreCase), parental) };
+            }
             else if (!string.IsNullOrEmpty(request.ByName))
                 menu = BrowseMenuByName(request.ByName, parental);
             else
@@ -241,7 +245,7 @@ namespace Rvolution.Server
                 default:
                     return null;
             }
-            return new Menu { Code = code, Name = menuName, Title = name, Buttons = BrowseButtons(items.OrderBy(i => i.Title, StringComparer.OrdinalIgnoreCase), parental) };
+            return new Menu { Id = BrowseIdOf("menu " + name), Code = code, Name = menuName, Title = name, Buttons = BrowseButtons(items.OrderBy(i => i.Title, StringComparer.OrdinalIgnoreCase), parental) };
         }
 
         private Button[] BrowseButtons(IEnumerable<Item> items, bool parental)
@@ -256,10 +260,16 @@ namespace Rvolution.Server
             return item;
         }
 
+        /// <summary>An id made from a name, the same on every call.</summary>
+        private static Guid BrowseIdOf(string name)
+        {
+            return new Guid(MD5.HashData(Encoding.UTF8.GetBytes(name)));
+        }
+
         /// <summary>A person as a button; the id is made from the name, so it stays the same.</summary>
         private Button BrowsePersonButton(string name, ButtonType type)
         {
-            var id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(name)));
+            var id = BrowseIdOf(name);
             var person = _state.Persons.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
             return new Button { Id = id, Type = type, Text = name, Icon = person?.PosterUrl, TitleWithoutDiacritics = name };
         }
