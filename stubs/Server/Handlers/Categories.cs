@@ -1,6 +1,5 @@
 // Stands in for the maker's server: category requests.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Requests;
