@@ -188,6 +188,15 @@ namespace Rvolution.Server
             else
                 return null;
             buttons.AddRange(items.Where(i => !parentalControl || i.AllowedForChildren).Select(ButtonOf));
+            // In a menu, a show, a season or a group is a link to its own menu: it takes a type
+            // the client opens a menu by (ShowMediaCoroutine) in place of its kind.
+            foreach (var button in buttons)
+            {
+                if (button.Type == ButtonType.Tvshow || button.Type == ButtonType.TvshowSeason)
+                    button.Type = ButtonType.MenuByType;
+                else if (button.Type == ButtonType.CustomGroup)
+                    button.Type = ButtonType.Folder;
+            }
             return buttons;
         }
 
