@@ -230,7 +230,7 @@ namespace Assets.Scripts.Components {
         }
 
         public bool IsCurrentModuleSelectedNotLegacy() {
-            return !ScrollModules.SelectedItem.Model.Module.IsLegacy;
+            return GetCurrentlySelectedButton()?.IsLegacy == false;
         }
 
         public void SetActivationStatusForEntranceListTriggers(bool status) {
