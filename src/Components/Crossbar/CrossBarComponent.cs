@@ -104,10 +104,24 @@ namespace Assets.Scripts.Components.Crossbar
 
 		void OnDownPerformed()
 		{
+			if (!_ready || !IsVisible)
+			{
+				return;
+			}
+
+			++_indexButtons;
+			UpdateVerticalElements();
 		}
 
 		void OnUpPerformed()
 		{
+			if (!_ready || !IsVisible)
+			{
+				return;
+			}
+
+			--_indexButtons;
+			UpdateVerticalElements();
 		}
 
 		public override void OnClose(bool forceClose = false)
@@ -150,6 +164,12 @@ namespace Assets.Scripts.Components.Crossbar
 
 		public void OnSubmit()
 		{
+			if (!_ready || !IsVisible)
+			{
+				return;
+			}
+
+			StartCoroutine(OnSubmitCoroutine());
 		}
 		
 		IEnumerator OnSubmitCoroutine()

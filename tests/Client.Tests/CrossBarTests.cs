@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.AmbiantMode;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Layout;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers.Soundtrack;
+using Assets.Scripts.Models.MenuBar;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The contextual menu bar on the scene's objects: the key listener's events move through its
+    /// items and run the chosen one.
+    /// </summary>
+    public class CrossBarTests
+    {
+        [Fact]
+        public void Keys_ChooseAnItemOfTheOpenBarAndRunIt()
+        {
+            var bar = BuildScene();
+            var menuView = new GameObject("menu").AddComponent<MenuBarContextHolder>();
+            menuView.ContextType = MenuBarContextsEnum.MenuView;
+
+            bar.Toogle(menuView);
+            RunFrames(0.3);
+            // Collection panel: folders manager, settings, disconnect...
+            Raise("OnDown");
+            Raise("OnDown");
+            Raise("OnUp");
+            var selected = bar.GetComponentsInChildren<CrossBarElementComponent>().Where(k => k.transform.Find("circle").GetComponent<Image>().enabled);
+            Assert.Equal(LocalizationComponent.TranslateText("CrossBar.Settings"), Assert.Single(selected).transform.Find("text").GetComponent<Text>().text);
+
+            Raise("OnSubmit", bar.GetComponent<ViewComponent>());
+            RunFrames(0.1);
+
+            // The settings item closes the bar as it asks for the settings view.
+            Assert.False(bar.IsVisible);
+            RvolutionBusiness.Reset();
+            EngineLoop.Reset();
+        }
+
+        /// <summary>
+        /// What the bar reads as it opens on a menu: settings, the key listener and navigation, the
+        /// application controller, the modules row and the open menu (inactive: no start), and the
+        /// bar with the serialized fields its view holds.
+        /// </summary>
+        internal static CrossBarComponent BuildScene()
+        {
+            EngineLoop.Reset();
+            RvolutionBusiness.Reset();
+            RvolutionBusiness.Instance.Settings = new Rvolution.Api.Common.Settings { SaveMenusSortAndFilters = "None" };
+
+            var input = new GameObject("EventSystem");
+            input.AddComponent<EventSystem>();
+            input.AddComponent<StandaloneInputModule>();
+            input.AddComponent<InputsController>();
+            input.AddComponent<NavigationController>();
+
+            var holder = new GameObject("RvolutionController");
+            holder.SetActive(false);
+            var controller = holder.AddComponent<RvolutionController>();
+            controller.enabled = false;
+            holder.AddComponent<SoundtrackHelperComponent>();
+            holder.SetActive(true);
+
+            var inactive = new GameObject("inactive");
+            inactive.SetActive(false);
+            controller.AnimatedBackgroundManager = inactive.AddComponent<AnimatedBackgroundManagerComponent>();
+            inactive.AddComponent<ScrollRect>();
+            var modules = inactive.AddComponent<ModulesComponent>();
+            modules.ScrollModules = inactive.AddComponent<ScrollListModules>();
+            var menu = inactive.AddComponent<ScrollMenuComponent>();
+            menu.ScrollRectComponent = inactive.AddComponent<ScrollRectComponent>();
+            menu.MenuModel = new Rvolution.Api.Common.Menu();
+            var menus = inactive.AddComponent<MenuManagerComponent>();
+            menus.Menus.Add(menu);
+            SetInstance(modules);
+            SetInstance(menus);
+            SetInstance(inactive.AddComponent<RootController>());
+
+            var root = new GameObject("CrossBar");
+            root.SetActive(false);
+            var bar = root.AddComponent<CrossBarComponent>();
+            var view = root.AddComponent<ViewComponent>();
+            view.ScrollListModuleBehaviour = ScrollListModuleBehaviour.Unmodified;
+            view.OnSubmit = new UnityEvent();
+            view.OnSubmit.AddListener(bar.OnSubmit);
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            view.OnPlay = new UnityEvent();
+            SetField(bar, "_canvas", root.AddComponent<Canvas>());
+            SetField(bar, "_graphicRaycaster", root.AddComponent<GraphicRaycaster>());
+            SetField(bar, "_versionText", Child<Text>(root, "version"));
+            SetField(bar, "_serverText", Child<Text>(root, "server"));
+            SetField(bar, "_collectionText", Child<Text>(root, "collection"));
+            SetField(bar, "_horizontalPanel", Child<Transform>(root, "horizontal"));
+            SetField(bar, "_verticalPanel", Child<Transform>(root, "vertical"));
+            SetField(bar, "_horizontalPanelPlaceHolders", new LayoutGridElement[0]);
+            var placeHolders = new LayoutGridElement[5];
+            for (int i = 0; i < placeHolders.Length; i++)
+            {
+                placeHolders[i] = Child<LayoutGridElement>(root, "place" + i);
+            }
+            SetField(bar, "_verticalPanelPlaceHolders", placeHolders);
+
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var panelButton = Child<CrossBarHorizontalElementComponent>(assets, "panel");
+            SetField(panelButton, "_selector", new GameObject("selector"));
+            SetField(panelButton, "_canvasGroup", panelButton.gameObject.AddComponent<CanvasGroup>());
+            SetField(panelButton, "_icon", Child<Image>(panelButton.gameObject, "icon"));
+            SetField(panelButton, "_text", Child<Text>(panelButton.gameObject, "text"));
+            SetField(bar, "_horizontalPanelButtonPrefab", panelButton.gameObject);
+            var itemButton = Child<CrossBarElementComponent>(assets, "item");
+            itemButton.gameObject.AddComponent<CanvasGroup>();
+            var text = Child<Text>(itemButton.gameObject, "text");
+            text.gameObject.AddComponent<LayoutGridTextElement>();
+            SetField(itemButton, "_interactFromText", text.gameObject.AddComponent<MouseInteraction>());
+            SetField(itemButton, "_text", text);
+            SetField(itemButton, "_icon", Child<Image>(itemButton.gameObject, "icon"));
+            SetField(itemButton, "_loading", new GameObject("loading"));
+            SetField(itemButton, "_imagesLoading", new Image[0]);
+            SetField(itemButton, "_backgroundSelectorCircle", Child<Image>(itemButton.gameObject, "circle"));
+            SetField(bar, "_verticalPanelButtonPrefab", itemButton.gameObject);
+
+            root.SetActive(true);
+            bar.SetOpenable(true);
+            // The view hooks the key listener's events after its start delay.
+            RunFrames(0.2);
+            return bar;
+        }
+
+        internal static void RunFrames(double seconds)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            do
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(5);
+            }
+            while (DateTime.UtcNow < end);
+        }
+
+        /// <summary>Raises one of the key listener's events, as a key press does.</summary>
+        internal static void Raise(string key, params object[] args)
+        {
+            var handler = (Delegate)typeof(InputsController).GetField(key, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            handler?.DynamicInvoke(args);
+        }
+
+        private static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
+        }
+
+        private static void SetInstance(object instance)
+        {
+            instance.GetType().GetProperty("Instance").SetValue(null, instance);
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+    }
+}
