@@ -6,11 +6,14 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.AmbiantMode;
+using Assets.Scripts.Components.Background;
+using Assets.Scripts.Components.Backstage;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers.Soundtrack;
@@ -25,7 +28,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// The contextual menu bar on the scene's objects: the key listener's events move through its
-    /// items and run the chosen one.
+    /// items and run the chosen one; on a synopsis it opens on the item shown.
     /// </summary>
     public class CrossBarTests
     {
@@ -50,6 +53,42 @@ namespace Client.Tests
 
             // The settings item closes the bar as it asks for the settings view.
             Assert.False(bar.IsVisible);
+            RvolutionBusiness.Reset();
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void Synopsis_OpensTheBarOnItsItem()
+        {
+            var bar = BuildScene();
+            var movie = new Rvolution.Api.Common.Button { Id = Guid.NewGuid(), Type = Rvolution.Api.Common.ButtonType.Movie };
+            // What LoadMedia gives a synopsis it makes from the theme's synopsis view.
+            var holder = new GameObject("MovieSynopsis");
+            holder.SetActive(false);
+            var synopsis = holder.AddComponent<SynopsisComponent>();
+            synopsis.MenuModel = new Rvolution.Api.Common.Menu { Buttons = new[] { movie }, Id = movie.Id, Code = Rvolution.Api.Common.MenuCode.Synopsis };
+            var view = holder.GetComponent<ViewComponent>();
+            view.ScrollListModuleBehaviour = ScrollListModuleBehaviour.Unmodified;
+            view.FocusOnStart = true;
+            view.OnPlay = new UnityEvent();
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            MenuManagerComponent.Instance.Menus.Add(synopsis);
+            RvolutionBusiness.Instance.ThemeSettings = new Assets.Scripts.Models.ThemeSettings { MenuSettings = new[] { new Assets.Scripts.Models.MenuSettings { MenuCode = Rvolution.Api.Common.MenuCode.Synopsis, MenuLayoutType = "Synopsis" } } };
+            var scene = MenuManagerComponent.Instance.gameObject;
+            RvolutionController.Instance.StageDirector = scene.AddComponent<StageDirectorComponent>();
+            RvolutionController.Instance.OverlayManager = scene.AddComponent<ImagesSwapperComponent>();
+            WatermarkComponent.Instance = scene.AddComponent<WatermarkComponent>();
+            SetField(WatermarkComponent.Instance, "RvolutionLogo", new GameObject("logo"));
+            SetField(WatermarkComponent.Instance, "RvideoLogo", new GameObject("logo"));
+            holder.SetActive(true);
+            RunFrames(0.2);
+
+            // The options key on the synopsis.
+            NavigationController.Instance.OnContextualMenuPerformed();
+
+            Assert.True(bar.IsVisible);
+            Assert.Same(movie, bar.Context.Source);
+            Assert.Contains(bar.Context.Panels.SelectMany(k => k.Items), k => k.Label == "ContextMenu.Play" && k.IsVisible());
             RvolutionBusiness.Reset();
             EngineLoop.Reset();
         }

@@ -2,9 +2,11 @@ using System;
 using System.Collections;
 using System.Linq;
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Models.MenuBar;
 using UnityEngine;
 using UnityEngine.UI;
 using Button = Rvolution.Api.Common.Button;
@@ -101,8 +103,26 @@ namespace Assets.Scripts.Components.Synopsis
             MenuManagerComponent.Instance.CloseSynopsis(this);
         }
 
+        /// <summary>
+        /// Gives the synopsis its menu-bar context, as the list elements give theirs: the bar
+        /// opened on it acts on the item it shows.
+        /// </summary>
         protected override IEnumerator InitMenuCoroutine()
         {
+            var context = gameObject.AddComponent<MenuBarContextHolder>();
+            context.Source = GetCurrentlySelectedButton();
+            switch (GetCurrentlySelectedButton()?.Type)
+            {
+                case Rvolution.Api.Common.ButtonType.TvshowEpisode:
+                    context.ContextType = MenuBarContextsEnum.TVShowEpisodeSynopsis;
+                    break;
+                case Rvolution.Api.Common.ButtonType.Custom:
+                    context.ContextType = MenuBarContextsEnum.CustomSynopsis;
+                    break;
+                default:
+                    context.ContextType = MenuBarContextsEnum.MovieSynopsis;
+                    break;
+            }
             yield break;
         }
 
