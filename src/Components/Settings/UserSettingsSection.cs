@@ -39,7 +39,6 @@ namespace Assets.Scripts.Components.Settings
             // Yielding the nested coroutine makes Unity wait for it, so the token entries are in
             // the list before the subscriptions entries are added.
             yield return GetTokensSubsection(k => result.AddRange(k));
-            // This subsection never invokes its callback, so nothing from it reaches the list.
             yield return GetSubscriptionsSubsection(k => result.AddRange(k));
             onListResult?.Invoke(result);
         }
@@ -103,6 +102,7 @@ namespace Assets.Scripts.Components.Settings
                     new SettingsTitleModel("AccountConfigView.Subscriptions")
                 };
 
+            onResult?.Invoke(result.ToArray());
             yield break;
         }
 
