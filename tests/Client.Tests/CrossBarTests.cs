@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -16,6 +17,7 @@ using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.Soundtrack;
 using Assets.Scripts.Models.MenuBar;
 using UnityEngine;
@@ -53,6 +55,32 @@ namespace Client.Tests
 
             // The settings item closes the bar as it asks for the settings view.
             Assert.False(bar.IsVisible);
+            RvolutionBusiness.Reset();
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void SeenFilterToggle_OnAMenuWithNoSavedEntry_HidesTheSeenItems()
+        {
+            var bar = BuildScene();
+            RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters = "Always";
+            FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = new Dictionary<string, Rvolution.Api.Common.MenuSortAndFilters>();
+            var menuView = new GameObject("menu").AddComponent<MenuBarContextHolder>();
+            menuView.ContextType = MenuBarContextsEnum.MenuView;
+            bar.Toogle(menuView);
+            RunFrames(0.3);
+            var seen = LocalizationComponent.TranslateText("SortFilter.Seen");
+            CrossBarElementComponent toggle = null;
+            for (int i = 0; i < 11 && toggle == null; i++)
+            {
+                Raise("OnRight");
+                RunFrames(0.2);
+                toggle = bar.GetComponentsInChildren<CrossBarElementComponent>().FirstOrDefault(k => k.transform.Find("text").GetComponent<Text>().text == seen);
+            }
+
+            toggle.OnClick();
+
+            Assert.Contains("Seen", MenuManagerComponent.Instance.LastMenuComponent.GetDisabledFilters());
             RvolutionBusiness.Reset();
             EngineLoop.Reset();
         }

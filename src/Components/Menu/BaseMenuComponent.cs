@@ -770,11 +770,14 @@ namespace Assets.Scripts.Components.Menu
         }
 
         /// <summary>
-        /// Unlike the SortMethod setter, this does not check that an entry exists for the menu
-        /// name, so the dictionary indexer throws if it is missing.
+        /// Like the SortMethod setter, the filters are saved only in an entry that already exists
+        /// for the menu name.
         /// </summary>
         void SaveMenuFilters()
         {
+            if (!FilteringAndSortingHelper.MenuSortAndFiltersByMenuName.ContainsKey(MenuModel.Name.ToString()))
+                return;
+
             if (RvolutionBusiness.Instance.Settings.SaveMenusSortAndFilters != SaveMenusSortAndFiltersEnum.None.ToString())
             {
                 FilteringAndSortingHelper.MenuSortAndFiltersByMenuName[MenuModel.Name.ToString()].DisabledFilters = _disabledFilters;
