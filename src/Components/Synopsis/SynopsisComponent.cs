@@ -92,7 +92,18 @@ namespace Assets.Scripts.Components.Synopsis
 
         public void ShowFavouriteScenes()
         {
-            RvolutionController.Instance.StartCoroutine(MenuManagerComponent.Instance.LoadFavouriteScenesMenu(GetCurrentlySelectedButton()));
+            RvolutionController.Instance.StartCoroutine(ShowFavouriteScenesCoroutine());
+        }
+
+        /// <summary>
+        /// Over a synopsis the favourite scenes menu waits off-screen once loaded; it is brought
+        /// in here.
+        /// </summary>
+        private IEnumerator ShowFavouriteScenesCoroutine()
+        {
+            FavouriteScenesMenuComponent favouriteScenes = null;
+            yield return MenuManagerComponent.Instance.LoadFavouriteScenesMenu(GetCurrentlySelectedButton(), k => favouriteScenes = k);
+            yield return favouriteScenes.Show();
         }
 
         /// <summary>
