@@ -15,7 +15,8 @@ namespace Assets.Scripts.Components
 {
     /// <summary>
     /// The window that gives an item a soundtrack of the user's own: an audio file is chosen,
-    /// sent to the server for the item, and the window closes.
+    /// sent to the server for the item, the buttons the server names are refreshed, and the window
+    /// closes.
     /// </summary>
     public class SoundtrackComponent : MonoBehaviour
     {
@@ -45,6 +46,7 @@ namespace Assets.Scripts.Components
                     if (result != null && result.ErrorCode == ErrorCode.Success)
                     {
                         NotificatorComponent.Instance.Show("Soundtrack.AddDone", NotificationType.Information);
+                        yield return RvolutionController.Instance.ApplyButtonRefresh(result.ButtonsToRefresh);
                         RvolutionController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();
                     }
                     else

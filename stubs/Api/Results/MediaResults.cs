@@ -12,6 +12,7 @@ namespace Rvolution.Api.Common.Results
 
     public class AddSoundtrackToItemResult : ErrorCodeResult
     {
+        public ButtonRefresh[] ButtonsToRefresh { get; set; }
     }
 
     public class ChangePictureResult : ErrorCodeResult
