@@ -116,8 +116,8 @@ namespace Assets.Scripts.Components {
         }
 
         /// <summary>
-        /// Offers disabled modules in a popup; an empty result gives a notice instead of an empty
-        /// popup. The popup keys are module ids, so the selected key is parsed back to a Guid.
+        /// Offers disabled modules in the choices popup; an empty result gives a notice instead of an
+        /// empty popup. A chosen name is mapped back to its module id; a cancel enables nothing.
         /// </summary>
         private IEnumerator ShowDisabledModulesAvailableCoroutine() {
             ModulesResult modulesResult = null;
@@ -139,18 +139,25 @@ namespace Assets.Scripts.Components {
                 yield break;
             }
             
-            Assets.Scripts.UI.Popup popup = new Assets.Scripts.UI.Popup();
             Dictionary<string, object> modules = new Dictionary<string, object>();
             foreach(ModuleButton module in modulesResult.Modules) {
                 // Names are lowercased first so ToTitleCase gives one capitalised form, for
                 // example "MUSIC" becomes "Music".
                 modules.Add(module.Id.ToString(),CultureInfo.CurrentCulture.TextInfo.ToTitleCase(module.Text.TranslateText().ToLower()));
             }
-            popup.Fill(modules, "Modules");
-            popup.Show(true);
+            OutlinedChoicesPopupComponent popup = null;
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<OutlinedChoicesPopupComponent>("ContextualViews/FoldersManager/OutlinedChoicesPopup", result => popup = result);
+            if (popup == null) {
+                yield break;
+            }
+            string selectedKey = null;
+            popup.Init("Modules", modules.Values.Select(k => k.ToString()).ToList());
+            popup.OnConfirm += k => selectedKey = modules.First(v => v.Value.ToString() == k).Key;
             yield return popup.WaitForClose();
 
-            EnableModuleSelected(new Guid(popup.SelectedKey));
+            if (selectedKey != null) {
+                EnableModuleSelected(new Guid(selectedKey));
+            }
         }
 
         public void EnableModuleSelected(Guid targetId) {
