@@ -53,6 +53,7 @@ namespace Assets.Scripts.Components.TopBar
         {
             InitTouchButton(PreviousButton, GoToPreviousMenu);
             InitTouchButton(MiscButton, ShowMisc);
+            InitTouchButton(RemoteButton, ShowVirtualRemote);
             InitTouchButton(BackToSource, BackToSourceApp);
             // Added after the buttons are wired; StopRaycast keeps touches on the bar from
             // reaching views underneath it.
