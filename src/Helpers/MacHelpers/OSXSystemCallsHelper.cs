@@ -162,7 +162,7 @@ namespace Assets.Scripts.Helpers.MacHelpers
             var credentials = Uri.EscapeDataString(user);
             if (!string.IsNullOrEmpty(cryptedPassword))
             {
-                credentials += ":" + Uri.EscapeDataString(CryptoHelper.Decrypt(cryptedPassword));
+                credentials += ":" + Uri.EscapeDataString(CryptoHelper.Decrypt(cryptedPassword, "ENCRYPTION_KEY_PLACEHOLDER"));
             }
             return credentials + "@";
         }
