@@ -342,27 +342,19 @@ namespace Assets.Scripts.Business
 
         /// <summary>
         /// Puts the session in another behaviour mode (the codes of the About and restrict-mode
-        /// screens). Refused while parental control is on, so its read-only lock stays.
+        /// screens).
         /// </summary>
         public void ChangeCurrentMode(RvolutionBehaviourModeEnum mode)
         {
-            if (IsParentalControlActive)
-            {
-                return;
-            }
             CurrentBehaviour = mode;
         }
 
         /// <summary>
         /// Tradeshow mode is the PublicShowcase behaviour: switches into it, or out of it back to
-        /// the configured mode. Refused while parental control is on.
+        /// the configured mode.
         /// </summary>
         public void SwitchTradeshowMode()
         {
-            if (IsParentalControlActive)
-            {
-                return;
-            }
             if (CurrentBehaviour == RvolutionBehaviourModeEnum.PublicShowcase)
             {
                 ResetBehaviour();
