@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.Helpers.ImageHelpers;
 using UnityEngine;
 using Xunit;
@@ -34,15 +35,17 @@ namespace Client.Tests
         [Fact]
         public void AddSprite_WhenFull_RemovesOneEntry()
         {
-            var buffer = new CleverSpriteBufferHelper(2, SpriteBufferRemoveStrategy.FIFO);
-            buffer.AddSprite("a", NewSprite(), 10, 10);
-            buffer.AddSprite("b", NewSprite(), 10, 10);
+            var buffer = new CleverSpriteBufferHelper();
+            for (int i = 0; i < 500; i++)
+            {
+                buffer.AddSprite("old" + i, NewSprite(), 10, 10);
+            }
             Assert.True(buffer.IsFull());
 
-            buffer.AddSprite("c", NewSprite(), 10, 10);
+            buffer.AddSprite("new", NewSprite(), 10, 10);
 
-            Assert.Null(buffer.GetSprite("a", 10, 10));
-            Assert.NotNull(buffer.GetSprite("c", 10, 10));
+            Assert.NotNull(buffer.GetSprite("new", 10, 10));
+            Assert.Equal(499, Enumerable.Range(0, 500).Count(i => buffer.GetSprite("old" + i, 10, 10) != null));
         }
     }
 }

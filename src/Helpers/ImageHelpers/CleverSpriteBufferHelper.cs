@@ -6,8 +6,8 @@ namespace Assets.Scripts.Helpers.ImageHelpers
     /// <summary>
     /// Keeps the sprites already built from the picture cache, one per picture hash. A sprite
     /// made for a container at least as large as the one asking is handed out again, since
-    /// it only gets scaled down; a smaller one is not. When the buffer is full, adding a new
-    /// picture first removes one entry, chosen by the remove strategy (at random by default).
+    /// it only gets scaled down; a smaller one is not. When the buffer is full (500 pictures),
+    /// adding a new picture first removes one entry, chosen at random.
     /// </summary>
     public class CleverSpriteBufferHelper
     {
@@ -21,14 +21,7 @@ namespace Assets.Scripts.Helpers.ImageHelpers
         private readonly Dictionary<string, Entry> _entries = new Dictionary<string, Entry>();
         private readonly List<string> _order = new List<string>();
         private readonly System.Random _random = new System.Random();
-        private readonly int _capacity;
-        private readonly SpriteBufferRemoveStrategy _removeStrategy;
-
-        public CleverSpriteBufferHelper(int capacity = 500, SpriteBufferRemoveStrategy removeStrategy = SpriteBufferRemoveStrategy.RandomRemove)
-        {
-            _capacity = capacity;
-            _removeStrategy = removeStrategy;
-        }
+        private const int Capacity = 500;
 
         /// <summary>
         /// The sprite kept for this hash if it was made for a container of at least this size;
@@ -74,7 +67,7 @@ namespace Assets.Scripts.Helpers.ImageHelpers
 
         public bool IsFull()
         {
-            return _entries.Count >= _capacity;
+            return _entries.Count >= Capacity;
         }
 
         public void Clean()
@@ -90,20 +83,7 @@ namespace Assets.Scripts.Helpers.ImageHelpers
                 return;
             }
 
-            int index;
-            switch (_removeStrategy)
-            {
-                case SpriteBufferRemoveStrategy.FIFO:
-                    index = 0;
-                    break;
-                case SpriteBufferRemoveStrategy.LIFO:
-                    index = _order.Count - 1;
-                    break;
-                default:
-                    index = _random.Next(_order.Count);
-                    break;
-            }
-
+            int index = _random.Next(_order.Count);
             _entries.Remove(_order[index]);
             _order.RemoveAt(index);
         }
