@@ -71,8 +71,9 @@ namespace Assets.Scripts.Components
             yield return NoInternetWarnerComponent.Instance.CheckForInternetConnection();
 
             // Auto or Offline is only the preference here; Connect can still change it to Manual
-            // or Offline from the configuration.
-            Connect(NoInternetWarnerComponent.Instance.IsInternetActive ? ConnectionType.Auto : ConnectionType.Offline);
+            // or Offline from the configuration. Offline needs the cache of an earlier session, as
+            // the connect view's offline button does.
+            Connect(NoInternetWarnerComponent.Instance.IsInternetActive || RvolutionBusiness.Instance.Configuration.PutInCache == null ? ConnectionType.Auto : ConnectionType.Offline);
         }
 
         private IEnumerator PrepareConnectComponent()
@@ -307,6 +308,7 @@ namespace Assets.Scripts.Components
                     steps = AutoConnect();
                     break;
                 case ConnectionType.Offline:
+                    RvolutionBusiness.Instance.Configuration.IsOffline = true;
                     steps = OfflineConnect();
                     break;
                 case ConnectionType.Manual:
