@@ -211,15 +211,15 @@ namespace Client.Tests
             return bar;
         }
 
+        /// <summary>Runs frames for at least this time and at least 40 frames.</summary>
         internal static void RunFrames(double seconds)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
-            do
+            for (int frame = 0; frame < 40 || DateTime.UtcNow < end; frame++)
             {
                 EngineLoop.RunFrame();
                 Thread.Sleep(5);
             }
-            while (DateTime.UtcNow < end);
         }
 
         /// <summary>Raises one of the key listener's events, as a key press does.</summary>
