@@ -56,19 +56,14 @@ namespace Client.Tests
             var connect = new GameObject("connect");
             connect.transform.SetParent(root.transform);
             sequence.ConnectComponent = connect.AddComponent<Assets.Scripts.Components.Auth.ConnectComponent>();
-            SetField(sequence, "_statusText", root.AddComponent<Text>());
-            SetField(sequence, "_statusSlider", root.AddComponent<Slider>());
-            SetField(sequence, "_viewComponent", root.AddComponent<ViewComponent>());
+            Fields.Set(sequence, "_statusText", root.AddComponent<Text>());
+            Fields.Set(sequence, "_statusSlider", root.AddComponent<Slider>());
+            Fields.Set(sequence, "_viewComponent", root.AddComponent<ViewComponent>());
 
             var run = (IEnumerator)typeof(AuthSequence).GetMethod("StartSequence", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(sequence, new object[] { new List<IAuthStep>(steps) });
             Drain(run);
             return bar;
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
 
         private static void Drain(IEnumerator routine)

@@ -106,8 +106,8 @@ namespace Client.Tests
             RvolutionController.Instance.StageDirector = scene.AddComponent<StageDirectorComponent>();
             RvolutionController.Instance.OverlayManager = scene.AddComponent<ImagesSwapperComponent>();
             WatermarkComponent.Instance = scene.AddComponent<WatermarkComponent>();
-            SetField(WatermarkComponent.Instance, "RvolutionLogo", new GameObject("logo"));
-            SetField(WatermarkComponent.Instance, "RvideoLogo", new GameObject("logo"));
+            Fields.Set(WatermarkComponent.Instance, "RvolutionLogo", new GameObject("logo"));
+            Fields.Set(WatermarkComponent.Instance, "RvideoLogo", new GameObject("logo"));
             holder.SetActive(true);
             RunFrames(0.2);
 
@@ -156,9 +156,9 @@ namespace Client.Tests
             menu.MenuModel = new Rvolution.Api.Common.Menu();
             var menus = inactive.AddComponent<MenuManagerComponent>();
             menus.Menus.Add(menu);
-            SetInstance(modules);
-            SetInstance(menus);
-            SetInstance(inactive.AddComponent<RootController>());
+            Fields.SetInstance(modules);
+            Fields.SetInstance(menus);
+            Fields.SetInstance(inactive.AddComponent<RootController>());
 
             var root = new GameObject("CrossBar");
             root.SetActive(false);
@@ -169,40 +169,40 @@ namespace Client.Tests
             view.OnSubmit.AddListener(bar.OnSubmit);
             view.OnCurrentlySelectedChangedAction = new UnityEvent();
             view.OnPlay = new UnityEvent();
-            SetField(bar, "_canvas", root.AddComponent<Canvas>());
-            SetField(bar, "_graphicRaycaster", root.AddComponent<GraphicRaycaster>());
-            SetField(bar, "_versionText", Child<Text>(root, "version"));
-            SetField(bar, "_serverText", Child<Text>(root, "server"));
-            SetField(bar, "_collectionText", Child<Text>(root, "collection"));
-            SetField(bar, "_horizontalPanel", Child<Transform>(root, "horizontal"));
-            SetField(bar, "_verticalPanel", Child<Transform>(root, "vertical"));
-            SetField(bar, "_horizontalPanelPlaceHolders", new LayoutGridElement[0]);
+            Fields.Set(bar, "_canvas", root.AddComponent<Canvas>());
+            Fields.Set(bar, "_graphicRaycaster", root.AddComponent<GraphicRaycaster>());
+            Fields.Set(bar, "_versionText", Fields.Child<Text>(root, "version"));
+            Fields.Set(bar, "_serverText", Fields.Child<Text>(root, "server"));
+            Fields.Set(bar, "_collectionText", Fields.Child<Text>(root, "collection"));
+            Fields.Set(bar, "_horizontalPanel", Fields.Child<Transform>(root, "horizontal"));
+            Fields.Set(bar, "_verticalPanel", Fields.Child<Transform>(root, "vertical"));
+            Fields.Set(bar, "_horizontalPanelPlaceHolders", new LayoutGridElement[0]);
             var placeHolders = new LayoutGridElement[5];
             for (int i = 0; i < placeHolders.Length; i++)
             {
-                placeHolders[i] = Child<LayoutGridElement>(root, "place" + i);
+                placeHolders[i] = Fields.Child<LayoutGridElement>(root, "place" + i);
             }
-            SetField(bar, "_verticalPanelPlaceHolders", placeHolders);
+            Fields.Set(bar, "_verticalPanelPlaceHolders", placeHolders);
 
             var assets = new GameObject("assets");
             assets.SetActive(false);
-            var panelButton = Child<CrossBarHorizontalElementComponent>(assets, "panel");
-            SetField(panelButton, "_selector", new GameObject("selector"));
-            SetField(panelButton, "_canvasGroup", panelButton.gameObject.AddComponent<CanvasGroup>());
-            SetField(panelButton, "_icon", Child<Image>(panelButton.gameObject, "icon"));
-            SetField(panelButton, "_text", Child<Text>(panelButton.gameObject, "text"));
-            SetField(bar, "_horizontalPanelButtonPrefab", panelButton.gameObject);
-            var itemButton = Child<CrossBarElementComponent>(assets, "item");
+            var panelButton = Fields.Child<CrossBarHorizontalElementComponent>(assets, "panel");
+            Fields.Set(panelButton, "_selector", new GameObject("selector"));
+            Fields.Set(panelButton, "_canvasGroup", panelButton.gameObject.AddComponent<CanvasGroup>());
+            Fields.Set(panelButton, "_icon", Fields.Child<Image>(panelButton.gameObject, "icon"));
+            Fields.Set(panelButton, "_text", Fields.Child<Text>(panelButton.gameObject, "text"));
+            Fields.Set(bar, "_horizontalPanelButtonPrefab", panelButton.gameObject);
+            var itemButton = Fields.Child<CrossBarElementComponent>(assets, "item");
             itemButton.gameObject.AddComponent<CanvasGroup>();
-            var text = Child<Text>(itemButton.gameObject, "text");
+            var text = Fields.Child<Text>(itemButton.gameObject, "text");
             text.gameObject.AddComponent<LayoutGridTextElement>();
-            SetField(itemButton, "_interactFromText", text.gameObject.AddComponent<MouseInteraction>());
-            SetField(itemButton, "_text", text);
-            SetField(itemButton, "_icon", Child<Image>(itemButton.gameObject, "icon"));
-            SetField(itemButton, "_loading", new GameObject("loading"));
-            SetField(itemButton, "_imagesLoading", new Image[0]);
-            SetField(itemButton, "_backgroundSelectorCircle", Child<Image>(itemButton.gameObject, "circle"));
-            SetField(bar, "_verticalPanelButtonPrefab", itemButton.gameObject);
+            Fields.Set(itemButton, "_interactFromText", text.gameObject.AddComponent<MouseInteraction>());
+            Fields.Set(itemButton, "_text", text);
+            Fields.Set(itemButton, "_icon", Fields.Child<Image>(itemButton.gameObject, "icon"));
+            Fields.Set(itemButton, "_loading", new GameObject("loading"));
+            Fields.Set(itemButton, "_imagesLoading", new Image[0]);
+            Fields.Set(itemButton, "_backgroundSelectorCircle", Fields.Child<Image>(itemButton.gameObject, "circle"));
+            Fields.Set(bar, "_verticalPanelButtonPrefab", itemButton.gameObject);
 
             root.SetActive(true);
             bar.SetOpenable(true);
@@ -227,23 +227,6 @@ namespace Client.Tests
         {
             var handler = (Delegate)typeof(InputsController).GetField(key, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             handler?.DynamicInvoke(args);
-        }
-
-        private static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
-        }
-
-        private static void SetInstance(object instance)
-        {
-            instance.GetType().GetProperty("Instance").SetValue(null, instance);
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
     }
 }

@@ -56,20 +56,20 @@ namespace Client.Tests
             root.AddComponent<ViewComponent>().OnCancel = new UnityEvent();
             foreach (var tab in new[] { "_generalSettingsButton", "_userSettingsButton", "_identificationSettingsButton", "_advancedSettingsButton" })
             {
-                var tabButton = Child<OutlinedTabLogoComponent>(root, tab);
-                var background = Child<Image>(tabButton.gameObject, "background");
+                var tabButton = Fields.Child<OutlinedTabLogoComponent>(root, tab);
+                var background = Fields.Child<Image>(tabButton.gameObject, "background");
                 background.gameObject.AddComponent<CanvasGroup>();
-                SetField(tabButton, "_background", background);
-                SetField(tabButton, "_customButton", tabButton.gameObject.AddComponent<CustomButton>());
-                SetField(settings, tab, tabButton);
+                Fields.Set(tabButton, "_background", background);
+                Fields.Set(tabButton, "_customButton", tabButton.gameObject.AddComponent<CustomButton>());
+                Fields.Set(settings, tab, tabButton);
             }
-            var title = Child<Text>(root, "title");
+            var title = Fields.Child<Text>(root, "title");
             title.gameObject.AddComponent<LocalizationComponent>();
-            SetField(settings, "_sectionTitleText", title);
-            SetField(settings, "ExitTriggerUp", Trigger(root, "exitUp"));
-            SetField(settings, "ExitTriggerDown", Trigger(root, "exitDown"));
+            Fields.Set(settings, "_sectionTitleText", title);
+            Fields.Set(settings, "ExitTriggerUp", Trigger(root, "exitUp"));
+            Fields.Set(settings, "ExitTriggerDown", Trigger(root, "exitDown"));
 
-            var list = Child<ScrollListSettings>(root, "list");
+            var list = Fields.Child<ScrollListSettings>(root, "list");
             list.IsVertical = true;
             list.PaddingInPixel = new RectOffset();
             list.AdditionalMarginInViewportInPixel = new RectOffset();
@@ -81,32 +81,32 @@ namespace Client.Tests
             {
                 Trigger(list.gameObject, tag).tag = tag;
             }
-            SetField(settings, "_scrollListSettings", list);
+            Fields.Set(settings, "_scrollListSettings", list);
 
             var assets = new GameObject("assets");
             assets.SetActive(false);
-            var entry = Child<SettingsEntryComponent>(assets, "entry");
+            var entry = Fields.Child<SettingsEntryComponent>(assets, "entry");
             Rect(entry.gameObject).sizeDelta = new Vector2(800, 50);
             var sectionTitle = Label(entry.gameObject);
-            SetField(entry, "_sectionTitlePart", sectionTitle.gameObject);
-            SetField(entry, "_sectionTitleLabel", sectionTitle);
+            Fields.Set(entry, "_sectionTitlePart", sectionTitle.gameObject);
+            Fields.Set(entry, "_sectionTitleLabel", sectionTitle);
             var simpleText = Label(entry.gameObject);
-            SetField(entry, "_simpleTextPart", simpleText.gameObject);
-            SetField(entry, "_simpleTextLabel", simpleText);
-            var button = Child<OutlinedButtonComponent>(entry.gameObject, "button");
+            Fields.Set(entry, "_simpleTextPart", simpleText.gameObject);
+            Fields.Set(entry, "_simpleTextLabel", simpleText);
+            var button = Fields.Child<OutlinedButtonComponent>(entry.gameObject, "button");
             button.Button = button.gameObject.AddComponent<CustomButton>();
             button.ButtonText = Label(button.gameObject);
-            SetField(entry, "_buttonPart", button.gameObject);
-            SetField(entry, "_buttonComponent", button);
-            var toggle = Child<OutlinedButtonToggleComponent>(entry.gameObject, "toggle");
+            Fields.Set(entry, "_buttonPart", button.gameObject);
+            Fields.Set(entry, "_buttonComponent", button);
+            var toggle = Fields.Child<OutlinedButtonToggleComponent>(entry.gameObject, "toggle");
             var toggleButton = toggle.gameObject.AddComponent<CustomButton>();
-            SetField(toggleButton, "_text", Label(toggle.gameObject));
-            SetField(toggle, "_customButton", toggleButton);
-            SetField(toggle, "_checkBoxImage", Child<Image>(toggle.gameObject, "check"));
-            SetField(toggle, "_background", Child<Image>(toggle.gameObject, "background"));
-            SetField(entry, "_togglePart", toggle.gameObject);
-            SetField(entry, "_toggleComponent", toggle);
-            SetField(settings, "_settingsEntryPrefab", entry);
+            Fields.Set(toggleButton, "_text", Label(toggle.gameObject));
+            Fields.Set(toggle, "_customButton", toggleButton);
+            Fields.Set(toggle, "_checkBoxImage", Fields.Child<Image>(toggle.gameObject, "check"));
+            Fields.Set(toggle, "_background", Fields.Child<Image>(toggle.gameObject, "background"));
+            Fields.Set(entry, "_togglePart", toggle.gameObject);
+            Fields.Set(entry, "_toggleComponent", toggle);
+            Fields.Set(settings, "_settingsEntryPrefab", entry);
 
             root.SetActive(true);
             return settings;
@@ -114,7 +114,7 @@ namespace Client.Tests
 
         private static TriggerSelectableComponent Trigger(GameObject parent, string name)
         {
-            var trigger = Child<Button>(parent, name);
+            var trigger = Fields.Child<Button>(parent, name);
             return trigger.gameObject.AddComponent<TriggerSelectableComponent>();
         }
 
@@ -126,21 +126,10 @@ namespace Client.Tests
 
         private static Text Label(GameObject parent)
         {
-            var label = Child<Text>(parent, "label");
+            var label = Fields.Child<Text>(parent, "label");
             label.gameObject.AddComponent<LocalizationComponent>();
             return label;
         }
 
-        private static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-        }
     }
 }
