@@ -1,13 +1,14 @@
 // Stands in for the maker's server (library and cloud service), which can't be had here.
 using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Rvolution.Server
 {
     /// <summary>
     /// Usage: dotnet run --project stubs/Server -- [--https-port 443] [--http-port 8080] [--cert file.pem]
-    /// Serves until stopped (Ctrl+C).
+    /// Serves until stopped (Ctrl+C or SIGTERM).
     /// </summary>
     public static class Program
     {
@@ -41,6 +42,8 @@ namespace Rvolution.Server
                 e.Cancel = true;
                 stop.Set();
             };
+            // The web host takes SIGTERM for itself and waits for this method to end.
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, e => stop.Set());
             stop.Wait();
             return 0;
         }

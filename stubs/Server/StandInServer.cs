@@ -65,6 +65,7 @@ namespace Rvolution.Server
         public static StandInServer Start(State state, int httpsPort = 443, int httpPort = 0, string certificateFile = null, IPAddress address = null)
         {
             address = address ?? IPAddress.Loopback;
+            state.Address = address.ToString();
             var certificate = CreateCertificate(address);
             File.WriteAllText(certificateFile ?? DefaultCertificateFile, certificate.ExportCertificatePem());
 

@@ -5,6 +5,8 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Rvolution.Api.Common;
+using Rvolution.Api.Common.NAS;
+using Rvolution.Api.Common.UdpMessage;
 
 namespace Rvolution.Server
 {
@@ -20,7 +22,17 @@ namespace Rvolution.Server
         public Settings Settings { get; set; }
         public string DefaultExcludeArticle { get; set; }
         public string ServerVersion { get; set; }
+        /// <summary>Client versions by platform, and the server's own under platform "Server".</summary>
         public List<VersionEntry> Versions { get; set; } = new List<VersionEntry>();
+        /// <summary>The runtimes the server can be upgraded in.</summary>
+        public List<ServerRuntimeType> UpgradeRuntimeTypes { get; set; } = new List<ServerRuntimeType>();
+        /// <summary>Cloud translation files by culture, as XML text.</summary>
+        public Dictionary<string, string> Translations { get; set; } = new Dictionary<string, string>();
+        /// <summary>When the licence was last asked for (ticks), and the identification errors last changed.</summary>
+        public long LastUserLicenceCheckTicks { get; set; }
+        public long LastMediasScasErrorUpdate { get; set; }
+        /// <summary>Support requests received: application, version, system.</summary>
+        public List<string> SupportRequests { get; set; } = new List<string>();
         public List<Item> Items { get; set; } = new List<Item>();
         public List<Person> Persons { get; set; } = new List<Person>();
         public List<CategoryEntry> Categories { get; set; } = new List<CategoryEntry>();
@@ -46,6 +58,10 @@ namespace Rvolution.Server
         [JsonIgnore]
         public bool SubscriptionPaid { get; set; }
 
+        /// <summary>The address the server listens on, set at start; the cloud attribution names it.</summary>
+        [JsonIgnore]
+        public string Address { get; set; }
+
         public static State Load(string path = null)
         {
             var json = File.ReadAllText(path ?? Path.Combine(AppContext.BaseDirectory, "data.json"));
@@ -62,10 +78,13 @@ namespace Rvolution.Server
         public Guid AuthKey { get; set; }
         public bool Validated { get; set; }
         public string ValidationCode { get; set; }
+        /// <summary>Wrong validation codes sent since the code was made.</summary>
+        public int ValidationAttempts { get; set; }
         public string PendingNewMail { get; set; }
         public string[] RoleNames { get; set; }
         public string[] Products { get; set; }
-        public string VersionChannel { get; set; }
+        public VersionChannel VersionChannel { get; set; }
+        public bool Deleted { get; set; }
         public List<Account> Others { get; set; } = new List<Account>();
     }
 
@@ -74,12 +93,16 @@ namespace Rvolution.Server
         public string Id { get; set; }
         public string Alias { get; set; }
         public bool TrialMode { get; set; }
+        /// <summary>The auth key of the account the collection belongs to.</summary>
+        public Guid Owner { get; set; }
+        /// <summary>A migration the next database check starts ("MigrationBase" or "MigrationCloud").</summary>
+        public string PendingMigration { get; set; }
     }
 
     public class VersionEntry
     {
         public string ApplicationPlatform { get; set; }
-        public string Channel { get; set; }
+        public VersionChannel Channel { get; set; }
         public string Version { get; set; }
     }
 
@@ -191,6 +214,9 @@ namespace Rvolution.Server
         public string TokenType { get; set; }
         public Guid? Owner { get; set; }
         public long DateTimeAssignationTicks { get; set; }
+        /// <summary>What a NAS token's box last reported, and its rips.</summary>
+        public StatNasLog StatNasLog { get; set; }
+        public List<AutoripHistory> AutoripHistory { get; set; } = new List<AutoripHistory>();
     }
 
     public class SceneEntry

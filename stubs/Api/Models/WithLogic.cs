@@ -47,18 +47,12 @@ namespace Rvolution.Api.Common.Helpers
     public class CloudServerAttributionHelper
     {
         /// <summary>
-        /// Same host pattern as RvolutionBusiness.CloudServerUrl: the server built for the cloud's
-        /// major.minor version, then the one of the previous minor version, which still serves
-        /// clients during a roll-out.
+        /// The one cloud host this run is given (RVOLUTION_CLOUD, 127.0.0.1 when unset), whatever
+        /// the cloud's version: the maker's servers can't be had here.
         /// </summary>
         public List<string> GetCloudServersUrlList(Version cloudVersion)
         {
-            var result = new List<string> { string.Format("media-server-{0}-{1}.cloud.example", cloudVersion.Major, cloudVersion.Minor) };
-            if (cloudVersion.Minor > 0)
-            {
-                result.Add(string.Format("media-server-{0}-{1}.cloud.example", cloudVersion.Major, cloudVersion.Minor - 1));
-            }
-            return result;
+            return new List<string> { Environment.GetEnvironmentVariable("RVOLUTION_CLOUD") ?? "127.0.0.1" };
         }
     }
 }
