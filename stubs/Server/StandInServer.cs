@@ -60,13 +60,14 @@ namespace Rvolution.Server
 
         /// <summary>
         /// Starts serving on address, 127.0.0.1 unless given (HTTPS on httpsPort, HTTP on httpPort
-        /// unless 0), and writes the certificate as PEM to certificateFile.
+        /// unless 0), with the given certificate or a new one for the address, and writes the
+        /// certificate as PEM to certificateFile.
         /// </summary>
-        public static StandInServer Start(State state, int httpsPort = 443, int httpPort = 0, string certificateFile = null, IPAddress address = null)
+        public static StandInServer Start(State state, int httpsPort = 443, int httpPort = 0, string certificateFile = null, IPAddress address = null, X509Certificate2 certificate = null)
         {
             address = address ?? IPAddress.Loopback;
             state.Address = address.ToString();
-            var certificate = CreateCertificate(address);
+            certificate = certificate ?? CreateCertificate(address);
             File.WriteAllText(certificateFile ?? DefaultCertificateFile, certificate.ExportCertificatePem());
 
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
@@ -147,10 +148,13 @@ namespace Rvolution.Server
             }
         }
 
-        private static X509Certificate2 CreateCertificate(IPAddress address)
+        /// <summary>A self-signed server certificate for the address and localhost.</summary>
+        public static X509Certificate2 CreateCertificate(IPAddress address)
         {
             using var key = RSA.Create(2048);
-            var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            // A subject of its own: a trust store looked up by subject can hold another
+            // "localhost" (e.g. the system's snakeoil certificate), which hides this one.
+            var request = new CertificateRequest("CN=server stand-in", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             var names = new SubjectAlternativeNameBuilder();
             names.AddIpAddress(address);
             names.AddDnsName("localhost");

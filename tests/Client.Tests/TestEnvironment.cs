@@ -9,14 +9,17 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Points the program's persistent data folder at a folder of this test run, before any test.
+    /// Points the program's persistent data folder and the home folder (where the current user's
+    /// certificate stores are) at folders of this test run, before any test.
     /// </summary>
     internal static class TestEnvironment
     {
         [ModuleInitializer]
         internal static void Initialize()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
+            var run = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", run);
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(run + "-home").FullName);
         }
     }
 }

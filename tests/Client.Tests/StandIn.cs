@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using Assets.Scripts.Business;
+using Rvolution.Server;
+using UnityEngine;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The server stand-in in this test process, over HTTPS on 443, with the client signed in to
+    /// the data file's account and collection:
+    /// <c>using var server = StandIn.Start();</c>, then <c>StandIn.Run(coroutine)</c>. The address
+    /// is RVOLUTION_TEST_HOST (127.0.0.1 unless set, e.g. 127.0.0.2 for a second run on the
+    /// machine). Its certificate is trusted in the current user's root store, which is under the
+    /// test run's own home folder (TestEnvironment). Dispose stops it and resets the client and
+    /// the frame loop.
+    /// </summary>
+    internal sealed class StandIn : IDisposable
+    {
+        /// <summary>
+        /// One certificate for the whole run, trusted before the first server starts: the chain
+        /// builder reads the user's root store once and looks again only seconds later.
+        /// </summary>
+        private static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() =>
+        {
+            var certificate = StandInServer.CreateCertificate(IPAddress.Parse(Host));
+            using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(X509CertificateLoader.LoadCertificate(certificate.RawData));
+            return certificate;
+        });
+
+        private readonly StandInServer _server;
+
+        private StandIn(StandInServer server)
+        {
+            _server = server;
+        }
+
+        public static string Host => Environment.GetEnvironmentVariable("RVOLUTION_TEST_HOST") ?? "127.0.0.1";
+
+        /// <summary>The stand-in's state, for a test to set up or look at.</summary>
+        public State State => _server.State;
+
+        public static StandIn Start()
+        {
+            RvolutionBusiness.Reset();
+            EngineLoop.Reset();
+            var state = State.Load();
+            var home = Environment.GetEnvironmentVariable("HOME");
+            var server = StandInServer.Start(state, 443, 0, Path.Combine(home, "stand-in.pem"), IPAddress.Parse(Host), Certificate.Value);
+
+            RvolutionBusiness.Instance.SetServerUrl(Host);
+            var configuration = RvolutionBusiness.Instance.Configuration;
+            configuration.Ip = Host;
+            configuration.Port = 443;
+            configuration.Email = state.Account.Email;
+            configuration.AuthKey = state.Account.AuthKey.ToString();
+            configuration.LastCollectionUsed = state.Collections[0].Id;
+            return new StandIn(server);
+        }
+
+        /// <summary>Runs a client coroutine in the frame loop until it ends (at most the given seconds).</summary>
+        public static void Run(IEnumerator routine, double seconds = 30)
+        {
+            var done = false;
+            IEnumerator RunToEnd()
+            {
+                yield return routine;
+                done = true;
+            }
+
+            new GameObject("stand-in caller").AddComponent<Runner>().StartCoroutine(RunToEnd());
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            while (!done && DateTime.UtcNow < deadline)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(done, "the coroutine did not end in " + seconds + " s");
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            RvolutionBusiness.Reset();
+            EngineLoop.Reset();
+        }
+
+        private class Runner : MonoBehaviour
+        {
+        }
+    }
+}
