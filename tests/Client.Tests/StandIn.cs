@@ -5,6 +5,8 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using Assets.Scripts.Business;
+using Assets.Scripts.Components.StatusMessage;
+using Assets.Scripts.Helpers.DeviceHelpers;
 using Rvolution.Server;
 using UnityEngine;
 using Xunit;
@@ -13,7 +15,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// The server stand-in in this test process, over HTTPS on 443, with the client signed in to
-    /// the data file's account and collection:
+    /// the data file's account and collection, online, on this build's device helper:
     /// <c>using var server = StandIn.Start();</c>, then <c>StandIn.Run(coroutine)</c>. The address
     /// is RVOLUTION_TEST_HOST (127.0.0.1 unless set, e.g. 127.0.0.2 for a second run on the
     /// machine). Its certificate is trusted in the current user's root store, which is under the
@@ -62,6 +64,11 @@ namespace Client.Tests
             configuration.Email = state.Account.Email;
             configuration.AuthKey = state.Account.AuthKey.ToString();
             configuration.LastCollectionUsed = state.Collections[0].Id;
+            // What the scene holds and the calls read: the device helper, and the internet warner,
+            // which says online; disabled, it never starts its own check of the public sites.
+            var scene = new GameObject("stand-in scene");
+            scene.AddComponent<RvolutionOSXDeviceHelper>();
+            scene.AddComponent<NoInternetWarnerComponent>().enabled = false;
             return new StandIn(server);
         }
 
