@@ -94,15 +94,17 @@ namespace Rvolution.Server
             var account = changing ?? CloudAccount(request.Email);
             if (account == null || (changing == null && account.Validated))
                 return Fail<ValidationCodeResult>(ErrorCode.NotFound);
-            if (account.ValidationAttempts >= MaxValidationAttempts)
-                return Fail<ValidationCodeResult>(changing != null ? ErrorCode.VALIDATION_CODE_VALIDATION_CODE_TOO_MUCH_TRY : ErrorCode.TooManyValidationAttempt);
+            if (changing == null && account.ValidationAttempts >= MaxValidationAttempts)
+                return Fail<ValidationCodeResult>(ErrorCode.TooManyValidationAttempt);
             if (request.Code != account.ValidationCode)
             {
-                account.ValidationAttempts++;
-                if (changing != null && account.ValidationAttempts >= MaxValidationAttempts)
+                var locked = ++account.ValidationAttempts >= MaxValidationAttempts;
+                if (changing == null)
+                    return Fail<ValidationCodeResult>(locked ? ErrorCode.TooManyValidationAttempt : ErrorCode.Failed);
+                // Too many wrong codes end the pending change.
+                if (locked)
                     account.PendingNewMail = null;
-                return Fail<ValidationCodeResult>(changing == null ? (account.ValidationAttempts >= MaxValidationAttempts ? ErrorCode.TooManyValidationAttempt : ErrorCode.Failed)
-                    : account.ValidationAttempts >= MaxValidationAttempts ? ErrorCode.VALIDATION_CODE_VALIDATION_CODE_TOO_MUCH_TRY : ErrorCode.VALIDATION_CODE_VALIDATION_CODE_INVALID);
+                return Fail<ValidationCodeResult>(locked ? ErrorCode.VALIDATION_CODE_VALIDATION_CODE_TOO_MUCH_TRY : ErrorCode.VALIDATION_CODE_VALIDATION_CODE_INVALID);
             }
             account.ValidationCode = null;
             account.ValidationAttempts = 0;
