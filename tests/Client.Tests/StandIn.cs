@@ -24,10 +24,7 @@ namespace Client.Tests
     /// </summary>
     internal sealed class StandIn : IDisposable
     {
-        /// <summary>
-        /// One certificate for the whole run, trusted before the first server starts: the chain
-        /// builder reads the user's root store once and looks again only seconds later.
-        /// </summary>
+        /// <summary>One certificate for the whole run, made and trusted before the first server starts.</summary>
         private static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() =>
         {
             var certificate = StandInServer.CreateCertificate(IPAddress.Parse(Host));
