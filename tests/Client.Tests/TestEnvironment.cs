@@ -9,17 +9,19 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Points the program's persistent data folder at a folder of this test run, before any test, and
-    /// the player stand-ins' record (PLAYER_LOG) at a file in it; puts the open stand-in on the PATH.
+    /// Points the program's persistent data folder and the home folder (where the current user's
+    /// certificate stores are) at folders of this test run, before any test, and the player
+    /// stand-ins' record (PLAYER_LOG) at a file in it; puts the open stand-in on the PATH.
     /// </summary>
     internal static class TestEnvironment
     {
         [ModuleInitializer]
         internal static void Initialize()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-            Environment.SetEnvironmentVariable("PLAYER_LOG", Path.Combine(folder, "player.log"));
+            var run = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", run);
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(run + "-home").FullName);
+            Environment.SetEnvironmentVariable("PLAYER_LOG", Path.Combine(run, "player.log"));
             // The open stand-in comes first on the PATH, as the start puts it.
             Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "Player") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }

@@ -88,7 +88,7 @@ namespace Rvolution.Server
         /// <summary>All categories go back to the data file's.</summary>
         public ResetCategoryResult ResetCategory(ResetCategoryRequest request)
         {
-            _state.Categories = State.Load().Categories;
+            _state.Categories = Rvolution.Server.State.Load().Categories;
             return Ok(new ResetCategoryResult());
         }
 

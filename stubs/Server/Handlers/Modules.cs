@@ -59,7 +59,7 @@ namespace Rvolution.Server
         /// <summary>Which modules show, where, and which is showcased go back to the data file's.</summary>
         public ResetModulesResult ResetModules(ResetModulesRequest request)
         {
-            var defaults = State.Load().Modules;
+            var defaults = Rvolution.Server.State.Load().Modules;
             foreach (var module in _state.Modules)
             {
                 var initial = defaults.FirstOrDefault(m => m.Id == module.Id);
