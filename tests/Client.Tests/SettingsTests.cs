@@ -48,7 +48,7 @@ namespace Client.Tests
         /// The settings view with the serialized fields its code reads: tab buttons, the row list
         /// with its navigation triggers, and the row prefab with its four parts.
         /// </summary>
-        private static SettingsComponent BuildSettingsView()
+        internal static SettingsComponent BuildSettingsView()
         {
             var root = new GameObject("Settings");
             root.SetActive(false);
