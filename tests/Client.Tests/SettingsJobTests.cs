@@ -4,12 +4,18 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Business.MenuBarOptions;
+using Assets.Scripts.Components;
 using Assets.Scripts.Components.ButtonAppearanceManager;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.Settings;
 using Assets.Scripts.Components.Settings.Models;
+using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Client.Tests
@@ -36,31 +42,100 @@ namespace Client.Tests
             Assert.True(settings == null);
         }
 
+        [Fact]
+        public void Job64_AccountTokens_TheRowNamesTheTokenAndReleasesIt_ActivationIsRefused()
+        {
+            using var server = SignedIn();
+            var token = server.State.Tokens.Single(k => k.Owner == server.State.Account.AuthKey);
+            var settings = OpenSettings();
+
+            bool NamesTheToken(SettingsEntryComponent k) => (k.Model as SettingsButtonModel)?.Label?.Contains(token.Token) == true;
+            settings.SwitchToUserSettings();
+            Frames(() => Rows(settings).Any(NamesTheToken));
+            var row = (SettingsButtonModel)Rows(settings).Single(NamesTheToken).Model;
+            row.OnClick();
+            Frames(() => !Rows(settings).Any(k => k.Model == row));
+            StandIn.Run(new UserSettingsSection(null, null).AddNewTokenCoroutine(token.Token));
+
+            Assert.Equal("Release the token \"" + token.Token + "\"", row.Label);
+            Assert.DoesNotContain(Rows(settings), NamesTheToken);
+            Assert.Null(token.Owner);
+        }
+
+        [Fact]
+        public void Job65_ChildMode_TheBarOptionTurnsItOn_AndAWrongPinIsRefused()
+        {
+            using var server = SignedIn();
+            RvolutionBusiness.Instance.Settings.ParentalControlCode = "4321";
+            var enable = new EnableChildModeOption().GetMenuBarItem(MenuBarContextsEnum.MenuView, MenuBarItemsEnum.EnableChildMode);
+            var disable = new DisableChildModeOption().GetMenuBarItem(MenuBarContextsEnum.MenuView, MenuBarItemsEnum.DisableChildMode);
+
+            Assert.True(enable.IsVisible());
+            enable.OnClick();
+            Frames(() => RvolutionBusiness.Instance.IsParentalControlActive);
+            // Leaving asks for the PIN in a popup view, not written here: with no PIN given the
+            // mode stays.
+            disable.OnClick();
+            Frames(() => false, 0.3);
+
+            Assert.True(RvolutionBusiness.Instance.IsParentalControlActive);
+            Assert.Equal(RvolutionBehaviourModeEnum.ReadOnly, RvolutionBusiness.Instance.CurrentBehaviour);
+            Assert.True(disable.IsVisible());
+            Assert.False(RvolutionBusiness.Instance.CheckParentalCode("1234"));
+            Assert.True(RvolutionBusiness.Instance.CheckParentalCode("4321"));
+        }
+
+        [Fact]
+        public void Job66_CollectionCsv_TheAdvancedTabRowHasTheServerWriteIt()
+        {
+            using var server = SignedIn();
+            var settings = OpenSettings();
+
+            settings.SwitchToAdvancedSettings();
+            Frames(() => Rows(settings).Any(k => (k.Model as SettingsButtonModel)?.Label == "SettingsTabOptions.CollectionCsv"));
+            ((SettingsButtonModel)Row(settings, "SettingsTabOptions.CollectionCsv").Model).OnClick();
+            var path = "csv/" + server.State.Collections[0].Id + ".csv";
+            Frames(() => Toast() == LocalizationComponent.TranslateText("CollectionCsv.GenerationSuccess"));
+
+            Assert.Contains(server.State.Items.First().Title, server.State.Files[path]);
+            Assert.Equal(LocalizationComponent.TranslateText("CollectionCsv.GenerationSuccess"), Toast());
+        }
+
         /// <summary>
         /// The stand-in, the start's scene with its controller enabled (the sign-in view is not
-        /// written, so the sign-in sequence does not run) and the server's settings read as the
-        /// sign-in's settings step reads them.
+        /// written, so the sign-in sequence does not run), online, and the server's settings read
+        /// as the sign-in's settings step reads them.
         /// </summary>
         internal static StandIn SignedIn()
         {
             var server = StandIn.Start();
+            var online = NoInternetWarnerComponent.Instance;
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
             Start.Scene.Load();
             Frames(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled);
+            // The controller's warner would check the public sites: the stand-in's online one stays.
+            RvolutionController.Instance.GetComponentInChildren<NoInternetWarnerComponent>().gameObject.SetActive(false);
+            Fields.SetInstance(online);
             StandIn.Run(VelmeLin.GetSettings(k => RvolutionBusiness.Instance.Settings = k.Settings));
             return server;
         }
 
-        /// <summary>Runs frames until the condition holds (at most 20 s).</summary>
-        internal static void Frames(Func<bool> until)
+        /// <summary>Runs frames until the condition holds (at most the given seconds).</summary>
+        internal static void Frames(Func<bool> until, double seconds = 20)
         {
             var watch = Stopwatch.StartNew();
-            while (!until() && watch.Elapsed.TotalSeconds < 20)
+            while (!until() && watch.Elapsed.TotalSeconds < seconds)
             {
                 EngineLoop.RunFrame();
                 Thread.Sleep(10);
             }
+        }
+
+        /// <summary>The notificator's last message.</summary>
+        internal static string Toast()
+        {
+            return NotificatorComponent.Instance.GetComponentInChildren<Text>().text;
         }
 
         private static SettingsComponent OpenSettings()
