@@ -11,7 +11,7 @@ using Assets.Scripts.Components.ButtonAppearanceManager;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.Settings;
 using Assets.Scripts.Components.Settings.Models;
-using Assets.Scripts.Components.StatusMessage;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using UnityEngine;
@@ -109,14 +109,14 @@ namespace Client.Tests
         internal static StandIn SignedIn()
         {
             var server = StandIn.Start();
-            var online = NoInternetWarnerComponent.Instance;
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
-            Start.Scene.Load();
+            var root = Start.Scene.Load();
+            // The controller's own warner would check the public sites: the stand-in's online one
+            // stays the warner.
+            var prefab = (GameObject)typeof(RootController).GetField("_rvolutionControllerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
+            prefab.transform.Find("ForegroundSection/NoInternetWarner").gameObject.SetActive(false);
             Frames(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled);
-            // The controller's warner would check the public sites: the stand-in's online one stays.
-            RvolutionController.Instance.GetComponentInChildren<NoInternetWarnerComponent>().gameObject.SetActive(false);
-            Fields.SetInstance(online);
             StandIn.Run(VelmeLin.GetSettings(k => RvolutionBusiness.Instance.Settings = k.Settings));
             return server;
         }
