@@ -135,7 +135,7 @@ namespace Client.Tests
         /// <summary>The notificator's last message.</summary>
         internal static string Toast()
         {
-            return NotificatorComponent.Instance.GetComponentInChildren<Text>().text;
+            return NotificatorComponent.Instance.gameObject.GetComponentInChildren<Text>(true).text;
         }
 
         private static SettingsComponent OpenSettings()
