@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Models.MenuBar;
+using Rvolution.Api.Common;
+using Rvolution.Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Button = Rvolution.Api.Common.Button;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Jobs on one item, chosen from the menu bar on the start's scene, signed in behind the
+    /// licence step against the server stand-in: the stand-in's state shows the change.
+    /// </summary>
+    [Collection("Frame loop")]
+    public class EditJobTests
+    {
+        internal static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
+        internal static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
+
+        [Fact]
+        public void Job44_SeenFromTheBar_MarksTheMovieSeen()
+        {
+            using var server = SignedIn();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
+
+            Until(() => Item(server, Movie).SeenState == SeenState.Seen);
+        }
+
+        /// <summary>
+        /// The stand-in, and the start's scene with its controller made, signed in as the steps
+        /// before and after the licence leave it: the collection's settings read.
+        /// </summary>
+        internal static StandIn SignedIn()
+        {
+            var server = StandIn.Start();
+            RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
+            RvolutionBusiness.Instance.SaveConfiguration();
+            Start.Scene.Load();
+            Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
+            // The home screen's modules row, which a view holds and the bar asks where the focus is.
+            var modules = new GameObject("Modules");
+            modules.SetActive(false);
+            modules.AddComponent<ScrollRect>();
+            modules.AddComponent<ModulesComponent>().enabled = false;
+            modules.GetComponent<ModulesComponent>().ScrollModules = modules.AddComponent<ScrollListModules>();
+            modules.GetComponent<ScrollListModules>().enabled = false;
+            modules.SetActive(true);
+            // The menu the item is chosen in (inactive: it loads nothing).
+            var open = new GameObject("Menu");
+            open.SetActive(false);
+            var menu = open.AddComponent<ScrollMenuComponent>();
+            menu.ScrollRectComponent = open.AddComponent<ScrollRectComponent>();
+            menu.MenuModel = new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = new Button[0] };
+            MenuManagerComponent.Instance.Menus.Add(menu);
+            StandIn.Run(VelmeLin.GetSettings(result => RvolutionBusiness.Instance.Settings = result.Settings));
+            FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = new Dictionary<string, MenuSortAndFilters>();
+            return server;
+        }
+
+        /// <summary>Opens the bar on the item as its holder gives it and runs the entry with this label.</summary>
+        internal static MenuBarItem Choose(MenuBarContextsEnum context, object source, string label, bool? toggleTo = null)
+        {
+            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
+            holder.ContextType = context;
+            holder.Source = source;
+            var bar = CrossBarComponent.Instance;
+            bar.Toogle(holder);
+            var item = bar.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label);
+            Assert.True(item.IsVisible == null || item.IsVisible());
+            if (toggleTo.HasValue)
+            {
+                item.OnToggleValueChange(toggleTo.Value);
+            }
+            else
+            {
+                item.OnClick();
+            }
+            return item;
+        }
+
+        /// <summary>Runs frames until the condition holds (20 s at most).</summary>
+        internal static void Until(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed.TotalSeconds < 20)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition());
+        }
+
+        internal static Item Item(StandIn server, Guid id)
+        {
+            lock (server.State)
+            {
+                return server.State.Items.Single(k => k.Id == id);
+            }
+        }
+    }
+}
