@@ -29,6 +29,8 @@ namespace Client.Tests
     public class EditJobTests
     {
         internal static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
+        internal static readonly Guid Movie2 = new Guid("00000000-0000-4000-8000-000000000102");
+        internal static readonly Guid Saga = new Guid("00000000-0000-4000-8000-000000000601");
         internal static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
 
         [Fact]
@@ -39,6 +41,68 @@ namespace Client.Tests
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
 
             Until(() => Item(server, Movie).SeenState == SeenState.Seen);
+        }
+
+        [Fact]
+        public void Job45_AllowForChildren_AllowsTheMovie()
+        {
+            using var server = SignedIn();
+            // A parental PIN set in the settings (else the code asks for one first).
+            RvolutionBusiness.Instance.Settings.ParentalControlCode = "1234";
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie2, Type = ButtonType.Movie }, "CrossBar.AllowMovieForChildren");
+
+            Until(() => Item(server, Movie2).AllowedForChildren);
+        }
+
+        [Fact]
+        public void Job47_RemoveFromGroup_InTheGroupsMenu_TakesTheMovieOut()
+        {
+            using var server = SignedIn();
+            var movie = new Button { Id = Movie2, Type = ButtonType.Movie };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Saga, Code = MenuCode.Group, Buttons = new[] { movie } });
+
+            Choose(MenuBarContextsEnum.MovieButton, movie, "Groups.DeleteFromGroup");
+
+            Until(() => Group(server).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") }));
+        }
+
+        [Fact]
+        public void Job50_RemoveFromNext_TakesTheMovieOutOfTheNextModule()
+        {
+            using var server = SignedIn();
+            var movie = new Button { Id = Movie, Type = ButtonType.Movie };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Name = MenuName.MainMenuNextShowcase, Buttons = new[] { movie } });
+
+            Choose(MenuBarContextsEnum.MovieButton, movie, "Modules.DeleteFromNext");
+
+            Until(() => !server.State.Modules.Single(k => k.Text == "Module.Next").Items.Contains(Movie));
+        }
+
+        [Fact]
+        public void Job52_DeletePersonalSoundtrack_RemovesItFromTheItem()
+        {
+            using var server = SignedIn();
+            Item(server, Movie).PersonalSoundtrackId = "soundtrack-1";
+            server.State.Blobs["soundtrack-1"] = Convert.ToBase64String(new byte[200]);
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
+
+            Until(() => Item(server, Movie).PersonalSoundtrackId == null && !server.State.Blobs.ContainsKey("soundtrack-1"));
+        }
+
+        /// <summary>The menu the item is chosen in.</summary>
+        internal static void ShowMenu(Rvolution.Api.Common.Menu model)
+        {
+            MenuManagerComponent.Instance.LastMenuComponent.MenuModel = model;
+        }
+
+        internal static GroupEntry Group(StandIn server)
+        {
+            lock (server.State)
+            {
+                return server.State.Groups.Single(k => k.Id == Saga);
+            }
         }
 
         /// <summary>
@@ -73,7 +137,7 @@ namespace Client.Tests
         }
 
         /// <summary>Opens the bar on the item as its holder gives it and runs the entry with this label.</summary>
-        internal static MenuBarItem Choose(MenuBarContextsEnum context, object source, string label, bool? toggleTo = null)
+        internal static MenuBarItem Choose(MenuBarContextsEnum context, object source, string label)
         {
             var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
             holder.ContextType = context;
@@ -82,9 +146,9 @@ namespace Client.Tests
             bar.Toogle(holder);
             var item = bar.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label);
             Assert.True(item.IsVisible == null || item.IsVisible());
-            if (toggleTo.HasValue)
+            if (item.ItemType == MenuBarItemTypes.Toggle)
             {
-                item.OnToggleValueChange(toggleTo.Value);
+                item.OnToggleValueChange(!item.IsOn());
             }
             else
             {
