@@ -7,12 +7,14 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using Rvolution.Api.Common;
+using Rvolution.Api.Common.Containers;
 using Rvolution.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,6 +43,34 @@ namespace Client.Tests
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
 
             Until(() => Item(server, Movie).SeenState == SeenState.Seen);
+        }
+
+        [Fact]
+        public void Job41_EditedTitleAndDemoTrailerLinks_AreSaved()
+        {
+            using var server = SignedIn();
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Edit");
+            // What EditSelected reads and hands the edit view (a view: on a plain object here).
+            Media media = null;
+            DemoTrailerModel[] trailers = null;
+            StandIn.Run(VelmeLin.GetMedia(Movie, result => media = result.MediaInfo));
+            StandIn.Run(VelmeLin.GetAllDemoTrailers(result => trailers = result.DemoTrailers));
+            var view = new GameObject("EditMediaView");
+            view.SetActive(false);
+            var edit = view.AddComponent<EditMediaComponent>();
+            // Its Start builds the rows from a view's row asset, not written.
+            edit.enabled = false;
+            view.SetActive(true);
+            // The title row's popup and the demo trailer window write these (views, not written).
+            media.Title = "Arrival of the Tide (extended)";
+            edit.SetMedia(media);
+            var link = new DemoTrailerAssociation { Id = trailers[0].Id, Hash = trailers[0].Hash, Path = trailers[0].Path, Position = 0 };
+            edit.SetDemoTrailersAllAndAssociated(trailers, new[] { link });
+
+            edit.SaveAndExit();
+
+            Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
+            Assert.Equal("Arrival of the Tide (extended)", Item(server, Movie).Title);
         }
 
         [Fact]
