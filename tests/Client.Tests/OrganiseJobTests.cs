@@ -1,13 +1,16 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Components.Subtitles;
 using Assets.Scripts.Models.MenuBar;
 using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using Rvolution.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,6 +70,41 @@ namespace Client.Tests
 
             Until(() => server.State.FavouriteScenes.All(k => k.Id != 2));
             Assert.Single(server.State.FavouriteScenes);
+        }
+
+        [Fact]
+        public void Job53_DownloadSubtitle_WritesItBesideTheVideoAndLinksIt()
+        {
+            using var server = SignedIn();
+            // A local disk with the movies folder (its storage id) and the movie's file.
+            var disk = "/Volumes/rvolution-test-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(disk + "/Movies");
+            try
+            {
+                File.WriteAllText(disk + "/Movies/.ValvatroInfo.dat", "{\"StorageId\":\"00000000-0000-4000-8000-000000000901\"}");
+                File.WriteAllText(disk + "/Movies/Arrival of the Tide (2016).mkv", "video");
+                var movie = new Button { Id = Movie, Type = ButtonType.Movie, Text = "Arrival of the Tide" };
+                Choose(MenuBarContextsEnum.MovieButton, movie, "ContextMenu.DownloadSubtitle");
+                // The subtitles view (not written) on a plain object, given its source as the
+                // controller gives it, and the search its list shows.
+                var view = new GameObject("DownloadSubtitleView");
+                view.SetActive(false);
+                var subtitles = view.AddComponent<DownloadSubtitleComponent>();
+                subtitles.enabled = false;
+                view.SetActive(true);
+                subtitles.SetSourceButton(movie);
+                SearchSubtitlesResult found = null;
+                StandIn.Run(VelmeLin.SearchSubtitle(Movie, ItemType.Movie, "en", result => found = result));
+
+                subtitles.DownloadSubtitle(found.SearchSubtitleElements.Single());
+
+                Until(() => Item(server, Movie).ExternalSubtitle == "en");
+                Assert.Equal(server.State.Files["subtitles/sub-1.srt"].Trim(), File.ReadAllText(disk + "/Movies/Arrival of the Tide (2016).en-US.srt").Trim());
+            }
+            finally
+            {
+                Directory.Delete(disk, true);
+            }
         }
 
         /// <summary>The movie's favourite scenes menu (a view: on a plain object) open with these scenes.</summary>
