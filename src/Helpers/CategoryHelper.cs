@@ -184,7 +184,7 @@ namespace Assets.Scripts.Helpers
 			{
 				yield break;
 			}
-			List<Guid> alreadySelected = null;
+			List<Guid> alreadySelected = new List<Guid>();
 			yield return GetAssociatedCategoriesToMedia(source, listCategories, delegate (List<Guid> result)
 			{
 				alreadySelected = result;
