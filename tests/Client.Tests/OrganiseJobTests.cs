@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Subtitles;
@@ -27,6 +28,18 @@ namespace Client.Tests
     [Collection("Frame loop")]
     public class OrganiseJobTests
     {
+        [Fact]
+        public void Job46_VideoTypeBackToCategory_IsSentWithoutAsking()
+        {
+            using var server = SignedIn();
+            var space = server.State.Categories.Single(k => k.Name == "Space");
+            space.IsVideoType = true;
+
+            Choose(MenuBarContextsEnum.CategoryButton, new Button { Id = space.Id, Type = ButtonType.Category, IsVideoType = true }, "CustomCategory.CategoryToVideoType");
+
+            Until(() => !space.IsVideoType);
+        }
+
         [Fact]
         public void Job49_BatchSeen_MarksTheSelectedMoviesSeen()
         {
