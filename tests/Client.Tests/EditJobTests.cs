@@ -33,6 +33,7 @@ namespace Client.Tests
         internal static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
         internal static readonly Guid Movie2 = new Guid("00000000-0000-4000-8000-000000000102");
         internal static readonly Guid Saga = new Guid("00000000-0000-4000-8000-000000000601");
+        internal static readonly Guid Show = new Guid("00000000-0000-4000-8000-000000000201");
         internal static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
 
         [Fact]
@@ -71,6 +72,20 @@ namespace Client.Tests
 
             Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
             Assert.Equal("Arrival of the Tide (extended)", Item(server, Movie).Title);
+        }
+
+        [Fact]
+        public void Job44_SeenOnAShowAfterAnUnseenOne_MarksItsEpisodesWhenSetToAlways()
+        {
+            using var server = SignedIn();
+            RvolutionBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Always.ToString();
+            var show = new Button { Id = Show, Type = ButtonType.Tvshow };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = new[] { new Button { Id = Guid.NewGuid(), SeenState = SeenState.NotSeen }, show } });
+
+            Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Seen");
+
+            Until(() => Item(server, Episode).SeenState == SeenState.Seen);
+            Assert.Equal(SeenState.Seen, Item(server, Show).SeenState);
         }
 
         [Fact]

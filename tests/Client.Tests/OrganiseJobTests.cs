@@ -9,6 +9,7 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Subtitles;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
@@ -72,6 +73,17 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job49_BatchWhileAnotherRuns_IsRefused()
+        {
+            using var server = SignedIn();
+            server.State.Tasks.Add(new TaskInfo { Id = "BatchOperationSeen", Info = "running" });
+
+            Choose(MenuBarContextsEnum.MenuView, null, "CrossBar.MultipleSetStateAsSeenOperation");
+
+            Until(() => Shown() == LocalizationComponent.TranslateText("Messages.AnotherBatchOperationRunning"));
+        }
+
+        [Fact]
         public void Job51_DeleteOwnFavouriteScene_FromTheScenesMenu()
         {
             using var server = SignedIn();
@@ -118,6 +130,12 @@ namespace Client.Tests
             {
                 Directory.Delete(disk, true);
             }
+        }
+
+        /// <summary>The notification on screen (the start scene's notificator).</summary>
+        private static string Shown()
+        {
+            return NotificatorComponent.Instance.transform.Find("Container/Message").GetComponent<Text>().text;
         }
 
         /// <summary>The movie's favourite scenes menu (a view: on a plain object) open with these scenes.</summary>
