@@ -37,16 +37,6 @@ namespace Client.Tests
         internal static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
 
         [Fact]
-        public void Job44_SeenFromTheBar_MarksTheMovieSeen()
-        {
-            using var server = SignedIn();
-
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
-
-            Until(() => Item(server, Movie).SeenState == SeenState.Seen);
-        }
-
-        [Fact]
         public void Job41_EditedTitleAndDemoTrailerLinks_AreSaved()
         {
             using var server = SignedIn();
@@ -72,6 +62,16 @@ namespace Client.Tests
 
             Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
             Assert.Equal("Arrival of the Tide (extended)", Item(server, Movie).Title);
+        }
+
+        [Fact]
+        public void Job44_SeenFromTheBar_MarksTheMovieSeen()
+        {
+            using var server = SignedIn();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
+
+            Until(() => Item(server, Movie).SeenState == SeenState.Seen);
         }
 
         [Fact]
@@ -109,7 +109,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, movie, "Groups.DeleteFromGroup");
 
-            Until(() => Group(server).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") }));
+            Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") })));
         }
 
         [Fact]
@@ -121,7 +121,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, movie, "Modules.DeleteFromNext");
 
-            Until(() => !server.State.Modules.Single(k => k.Text == "Module.Next").Items.Contains(Movie));
+            Until(() => Read(server, k => !k.Modules.Single(m => m.Text == "Module.Next").Items.Contains(Movie)));
         }
 
         [Fact]
@@ -133,21 +133,13 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
 
-            Until(() => Item(server, Movie).PersonalSoundtrackId == null && !server.State.Blobs.ContainsKey("soundtrack-1"));
+            Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
         }
 
         /// <summary>The menu the item is chosen in.</summary>
         internal static void ShowMenu(Rvolution.Api.Common.Menu model)
         {
             MenuManagerComponent.Instance.LastMenuComponent.MenuModel = model;
-        }
-
-        internal static GroupEntry Group(StandIn server)
-        {
-            lock (server.State)
-            {
-                return server.State.Groups.Single(k => k.Id == Saga);
-            }
         }
 
         /// <summary>
@@ -182,7 +174,7 @@ namespace Client.Tests
         }
 
         /// <summary>Opens the bar on the item as its holder gives it and runs the entry with this label.</summary>
-        internal static MenuBarItem Choose(MenuBarContextsEnum context, object source, string label)
+        internal static void Choose(MenuBarContextsEnum context, object source, string label)
         {
             var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
             holder.ContextType = context;
@@ -199,7 +191,6 @@ namespace Client.Tests
             {
                 item.OnClick();
             }
-            return item;
         }
 
         /// <summary>Runs frames until the condition holds (20 s at most).</summary>
@@ -214,12 +205,18 @@ namespace Client.Tests
             Assert.True(condition());
         }
 
-        internal static Item Item(StandIn server, Guid id)
+        /// <summary>Reads the stand-in's state between two of its requests.</summary>
+        internal static T Read<T>(StandIn server, Func<State, T> read)
         {
             lock (server.State)
             {
-                return server.State.Items.Single(k => k.Id == id);
+                return read(server.State);
             }
+        }
+
+        internal static Item Item(StandIn server, Guid id)
+        {
+            return Read(server, k => k.Items.Single(i => i.Id == id));
         }
     }
 }

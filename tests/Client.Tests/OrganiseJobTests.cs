@@ -33,7 +33,7 @@ namespace Client.Tests
         public void Job46_VideoTypeBackToCategory_IsSentWithoutAsking()
         {
             using var server = SignedIn();
-            var space = server.State.Categories.Single(k => k.Name == "Space");
+            var space = Read(server, k => k.Categories.Single(c => c.Name == "Space"));
             space.IsVideoType = true;
 
             Choose(MenuBarContextsEnum.CategoryButton, new Button { Id = space.Id, Type = ButtonType.Category, IsVideoType = true }, "CustomCategory.CategoryToVideoType");
@@ -93,7 +93,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.FavouriteSceneButton, scene, "ContextMenu.DeleteFavouriteScene");
 
-            Until(() => server.State.FavouriteScenes.All(k => k.Id != 2));
+            Until(() => Read(server, k => k.FavouriteScenes.All(f => f.Id != 2)));
             Assert.Single(server.State.FavouriteScenes);
         }
 
