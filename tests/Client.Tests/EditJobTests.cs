@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.EditMedia;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Models.MenuBar;
+using Rvolution.Api.Common;
+using Rvolution.Api.Common.Containers;
+using Rvolution.Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Button = Rvolution.Api.Common.Button;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Jobs on one item, chosen from the menu bar on the start's scene, signed in behind the
+    /// licence step against the server stand-in: the stand-in's state shows the change.
+    /// </summary>
+    [Collection("Frame loop")]
+    public class EditJobTests
+    {
+        internal static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
+        internal static readonly Guid Movie2 = new Guid("00000000-0000-4000-8000-000000000102");
+        internal static readonly Guid Saga = new Guid("00000000-0000-4000-8000-000000000601");
+        internal static readonly Guid Show = new Guid("00000000-0000-4000-8000-000000000201");
+        internal static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
+
+        [Fact]
+        public void Job41_EditedTitleAndDemoTrailerLinks_AreSaved()
+        {
+            using var server = SignedIn();
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Edit");
+            // What EditSelected reads and hands the edit view (a view: on a plain object here).
+            Media media = null;
+            DemoTrailerModel[] trailers = null;
+            StandIn.Run(VelmeLin.GetMedia(Movie, result => media = result.MediaInfo));
+            StandIn.Run(VelmeLin.GetAllDemoTrailers(result => trailers = result.DemoTrailers));
+            var view = new GameObject("EditMediaView");
+            view.SetActive(false);
+            var edit = view.AddComponent<EditMediaComponent>();
+            // Its Start builds the rows from a view's row asset, not written.
+            edit.enabled = false;
+            view.SetActive(true);
+            // The title row's popup and the demo trailer window write these (views, not written).
+            media.Title = "Arrival of the Tide (extended)";
+            edit.SetMedia(media);
+            var link = new DemoTrailerAssociation { Id = trailers[0].Id, Hash = trailers[0].Hash, Path = trailers[0].Path, Position = 0 };
+            edit.SetDemoTrailersAllAndAssociated(trailers, new[] { link });
+
+            edit.SaveAndExit();
+
+            Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
+            Assert.Equal("Arrival of the Tide (extended)", Item(server, Movie).Title);
+        }
+
+        [Fact]
+        public void Job44_SeenFromTheBar_MarksTheMovieSeen()
+        {
+            using var server = SignedIn();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
+
+            Until(() => Item(server, Movie).SeenState == SeenState.Seen);
+        }
+
+        [Fact]
+        public void Job44_SeenOnAShowAfterAnUnseenOne_MarksItsEpisodesWhenSetToAlways()
+        {
+            using var server = SignedIn();
+            RvolutionBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Always.ToString();
+            var show = new Button { Id = Show, Type = ButtonType.Tvshow };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = new[] { new Button { Id = Guid.NewGuid(), SeenState = SeenState.NotSeen }, show } });
+
+            Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Seen");
+
+            Until(() => Item(server, Episode).SeenState == SeenState.Seen);
+            Assert.Equal(SeenState.Seen, Item(server, Show).SeenState);
+        }
+
+        [Fact]
+        public void Job45_AllowForChildren_AllowsTheMovie()
+        {
+            using var server = SignedIn();
+            // A parental PIN set in the settings (else the code asks for one first).
+            RvolutionBusiness.Instance.Settings.ParentalControlCode = "1234";
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie2, Type = ButtonType.Movie }, "CrossBar.AllowMovieForChildren");
+
+            Until(() => Item(server, Movie2).AllowedForChildren);
+        }
+
+        [Fact]
+        public void Job47_RemoveFromGroup_InTheGroupsMenu_TakesTheMovieOut()
+        {
+            using var server = SignedIn();
+            var movie = new Button { Id = Movie2, Type = ButtonType.Movie };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Saga, Code = MenuCode.Group, Buttons = new[] { movie } });
+
+            Choose(MenuBarContextsEnum.MovieButton, movie, "Groups.DeleteFromGroup");
+
+            Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") })));
+        }
+
+        [Fact]
+        public void Job50_RemoveFromNext_TakesTheMovieOutOfTheNextModule()
+        {
+            using var server = SignedIn();
+            var movie = new Button { Id = Movie, Type = ButtonType.Movie };
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Name = MenuName.MainMenuNextShowcase, Buttons = new[] { movie } });
+
+            Choose(MenuBarContextsEnum.MovieButton, movie, "Modules.DeleteFromNext");
+
+            Until(() => Read(server, k => !k.Modules.Single(m => m.Text == "Module.Next").Items.Contains(Movie)));
+        }
+
+        [Fact]
+        public void Job52_DeletePersonalSoundtrack_RemovesItFromTheItem()
+        {
+            using var server = SignedIn();
+            Item(server, Movie).PersonalSoundtrackId = "soundtrack-1";
+            server.State.Blobs["soundtrack-1"] = Convert.ToBase64String(new byte[200]);
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
+
+            Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
+        }
+
+        /// <summary>The menu the item is chosen in.</summary>
+        internal static void ShowMenu(Rvolution.Api.Common.Menu model)
+        {
+            MenuManagerComponent.Instance.LastMenuComponent.MenuModel = model;
+        }
+
+        /// <summary>
+        /// The stand-in, and the start's scene with its controller made, signed in as the steps
+        /// before and after the licence leave it: the collection's settings read.
+        /// </summary>
+        internal static StandIn SignedIn()
+        {
+            var server = StandIn.Start();
+            RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
+            RvolutionBusiness.Instance.SaveConfiguration();
+            Start.Scene.Load();
+            Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
+            // The home screen's modules row, which a view holds and the bar asks where the focus is.
+            var modules = new GameObject("Modules");
+            modules.SetActive(false);
+            modules.AddComponent<ScrollRect>();
+            modules.AddComponent<ModulesComponent>().enabled = false;
+            modules.GetComponent<ModulesComponent>().ScrollModules = modules.AddComponent<ScrollListModules>();
+            modules.GetComponent<ScrollListModules>().enabled = false;
+            modules.SetActive(true);
+            // The menu the item is chosen in (inactive: it loads nothing).
+            var open = new GameObject("Menu");
+            open.SetActive(false);
+            var menu = open.AddComponent<ScrollMenuComponent>();
+            menu.ScrollRectComponent = open.AddComponent<ScrollRectComponent>();
+            menu.MenuModel = new Rvolution.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = new Button[0] };
+            MenuManagerComponent.Instance.Menus.Add(menu);
+            StandIn.Run(VelmeLin.GetSettings(result => RvolutionBusiness.Instance.Settings = result.Settings));
+            FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = new Dictionary<string, MenuSortAndFilters>();
+            return server;
+        }
+
+        /// <summary>Opens the bar on the item as its holder gives it and runs the entry with this label.</summary>
+        internal static void Choose(MenuBarContextsEnum context, object source, string label)
+        {
+            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
+            holder.ContextType = context;
+            holder.Source = source;
+            var bar = CrossBarComponent.Instance;
+            bar.Toogle(holder);
+            var item = bar.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label);
+            Assert.True(item.IsVisible == null || item.IsVisible());
+            if (item.ItemType == MenuBarItemTypes.Toggle)
+            {
+                item.OnToggleValueChange(!item.IsOn());
+            }
+            else
+            {
+                item.OnClick();
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds (20 s at most).</summary>
+        internal static void Until(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed.TotalSeconds < 20)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>Reads the stand-in's state between two of its requests.</summary>
+        internal static T Read<T>(StandIn server, Func<State, T> read)
+        {
+            lock (server.State)
+            {
+                return read(server.State);
+            }
+        }
+
+        internal static Item Item(StandIn server, Guid id)
+        {
+            return Read(server, k => k.Items.Single(i => i.Id == id));
+        }
+    }
+}
