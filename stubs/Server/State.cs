@@ -49,6 +49,8 @@ namespace Rvolution.Server
         public List<SceneEntry> FavouriteScenes { get; set; } = new List<SceneEntry>();
         public List<Notification> Notifications { get; set; } = new List<Notification>();
         public Dictionary<string, MenuSortAndFilters> MenuSortAndFilters { get; set; } = new Dictionary<string, MenuSortAndFilters>();
+        /// <summary>Soundtrack ids dropped since the last database check, which lists them once for the client to delete its copies.</summary>
+        public List<string> DroppedSoundtracks { get; set; } = new List<string>();
         /// <summary>Soundtracks and animated backgrounds by id, as base64.</summary>
         public Dictionary<string, string> Blobs { get; set; } = new Dictionary<string, string>();
         /// <summary>Plain files served by path (GET), e.g. "download/cloud-version.txt".</summary>

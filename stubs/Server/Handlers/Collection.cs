@@ -57,7 +57,8 @@ namespace Rvolution.Server
 
         /// <summary>
         /// Success when the collection needs no migration. A pending migration starts as a task,
-        /// and the check answers its name until that task has left the task list.
+        /// and the check answers its name until that task has left the task list. A successful
+        /// check lists the soundtracks dropped since the last one.
         /// </summary>
         public CheckDatabaseResult CheckDatabase(CheckDatabaseRequest request)
         {
@@ -70,7 +71,11 @@ namespace Rvolution.Server
                 collection.PendingMigration = null;
             }
             var migration = _state.Tasks.FirstOrDefault(t => t.Id == nameof(ErrorCode.MigrationBase) || t.Id == nameof(ErrorCode.MigrationCloud));
-            return migration == null ? Ok(new CheckDatabaseResult()) : Fail<CheckDatabaseResult>(Enum.Parse<ErrorCode>(migration.Id));
+            if (migration != null)
+                return Fail<CheckDatabaseResult>(Enum.Parse<ErrorCode>(migration.Id));
+            var dropped = _state.DroppedSoundtracks.ToArray();
+            _state.DroppedSoundtracks.Clear();
+            return Ok(new CheckDatabaseResult { ListSoundtrackToDelete = dropped });
         }
 
         /// <summary>

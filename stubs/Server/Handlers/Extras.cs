@@ -55,8 +55,8 @@ namespace Rvolution.Server
             var item = FindItem(request.ButtonGuid);
             if (item == null || string.IsNullOrEmpty(request.BytesInBase64))
                 return Fail<AddSoundtrackToItemResult>(item == null ? ErrorCode.NotFound : ErrorCode.MissingParameter);
-            if (item.PersonalSoundtrackId != null)
-                _state.Blobs.Remove(item.PersonalSoundtrackId);
+            if (item.PersonalSoundtrackId != null && _state.Blobs.Remove(item.PersonalSoundtrackId))
+                _state.DroppedSoundtracks.Add(item.PersonalSoundtrackId);
             item.PersonalSoundtrackId = $"{item.Id:N}_personal_{DateTime.UtcNow.Ticks}";
             _state.Blobs[item.PersonalSoundtrackId] = request.BytesInBase64;
             return Ok(new AddSoundtrackToItemResult());
@@ -92,6 +92,7 @@ namespace Rvolution.Server
             if (item?.PersonalSoundtrackId == null || request.SoundtrackId != null && request.SoundtrackId != item.PersonalSoundtrackId)
                 return Fail<DeletePersonalSoundtrackResult>(ErrorCode.NotFound);
             _state.Blobs.Remove(item.PersonalSoundtrackId);
+            _state.DroppedSoundtracks.Add(item.PersonalSoundtrackId);
             item.PersonalSoundtrackId = null;
             return Ok(new DeletePersonalSoundtrackResult { ButtonsToRefresh = Refresh(new[] { item.Id }, request.CurrentActiveMenus) });
         }
