@@ -111,11 +111,7 @@ namespace Client.Tests
             var server = StandIn.Start();
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
-            var root = Start.Scene.Load();
-            // The controller's own warner would check the public sites: the stand-in's online one
-            // stays the warner.
-            var prefab = (GameObject)typeof(RootController).GetField("_rvolutionControllerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
-            prefab.transform.Find("ForegroundSection/NoInternetWarner").gameObject.SetActive(false);
+            StandIn.LoadScene();
             Frames(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled);
             StandIn.Run(VelmeLin.GetSettings(k => RvolutionBusiness.Instance.Settings = k.Settings));
             return server;

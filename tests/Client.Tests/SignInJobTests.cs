@@ -306,9 +306,7 @@ namespace Client.Tests
         /// </summary>
         private static RootController Boot(double seconds = 20)
         {
-            var root = global::Start.Scene.Load();
-            var prefab = (GameObject)typeof(RootController).GetField("_rvolutionControllerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
-            prefab.GetComponentInChildren<NoInternetWarnerComponent>(true).enabled = false;
+            var root = StandIn.LoadScene();
             RunUntil(() => root.GetComponentInChildren<RvolutionController>()?.enabled == true, seconds);
             return root;
         }

@@ -2,10 +2,12 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.StatusMessage;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers.DeviceHelpers;
 using Rvolution.Server;
 using UnityEngine;
@@ -67,6 +69,18 @@ namespace Client.Tests
             scene.AddComponent<RvolutionOSXDeviceHelper>();
             scene.AddComponent<NoInternetWarnerComponent>().enabled = false;
             return new StandIn(server);
+        }
+
+        /// <summary>
+        /// The start's scene (Start.Scene.Load), its controller's internet warner switched off
+        /// before it wakes, so that no test checks the public sites.
+        /// </summary>
+        public static RootController LoadScene()
+        {
+            var root = global::Start.Scene.Load();
+            var prefab = (GameObject)typeof(RootController).GetField("_rvolutionControllerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
+            prefab.GetComponentInChildren<NoInternetWarnerComponent>(true).enabled = false;
+            return root;
         }
 
         /// <summary>Runs a client coroutine in the frame loop until it ends (at most the given seconds).</summary>

@@ -36,7 +36,7 @@ namespace Client.Tests
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
 
-            var root = Start.Scene.Load();
+            var root = StandIn.LoadScene();
             RvolutionController controller = null;
             var watch = Stopwatch.StartNew();
             while ((controller == null || !controller.enabled) && watch.Elapsed.TotalSeconds < 20)
