@@ -224,8 +224,8 @@ namespace Assets.Scripts.Components.Auth
         }
 
         /// <summary>
-        /// Sends the rename to the server only when the collection's Type is ToInit; other entries
-        /// are renamed locally only. The local alias changes even when the remote call fails.
+        /// Sends the rename to the server unless the collection is still to be created (ToInit);
+        /// that one is renamed locally only. The local alias changes even when the remote call fails.
         /// </summary>
         public IEnumerator OnRenameCollection(string targetCollection, string newCollectionName)
         {
@@ -237,7 +237,7 @@ namespace Assets.Scripts.Components.Auth
                 yield break;
             }
 
-            if (coll.Type == CollectionInitType.ToInit)
+            if (coll.Type != CollectionInitType.ToInit)
             {
                 ErrorCodeResult errorCode = null;
                 yield return StartCoroutine(VelmeLin.RenameCollection(targetCollection, newCollectionName, delegate (ErrorCodeResult result)
@@ -256,9 +256,9 @@ namespace Assets.Scripts.Components.Auth
         }
 
         /// <summary>
-        /// For a ToInit collection the remote copy and the user's local folder are removed, then
-        /// the list is refetched. Any other entry is only dropped from the list, and the list is
-        /// refetched when it becomes empty so a placeholder reappears.
+        /// For a collection the server has (not ToInit) the remote copy and the user's local folder
+        /// are removed, then the list is refetched. A ToInit entry is only dropped from the list, and
+        /// the list is refetched when it becomes empty so a placeholder reappears.
         /// </summary>
         public IEnumerator DeleteCollectionCoroutine(string coll)
         {
@@ -270,7 +270,7 @@ namespace Assets.Scripts.Components.Auth
                 yield break;
             }
 
-            if (collection.Type == CollectionInitType.ToInit)
+            if (collection.Type != CollectionInitType.ToInit)
             {
                 ErrorCodeResult errorCode = null;
                 // The remote removal completes before local files are touched, and the outcome is
