@@ -1,15 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using Assets.Scripts.Business;
-using Newtonsoft.Json.Linq;
-using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
 using Xunit;
@@ -17,43 +12,11 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A server call posts the request as JSON, with the keys filled in, and hands the parsed
-    /// reply to its callback; offline, the reply comes from the request cache.
+    /// A server call with no server never calls back (the online call and the offline cache are
+    /// run by AccountJobTests' offline start through the server stand-in).
     /// </summary>
     public class VelmeLinTests
     {
-        [Fact]
-        public void IsAlive_PostsTheRequestAndParsesTheReply_ThenOfflineReadsItFromTheCache()
-        {
-            RvolutionBusiness.Reset();
-            var authKey = Guid.NewGuid();
-            RvolutionBusiness.Instance.Configuration.AuthKey = authKey.ToString();
-            var port = FreePort();
-            var listener = new HttpListener { Prefixes = { $"http://127.0.0.1:{port}/" } };
-            listener.Start();
-            var served = Task.Run(() =>
-            {
-                var context = listener.GetContext();
-                var json = new StreamReader(context.Request.InputStream).ReadToEnd();
-                context.Response.Close(Encoding.UTF8.GetBytes("{\"ErrorCode\":\"Success\",\"ServerVersion\":\"1.2.3\"}"), false);
-                return (context.Request.Url.AbsolutePath, JObject.Parse(json));
-            });
-
-            var online = Assert.Single(Call(port));
-            listener.Stop();
-            var (path, body) = served.Result;
-            RvolutionBusiness.Instance.Configuration.IsOffline = true;
-            var offline = Assert.Single(Call(port));
-
-            Assert.Equal("/api/1.2/IsAlive", path);
-            Assert.Equal(AbstractVelmeLin.GetApiKey(), (Guid)body["ApiKey"]);
-            Assert.Equal(authKey, (Guid)body["AuthKey"]);
-            Assert.Equal((ErrorCode.Success, "1.2.3"), (online.ErrorCode, online.ServerVersion));
-            Assert.Equal("1.2.3", offline.ServerVersion);
-            RvolutionBusiness.Reset();
-            EngineLoop.Reset();
-        }
-
         [Fact]
         public void IsAlive_WithNoServer_NeverCallsBack()
         {
