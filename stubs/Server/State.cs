@@ -40,8 +40,6 @@ namespace Rvolution.Server
         public List<ModuleEntry> Modules { get; set; } = new List<ModuleEntry>();
         public List<TaskInfo> Tasks { get; set; } = new List<TaskInfo>();
         public List<MediaScas> ScasErrors { get; set; } = new List<MediaScas>();
-        /// <summary>When ScasErrors last changed (ticks).</summary>
-        public long LastMediasScasErrorUpdateTicks { get; set; }
         /// <summary>The storage id of each folder path asked for.</summary>
         public Dictionary<string, Guid> StorageIds { get; set; } = new Dictionary<string, Guid>();
         public List<DemoTrailerEntry> DemoTrailers { get; set; } = new List<DemoTrailerEntry>();

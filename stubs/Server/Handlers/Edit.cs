@@ -265,7 +265,7 @@ namespace Rvolution.Server
             if (!_state.Items.Contains(item))
                 _state.Items.Add(item);
             if (!string.IsNullOrEmpty(item.Hash) && _state.ScasErrors.RemoveAll(e => e.Hash == item.Hash) > 0)
-                _state.LastMediasScasErrorUpdateTicks = DateTime.UtcNow.Ticks;
+                _state.LastMediasScasErrorUpdate = DateTime.UtcNow.Ticks;
             return item;
         }
 

@@ -22,7 +22,7 @@ namespace Rvolution.Server
         public ErrorCodeResult ClearMediaScasError(ClearMediaScasErrorRequest request)
         {
             _state.ScasErrors.Clear();
-            _state.LastMediasScasErrorUpdateTicks = DateTime.UtcNow.Ticks;
+            _state.LastMediasScasErrorUpdate = DateTime.UtcNow.Ticks;
             return Ok(new ErrorCodeResult());
         }
 
@@ -36,7 +36,7 @@ namespace Rvolution.Server
         {
             var gone = request.MediaScas ?? new List<MediaScas>();
             _state.ScasErrors.RemoveAll(e => gone.Any(g => g.Id == e.Id || g.Hash != null && g.Hash == e.Hash));
-            _state.LastMediasScasErrorUpdateTicks = DateTime.UtcNow.Ticks;
+            _state.LastMediasScasErrorUpdate = DateTime.UtcNow.Ticks;
             return Ok(new ErrorCodeResult());
         }
 
@@ -84,7 +84,7 @@ namespace Rvolution.Server
                 else if ((title == null || !EditIdentify(item, title, episode ? item.Title : null)) && !_state.ScasErrors.Any(e => e.Hash == media.Hash))
                 {
                     _state.ScasErrors.Add(new MediaScas { Id = Guid.NewGuid(), Hash = media.Hash, Path = media.Path, Size = media.Size, Title = item.Title, Type = episode ? ItemType.Episode : ItemType.Movie });
-                    _state.LastMediasScasErrorUpdateTicks = DateTime.UtcNow.Ticks;
+                    _state.LastMediasScasErrorUpdate = DateTime.UtcNow.Ticks;
                 }
             }
             return Ok(new ScanMediasResult());
