@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Background;
 using Assets.Scripts.Components.Backstage;
@@ -134,6 +135,7 @@ namespace Start
 
             Section(root, "ScreenManager").AddComponent<ScreenManager>();
             Section(root, "MediaInfoWorker").AddComponent<MediaInfoWorkerComponent>();
+            Section(root, "PictureDownloadManager").AddComponent<PictureDownloadManager>();
             var loadingBar = Section(root, "LoadingBar").AddComponent<LoadingBarComponent>();
             SetField(loadingBar, "_loadingBar", loadingBar.gameObject.AddComponent<Image>());
             var watermark = Section(root, "Watermark").AddComponent<WatermarkComponent>();
