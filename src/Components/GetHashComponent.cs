@@ -39,8 +39,8 @@ namespace Assets.Scripts.Components
         {
             if (_hasToCompute)
             {
-                StartCoroutine(ComputeCall());
                 _hasToCompute = false;
+                StartCoroutine(ComputeCall());
             }
         }
 
