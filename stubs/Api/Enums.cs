@@ -613,17 +613,19 @@ namespace Rvolution.Api.Common
         Custom,
         CustomMedias,
         DemoTrailer,
-        DemoTrailers,
-        Episodes,
-        HomeVideos,
         Medias,
         Movie,
-        Movies,
         Normal,
         RandomTrailer,
         Trailers,
         TvShow,
         TvShows,
+        // One folder kind under the names different files give it (the scan's types, its trial
+        // limits and exclusions, the demo-trailer folders).
+        DemoTrailers = DemoTrailer,
+        Episodes = TvShows,
+        HomeVideos = CustomMedias,
+        Movies = Medias,
     }
 
     public enum ItemType
