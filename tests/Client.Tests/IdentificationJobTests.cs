@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Assets.Scripts.Business;
@@ -7,16 +9,22 @@ using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using Rvolution.Server;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
+using Menu = Rvolution.Api.Common.Menu;
 
 namespace Client.Tests
 {
@@ -30,6 +38,7 @@ namespace Client.Tests
     public class IdentificationJobTests
     {
         private static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
+        private static readonly Guid CedarStreet = new Guid("00000000-0000-4000-8000-000000000104");
 
         [Fact]
         public void Job62_FirstMenuStep_PreloadsMoviePostersIntoTheSpriteBuffer()
@@ -46,6 +55,63 @@ namespace Client.Tests
             Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
         }
 
+        [Fact]
+        public void Job56_IdentifyFromTheBar_AddsTheFilesOfALocalDiskAndRemovesTheGoneOnes()
+        {
+            using var server = SignedIn();
+            using var disk = new LocalDisk();
+            var films = disk.Folder("Films", FolderType.Medias, ("Blue Orbit (2019).mkv", Wave(1)), ("Nobody Knows.mkv", Wave(2)));
+            var trailers = disk.Folder("Trailers", FolderType.DemoTrailers, ("Coming Soon.mkv", Wave(3)));
+            var settings = RvolutionBusiness.Instance.Settings;
+            settings.Folders = settings.Folders.Concat(new[] { films, trailers }).ToArray();
+            var gone = Item(server, Movie);
+            gone.Path = "<" + films.StorageId + ">\\Gone.mkv";
+            // A film on the movies disk, which is not plugged in: it stays.
+            var unplugged = Item(server, CedarStreet);
+            unplugged.Path = "<" + settings.Folders[0].StorageId + ">\\Cedar Street (2011).mkv";
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.SCRAP");
+
+            Until(() => !RvolutionBusiness.Instance.InternalScan);
+            lock (server.State)
+            {
+                var added = server.State.Items.Single(k => k.Path == "<" + films.StorageId + ">\\Blue Orbit (2019).mkv");
+                Assert.Equal((ItemKind.Movie, "Blue Orbit", "PCM"), (added.Kind, added.Title, added.TechnicalInfo.AudioTrackTechnicalInfos.Single().Format));
+                Assert.Contains(server.State.ScasErrors, k => k.Path == "<" + films.StorageId + ">\\Nobody Knows.mkv");
+                Assert.DoesNotContain(gone, server.State.Items);
+                Assert.Contains(unplugged, server.State.Items);
+                Assert.Contains(server.State.DemoTrailers, k => k.Path == "<" + trailers.StorageId + ">\\Coming Soon.mkv");
+            }
+        }
+
+        [Fact]
+        public void Job60_ResetToEmptyFromTheBar_MakesTheMovieAnUnidentifiedVideo()
+        {
+            using var server = SignedIn();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, Text = "Arrival of the Tide" }, "UnscrapedView.ManualScrap");
+
+            Until(() => Item(server, Movie).Kind == ItemKind.Custom);
+            Assert.Null(Item(server, Movie).ScraperId);
+        }
+
+        [Fact]
+        public void Job61_ForceMediaInfoFromTheBar_SavesWhatMediainfoReadFromTheFile()
+        {
+            using var server = SignedIn();
+            using var disk = new LocalDisk();
+            var films = disk.Folder("Films", FolderType.Medias, ("Film.wav", Wave()));
+            RvolutionBusiness.Instance.Settings.Folders = new[] { films };
+            Item(server, Movie).Path = "<" + films.StorageId + ">\\Film.wav";
+
+            Choose(MenuBarContextsEnum.MovieSynopsis, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ForceMediaInfo");
+
+            Until(() => Item(server, Movie).TechnicalInfo?.Container == "WAV");
+            var audio = Assert.Single(Item(server, Movie).TechnicalInfo.AudioTrackTechnicalInfos);
+            Assert.Equal("PCM", audio.Format);
+            Assert.Equal("2", audio.Channels);
+        }
+
         /// <summary>
         /// The stand-in, and the start's scene with its controller made, signed in as the steps
         /// before and after the licence leave it: the collection's settings read.
@@ -57,7 +123,19 @@ namespace Client.Tests
             RvolutionBusiness.Instance.SaveConfiguration();
             Start.Scene.Load();
             Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
+            // The home screen's modules row, which a view holds and the bar asks where the focus is,
+            // and the menu the item is chosen in (inactive: it loads nothing).
+            var views = new GameObject("views");
+            views.SetActive(false);
+            views.AddComponent<ScrollRect>();
+            views.AddComponent<ModulesComponent>().ScrollModules = views.AddComponent<ScrollListModules>();
+            var menu = views.AddComponent<ScrollMenuComponent>();
+            menu.ScrollRectComponent = views.AddComponent<ScrollRectComponent>();
+            menu.MenuModel = new Menu { Id = Guid.NewGuid(), Buttons = new Button[0] };
+            MenuManagerComponent.Instance.Menus.Add(menu);
+            Fields.SetInstance(views.GetComponent<ModulesComponent>());
             StandIn.Run(VelmeLin.GetSettings(result => RvolutionBusiness.Instance.Settings = result.Settings));
+            FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = new Dictionary<string, MenuSortAndFilters>();
             return server;
         }
 
@@ -91,6 +169,54 @@ namespace Client.Tests
             lock (server.State)
             {
                 return server.State.Items.Single(k => k.Id == id);
+            }
+        }
+
+        /// <summary>PCM WAVE silence, two channels, 16 bits a sample.</summary>
+        private static byte[] Wave(int seconds = 1)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            var size = 8000 * 2 * 2 * seconds;
+            writer.Write("RIFF"u8);
+            writer.Write(36 + size);
+            writer.Write("WAVEfmt "u8);
+            writer.Write(16);
+            writer.Write((short)1);
+            writer.Write((short)2);
+            writer.Write(8000);
+            writer.Write(8000 * 2 * 2);
+            writer.Write((short)4);
+            writer.Write((short)16);
+            writer.Write("data"u8);
+            writer.Write(size);
+            writer.Write(new byte[size]);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// A local disk as the macOS path helper finds them, under /Volumes: folders with their
+        /// storage id file and the files written in them; deleted when disposed.
+        /// </summary>
+        private sealed class LocalDisk : IDisposable
+        {
+            private readonly string _root = Path.Combine("/Volumes", "test-" + Guid.NewGuid().ToString("N"));
+
+            public Folder Folder(string name, FolderType type, params (string Name, byte[] Bytes)[] files)
+            {
+                var folder = new Folder { Path = name, Type = type, StorageId = Guid.NewGuid() };
+                var path = Directory.CreateDirectory(Path.Combine(_root, name)).FullName;
+                File.WriteAllText(Path.Combine(path, ".ValvatroInfo.dat"), "{\"StorageId\":\"" + folder.StorageId + "\"}");
+                foreach (var file in files)
+                {
+                    File.WriteAllBytes(Path.Combine(path, file.Name), file.Bytes);
+                }
+                return folder;
+            }
+
+            public void Dispose()
+            {
+                Directory.Delete(_root, true);
             }
         }
     }
