@@ -11,6 +11,9 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Layout;
+using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers.Applications;
@@ -18,6 +21,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
+using Assets.Scripts.UI;
 using Rvolution.Api.Common;
 using Rvolution.Server;
 using UnityEngine;
@@ -82,6 +86,28 @@ namespace Client.Tests
                 Assert.Contains(unplugged, server.State.Items);
                 Assert.Contains(server.State.DemoTrailers, k => k.Path == "<" + trailers.StorageId + ">\\Coming Soon.mkv");
             }
+        }
+
+        [Fact]
+        public void Job57_TaskListFromTheBar_ListsTheServersTasksAndCancelsTheIdentification()
+        {
+            using var server = SignedIn();
+            lock (server.State)
+            {
+                server.State.Tasks.Add(new TaskInfo { Id = "SCAS", Info = "Identifying", ValueMax = 100 });
+            }
+            RvolutionController.Instance.StartTask(TaskType.Scan);
+            Until(() => Tasks(server).Any(k => k.Id == "Scan"));
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.NoTasks");
+            var list = TaskList();
+
+            Until(() => list.GetComponentsInChildren<TaskComponent>().Count(k => k.gameObject.activeSelf) == 2);
+            var identification = list.GetComponentsInChildren<TaskComponent>().Single(k => k.itemModel.Id == "SCAS");
+            Assert.Equal("Identifying", identification.InfoText.text);
+            Assert.True(identification.TaskButton.gameObject.activeSelf);
+            identification.TaskButton.onClick.Invoke();
+            Until(() => Tasks(server).Single(k => k.Id == "SCAS").Canceled);
         }
 
         [Fact]
@@ -170,6 +196,41 @@ namespace Client.Tests
             {
                 return server.State.Items.Single(k => k.Id == id);
             }
+        }
+
+        private static TaskInfo[] Tasks(StandIn server)
+        {
+            lock (server.State)
+            {
+                return server.State.Tasks.ToArray();
+            }
+        }
+
+        /// <summary>The task list's view: its container and a task row with its texts, button and bars.</summary>
+        private static TaskNotificatorComponent TaskList()
+        {
+            var view = new GameObject("tasks");
+            view.SetActive(false);
+            view.AddComponent<ViewComponent>();
+            var list = view.AddComponent<TaskNotificatorComponent>();
+            Fields.Set(list, "_container", Fields.Child<Transform>(view, "container").gameObject);
+            Fields.Set(list, "_emptyDisclaimer", Fields.Child<Transform>(view, "empty").gameObject);
+            Fields.Set(list, "_viewport", Fields.Child<RectTransform>(view, "viewport"));
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var row = Fields.Child<TaskComponent>(assets, "task");
+            row.gameObject.AddComponent<GridElement>();
+            row.TaskName = Fields.Child<Text>(row.gameObject, "name");
+            row.InfoText = Fields.Child<Text>(row.gameObject, "info");
+            row.TaskButton = Fields.Child<UnityEngine.UI.Button>(row.gameObject, "cancel");
+            row.TaskButton.gameObject.AddComponent<DynamicNavigation>();
+            Fields.Child<Text>(row.TaskButton.gameObject, "caption");
+            Fields.Set(row, "_loadingBarCanvasGroup", row.gameObject.AddComponent<CanvasGroup>());
+            Fields.Set(row, "_progressBar", Fields.Child<Transform>(row.gameObject, "progress").gameObject);
+            Fields.Set(row, "_progressBarSlider", Fields.Child<Slider>(row.gameObject, "slider"));
+            Fields.Set(list, "_taskPrefab", row.gameObject);
+            view.SetActive(true);
+            return list;
         }
 
         /// <summary>PCM WAVE silence, two channels, 16 bits a sample.</summary>
