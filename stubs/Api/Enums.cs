@@ -644,7 +644,6 @@ namespace Rvolution.Api.Common
         NasMovie,
         NasUnknown,
         Serie,
-        Show,
         TV_EPISODE,
         Unrecognized,
         Video,
@@ -652,6 +651,8 @@ namespace Rvolution.Api.Common
         // DownloadSubtitleComponent casts a movie or episode button's type to ItemType by number.
         Episode = ButtonType.TvshowEpisode,
         Movie = ButtonType.Movie,
+        // The controller opens a show's rescrap as Show, the rescrap view handles it as Serie.
+        Show = Serie,
     }
 
     public enum LicenceStatusEnum
