@@ -14,7 +14,9 @@ using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.TaskList;
+using Assets.Scripts.Components.TriggerSelectable;
 using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.RescrapView;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
@@ -25,6 +27,7 @@ using Assets.Scripts.UI;
 using Rvolution.Api.Common;
 using Rvolution.Server;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
@@ -42,6 +45,7 @@ namespace Client.Tests
     public class IdentificationJobTests
     {
         private static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
+        private static readonly Guid HarbourLights = new Guid("00000000-0000-4000-8000-000000000201");
         private static readonly Guid CedarStreet = new Guid("00000000-0000-4000-8000-000000000104");
 
         [Fact]
@@ -108,6 +112,27 @@ namespace Client.Tests
             Assert.True(identification.TaskButton.gameObject.activeSelf);
             identification.TaskButton.onClick.Invoke();
             Until(() => Tasks(server).Single(k => k.Id == "SCAS").Canceled);
+        }
+
+        [Fact]
+        public void Job59_RescrapAShowFromTheBar_FindsTheShowInTheCatalogue()
+        {
+            using var server = SignedIn();
+            var show = new Button { Id = HarbourLights, Type = ButtonType.Tvshow, Text = "Harbour Lights" };
+
+            Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Scrap");
+            // The view the controller opens (not written), with the media it gives it.
+            MediaPathHash file = null;
+            StandIn.Run(VelmeLin.GetPathMedia(show.Id, show.Type, k => file = k.MediaPathHash));
+            var (view, path, search, results) = RescrapView(new MediaScas { Id = show.Id, Path = file.Path, Hash = file.Hash, Title = show.Text, Type = ItemType.Show });
+            EngineLoop.RunFrame();
+            search.text = "Harbour Lights";
+            view.EndEdit();
+
+            Until(() => results.GetModels()?.Count > 0);
+            // A show's view shows its title where an episode's shows its file.
+            Assert.Equal("Harbour Lights", path.text);
+            Assert.Equal("tt0000201", results.GetModels().Single().Id);
         }
 
         [Fact]
@@ -230,6 +255,56 @@ namespace Client.Tests
             Fields.Set(row, "_progressBarSlider", Fields.Child<Slider>(row.gameObject, "slider"));
             Fields.Set(list, "_taskPrefab", row.gameObject);
             view.SetActive(true);
+            return list;
+        }
+
+        /// <summary>
+        /// The rescrap view with its texts, search field, poster and result list, on the media the
+        /// controller gives it: the view, its path text, its search field and its result list.
+        /// </summary>
+        private static (RescrapViewComponent, Text, InputField, ScrollListRescrapResult) RescrapView(MediaScas media)
+        {
+            var root = new GameObject("rescrap");
+            root.SetActive(false);
+            root.AddComponent<ViewComponent>();
+            var view = root.AddComponent<RescrapViewComponent>();
+            view.Media = media;
+            view.OnSave = new UnityEvent();
+            var path = Fields.Child<Text>(root, "path");
+            Fields.Set(view, "_pathtext", path);
+            Fields.Set(view, "_titleText", Fields.Child<Text>(root, "title"));
+            var search = Fields.Child<InputField>(root, "search");
+            search.placeholder = Fields.Child<Text>(search.gameObject, "placeholder");
+            Fields.Set(view, "_searchInputField", search);
+            Fields.Set(view, "_poster", Fields.Child<Image>(root, "poster"));
+            var results = ScrollList<ScrollListRescrapResult, SearchEntity, RescrapViewComponent>(root);
+            Fields.Set(view, "_scrollListScrapResult", results);
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var row = Fields.Child<ScrollListElementRescrapResult>(assets, "result");
+            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 50);
+            Fields.Set(row, "_title", Fields.Child<Text>(row.gameObject, "title"));
+            Fields.Set(row, "_background", Fields.Child<Image>(row.gameObject, "background"));
+            Fields.Set(view, "_rescrapResultEntryPrefab", row.gameObject);
+            root.SetActive(true);
+            return (view, path, search, results);
+        }
+
+        /// <summary>A vertical scroll list with its content and navigation triggers, as its view has it.</summary>
+        private static T ScrollList<T, TModel, TContext>(GameObject parent) where T : ScrollListComponent<TModel, TContext>
+        {
+            var list = Fields.Child<T>(parent, "list");
+            list.IsVertical = true;
+            list.PaddingInPixel = new RectOffset();
+            list.AdditionalMarginInViewportInPixel = new RectOffset();
+            var rect = list.GetComponent<RectTransform>() ?? list.gameObject.AddComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(800, 3000);
+            var content = Fields.Child<RectTransform>(list.gameObject, "content");
+            (list.GetComponent<ScrollRect>() ?? list.gameObject.AddComponent<ScrollRect>()).content = content;
+            foreach (var tag in new[] { "entrance", "triggerup", "triggerdown", "triggerleft", "triggerright" })
+            {
+                Fields.Child<UnityEngine.UI.Button>(list.gameObject, tag).gameObject.AddComponent<TriggerSelectableComponent>().tag = tag;
+            }
             return list;
         }
 
