@@ -17,6 +17,7 @@ using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.TriggerSelectable;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.RescrapView;
+using Assets.Scripts.Components.ScasError;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
@@ -112,6 +113,24 @@ namespace Client.Tests
             Assert.True(identification.TaskButton.gameObject.activeSelf);
             identification.TaskButton.onClick.Invoke();
             Until(() => Tasks(server).Single(k => k.Id == "SCAS").Canceled);
+        }
+
+        [Fact]
+        public void Job58_IdentificationErrorsFromTheBar_ListsThemAndIdentifyRetriesThem()
+        {
+            using var server = SignedIn();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "MainToScrap.Empty");
+            var (popup, rows) = ScasErrorPopup();
+
+            Until(() => rows.GetModels()?.Count > 0);
+            Assert.Equal("unknown film.mkv", rows.GetComponentsInChildren<Text>().Single(k => k.name == "path").text);
+            popup.Identify.onClick.Invoke();
+            Until(() => !RvolutionBusiness.Instance.InternalScan);
+            lock (server.State)
+            {
+                Assert.Empty(server.State.ScasErrors);
+            }
         }
 
         [Fact]
@@ -288,6 +307,32 @@ namespace Client.Tests
             Fields.Set(view, "_rescrapResultEntryPrefab", row.gameObject);
             root.SetActive(true);
             return (view, path, search, results);
+        }
+
+        /// <summary>The identification errors' view with its list, row, identify button and texts.</summary>
+        private static (ScasErrorPopupComponent, ScrollListScasMediaError) ScasErrorPopup()
+        {
+            var root = new GameObject("errors");
+            root.SetActive(false);
+            root.AddComponent<ViewComponent>();
+            var popup = root.AddComponent<ScasErrorPopupComponent>();
+            Fields.Set(popup, "_autoScrapContainer", Fields.Child<Transform>(root, "auto").gameObject);
+            popup.Identify = Fields.Child<UnityEngine.UI.Button>(root, "identify");
+            popup.TextInfoAboutButtonSelected = Fields.Child<Text>(root, "info");
+            popup.ScasErrElemContainer = ScrollList<ScrollListScasMediaError, MediaScas, ScasErrorPopupComponent>(root);
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var row = Fields.Child<ScrollListElementScasMediaError>(assets, "error");
+            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 50);
+            Fields.Set(row, "_type", Fields.Child<Text>(row.gameObject, "type"));
+            var path = Fields.Child<Text>(row.gameObject, "path");
+            path.gameObject.AddComponent<StringBuffer>();
+            Fields.Set(row, "_path", path);
+            Fields.Set(row, "_background", Fields.Child<Image>(row.gameObject, "background"));
+            Fields.Set(row, "_scrapEmpty", Fields.Child<Transform>(row.gameObject, "empty").gameObject);
+            popup.ScasErrorElemPrefab = row.gameObject;
+            root.SetActive(true);
+            return (popup, popup.ScasErrElemContainer);
         }
 
         /// <summary>A vertical scroll list with its content and navigation triggers, as its view has it.</summary>
