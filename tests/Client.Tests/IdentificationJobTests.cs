@@ -11,6 +11,7 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.TaskList;
@@ -62,6 +63,35 @@ namespace Client.Tests
             StandIn.Run(new InitFirstMenuAuthStep().DoWork(new AuthSequenceContext()));
 
             Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
+        }
+
+        [Fact]
+        public void Job55_FoldersManagerFromTheBar_SavesALocalFolderOnceAndScansIt()
+        {
+            using var server = SignedIn();
+            using var disk = new LocalDisk();
+            var films = Directory.CreateDirectory(Path.Combine(disk.Root, "Films")).FullName;
+            File.WriteAllBytes(Path.Combine(films, "Blue Orbit (2019).mkv"), Wave());
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.FoldersManager");
+            var manager = FoldersManager();
+            EngineLoop.RunFrame();
+            // The folder the selector's popups (not written) hand back, chosen twice: the second
+            // time it is refused as the same disk folder.
+            var chosen = new List<FolderSelectorInfo>
+            {
+                new FolderSelectorInfo("Local drives", "/Volumes", FolderSelectorEntryType.LocalDrives),
+                new FolderSelectorInfo("disk", disk.Root, FolderSelectorEntryType.LocalDisk),
+                new FolderSelectorInfo("Films", films, FolderSelectorEntryType.Folder),
+            };
+            manager.UpdateFolderInfos(FolderType.Medias, chosen);
+            manager.UpdateFolderInfos(FolderType.Medias, chosen);
+            manager.OnCancel();
+
+            Until(() => Folders(server).Any(k => k.Path == "Films"));
+            var saved = Folders(server).Single(k => k.Path == "Films");
+            Assert.Equal((FolderType.Medias, 4), (saved.Type, Folders(server).Length));
+            Until(() => Items(server).Any(k => k.Path == "<" + saved.StorageId + ">\\Blue Orbit (2019).mkv"));
         }
 
         [Fact]
@@ -250,6 +280,45 @@ namespace Client.Tests
             }
         }
 
+        private static Folder[] Folders(StandIn server)
+        {
+            lock (server.State)
+            {
+                return server.State.Settings.Folders.ToArray();
+            }
+        }
+
+        private static Item[] Items(StandIn server)
+        {
+            lock (server.State)
+            {
+                return server.State.Items.ToArray();
+            }
+        }
+
+        /// <summary>The folders manager's view: its list and the folder row with its texts.</summary>
+        private static FoldersManagerComponent FoldersManager()
+        {
+            var root = new GameObject("folders");
+            root.SetActive(false);
+            var manager = root.AddComponent<FoldersManagerComponent>();
+            Fields.Set(manager, "_scrollListFoldersManager", ScrollList<ScrollListFoldersManager, Folder, FoldersManagerComponent>(root));
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var row = Fields.Child<FoldersManagerEntryComponent>(assets, "folder");
+            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 50);
+            foreach (var text in new[] { "_path", "_host", "_folderType" })
+            {
+                var label = Fields.Child<Text>(row.gameObject, text);
+                label.gameObject.AddComponent<LocalizationComponent>();
+                Fields.Set(row, text, label);
+            }
+            Fields.Set(row, "_background", Fields.Child<Image>(row.gameObject, "background"));
+            Fields.Set(manager, "_foldersManagerEntryPrefab", row);
+            root.SetActive(true);
+            return manager;
+        }
+
         /// <summary>The task list's view: its container and a task row with its texts, button and bars.</summary>
         private static TaskNotificatorComponent TaskList()
         {
@@ -381,12 +450,12 @@ namespace Client.Tests
         /// </summary>
         private sealed class LocalDisk : IDisposable
         {
-            private readonly string _root = Path.Combine("/Volumes", "test-" + Guid.NewGuid().ToString("N"));
+            public string Root { get; } = Path.Combine("/Volumes", "test-" + Guid.NewGuid().ToString("N"));
 
             public Folder Folder(string name, FolderType type, params (string Name, byte[] Bytes)[] files)
             {
                 var folder = new Folder { Path = name, Type = type, StorageId = Guid.NewGuid() };
-                var path = Directory.CreateDirectory(Path.Combine(_root, name)).FullName;
+                var path = Directory.CreateDirectory(Path.Combine(Root, name)).FullName;
                 File.WriteAllText(Path.Combine(path, ".ValvatroInfo.dat"), "{\"StorageId\":\"" + folder.StorageId + "\"}");
                 foreach (var file in files)
                 {
@@ -397,7 +466,7 @@ namespace Client.Tests
 
             public void Dispose()
             {
-                Directory.Delete(_root, true);
+                Directory.Delete(Root, true);
             }
         }
     }
