@@ -7,19 +7,19 @@ using System.Threading;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Business.Auth.Steps;
-using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Layout;
-using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Components.TaskList;
-using Assets.Scripts.Components.TriggerSelectable;
 using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.RescrapView;
 using Assets.Scripts.Components.ScasError;
 using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Components.TaskList;
+using Assets.Scripts.Components.TriggerSelectable;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
@@ -51,21 +51,6 @@ namespace Client.Tests
         private static readonly Guid CedarStreet = new Guid("00000000-0000-4000-8000-000000000104");
 
         [Fact]
-        public void Job62_FirstMenuStep_PreloadsMoviePostersIntoTheSpriteBuffer()
-        {
-            using var server = SignedIn();
-            var poster = Item(server, Movie).Poster;
-            var theme = ThemeSettingsComponent.Instance.BuildThemeSettings(RvolutionBusiness.Instance.GetDefaultThemeVariation());
-            var size = theme.MenuSettings.Single(k => k.MenuCode == MenuCode.Poster).TextureSizeInPixel;
-            // A poster shown once is in the picture cache, which the preload reads.
-            StandIn.Run(VelmeLin.GetPicture(poster, PictureTypeEnum.Poster, size.x, size.y));
-
-            StandIn.Run(new InitFirstMenuAuthStep().DoWork(new AuthSequenceContext()));
-
-            Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
-        }
-
-        [Fact]
         public void Job55_FoldersManagerFromTheBar_SavesALocalFolderOnceAndScansIt()
         {
             using var server = SignedIn();
@@ -88,10 +73,10 @@ namespace Client.Tests
             manager.UpdateFolderInfos(FolderType.Medias, chosen);
             manager.OnCancel();
 
-            Until(() => Folders(server).Any(k => k.Path == "Films"));
-            var saved = Folders(server).Single(k => k.Path == "Films");
-            Assert.Equal((FolderType.Medias, 4), (saved.Type, Folders(server).Length));
-            Until(() => Items(server).Any(k => k.Path == "<" + saved.StorageId + ">\\Blue Orbit (2019).mkv"));
+            Until(() => Read(server, k => k.Settings.Folders.Any(f => f.Path == "Films")));
+            var saved = Read(server, k => k.Settings.Folders.Single(f => f.Path == "Films"));
+            Assert.Equal((FolderType.Medias, 4), (saved.Type, Read(server, k => k.Settings.Folders.Length)));
+            Until(() => Read(server, k => k.Items.Any(i => i.Path == "<" + saved.StorageId + ">\\Blue Orbit (2019).mkv")));
         }
 
         [Fact]
@@ -132,7 +117,7 @@ namespace Client.Tests
                 server.State.Tasks.Add(new TaskInfo { Id = "SCAS", Info = "Identifying", ValueMax = 100 });
             }
             RvolutionController.Instance.StartTask(TaskType.Scan);
-            Until(() => Tasks(server).Any(k => k.Id == "Scan"));
+            Until(() => Read(server, k => k.Tasks.Any(t => t.Id == "Scan")));
 
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.NoTasks");
             var list = TaskList();
@@ -142,7 +127,8 @@ namespace Client.Tests
             Assert.Equal("Identifying", identification.InfoText.text);
             Assert.True(identification.TaskButton.gameObject.activeSelf);
             identification.TaskButton.onClick.Invoke();
-            Until(() => Tasks(server).Single(k => k.Id == "SCAS").Canceled);
+            // Cancelled, or already gone from the list once shown cancelled.
+            Until(() => Read(server, k => k.Tasks.All(t => t.Id != "SCAS" || t.Canceled)));
         }
 
         [Fact]
@@ -212,6 +198,21 @@ namespace Client.Tests
             Assert.Equal("2", audio.Channels);
         }
 
+        [Fact]
+        public void Job62_FirstMenuStep_PreloadsMoviePostersIntoTheSpriteBuffer()
+        {
+            using var server = SignedIn();
+            var poster = Item(server, Movie).Poster;
+            var theme = ThemeSettingsComponent.Instance.BuildThemeSettings(RvolutionBusiness.Instance.GetDefaultThemeVariation());
+            var size = theme.MenuSettings.Single(k => k.MenuCode == MenuCode.Poster).TextureSizeInPixel;
+            // A poster shown once is in the picture cache, which the preload reads.
+            StandIn.Run(VelmeLin.GetPicture(poster, PictureTypeEnum.Poster, size.x, size.y));
+
+            StandIn.Run(new InitFirstMenuAuthStep().DoWork(new AuthSequenceContext()));
+
+            Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
+        }
+
         /// <summary>
         /// The stand-in, and the start's scene with its controller made, signed in as the steps
         /// before and after the licence leave it: the collection's settings read.
@@ -264,36 +265,17 @@ namespace Client.Tests
             Assert.True(condition());
         }
 
+        private static T Read<T>(StandIn server, Func<State, T> read)
+        {
+            lock (server.State)
+            {
+                return read(server.State);
+            }
+        }
+
         private static Item Item(StandIn server, Guid id)
         {
-            lock (server.State)
-            {
-                return server.State.Items.Single(k => k.Id == id);
-            }
-        }
-
-        private static TaskInfo[] Tasks(StandIn server)
-        {
-            lock (server.State)
-            {
-                return server.State.Tasks.ToArray();
-            }
-        }
-
-        private static Folder[] Folders(StandIn server)
-        {
-            lock (server.State)
-            {
-                return server.State.Settings.Folders.ToArray();
-            }
-        }
-
-        private static Item[] Items(StandIn server)
-        {
-            lock (server.State)
-            {
-                return server.State.Items.ToArray();
-            }
+            return Read(server, k => k.Items.Single(i => i.Id == id));
         }
 
         /// <summary>The folders manager's view: its list and the folder row with its texts.</summary>
