@@ -613,17 +613,19 @@ namespace Rvolution.Api.Common
         Custom,
         CustomMedias,
         DemoTrailer,
-        DemoTrailers,
-        Episodes,
-        HomeVideos,
         Medias,
         Movie,
-        Movies,
         Normal,
         RandomTrailer,
         Trailers,
         TvShow,
         TvShows,
+        // One folder kind under the names different files give it (the scan's types, its trial
+        // limits and exclusions, the demo-trailer folders).
+        DemoTrailers = DemoTrailer,
+        Episodes = TvShows,
+        HomeVideos = CustomMedias,
+        Movies = Medias,
     }
 
     public enum ItemType
@@ -642,7 +644,6 @@ namespace Rvolution.Api.Common
         NasMovie,
         NasUnknown,
         Serie,
-        Show,
         TV_EPISODE,
         Unrecognized,
         Video,
@@ -650,6 +651,8 @@ namespace Rvolution.Api.Common
         // DownloadSubtitleComponent casts a movie or episode button's type to ItemType by number.
         Episode = ButtonType.TvshowEpisode,
         Movie = ButtonType.Movie,
+        // The controller opens a show's rescrap as Show, the rescrap view handles it as Serie.
+        Show = Serie,
     }
 
     public enum LicenceStatusEnum
