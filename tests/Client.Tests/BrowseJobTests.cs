@@ -1,0 +1,124 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Assets.Scripts.Business;
+using Assets.Scripts.Business.Auth;
+using Assets.Scripts.Business.Auth.Steps;
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.Menu;
+using Assets.Scripts.Components.Menu.Buttons;
+using Assets.Scripts.Components.Synopsis;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Theme;
+using Rvolution.Api.Common;
+using UnityEngine;
+using Xunit;
+using Button = Rvolution.Api.Common.Button;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Browsing on the scene start/ builds, signed in to the server stand-in behind the licence
+    /// step: the home screen, the menus a button opens, a synopsis, a filmography, search, the
+    /// sort saved per menu and the movies with favourite scenes. The menu views are not written:
+    /// the controller's resource library and the theme get plain objects holding the menu
+    /// components, inactive as a prefab asset is, so each made menu keeps what the code gave it.
+    /// </summary>
+    public class BrowseJobTests
+    {
+        private static readonly Guid ArrivalOfTheTide = new Guid("00000000-0000-4000-8000-000000000101");
+
+        [Fact]
+        public void Job24_BrowseMenus_ShowOpensItsSeasons_GroupItsMovies_LetterItsTitles()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            var show = new Button { Id = new Guid("00000000-0000-4000-8000-000000000201"), Type = ButtonType.MenuByType };
+
+            Submit(show);
+            var seasons = MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000601"), Type = ButtonType.Folder });
+            var group = MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
+            Submit(new Button { Text = "C", Type = ButtonType.MenuLetter });
+            var letter = MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
+
+            Assert.Equal(new[] { "Season 1", "Season 2" }, seasons.Buttons.Select(k => k.Text));
+            Assert.Equal(MenuCode.TVShow, seasons.Code);
+            Assert.Equal(new[] { "Blue Orbit", "Blue Orbit II" }, group.Buttons.Select(k => k.Text));
+            Assert.Equal(new[] { "Cedar Street" }, letter.Buttons.Select(k => k.Text));
+            Assert.Equal(3, MenuManagerComponent.Instance.Menus.Count);
+        }
+
+        [Fact]
+        public void Job25_MovieButton_OpensTheSynopsisOfItsMedia()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+
+            Submit(new Button { Id = ArrivalOfTheTide, Type = ButtonType.Movie });
+
+            var synopsis = MenuManagerComponent.Instance.CurrentSynopsis;
+            Assert.Equal("Arrival of the Tide", synopsis.Media.Title);
+            Assert.Equal("A linguist reads the sea.", synopsis.Media.Synopsis);
+            Assert.Equal(MenuCode.Synopsis, synopsis.MenuModel.Code);
+        }
+
+        /// <summary>
+        /// The client as the sign-in leaves it after the licence step: the scene start/ builds
+        /// with its controller enabled, then the steps the browse jobs rest on, the server's
+        /// settings (step 8) and the theme's menu layouts (step 12).
+        /// </summary>
+        internal static RvolutionController SignedInScene()
+        {
+            RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
+            RvolutionBusiness.Instance.SaveConfiguration();
+            var root = Start.Scene.Load();
+            RvolutionController controller = null;
+            RunUntil(() => (controller = root.GetComponentInChildren<RvolutionController>()) != null && controller.enabled);
+            var context = new AuthSequenceContext { Configuration = RvolutionBusiness.Instance.Configuration };
+            StandIn.Run(new GetSettingsAuthStep().DoWork(context));
+            StandIn.Run(new InitFirstMenuAuthStep().DoWork(context));
+            var library = controller.ResourceLibrary;
+            library.ScrollMenu = library.ShowcaseMenu = library.SeasonDetailsMenu = View<ScrollMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
+            RvolutionVideoThemeManager.GetThemeDefinition("Dark").MovieSynopsis = View<SynopsisComponent>();
+            return controller;
+        }
+
+        /// <summary>A view's prefab: a plain inactive object with the component, filled by fill.</summary>
+        internal static GameObject View<T>(Action<T> fill = null) where T : Component
+        {
+            var view = new GameObject(typeof(T).Name);
+            view.SetActive(false);
+            var component = view.AddComponent<T>();
+            fill?.Invoke(component);
+            return view;
+        }
+
+        /// <summary>A poster button of a menu, submitted (Enter or a left click), until the menu it opens is up.</summary>
+        private static void Submit(Button button)
+        {
+            var actor = new GameObject("button").AddComponent<ActorButtonComponent>();
+            actor.Button = button;
+            actor.OnSubmit(null);
+            RunUntil(() => MenuManagerComponent.Instance.ControllerState == ControllerState.Ready && LoadingItemCount() == 0);
+        }
+
+        private static int LoadingItemCount()
+        {
+            return Assets.Scripts.Components.UI.LoadingItem.RunningTaskCount;
+        }
+
+        internal static void RunUntil(Func<bool> condition, double seconds = 20)
+        {
+            var watch = Stopwatch.StartNew();
+            do
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            while (!condition() && watch.Elapsed.TotalSeconds < seconds);
+            Assert.True(condition(), "not reached in " + seconds + " s");
+        }
+    }
+}
