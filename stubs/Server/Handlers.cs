@@ -98,6 +98,7 @@ namespace Rvolution.Server
                 DefaultSoundtrackId = item.DefaultSoundtrackId,
                 PersonalSoundtrackId = item.PersonalSoundtrackId,
                 LastTimeDefaultSoundtrackChecked = item.LastTimeDefaultSoundtrackChecked,
+                LastTimeAnimatedBackgroundChecked = item.LastTimeAnimatedBackgroundChecked,
                 Duration = item.Runtime,
                 ReleaseDate = item.ReleaseDate,
                 Rating100 = item.Rating100,

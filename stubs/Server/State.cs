@@ -160,6 +160,7 @@ namespace Rvolution.Server
         public string DefaultSoundtrackId { get; set; }
         public string PersonalSoundtrackId { get; set; }
         public long LastTimeDefaultSoundtrackChecked { get; set; }
+        public long LastTimeAnimatedBackgroundChecked { get; set; }
         public string ExternalSubtitle { get; set; }
         public string ScraperId { get; set; }
         public List<Guid> DemoTrailerIds { get; set; } = new List<Guid>();

@@ -96,12 +96,16 @@ namespace Rvolution.Server
             return Ok(new DeletePersonalSoundtrackResult { ButtonsToRefresh = Refresh(new[] { item.Id }, request.CurrentActiveMenus) });
         }
 
-        /// <summary>The item's animated background id (null when none is stored) and when it last changed.</summary>
+        /// <summary>
+        /// The item's animated background id (null when none is stored) and when it last changed;
+        /// the item's buttons then carry this check's time, which the client waits after.
+        /// </summary>
         public GetAnimatedBackgroundInfoResult GetAnimatedBackgroundInfo(GetAnimatedBackgroundInfoRequest request)
         {
             var item = FindItem(request.ButtonGuid);
             if (item == null)
                 return Fail<GetAnimatedBackgroundInfoResult>(ErrorCode.NotFound);
+            item.LastTimeAnimatedBackgroundChecked = DateTime.Now.Ticks;
             var id = item.AnimatedBackgroundId != null && _state.Blobs.ContainsKey(item.AnimatedBackgroundId) ? item.AnimatedBackgroundId : null;
             return Ok(new GetAnimatedBackgroundInfoResult { AnimatedBackgroundId = id, LastModificationTicks = item.LastModificationTicks });
         }
