@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -8,6 +10,7 @@ using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
+using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Theme;
@@ -66,8 +69,8 @@ namespace Client.Tests
 
         /// <summary>
         /// The client as the sign-in leaves it after the licence step: the scene start/ builds
-        /// with its controller enabled, then the steps the browse jobs rest on, the server's
-        /// settings (step 8) and the theme's menu layouts (step 12).
+        /// with its controller enabled, then what the browse jobs rest on: the server's settings
+        /// (step 8), the theme's menu layouts (step 12) and the saved sorts (step 14).
         /// </summary>
         internal static RvolutionController SignedInScene()
         {
@@ -79,9 +82,15 @@ namespace Client.Tests
             var context = new AuthSequenceContext { Configuration = RvolutionBusiness.Instance.Configuration };
             StandIn.Run(new GetSettingsAuthStep().DoWork(context));
             StandIn.Run(new InitFirstMenuAuthStep().DoWork(context));
+            // The saved sorts and filters, which step 14 loads before the home menu.
+            StandIn.Run((IEnumerator)typeof(LoadingMainMenuAuthStep).GetMethod("InitializeSortsAndFiltersUserChoices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new LoadingMainMenuAuthStep(), null));
             var library = controller.ResourceLibrary;
             library.ScrollMenu = library.ShowcaseMenu = library.SeasonDetailsMenu = View<ScrollMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
             RvolutionVideoThemeManager.GetThemeDefinition("Dark").MovieSynopsis = View<SynopsisComponent>();
+            // The modules bar's view (not written) under the modules section, not started.
+            var modules = View<ModulesComponent>(k => k.ScrollModules = k.gameObject.AddComponent<ScrollListModules>());
+            modules.transform.SetParent(controller.ModulesSection.transform);
+            Fields.SetInstance(modules.GetComponent<ModulesComponent>());
             return controller;
         }
 
@@ -96,7 +105,7 @@ namespace Client.Tests
         }
 
         /// <summary>A poster button of a menu, submitted (Enter or a left click), until the menu it opens is up.</summary>
-        private static void Submit(Button button)
+        internal static void Submit(Button button)
         {
             var actor = new GameObject("button").AddComponent<ActorButtonComponent>();
             actor.Button = button;

@@ -1,13 +1,21 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
+using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Synopsis;
+using Assets.Scripts.Helpers;
+using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Controllers.Applications;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
 
@@ -61,6 +69,76 @@ namespace Client.Tests
             {
                 Directory.Delete(drive, true);
             }
+        }
+        [Fact]
+        public void Job34_Trailer_FromTheBarOfAMovie_StartsThePlayerOnTheServersLink()
+        {
+            using var server = StandIn.Start();
+            BrowseJobTests.SignedInScene();
+            var log = Environment.GetEnvironmentVariable("PLAYER_LOG");
+            File.Delete(log);
+            var movie = OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
+
+            BarItem(MenuBarContextsEnum.MovieButton, movie, "ContextMenu.LaunchTrailer").OnClick();
+            BrowseJobTests.RunUntil(() => File.Exists(log) && !RvolutionController.Instance.IsTrailerStarting);
+
+            var record = File.ReadAllLines(log).Single().Split('\t');
+            Process.GetProcessById(int.Parse(record[0])).Kill();
+            Assert.Equal("mpv", record[1]);
+            Assert.Equal("http://127.0.0.1/trailers/tt0000101.mp4", record.Last());
+        }
+
+        [Fact]
+        public void Job32_ServerNotification_ShowsAsAToastOnce()
+        {
+            using var server = StandIn.Start();
+            var controller = BrowseJobTests.SignedInScene();
+            server.State.LastUserLicenceCheckTicks = DateTime.UtcNow.Ticks;
+            server.State.Notifications.Add(new Notification { Vid = "SCAS", Color = "red" });
+
+            // One poll of the server state, as the controller's InvokeRepeating runs it.
+            StandIn.Run((IEnumerator)typeof(RvolutionController).GetMethod("GetApplicationStateCoroutine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null));
+
+            var toast = NotificatorComponent.Instance.transform.Find("Container");
+            Assert.True(toast.gameObject.activeSelf);
+            Assert.Equal("Identification finished", toast.GetComponentInChildren<Text>().text);
+            Assert.Empty(server.State.Notifications);
+        }
+
+        [Fact]
+        public void Job40_AnimatedBackground_ShownForTheItem_ThenSwitchedOffFromTheBar()
+        {
+            using var server = StandIn.Start();
+            var controller = BrowseJobTests.SignedInScene();
+            RvolutionBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = true;
+            var movie = OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
+
+            StandIn.Run(controller.AnimatedBackgroundManager.CheckAnimatedBackgroundCoroutine(movie));
+            var video = controller.BackgroundManager.GetComponent<VideoPlayer>();
+            var played = video.url;
+            BarItem(MenuBarContextsEnum.MovieSynopsis, movie, "ContextMenu.ToggleIsAnimatedBackgroundEnabled").OnToggleValueChange(false);
+            var item = server.State.Items.Single(k => k.Id == ArrivalOfTheTide);
+            BrowseJobTests.RunUntil(() => !item.IsAnimatedBackgroundEnabled);
+
+            Assert.EndsWith("animated-101.mp4", played);
+            Assert.Equal(Convert.FromBase64String(server.State.Blobs["animated-101"]), File.ReadAllBytes(played));
+        }
+
+        /// <summary>The "Favourites" category's menu, opened as its button opens it.</summary>
+        private static Menu OpenFavourites()
+        {
+            BrowseJobTests.Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000501"), Type = ButtonType.MenuByType });
+            return Assets.Scripts.Components.Menu.MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
+        }
+
+        /// <summary>The item of the menu bar opened on this source, as the options key opens it.</summary>
+        private static MenuBarItem BarItem(MenuBarContextsEnum context, Button source, string label)
+        {
+            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
+            holder.ContextType = context;
+            holder.Source = source;
+            CrossBarComponent.Instance.Toogle(holder);
+            return CrossBarComponent.Instance.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label && k.IsVisible());
         }
     }
 }
