@@ -7,12 +7,15 @@ using System.Threading;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Business.Auth.Steps;
+using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
+using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using UnityEngine;
@@ -54,19 +57,59 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job25_MovieButton_OpensTheSynopsisOfItsMedia()
+        public void Job25_MovieButton_GetsItsContext_AndOpensTheSynopsisOfItsMedia()
         {
             using var server = StandIn.Start();
             SignedInScene();
 
-            Submit(new Button { Id = ArrivalOfTheTide, Type = ButtonType.Movie });
+            var movie = Submit(new Button { Id = ArrivalOfTheTide, Type = ButtonType.Movie });
+            movie.Refresh();
 
+            Assert.Equal(MenuBarContextsEnum.MovieButton, movie.GetComponent<MenuBarContextHolder>().ContextType);
             var synopsis = MenuManagerComponent.Instance.CurrentSynopsis;
             Assert.Equal("Arrival of the Tide", synopsis.Media.Title);
             Assert.Equal("A linguist reads the sea.", synopsis.Media.Synopsis);
             Assert.Equal(MenuCode.Synopsis, synopsis.MenuModel.Code);
         }
 
+        [Fact]
+        public void Job28_SortChosenAndSeenFilterSwitchedOff_AreSavedForTheMenu()
+        {
+            using var server = StandIn.Start();
+            var controller = SignedInScene();
+            OpenFavourites();
+            // On screen, the menu runs the coroutines that save; its start stops at the sort
+            // bar's view, which is not written.
+            MenuManagerComponent.Instance.LastMenuComponent.gameObject.SetActive(true);
+            var seen = BarItem(MenuBarContextsEnum.MenuView, null, "SortFilter.Seen");
+
+            // The sort popup's view is not written: its choice is handed on as it confirms it.
+            controller.OnSortMethodChanged("ByNameDESC");
+            Assert.True(seen.IsOn());
+            seen.OnToggleValueChange(false);
+            RunUntil(() => server.State.MenuSortAndFilters.ContainsKey("CustomCategory") && server.State.MenuSortAndFilters["CustomCategory"].DisabledFilters.Count == 1);
+
+            var saved = server.State.MenuSortAndFilters["CustomCategory"];
+            Assert.Equal("ByNameDESC", saved.Sort);
+            Assert.Equal(new[] { "Seen" }, saved.DisabledFilters);
+        }
+
+        /// <summary>The "Favourites" category's menu, opened as its button opens it.</summary>
+        internal static Menu OpenFavourites()
+        {
+            BrowseJobTests.Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000501"), Type = ButtonType.MenuByType });
+            return MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
+        }
+
+        /// <summary>The item of the menu bar opened on this source, as the options key opens it.</summary>
+        internal static MenuBarItem BarItem(MenuBarContextsEnum context, Button source, string label)
+        {
+            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
+            holder.ContextType = context;
+            holder.Source = source;
+            CrossBarComponent.Instance.Toogle(holder);
+            return CrossBarComponent.Instance.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label && k.IsVisible());
+        }
         /// <summary>
         /// The client as the sign-in leaves it after the licence step: the scene start/ builds
         /// with its controller enabled, then what the browse jobs rest on: the server's settings
@@ -105,12 +148,13 @@ namespace Client.Tests
         }
 
         /// <summary>A poster button of a menu, submitted (Enter or a left click), until the menu it opens is up.</summary>
-        internal static void Submit(Button button)
+        internal static ActorButtonComponent Submit(Button button)
         {
             var actor = new GameObject("button").AddComponent<ActorButtonComponent>();
             actor.Button = button;
             actor.OnSubmit(null);
             RunUntil(() => MenuManagerComponent.Instance.ControllerState == ControllerState.Ready && LoadingItemCount() == 0);
+            return actor;
         }
 
         private static int LoadingItemCount()

@@ -77,9 +77,9 @@ namespace Client.Tests
             BrowseJobTests.SignedInScene();
             var log = Environment.GetEnvironmentVariable("PLAYER_LOG");
             File.Delete(log);
-            var movie = OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
+            var movie = BrowseJobTests.OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
 
-            BarItem(MenuBarContextsEnum.MovieButton, movie, "ContextMenu.LaunchTrailer").OnClick();
+            BrowseJobTests.BarItem(MenuBarContextsEnum.MovieButton, movie, "ContextMenu.LaunchTrailer").OnClick();
             BrowseJobTests.RunUntil(() => File.Exists(log) && !RvolutionController.Instance.IsTrailerStarting);
 
             var record = File.ReadAllLines(log).Single().Split('\t');
@@ -111,34 +111,17 @@ namespace Client.Tests
             using var server = StandIn.Start();
             var controller = BrowseJobTests.SignedInScene();
             RvolutionBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = true;
-            var movie = OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
+            var movie = BrowseJobTests.OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
 
             StandIn.Run(controller.AnimatedBackgroundManager.CheckAnimatedBackgroundCoroutine(movie));
             var video = controller.BackgroundManager.GetComponent<VideoPlayer>();
             var played = video.url;
-            BarItem(MenuBarContextsEnum.MovieSynopsis, movie, "ContextMenu.ToggleIsAnimatedBackgroundEnabled").OnToggleValueChange(false);
+            BrowseJobTests.BarItem(MenuBarContextsEnum.MovieSynopsis, movie, "ContextMenu.ToggleIsAnimatedBackgroundEnabled").OnToggleValueChange(false);
             var item = server.State.Items.Single(k => k.Id == ArrivalOfTheTide);
             BrowseJobTests.RunUntil(() => !item.IsAnimatedBackgroundEnabled);
 
             Assert.EndsWith("animated-101.mp4", played);
             Assert.Equal(Convert.FromBase64String(server.State.Blobs["animated-101"]), File.ReadAllBytes(played));
-        }
-
-        /// <summary>The "Favourites" category's menu, opened as its button opens it.</summary>
-        private static Menu OpenFavourites()
-        {
-            BrowseJobTests.Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000501"), Type = ButtonType.MenuByType });
-            return Assets.Scripts.Components.Menu.MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
-        }
-
-        /// <summary>The item of the menu bar opened on this source, as the options key opens it.</summary>
-        private static MenuBarItem BarItem(MenuBarContextsEnum context, Button source, string label)
-        {
-            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
-            holder.ContextType = context;
-            holder.Source = source;
-            CrossBarComponent.Instance.Toogle(holder);
-            return CrossBarComponent.Instance.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label && k.IsVisible());
         }
     }
 }
