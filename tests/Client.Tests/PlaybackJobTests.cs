@@ -7,13 +7,17 @@ using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.AmbiantMode;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
@@ -70,6 +74,35 @@ namespace Client.Tests
                 Directory.Delete(drive, true);
             }
         }
+        [Fact]
+        public void Job39_Soundtrack_OfTheItemShownInTheSynopsis_IsFetchedAndPlayed()
+        {
+            using var server = StandIn.Start();
+            server.State.Settings.SoundOnSynopsis = true;
+            var controller = BrowseJobTests.SignedInScene();
+            var movie = BrowseJobTests.OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);
+            // A button listed before the server had its soundtrack: the client asks for its id.
+            movie.DefaultSoundtrackId = null;
+            // The synopsis view on screen: it starts, takes the focus and the menu turns ready.
+            var synopsis = new GameObject("assets");
+            synopsis.SetActive(false);
+            var view = Fields.Child<SynopsisComponent>(synopsis, "MovieSynopsis").GetComponent<ViewComponent>();
+            view.ScrollListModuleBehaviour = ScrollListModuleBehaviour.Unmodified;
+            view.FocusOnStart = true;
+            view.OnPlay = new UnityEvent();
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            RvolutionVideoThemeManager.GetThemeDefinition("Dark").MovieSynopsis = view.gameObject;
+
+            BrowseJobTests.Submit(movie);
+            var audio = controller.GetComponent<AudioSource>();
+            BrowseJobTests.RunUntil(() => audio.isPlaying);
+
+            var cached = Path.Combine(BusinessPath.Instance.SoundtrackPath, "soundtrack-101");
+            Assert.EndsWith(cached, audio.clip.name);
+            Assert.Equal(Convert.FromBase64String(server.State.Blobs["soundtrack-101"]), File.ReadAllBytes(cached));
+            Assert.NotEqual(0, server.State.Items.Single(k => k.Id == ArrivalOfTheTide).LastTimeDefaultSoundtrackChecked);
+        }
+
         [Fact]
         public void Job34_Trailer_FromTheBarOfAMovie_StartsThePlayerOnTheServersLink()
         {
