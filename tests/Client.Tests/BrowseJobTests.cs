@@ -15,10 +15,12 @@ using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
 
@@ -70,6 +72,37 @@ namespace Client.Tests
             Assert.Equal("Arrival of the Tide", synopsis.Media.Title);
             Assert.Equal("A linguist reads the sea.", synopsis.Media.Synopsis);
             Assert.Equal(MenuCode.Synopsis, synopsis.MenuModel.Code);
+        }
+
+        [Fact]
+        public void Job27_Search_ListsWhatHoldsTheWord_AndRefusesUnderThreeCharacters()
+        {
+            using var server = StandIn.Start();
+            var controller = SignedInScene();
+            controller.ResourceLibrary.SearchMenu = View<SearchMenuComponent>(k =>
+            {
+                Fields.Set(k, "_searchInputField", Fields.Child<InputField>(k.gameObject, "input"));
+                Fields.Set(k, "_startingSection", Fields.Child<CanvasGroup>(k.gameObject, "starting").gameObject);
+                Fields.Set(k, "_searchResults", Fields.Child<CanvasGroup>(k.gameObject, "results").gameObject);
+                Fields.Set(k, "_pleaseWait", Fields.Child<Transform>(k.gameObject, "wait").gameObject);
+                Fields.Set(k, "_movieSelectedText", Fields.Child<Text>(k.gameObject, "title"));
+            });
+
+            controller.SearchCoroutine();
+            RunUntil(() => LoadingItemCount() == 0 && MenuManagerComponent.Instance.LastMenuComponent is SearchMenuComponent);
+            var search = (SearchMenuComponent)MenuManagerComponent.Instance.LastMenuComponent;
+            // On screen, the menu runs its own coroutines; its start stops at its lists' views.
+            search.gameObject.SetActive(true);
+            var input = search.GetComponentInChildren<InputField>();
+            input.text = "or";
+            search.StartSearch();
+            var refused = NotificatorComponent.Instance.GetComponentInChildren<Text>().text;
+            input.text = "orbit";
+            search.StartSearch();
+            RunUntil(() => search.MenuModel.Buttons != null);
+
+            Assert.Equal("Type at least 3 characters", refused);
+            Assert.Equal(new[] { "Blue Orbit", "Blue Orbit II", "Blue Orbit Saga", null }, search.MenuModel.Buttons.Select(k => k.Text));
         }
 
         [Fact]
