@@ -12,6 +12,7 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
+using Assets.Scripts.Components.Menu.PersonFilmography;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers.Applications;
@@ -72,6 +73,30 @@ namespace Client.Tests
             Assert.Equal("Arrival of the Tide", synopsis.Media.Title);
             Assert.Equal("A linguist reads the sea.", synopsis.Media.Synopsis);
             Assert.Equal(MenuCode.Synopsis, synopsis.MenuModel.Code);
+        }
+
+        [Fact]
+        public void Job26_ActorLink_OpensThePersonsFilmographyAndBiography()
+        {
+            using var server = StandIn.Start();
+            var controller = SignedInScene();
+            controller.ResourceLibrary.PersonFilmographyMenu = View<PersonFilmographyMenuComponent>(k =>
+            {
+                Fields.Set(k, "_pleaseWait", Fields.Child<Transform>(k.gameObject, "wait").gameObject);
+                Fields.Set(k, "_personContentCvsGroup", Fields.Child<CanvasGroup>(k.gameObject, "content"));
+                Fields.Set(k, "_personBiographyText", Fields.Child<Text>(k.gameObject, "biography"));
+                Fields.Set(k, "_personPortraitImage", Fields.Child<Image>(k.gameObject, "portrait"));
+            });
+
+            Submit(new Button { Text = "Tom Reed", Type = ButtonType.PersonLinkActor });
+            var filmography = (PersonFilmographyMenuComponent)MenuManagerComponent.Instance.LastMenuComponent;
+            // The menu asks the server at its start (its lists' views are not written) and on
+            // each refresh of the open menus: the refresh runs it here.
+            MenuManagerComponent.Instance.StartCoroutine(MenuManagerComponent.Instance.RefreshActiveMenus());
+            RunUntil(() => filmography.MenuModel.Buttons != null);
+
+            Assert.Equal(new[] { "Arrival of the Tide", "Blue Orbit", "Blue Orbit II" }, filmography.MenuModel.Buttons.Select(k => k.Text));
+            Assert.Equal("Actor of space films.", filmography.transform.Find("biography").GetComponent<Text>().text);
         }
 
         [Fact]
