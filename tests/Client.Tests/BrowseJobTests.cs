@@ -152,6 +152,30 @@ namespace Client.Tests
             Assert.Equal(new[] { "Seen" }, saved.DisabledFilters);
         }
 
+        [Fact]
+        public void Job31_MoviesWithFavouriteScenes_OwnThenTheCommunitys()
+        {
+            using var server = StandIn.Start();
+            var controller = SignedInScene();
+            server.State.FavouriteScenes.Add(new Rvolution.Server.SceneEntry { Id = 2, ItemId = new Guid("00000000-0000-4000-8000-000000000104"), Name = "Mine", Owner = server.State.Account.AuthKey });
+            controller.ResourceLibrary.MoviesWithFavouritesScenes = View<MoviesWithFavouritesScenesMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
+            // The menu the favourite-scenes module opens: the component asks for its movies.
+            StandIn.Run(MenuManagerComponent.Instance.LoadMenu(new Menu { Id = Guid.NewGuid(), Code = MenuCode.MoviesWithFavouritesScenes, Name = MenuName.FavoriteScenes }, MenuType.MainMenu));
+            var menu = MenuManagerComponent.Instance.LastMenuComponent;
+            var community = BarItem(MenuBarContextsEnum.MenuView, null, "SortFilter.FavouriteScenesFromCommunity");
+
+            Assert.False(community.IsOn());
+            community.OnToggleValueChange(false);
+            // The menu, then the scenes' movies, are asked for; half a second is plenty here.
+            CrossBarTests.RunFrames(0.5);
+            var own = menu.MenuModel.Buttons.Select(k => k.Text).ToArray();
+            community.OnToggleValueChange(true);
+            CrossBarTests.RunFrames(0.5);
+
+            Assert.Equal(new[] { "Cedar Street" }, own);
+            Assert.Equal(new[] { "Arrival of the Tide", "Cedar Street" }, menu.MenuModel.Buttons.Select(k => k.Text));
+        }
+
         /// <summary>The "Favourites" category's menu, opened as its button opens it.</summary>
         internal static Menu OpenFavourites()
         {
