@@ -13,6 +13,7 @@ using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Menu.PersonFilmography;
+using Assets.Scripts.Components.Menu.Showcase;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Controllers.Applications;
@@ -20,6 +21,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -37,6 +39,25 @@ namespace Client.Tests
     public class BrowseJobTests
     {
         private static readonly Guid ArrivalOfTheTide = new Guid("00000000-0000-4000-8000-000000000101");
+
+        [Fact]
+        public void Job23_HomeScreen_ShowsTheShowcaseModulesMenu()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            MenuResult home = null;
+            var type = MenuType.None;
+
+            // LoadMainMenu once the modules bar is up (its view is not written: see the README).
+            StandIn.Run(MenuManagerComponent.Instance.GetMainMenuFromServer((k, t) => { home = k; type = t; }));
+            StandIn.Run(MenuManagerComponent.Instance.LoadMenu(home.Menu, type));
+
+            var shown = MenuManagerComponent.Instance.MainShowcaseMenuComponent;
+            Assert.NotNull(shown.GetComponent<MainMenuComponent>());
+            Assert.Equal(MenuBarContextsEnum.MainMenuShowcaseModule, shown.GetComponent<MenuBarContextHolder>().ContextType);
+            Assert.Equal("Movies", shown.MenuModel.Title);
+            Assert.Equal(new[] { "Blue Orbit Saga", "Arrival of the Tide", "Cedar Street" }, shown.MenuModel.Buttons.Select(k => k.Text));
+        }
 
         [Fact]
         public void Job24_BrowseMenus_ShowOpensItsSeasons_GroupItsMovies_LetterItsTitles()
@@ -199,6 +220,8 @@ namespace Client.Tests
         /// </summary>
         internal static RvolutionController SignedInScene()
         {
+            // A new run of the program: no load left running by a test before.
+            Assets.Scripts.Components.UI.LoadingItem.RunningTaskCount = 0;
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
             var root = Start.Scene.Load();
@@ -210,7 +233,8 @@ namespace Client.Tests
             // The saved sorts and filters, which step 14 loads before the home menu.
             StandIn.Run((IEnumerator)typeof(LoadingMainMenuAuthStep).GetMethod("InitializeSortsAndFiltersUserChoices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new LoadingMainMenuAuthStep(), null));
             var library = controller.ResourceLibrary;
-            library.ScrollMenu = library.ShowcaseMenu = library.SeasonDetailsMenu = View<ScrollMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
+            library.ScrollMenu = library.SeasonDetailsMenu = View<ScrollMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
+            library.ShowcaseMenu = View<ShowcaseMenuComponent>(k => k.gameObject.AddComponent<CanvasGroup>());
             RvolutionVideoThemeManager.GetThemeDefinition("Dark").MovieSynopsis = View<SynopsisComponent>();
             // The modules bar's view (not written) under the modules section, not started.
             var modules = View<ModulesComponent>(k => k.ScrollModules = k.gameObject.AddComponent<ScrollListModules>());
