@@ -135,7 +135,7 @@ namespace Client.Tests
             });
 
             controller.SearchCoroutine();
-            RunUntil(() => LoadingItemCount() == 0 && MenuManagerComponent.Instance.LastMenuComponent is SearchMenuComponent);
+            RunUntil(() => MenuManagerComponent.Instance.LastMenuComponent is SearchMenuComponent);
             var search = (SearchMenuComponent)MenuManagerComponent.Instance.LastMenuComponent;
             // On screen, the menu runs its own coroutines; its start stops at its lists' views.
             search.gameObject.SetActive(true);
@@ -164,9 +164,10 @@ namespace Client.Tests
 
             // The sort popup's view is not written: its choice is handed on as it confirms it.
             controller.OnSortMethodChanged("ByNameDESC");
+            RunUntil(() => server.State.MenuSortAndFilters.ContainsKey("CustomCategory"));
             Assert.True(seen.IsOn());
             seen.OnToggleValueChange(false);
-            RunUntil(() => server.State.MenuSortAndFilters.ContainsKey("CustomCategory") && server.State.MenuSortAndFilters["CustomCategory"].DisabledFilters.Count == 1);
+            RunUntil(() => server.State.MenuSortAndFilters["CustomCategory"].DisabledFilters.Count == 1);
 
             var saved = server.State.MenuSortAndFilters["CustomCategory"];
             Assert.Equal("ByNameDESC", saved.Sort);
@@ -220,8 +221,6 @@ namespace Client.Tests
         /// </summary>
         internal static RvolutionController SignedInScene()
         {
-            // A new run of the program: no load left running by a test before.
-            Assets.Scripts.Components.UI.LoadingItem.RunningTaskCount = 0;
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
             var root = Start.Scene.Load();
@@ -256,16 +255,12 @@ namespace Client.Tests
         /// <summary>A poster button of a menu, submitted (Enter or a left click), until the menu it opens is up.</summary>
         internal static ActorButtonComponent Submit(Button button)
         {
+            var menus = MenuManagerComponent.Instance.Menus.Count;
             var actor = new GameObject("button").AddComponent<ActorButtonComponent>();
             actor.Button = button;
             actor.OnSubmit(null);
-            RunUntil(() => MenuManagerComponent.Instance.ControllerState == ControllerState.Ready && LoadingItemCount() == 0);
+            RunUntil(() => MenuManagerComponent.Instance.Menus.Count > menus && MenuManagerComponent.Instance.ControllerState == ControllerState.Ready);
             return actor;
-        }
-
-        private static int LoadingItemCount()
-        {
-            return Assets.Scripts.Components.UI.LoadingItem.RunningTaskCount;
         }
 
         internal static void RunUntil(Func<bool> condition, double seconds = 20)
