@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
-using System.Reflection;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Auth;
@@ -165,6 +165,7 @@ namespace Client.Tests
             // The sort popup's view is not written: its choice is handed on as it confirms it.
             controller.OnSortMethodChanged("ByNameDESC");
             RunUntil(() => server.State.MenuSortAndFilters.ContainsKey("CustomCategory"));
+            // The bar shows the toggle's state, then it is switched off.
             Assert.True(seen.IsOn());
             seen.OnToggleValueChange(false);
             RunUntil(() => server.State.MenuSortAndFilters["CustomCategory"].DisabledFilters.Count == 1);
@@ -181,7 +182,7 @@ namespace Client.Tests
             var controller = SignedInScene();
             server.State.FavouriteScenes.Add(new Rvolution.Server.SceneEntry { Id = 2, ItemId = new Guid("00000000-0000-4000-8000-000000000104"), Name = "Mine", Owner = server.State.Account.AuthKey });
             controller.ResourceLibrary.MoviesWithFavouritesScenes = View<MoviesWithFavouritesScenesMenuComponent>(k => k.ScrollRectComponent = k.gameObject.AddComponent<ScrollRectComponent>());
-            // The menu the favourite-scenes module opens: the component asks for its movies.
+            // A menu of the favourite-scenes kind, as a module's button opens it.
             StandIn.Run(MenuManagerComponent.Instance.LoadMenu(new Menu { Id = Guid.NewGuid(), Code = MenuCode.MoviesWithFavouritesScenes, Name = MenuName.FavoriteScenes }, MenuType.MainMenu));
             var menu = MenuManagerComponent.Instance.LastMenuComponent;
             var community = BarItem(MenuBarContextsEnum.MenuView, null, "SortFilter.FavouriteScenesFromCommunity");
@@ -201,7 +202,7 @@ namespace Client.Tests
         /// <summary>The "Favourites" category's menu, opened as its button opens it.</summary>
         internal static Menu OpenFavourites()
         {
-            BrowseJobTests.Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000501"), Type = ButtonType.MenuByType });
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000501"), Type = ButtonType.MenuByType });
             return MenuManagerComponent.Instance.LastMenuComponent.MenuModel;
         }
 
@@ -214,6 +215,7 @@ namespace Client.Tests
             CrossBarComponent.Instance.Toogle(holder);
             return CrossBarComponent.Instance.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label && k.IsVisible());
         }
+
         /// <summary>
         /// The client as the sign-in leaves it after the licence step: the scene start/ builds
         /// with its controller enabled, then what the browse jobs rest on: the server's settings

@@ -1,18 +1,16 @@
 using System;
 using System.Collections;
-using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
-using Assets.Scripts.Components.Crossbar;
-using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.AmbiantMode;
+using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.Synopsis;
-using Assets.Scripts.Helpers;
-using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
@@ -74,6 +72,7 @@ namespace Client.Tests
                 Directory.Delete(drive, true);
             }
         }
+
         [Fact]
         public void Job39_Soundtrack_OfTheItemShownInTheSynopsis_IsFetchedAndPlayed()
         {
