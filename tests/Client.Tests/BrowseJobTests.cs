@@ -10,12 +10,14 @@ using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Menu.PersonFilmography;
 using Assets.Scripts.Components.Menu.Showcase;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
+using Assets.Scripts.Components.TriggerSelectable;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
@@ -41,14 +43,17 @@ namespace Client.Tests
         private static readonly Guid ArrivalOfTheTide = new Guid("00000000-0000-4000-8000-000000000101");
 
         [Fact]
-        public void Job23_HomeScreen_ShowsTheShowcaseModulesMenu()
+        public void Job23_HomeScreen_ShowsTheModulesBarAndTheShowcaseModulesMenu()
         {
             using var server = StandIn.Start();
-            SignedInScene();
+            var controller = SignedInScene();
+            var bar = ModulesBar(controller);
             MenuResult home = null;
             var type = MenuType.None;
 
-            // LoadMainMenu once the modules bar is up (its view is not written: see the README).
+            // What LoadMainMenu does once the modules bar's view, which it makes from its asset
+            // (not written), says it is loaded.
+            RunUntil(() => bar.IsLoaded);
             StandIn.Run(MenuManagerComponent.Instance.GetMainMenuFromServer((k, t) => { home = k; type = t; }));
             StandIn.Run(MenuManagerComponent.Instance.LoadMenu(home.Menu, type));
 
@@ -57,6 +62,7 @@ namespace Client.Tests
             Assert.Equal(MenuBarContextsEnum.MainMenuShowcaseModule, shown.GetComponent<MenuBarContextHolder>().ContextType);
             Assert.Equal("Movies", shown.MenuModel.Title);
             Assert.Equal(new[] { "Blue Orbit Saga", "Arrival of the Tide", "Cedar Street" }, shown.MenuModel.Buttons.Select(k => k.Text));
+            Assert.Equal(server.State.Modules.Where(k => k.Enabled).OrderBy(k => k.Position).Select(k => k.Text), bar.ScrollModules.GetModels().Select(k => k.Module.Text));
         }
 
         [Fact]
@@ -242,6 +248,47 @@ namespace Client.Tests
             modules.transform.SetParent(controller.ModulesSection.transform);
             Fields.SetInstance(modules.GetComponent<ModulesComponent>());
             return controller;
+        }
+
+        /// <summary>
+        /// The modules bar's view: the bar with its list, the list's content and navigation
+        /// triggers, and a module tile's prefab with the fields a tile fills.
+        /// </summary>
+        private static ModulesComponent ModulesBar(RvolutionController controller)
+        {
+            var view = new GameObject("Modules");
+            view.SetActive(false);
+            view.transform.SetParent(controller.ModulesSection.transform);
+            view.AddComponent<ModuleOrderManagerComponent>();
+            var bar = view.AddComponent<ModulesComponent>();
+            bar.ViewContent = Fields.Child<RectTransform>(view, "content");
+            bar.ViewContent.gameObject.AddComponent<GridElement>();
+            var list = Fields.Child<RectTransform>(view, "list").gameObject.AddComponent<ScrollListModules>();
+            list.PaddingInPixel = new RectOffset();
+            list.AdditionalMarginInViewportInPixel = new RectOffset();
+            list.GetComponent<ScrollRect>().content = Fields.Child<RectTransform>(list.gameObject, "items");
+            foreach (var tag in new[] { "Entrance", "TriggerUp", "TriggerDown", "TriggerLeft", "TriggerRight" })
+            {
+                var trigger = Fields.Child<Selectable>(list.gameObject, tag);
+                trigger.tag = tag;
+                trigger.gameObject.AddComponent<TriggerSelectableComponent>();
+            }
+            bar.ScrollModules = list;
+            // A prefab asset is active: its copies wake.
+            var assets = new GameObject("assets");
+            assets.SetActive(false);
+            var tile = Fields.Child<RectTransform>(assets, "tile").gameObject;
+            tile.AddComponent<GridElement>();
+            tile.AddComponent<CanvasGroup>();
+            tile.AddComponent<MenuBarContextHolder>();
+            var module = tile.AddComponent<ScrollListElementModules>();
+            module.Icon = Fields.Child<Image>(tile, "icon");
+            module.Icon.material = new Material(Shader.Find("UI/Default"));
+            module.IconBackground = Fields.Child<CanvasGroup>(tile, "background").gameObject;
+            Fields.Set(module, "_moduleName", Fields.Child<Text>(tile, "name"));
+            bar.ModulePrefab = tile;
+            view.SetActive(true);
+            return bar;
         }
 
         /// <summary>A view's prefab: a plain inactive object with the component, filled by fill.</summary>
