@@ -128,7 +128,7 @@ namespace Client.Tests
             var unknown = _message.text;
             email.text = Email;
             reset.ResetPassword();
-            Until(() => _message.text != unknown);
+            StandIn.Until(() => _message.text != unknown);
 
             Assert.Equal(LocalizationComponent.TranslateText("SignIn.EmailNotSent"), unknown);
             Assert.Equal(LocalizationComponent.TranslateText("SignIn.EmailSent"), _message.text);
@@ -148,7 +148,7 @@ namespace Client.Tests
             StandIn.Run(collections.OnRenameCollection("collection-1", "Films"));
             var renamed = server.State.Collections.Single().Alias;
             connect.DeleteCollection("collection-1");
-            Until(() => server.State.Collections.Count == 0 && collections.Popup.Items.Count == 1);
+            StandIn.Until(() => server.State.Collections.Count == 0 && collections.Popup.Items.Count == 1);
             // The add button of the collection tab.
             var add = collections.Popup.MultiActionTabs[0].ActionElements[0];
             Assert.True(add.IsVisible());
@@ -197,7 +197,7 @@ namespace Client.Tests
             var connect = BuildConnectView();
 
             connect.OfflineConnect();
-            Until(() => RvolutionBusiness.Instance.Settings != null);
+            StandIn.Until(() => RvolutionBusiness.Instance.Settings != null);
 
             Assert.Equal("Dark", RvolutionBusiness.Instance.Settings.Theme);
             Assert.True(RvolutionBusiness.Instance.Configuration.IsOffline);
@@ -215,7 +215,7 @@ namespace Client.Tests
             ((List<NetworkAnalyse>)typeof(ConnectServerDropDown).GetField("_networkAnalysers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(servers)).Add(found);
 
             connect.InitCoroutine();
-            Until(() => connect.SelectedCollection != null);
+            StandIn.Until(() => connect.SelectedCollection != null);
             return connect;
         }
 
@@ -297,7 +297,7 @@ namespace Client.Tests
             logIn.Email.text = email;
             logIn.Password.text = password;
             logIn.LogIn();
-            Until(() => done);
+            StandIn.Until(() => done);
         }
 
         private static LogInComponent LogInForm()
@@ -335,7 +335,7 @@ namespace Client.Tests
 
             var before = _message.text;
             form.CreateAccount();
-            Until(() => _message.text != before);
+            StandIn.Until(() => _message.text != before);
         }
 
         private static IEnumerator Invoke(object target, string method, params object[] args)
@@ -348,16 +348,5 @@ namespace Client.Tests
             StandIn.Run(Invoke(target, method, args));
         }
 
-        /// <summary>Runs frames until the condition holds (at most the given seconds).</summary>
-        private static void Until(Func<bool> condition, double seconds = 30)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition());
-        }
     }
 }

@@ -231,7 +231,7 @@ namespace Client.Tests
         {
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
-            var root = Start.Scene.Load();
+            var root = StandIn.LoadScene();
             RvolutionController controller = null;
             RunUntil(() => (controller = root.GetComponentInChildren<RvolutionController>()) != null && controller.enabled);
             var context = new AuthSequenceContext { Configuration = RvolutionBusiness.Instance.Configuration };

@@ -60,7 +60,7 @@ namespace Client.Tests
 
             edit.SaveAndExit();
 
-            Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
+            StandIn.Until(() => Item(server, Movie).DemoTrailerIds.SequenceEqual(new[] { link.Id }));
             Assert.Equal("Arrival of the Tide (extended)", Item(server, Movie).Title);
         }
 
@@ -71,7 +71,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Seen");
 
-            Until(() => Item(server, Movie).SeenState == SeenState.Seen);
+            StandIn.Until(() => Item(server, Movie).SeenState == SeenState.Seen);
         }
 
         [Fact]
@@ -84,7 +84,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Seen");
 
-            Until(() => Item(server, Episode).SeenState == SeenState.Seen);
+            StandIn.Until(() => Item(server, Episode).SeenState == SeenState.Seen);
             Assert.Equal(SeenState.Seen, Item(server, Show).SeenState);
         }
 
@@ -97,7 +97,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie2, Type = ButtonType.Movie }, "CrossBar.AllowMovieForChildren");
 
-            Until(() => Item(server, Movie2).AllowedForChildren);
+            StandIn.Until(() => Item(server, Movie2).AllowedForChildren);
         }
 
         [Fact]
@@ -109,7 +109,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, movie, "Groups.DeleteFromGroup");
 
-            Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") })));
+            StandIn.Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") })));
         }
 
         [Fact]
@@ -121,7 +121,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, movie, "Modules.DeleteFromNext");
 
-            Until(() => Read(server, k => !k.Modules.Single(m => m.Text == "Module.Next").Items.Contains(Movie)));
+            StandIn.Until(() => Read(server, k => !k.Modules.Single(m => m.Text == "Module.Next").Items.Contains(Movie)));
         }
 
         [Fact]
@@ -133,7 +133,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
 
-            Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
+            StandIn.Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
         }
 
         /// <summary>The menu the item is chosen in.</summary>
@@ -151,8 +151,8 @@ namespace Client.Tests
             var server = StandIn.Start();
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
-            Start.Scene.Load();
-            Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
+            StandIn.LoadScene();
+            StandIn.Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
             // The home screen's modules row, which a view holds and the bar asks where the focus is.
             var modules = new GameObject("Modules");
             modules.SetActive(false);
@@ -193,17 +193,6 @@ namespace Client.Tests
             }
         }
 
-        /// <summary>Runs frames until the condition holds (20 s at most).</summary>
-        internal static void Until(Func<bool> condition)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed.TotalSeconds < 20)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition());
-        }
 
         /// <summary>Reads the stand-in's state between two of its requests.</summary>
         internal static T Read<T>(StandIn server, Func<State, T> read)

@@ -53,12 +53,12 @@ namespace Client.Tests
         [Fact]
         public void Job55_FoldersManagerFromTheBar_SavesALocalFolderOnceAndScansIt()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
             using var disk = new LocalDisk();
             var films = Directory.CreateDirectory(Path.Combine(disk.Root, "Films")).FullName;
             File.WriteAllBytes(Path.Combine(films, "Blue Orbit (2019).mkv"), Wave());
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.FoldersManager");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.FoldersManager");
             var manager = FoldersManager();
             EngineLoop.RunFrame();
             // The folder the selector's popups (not written) hand back, chosen twice: the second
@@ -73,30 +73,30 @@ namespace Client.Tests
             manager.UpdateFolderInfos(FolderType.Medias, chosen);
             manager.OnCancel();
 
-            Until(() => Read(server, k => k.Settings.Folders.Any(f => f.Path == "Films")));
-            var saved = Read(server, k => k.Settings.Folders.Single(f => f.Path == "Films"));
-            Assert.Equal((FolderType.Medias, 4), (saved.Type, Read(server, k => k.Settings.Folders.Length)));
-            Until(() => Read(server, k => k.Items.Any(i => i.Path == "<" + saved.StorageId + ">\\Blue Orbit (2019).mkv")));
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Settings.Folders.Any(f => f.Path == "Films")));
+            var saved = EditJobTests.Read(server, k => k.Settings.Folders.Single(f => f.Path == "Films"));
+            Assert.Equal((FolderType.Medias, 4), (saved.Type, EditJobTests.Read(server, k => k.Settings.Folders.Length)));
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Items.Any(i => i.Path == "<" + saved.StorageId + ">\\Blue Orbit (2019).mkv")));
         }
 
         [Fact]
         public void Job56_IdentifyFromTheBar_AddsTheFilesOfALocalDiskAndRemovesTheGoneOnes()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
             using var disk = new LocalDisk();
             var films = disk.Folder("Films", FolderType.Medias, ("Blue Orbit (2019).mkv", Wave(1)), ("Nobody Knows.mkv", Wave(2)));
             var trailers = disk.Folder("Trailers", FolderType.DemoTrailers, ("Coming Soon.mkv", Wave(3)));
             var settings = RvolutionBusiness.Instance.Settings;
             settings.Folders = settings.Folders.Concat(new[] { films, trailers }).ToArray();
-            var gone = Item(server, Movie);
+            var gone = EditJobTests.Item(server, Movie);
             gone.Path = "<" + films.StorageId + ">\\Gone.mkv";
             // A film on the movies disk, which is not plugged in: it stays.
-            var unplugged = Item(server, CedarStreet);
+            var unplugged = EditJobTests.Item(server, CedarStreet);
             unplugged.Path = "<" + settings.Folders[0].StorageId + ">\\Cedar Street (2011).mkv";
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.SCRAP");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.SCRAP");
 
-            Until(() => !RvolutionBusiness.Instance.InternalScan);
+            StandIn.Until(() => !RvolutionBusiness.Instance.InternalScan);
             lock (server.State)
             {
                 var added = server.State.Items.Single(k => k.Path == "<" + films.StorageId + ">\\Blue Orbit (2019).mkv");
@@ -111,38 +111,38 @@ namespace Client.Tests
         [Fact]
         public void Job57_TaskListFromTheBar_ListsTheServersTasksAndCancelsTheIdentification()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
             lock (server.State)
             {
                 server.State.Tasks.Add(new TaskInfo { Id = "SCAS", Info = "Identifying", ValueMax = 100 });
             }
             RvolutionController.Instance.StartTask(TaskType.Scan);
-            Until(() => Read(server, k => k.Tasks.Any(t => t.Id == "Scan")));
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Tasks.Any(t => t.Id == "Scan")));
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.NoTasks");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.NoTasks");
             var list = TaskList();
 
-            Until(() => list.GetComponentsInChildren<TaskComponent>().Count(k => k.gameObject.activeSelf) == 2);
+            StandIn.Until(() => list.GetComponentsInChildren<TaskComponent>().Count(k => k.gameObject.activeSelf) == 2);
             var identification = list.GetComponentsInChildren<TaskComponent>().Single(k => k.itemModel.Id == "SCAS");
             Assert.Equal("Identifying", identification.InfoText.text);
             Assert.True(identification.TaskButton.gameObject.activeSelf);
             identification.TaskButton.onClick.Invoke();
             // Cancelled, or already gone from the list once shown cancelled.
-            Until(() => Read(server, k => k.Tasks.All(t => t.Id != "SCAS" || t.Canceled)));
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Tasks.All(t => t.Id != "SCAS" || t.Canceled)));
         }
 
         [Fact]
         public void Job58_IdentificationErrorsFromTheBar_ListsThemAndIdentifyRetriesThem()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "MainToScrap.Empty");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "MainToScrap.Empty");
             var (popup, rows) = ScasErrorPopup();
 
-            Until(() => rows.GetModels()?.Count > 0);
+            StandIn.Until(() => rows.GetModels()?.Count > 0);
             Assert.Equal("unknown film.mkv", rows.GetComponentsInChildren<Text>().Single(k => k.name == "path").text);
             popup.Identify.onClick.Invoke();
-            Until(() => !RvolutionBusiness.Instance.InternalScan);
+            StandIn.Until(() => !RvolutionBusiness.Instance.InternalScan);
             lock (server.State)
             {
                 Assert.Empty(server.State.ScasErrors);
@@ -152,10 +152,10 @@ namespace Client.Tests
         [Fact]
         public void Job59_RescrapAShowFromTheBar_FindsTheShowInTheCatalogue()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
             var show = new Button { Id = HarbourLights, Type = ButtonType.Tvshow, Text = "Harbour Lights" };
 
-            Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Scrap");
+            EditJobTests.Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Scrap");
             // The view the controller opens (not written), with the media it gives it.
             MediaPathHash file = null;
             StandIn.Run(VelmeLin.GetPathMedia(show.Id, show.Type, k => file = k.MediaPathHash));
@@ -164,7 +164,7 @@ namespace Client.Tests
             search.text = "Harbour Lights";
             view.EndEdit();
 
-            Until(() => results.GetModels()?.Count > 0);
+            StandIn.Until(() => results.GetModels()?.Count > 0);
             // A show's view shows its title where an episode's shows its file.
             Assert.Equal("Harbour Lights", path.text);
             Assert.Equal("tt0000201", results.GetModels().Single().Id);
@@ -173,27 +173,27 @@ namespace Client.Tests
         [Fact]
         public void Job60_ResetToEmptyFromTheBar_MakesTheMovieAnUnidentifiedVideo()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, Text = "Arrival of the Tide" }, "UnscrapedView.ManualScrap");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, Text = "Arrival of the Tide" }, "UnscrapedView.ManualScrap");
 
-            Until(() => Item(server, Movie).Kind == ItemKind.Custom);
-            Assert.Null(Item(server, Movie).ScraperId);
+            StandIn.Until(() => EditJobTests.Item(server, Movie).Kind == ItemKind.Custom);
+            Assert.Null(EditJobTests.Item(server, Movie).ScraperId);
         }
 
         [Fact]
         public void Job61_ForceMediaInfoFromTheBar_SavesWhatMediainfoReadFromTheFile()
         {
-            using var server = SignedIn();
+            using var server = EditJobTests.SignedIn();
             using var disk = new LocalDisk();
             var films = disk.Folder("Films", FolderType.Medias, ("Film.wav", Wave()));
             RvolutionBusiness.Instance.Settings.Folders = new[] { films };
-            Item(server, Movie).Path = "<" + films.StorageId + ">\\Film.wav";
+            EditJobTests.Item(server, Movie).Path = "<" + films.StorageId + ">\\Film.wav";
 
-            Choose(MenuBarContextsEnum.MovieSynopsis, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ForceMediaInfo");
+            EditJobTests.Choose(MenuBarContextsEnum.MovieSynopsis, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ForceMediaInfo");
 
-            Until(() => Item(server, Movie).TechnicalInfo?.Container == "WAV");
-            var audio = Assert.Single(Item(server, Movie).TechnicalInfo.AudioTrackTechnicalInfos);
+            StandIn.Until(() => EditJobTests.Item(server, Movie).TechnicalInfo?.Container == "WAV");
+            var audio = Assert.Single(EditJobTests.Item(server, Movie).TechnicalInfo.AudioTrackTechnicalInfos);
             Assert.Equal("PCM", audio.Format);
             Assert.Equal("2", audio.Channels);
         }
@@ -201,8 +201,8 @@ namespace Client.Tests
         [Fact]
         public void Job62_FirstMenuStep_PreloadsMoviePostersIntoTheSpriteBuffer()
         {
-            using var server = SignedIn();
-            var poster = Item(server, Movie).Poster;
+            using var server = EditJobTests.SignedIn();
+            var poster = EditJobTests.Item(server, Movie).Poster;
             var theme = ThemeSettingsComponent.Instance.BuildThemeSettings(RvolutionBusiness.Instance.GetDefaultThemeVariation());
             var size = theme.MenuSettings.Single(k => k.MenuCode == MenuCode.Poster).TextureSizeInPixel;
             // A poster shown once is in the picture cache, which the preload reads.
@@ -210,73 +210,13 @@ namespace Client.Tests
 
             StandIn.Run(new InitFirstMenuAuthStep().DoWork(new AuthSequenceContext()));
 
-            Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
+            StandIn.Until(() => RvolutionController.Instance.GetSpriteFromBuffer(poster, size.x, size.y) != null);
         }
 
-        /// <summary>
-        /// The stand-in, and the start's scene with its controller made, signed in as the steps
-        /// before and after the licence leave it: the collection's settings read.
-        /// </summary>
-        private static StandIn SignedIn()
-        {
-            var server = StandIn.Start();
-            RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
-            RvolutionBusiness.Instance.SaveConfiguration();
-            Start.Scene.Load();
-            Until(() => RvolutionController.Instance != null && RvolutionController.Instance.enabled && CrossBarComponent.Instance != null);
-            // The home screen's modules row, which a view holds and the bar asks where the focus is,
-            // and the menu the item is chosen in (inactive: it loads nothing).
-            var views = new GameObject("views");
-            views.SetActive(false);
-            views.AddComponent<ScrollRect>();
-            views.AddComponent<ModulesComponent>().ScrollModules = views.AddComponent<ScrollListModules>();
-            var menu = views.AddComponent<ScrollMenuComponent>();
-            menu.ScrollRectComponent = views.AddComponent<ScrollRectComponent>();
-            menu.MenuModel = new Menu { Id = Guid.NewGuid(), Buttons = new Button[0] };
-            MenuManagerComponent.Instance.Menus.Add(menu);
-            Fields.SetInstance(views.GetComponent<ModulesComponent>());
-            StandIn.Run(VelmeLin.GetSettings(result => RvolutionBusiness.Instance.Settings = result.Settings));
-            FilteringAndSortingHelper.MenuSortAndFiltersByMenuName = new Dictionary<string, MenuSortAndFilters>();
-            return server;
-        }
 
-        /// <summary>Opens the menu bar on the item in this context and runs the entry with this label.</summary>
-        private static void Choose(MenuBarContextsEnum context, object source, string label)
-        {
-            var holder = new GameObject("selected").AddComponent<MenuBarContextHolder>();
-            holder.ContextType = context;
-            holder.Source = source;
-            var bar = CrossBarComponent.Instance;
-            bar.Toogle(holder);
-            var item = bar.Context.Panels.SelectMany(k => k.Items).Single(k => k.Label == label);
-            Assert.True(item.IsVisible == null || item.IsVisible());
-            item.OnClick();
-        }
 
-        /// <summary>Runs frames until the condition holds (30 s at most).</summary>
-        private static void Until(Func<bool> condition)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed.TotalSeconds < 30)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition());
-        }
 
-        private static T Read<T>(StandIn server, Func<State, T> read)
-        {
-            lock (server.State)
-            {
-                return read(server.State);
-            }
-        }
 
-        private static Item Item(StandIn server, Guid id)
-        {
-            return Read(server, k => k.Items.Single(i => i.Id == id));
-        }
 
         /// <summary>The folders manager's view: its list and the folder row with its texts.</summary>
         private static FoldersManagerComponent FoldersManager()

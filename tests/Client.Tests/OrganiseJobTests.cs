@@ -38,7 +38,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.CategoryButton, new Button { Id = space.Id, Type = ButtonType.Category, IsVideoType = true }, "CustomCategory.CategoryToVideoType");
 
-            Until(() => !space.IsVideoType);
+            StandIn.Until(() => !space.IsVideoType);
         }
 
         [Fact]
@@ -68,7 +68,7 @@ namespace Client.Tests
 
             menu.StartCoroutine((IEnumerator)typeof(MultipleSelectionMenuComponent).GetMethod("Save", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null));
 
-            Until(() => Item(server, Movie).SeenState == SeenState.Seen && Item(server, Movie2).SeenState == SeenState.Seen);
+            StandIn.Until(() => Item(server, Movie).SeenState == SeenState.Seen && Item(server, Movie2).SeenState == SeenState.Seen);
             Assert.Equal(SeenState.NotSeen, Item(server, new Guid("00000000-0000-4000-8000-000000000103")).SeenState);
         }
 
@@ -80,7 +80,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.MenuView, null, "CrossBar.MultipleSetStateAsSeenOperation");
 
-            Until(() => Shown() == LocalizationComponent.TranslateText("Messages.AnotherBatchOperationRunning"));
+            StandIn.Until(() => Shown() == LocalizationComponent.TranslateText("Messages.AnotherBatchOperationRunning"));
         }
 
         [Fact]
@@ -93,7 +93,7 @@ namespace Client.Tests
 
             Choose(MenuBarContextsEnum.FavouriteSceneButton, scene, "ContextMenu.DeleteFavouriteScene");
 
-            Until(() => Read(server, k => k.FavouriteScenes.All(f => f.Id != 2)));
+            StandIn.Until(() => Read(server, k => k.FavouriteScenes.All(f => f.Id != 2)));
             Assert.Single(server.State.FavouriteScenes);
         }
 
@@ -123,7 +123,7 @@ namespace Client.Tests
 
                 subtitles.DownloadSubtitle(found.SearchSubtitleElements.Single());
 
-                Until(() => Item(server, Movie).ExternalSubtitle == "en");
+                StandIn.Until(() => Item(server, Movie).ExternalSubtitle == "en");
                 Assert.Equal(server.State.Files["subtitles/sub-1.srt"].Trim(), File.ReadAllText(disk + "/Movies/Arrival of the Tide (2016).en-US.srt").Trim());
             }
             finally

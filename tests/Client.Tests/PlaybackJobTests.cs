@@ -77,6 +77,9 @@ namespace Client.Tests
         public void Job39_Soundtrack_OfTheItemShownInTheSynopsis_IsFetchedAndPlayed()
         {
             using var server = StandIn.Start();
+            // No soundtrack cached by the tests before: this one is fetched from the server.
+            Directory.Delete(BusinessPath.Instance.SoundtrackPath, true);
+            Directory.CreateDirectory(BusinessPath.Instance.SoundtrackPath);
             server.State.Settings.SoundOnSynopsis = true;
             var controller = BrowseJobTests.SignedInScene();
             var movie = BrowseJobTests.OpenFavourites().Buttons.Single(k => k.Id == ArrivalOfTheTide);

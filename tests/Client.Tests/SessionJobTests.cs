@@ -43,7 +43,7 @@ namespace Client.Tests
             var controller = LoadScene();
 
             new DisconnectOption().GetMenuBarItem(MenuBarContextsEnum.MenuView, MenuBarItemsEnum.Disconnect).OnClick();
-            Until(() => RvolutionController.Instance != controller);
+            StandIn.Until(() => RvolutionController.Instance != controller);
 
             Assert.True(RvolutionBusiness.Instance.Configuration.ForceSelectServer);
             Assert.False(RvolutionBusiness.Instance.Configuration.IsOffline);
@@ -60,7 +60,7 @@ namespace Client.Tests
             var message = NotificatorComponent.Instance.transform.Find("Container").Find("Message").GetComponent<Text>();
 
             StandIn.Run(new LaunchApplicationStateWatcherAuthStep().DoWork(new AuthSequenceContext()));
-            Until(() => !server.State.Collections[0].TrialMode && controller.MediaScasErrorManagerComponent.MediaScasErrorCount == server.State.ScasErrors.Count);
+            StandIn.Until(() => !server.State.Collections[0].TrialMode && controller.MediaScasErrorManagerComponent.MediaScasErrorCount == server.State.ScasErrors.Count);
 
             Assert.Equal(LocalizationComponent.TranslateText("Notifications.SCAS"), message.text);
             Assert.Empty(server.State.Notifications);
@@ -75,7 +75,7 @@ namespace Client.Tests
             var controller = LoadScene();
 
             StandIn.Run(new LaunchApplicationStateWatcherAuthStep().DoWork(new AuthSequenceContext()));
-            Until(() => RvolutionController.Instance != controller);
+            StandIn.Until(() => RvolutionController.Instance != controller);
 
             Assert.True(RvolutionBusiness.Instance.Configuration.ForceSelectServer);
         }
@@ -96,7 +96,7 @@ namespace Client.Tests
             var message = NotificatorComponent.Instance.transform.Find("Container").Find("Message").GetComponent<Text>();
 
             CrossBarTests.Raise("OnCancel");
-            Until(() => message.text == LocalizationComponent.TranslateText("Messages.ExitAppli"));
+            StandIn.Until(() => message.text == LocalizationComponent.TranslateText("Messages.ExitAppli"));
             var quitAtFirst = EngineLoop.Run(0);
             CrossBarTests.Raise("OnCancel");
             CrossBarTests.RunFrames(0.1);
@@ -110,23 +110,12 @@ namespace Client.Tests
         {
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
-            var root = Start.Scene.Load();
+            var root = StandIn.LoadScene();
             RvolutionController controller = null;
-            Until(() => (controller = root.GetComponentInChildren<RvolutionController>()) != null && controller.enabled);
+            StandIn.Until(() => (controller = root.GetComponentInChildren<RvolutionController>()) != null && controller.enabled);
             EngineLoop.RunFrame();
             return controller;
         }
 
-        /// <summary>Runs frames until the condition holds (at most 30 s).</summary>
-        private static void Until(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(30);
-            while (!condition() && DateTime.UtcNow < deadline)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(10);
-            }
-            Assert.True(condition());
-        }
     }
 }

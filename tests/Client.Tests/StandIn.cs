@@ -103,6 +103,18 @@ namespace Client.Tests
             Assert.True(done, "the coroutine did not end in " + seconds + " s");
         }
 
+        /// <summary>Runs frames until the condition holds (at most the given seconds), and asserts that it does.</summary>
+        public static void Until(Func<bool> condition, double seconds = 30)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < deadline)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition(), "not reached in " + seconds + " s");
+        }
+
         public void Dispose()
         {
             _server.Dispose();

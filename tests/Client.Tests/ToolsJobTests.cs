@@ -28,6 +28,9 @@ namespace Client.Tests
         {
             EngineLoop.Reset();
             RvolutionBusiness.Reset();
+            // The cache holds only this test's file, whatever the tests before it cached.
+            Directory.Delete(BusinessPath.Instance.SoundtrackPath, true);
+            Directory.CreateDirectory(BusinessPath.Instance.SoundtrackPath);
             var file = Path.Combine(BusinessPath.Instance.SoundtrackPath, "tool-test.mp3");
             File.WriteAllBytes(file, new byte[2048]);
             var manager = View<CacheManagerComponent>(k =>
