@@ -8,11 +8,25 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// Loads text assets from the folder Resources beside the running assembly. Any other asset
-    /// (prefab, sprite, texture, font, material) has no file here and loads as null, as a missing asset does.
+    /// Loads text assets from the folder Resources beside the running assembly, and the prefabs the
+    /// host gives (SetPrefab). Any other asset (prefab, sprite, texture, font, material) has no file
+    /// here and loads as null, as a missing asset does.
     /// </summary>
     public static class Resources
     {
+        private static readonly Dictionary<string, GameObject> HostPrefabs = new Dictionary<string, GameObject>();
+
+        /// <summary>
+        /// The host's part, as EngineLoop is (nothing in a Unity build calls it): gives the prefab
+        /// that a build holds under Resources at path, a template that the host keeps from waking
+        /// (under an inactive object). Load of that path returns it until it is destroyed
+        /// (EngineLoop.Reset destroys it with the scene).
+        /// </summary>
+        public static void SetPrefab(string path, GameObject prefab)
+        {
+            HostPrefabs[path.Trim('/')] = prefab;
+        }
+
         private static string Root
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
@@ -30,6 +44,12 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            GameObject prefab;
+            if (path != null && HostPrefabs.TryGetValue(path.Trim('/'), out prefab) && prefab != null
+                && systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+            {
+                return prefab;
+            }
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) || string.IsNullOrEmpty(path))
             {
                 return null;
