@@ -34,6 +34,19 @@ namespace Client.Tests
             return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
         }
 
+        /// <summary>
+        /// The view a build holds under Resources at path, given to the Resources stand-in: a
+        /// template with a T on it, under an inactive object so that it never wakes.
+        /// </summary>
+        public static T Prefab<T>(string path) where T : Component
+        {
+            var assets = new GameObject("Prefab assets");
+            assets.SetActive(false);
+            var view = Child<T>(assets, path.Substring(path.LastIndexOf('/') + 1));
+            Resources.SetPrefab(path, view.gameObject);
+            return view;
+        }
+
         /// <summary>Sets the static Instance property of the instance's type to it.</summary>
         public static void SetInstance(object instance)
         {

@@ -49,6 +49,7 @@ namespace Client.Tests
         private static readonly Guid Movie = new Guid("00000000-0000-4000-8000-000000000101");
         private static readonly Guid HarbourLights = new Guid("00000000-0000-4000-8000-000000000201");
         private static readonly Guid CedarStreet = new Guid("00000000-0000-4000-8000-000000000104");
+        private static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
 
         [Fact]
         public void Job55_FoldersManagerFromTheBar_SavesALocalFolderOnceAndScansIt()
@@ -186,9 +187,10 @@ namespace Client.Tests
         {
             using var server = EditJobTests.SignedIn();
             using var disk = new LocalDisk();
-            var films = disk.Folder("Films", FolderType.Medias, ("Film.wav", Wave()));
+            var films = disk.Folder("Films", FolderType.Medias, ("Film.wav", Wave()), ("Episode.wav", Wave()));
             RvolutionBusiness.Instance.Settings.Folders = new[] { films };
             EditJobTests.Item(server, Movie).Path = "<" + films.StorageId + ">\\Film.wav";
+            EditJobTests.Item(server, Episode).Path = "<" + films.StorageId + ">\\Episode.wav";
 
             EditJobTests.Choose(MenuBarContextsEnum.MovieSynopsis, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ForceMediaInfo");
 
@@ -196,6 +198,11 @@ namespace Client.Tests
             var audio = Assert.Single(EditJobTests.Item(server, Movie).TechnicalInfo.AudioTrackTechnicalInfos);
             Assert.Equal("PCM", audio.Format);
             Assert.Equal("2", audio.Channels);
+
+            // An episode's row offers the analysis too.
+            EditJobTests.Choose(MenuBarContextsEnum.TVShowEpisodeButton, new Button { Id = Episode, Type = ButtonType.TvshowEpisode }, "ContextMenu.ForceMediaInfo");
+
+            StandIn.Until(() => EditJobTests.Item(server, Episode).TechnicalInfo?.Container == "WAV");
         }
 
         [Fact]

@@ -32,12 +32,12 @@ namespace Client.Tests
     public class PlaybackJobTests
     {
         private static readonly Guid ArrivalOfTheTide = new Guid("00000000-0000-4000-8000-000000000101");
+        private static readonly Guid Episode = new Guid("00000000-0000-4000-8000-000000000212");
 
         [Fact]
         public void Job33_PlayAMedia_StartsThePlayerOnItsFileOnTheLocalDrive()
         {
-            using var server = StandIn.Start();
-            BrowseJobTests.SignedInScene();
+            using var server = EditJobTests.SignedIn();
             // The movies folder's drive, as the macOS helpers find it: a volume whose folder
             // carries the storage id the server's paths name.
             var drive = Directory.CreateDirectory("/Volumes/client-tests-" + Guid.NewGuid().ToString("N")).FullName;
@@ -47,25 +47,32 @@ namespace Client.Tests
                 File.WriteAllText(Path.Combine(movies, ".ValvatroInfo.dat"), "{\"StorageId\":\"00000000-0000-4000-8000-000000000901\"}");
                 var film = Path.Combine(movies, "Arrival of the Tide (2016).mkv");
                 File.WriteAllBytes(film, new byte[0]);
+                var episode = Path.Combine(movies, "S01E01.mkv");
+                File.WriteAllBytes(episode, new byte[0]);
+                EditJobTests.Item(server, Episode).Path = "<00000000-0000-4000-8000-000000000901>\\S01E01.mkv";
                 var log = Environment.GetEnvironmentVariable("PLAYER_LOG");
                 File.Delete(log);
                 // PlaySelected asks the server for the media, then opens the play overlay's view
-                // (not written) with it: the overlay's component on a plain object, as it fills it.
-                MediaResult media = null;
-                StandIn.Run(VelmeLin.GetMedia(ArrivalOfTheTide, k => media = k));
-                var overlay = new GameObject("SynopsisMedia");
-                overlay.transform.SetParent(RvolutionController.Instance.PopupSection.transform);
-                var launcher = overlay.AddComponent<SynopsisVideoLauncherComponent>();
-                launcher.MediaButton = new Button { Id = ArrivalOfTheTide, Type = ButtonType.Movie };
-                launcher.Media = media.MediaInfo;
+                // with it, which the build holds.
+                Fields.Prefab<SynopsisVideoLauncherComponent>("ContextualViews/PlayOverlay/SynopsisMedia");
+                var plays = new[]
+                {
+                    (Context: MenuBarContextsEnum.MovieButton, Item: new Button { Id = ArrivalOfTheTide, Type = ButtonType.Movie }, File: film),
+                    (Context: MenuBarContextsEnum.TVShowEpisodeButton, Item: new Button { Id = Episode, Type = ButtonType.TvshowEpisode }, File: episode),
+                };
+                for (var i = 0; i < plays.Length; i++)
+                {
+                    EditJobTests.Choose(plays[i].Context, plays[i].Item, "ContextMenu.Play");
 
-                BrowseJobTests.RunUntil(() => File.Exists(log) && launcher == null);
+                    BrowseJobTests.RunUntil(() => File.Exists(log) && File.ReadAllLines(log).Length == i + 1
+                        && RvolutionController.Instance.PopupSection.GetComponentInChildren<SynopsisVideoLauncherComponent>() == null);
 
-                var record = File.ReadAllLines(log).Single().Split('\t');
-                // The player stand-in plays until it is killed.
-                Process.GetProcessById(int.Parse(record[0])).Kill();
-                Assert.Equal("mpv", record[1]);
-                Assert.Equal(film, record.Last());
+                    var record = File.ReadAllLines(log)[i].Split('\t');
+                    // The player stand-in plays until it is killed.
+                    Process.GetProcessById(int.Parse(record[0])).Kill();
+                    Assert.Equal("mpv", record[1]);
+                    Assert.Equal(plays[i].File, record.Last());
+                }
             }
             finally
             {

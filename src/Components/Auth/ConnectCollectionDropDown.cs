@@ -266,7 +266,7 @@ namespace Assets.Scripts.Components.Auth
             _collections.TryGetValue(coll, out collection);
             if (collection == null)
             {
-                NotificatorComponent.Instance.Show(LocalizationComponent.TranslateText("Messages.CollectionNotRenamed"), NotificationType.Error);
+                NotificatorComponent.Instance.Show(LocalizationComponent.TranslateText("Messages.CollectionNotDeleted"), NotificationType.Error);
                 yield break;
             }
 

@@ -551,13 +551,13 @@ namespace Assets.Scripts.Components.Subtitles
 
                     if (errorCode == ErrorCode.Success)
                     {
-                        NotificatorComponent.Instance.Show(LocalizationComponent.TranslateText("Messages.SubtitleDownloaded"), NotificationType.Information);
+                        NotificatorComponent.Instance.Show(string.Format(LocalizationComponent.TranslateText("Messages.SubtitleDownloaded"), button.Text), NotificationType.Information);
 
                         yield return UpdateMediaSubtitles(button, subtitleCultureInfo.TwoLetterISOLanguageName);
                     }
                     else if (errorCode == ErrorCode.BackdropNotDownloaded)
                     {
-                        NotificatorComponent.Instance.Show(LocalizationComponent.TranslateText("Messages.SubtitleNotDownloaded"), NotificationType.Error);
+                        NotificatorComponent.Instance.Show(string.Format(LocalizationComponent.TranslateText("Messages.SubtitleNotDownloaded"), button.Text), NotificationType.Error);
                     }
                     else
                     {

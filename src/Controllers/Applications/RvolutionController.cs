@@ -1226,6 +1226,7 @@ namespace Assets.Scripts.Controllers.Applications
             {
                 if (selected.Type != ButtonType.Video
                     && selected.Type != ButtonType.Tvshow
+                    && selected.Type != ButtonType.TvshowEpisode
                     && selected.Type != ButtonType.Meta)
                 {
                     yield break;
@@ -1742,6 +1743,7 @@ namespace Assets.Scripts.Controllers.Applications
                 && button.Type != ButtonType.VideoSearch
                 && button.Type != ButtonType.MetaSearch
                 && button.Type != ButtonType.Tvshow
+                && button.Type != ButtonType.TvshowEpisode
                 && button.Type != ButtonType.Meta))
             {
                 yield break;
