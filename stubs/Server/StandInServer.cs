@@ -18,14 +18,16 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Rvolution.Api.Common;
+using Rvolution.Api.Common.Requests;
 using Rvolution.Api.Common.Results;
 
 namespace Rvolution.Server
 {
     /// <summary>
     /// Answers POST /api/1.2/{name} with the handler method of that name (see Handlers), its
-    /// request and result being the API library's types, enums by name. Any other request (the
-    /// internet check's HEAD to a public site, through the proxy setting) gets 200.
+    /// request and result being the API library's types, enums by name, and GET /pictures/{hash}
+    /// with that picture. Any other request (the internet check's HEAD to a public site, through
+    /// the proxy setting) gets 200.
     /// </summary>
     public sealed class StandInServer : IDisposable
     {
@@ -95,7 +97,20 @@ namespace Rvolution.Server
         private async Task Serve(HttpContext context)
         {
             const string prefix = "/api/1.2/";
+            const string pictures = "/pictures/";
             var path = context.Request.Path.Value ?? string.Empty;
+            if (path.StartsWith(pictures, StringComparison.Ordinal))
+            {
+                // A picture the answers name by URL: the uploaded one, or the blank placeholder.
+                byte[] picture;
+                lock (State)
+                    picture = _handlers.Picture(new PictureRequest { Hash = path.Substring(pictures.Length), Width = 400, Height = 600 });
+                if (picture == null)
+                    context.Response.StatusCode = StatusCodes.Status404NotFound;
+                else
+                    await context.Response.Body.WriteAsync(picture);
+                return;
+            }
             if (!path.StartsWith(prefix, StringComparison.Ordinal))
             {
                 // The internet check (HEAD to a public site through the proxy) or a plain file.

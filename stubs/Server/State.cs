@@ -170,6 +170,7 @@ namespace Rvolution.Server
     {
         public string Name { get; set; }
         public string Biography { get; set; }
+        /// <summary>The portrait's picture hash; the filmography answer gives its URL.</summary>
         public string PosterUrl { get; set; }
     }
 
@@ -253,7 +254,10 @@ namespace Rvolution.Server
     public class Catalogue
     {
         public List<SearchEntity> Titles { get; set; } = new List<SearchEntity>();
+        /// <summary>The backgrounds a picture search offers besides the item's own.</summary>
+        public List<string> Backgrounds { get; set; } = new List<string>();
         public List<SearchSubtitleElement> Subtitles { get; set; } = new List<SearchSubtitleElement>();
+        /// <summary>Where an item's trailer is, under the served address ({0} the scraper id).</summary>
         public string TrailerUrl { get; set; }
     }
 }

@@ -127,7 +127,7 @@ namespace Client.Tests
             var record = File.ReadAllLines(log).Single().Split('\t');
             Process.GetProcessById(int.Parse(record[0])).Kill();
             Assert.Equal("mpv", record[1]);
-            Assert.Equal("http://127.0.0.1/trailers/tt0000101.mp4", record.Last());
+            Assert.Equal(server.State.BaseUrl + "/trailers/tt0000101.mp4", record.Last());
         }
 
         [Fact]

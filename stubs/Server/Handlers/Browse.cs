@@ -127,7 +127,7 @@ namespace Rvolution.Server
                 .Select(BrowseTopItem).Distinct().OrderBy(i => i.ReleaseDate).ToList();
             if (person == null && medias.Count == 0)
                 return Fail<GetPersonFilmographyResult>(ErrorCode.NotFound);
-            return Ok(new GetPersonFilmographyResult { Biography = person?.Biography, PosterUrl = person?.PosterUrl, MediasAssociated = medias.Select(ButtonOf).ToArray() });
+            return Ok(new GetPersonFilmographyResult { Biography = person?.Biography, PosterUrl = person?.PosterUrl == null ? null : PictureUrlPrefix + person.PosterUrl, MediasAssociated = medias.Select(ButtonOf).ToArray() });
         }
 
         public MediaResult Media(MediaRequest request)
@@ -152,6 +152,8 @@ namespace Rvolution.Server
 
         public GetStatisticsCollectionResult GetStatisticsCollection(GetStatisticsCollectionRequest request)
         {
+            if (OwnCollection(request) == null)
+                return Fail<GetStatisticsCollectionResult>(ErrorCode.NotFound);
             Func<string, int> moviesInCategories = word => _state.Categories.Where(c => c.Name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
                 .SelectMany(c => c.Items).Distinct().Count(id => FindItem(id)?.Kind == ItemKind.Movie);
             return Ok(new GetStatisticsCollectionResult

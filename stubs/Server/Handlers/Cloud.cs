@@ -299,7 +299,7 @@ namespace Rvolution.Server
             var item = FindItem(request.MediaId);
             if (item?.ScraperId == null || _state.Catalogue.TrailerUrl == null)
                 return new GetRvolutionTrailerResult { ErrorCode = ErrorCode.NotFound, ElementInQueueToGenerate = -1 };
-            return Ok(new GetRvolutionTrailerResult { TrailerUrl = string.Format(_state.Catalogue.TrailerUrl, item.ScraperId) });
+            return Ok(new GetRvolutionTrailerResult { TrailerUrl = $"{_state.BaseUrl}/{string.Format(_state.Catalogue.TrailerUrl, item.ScraperId)}" });
         }
 
         private static FavouriteSceneContainer SceneContainer(SceneEntry scene, bool personal)

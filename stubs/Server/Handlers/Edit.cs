@@ -118,7 +118,7 @@ namespace Rvolution.Server
             var found = _state.Catalogue.Titles.Where(t => EditIsShow(t) == shows && (!string.IsNullOrWhiteSpace(request.ById)
                 ? string.Equals(t.Id, request.ById.Trim(), StringComparison.OrdinalIgnoreCase)
                 : words.Length > 0 && words.All(EditWords(t.Title).Contains)));
-            return Ok(new ScrapSearchResult { SearchEntities = found.ToArray() });
+            return Ok(new ScrapSearchResult { SearchEntities = found.Select(t => new SearchEntity { Id = t.Id, Title = t.Title, Year = t.Year, SeasonAndEpisode = t.SeasonAndEpisode, Poster = PictureUrlPrefix + t.Poster }).ToArray() });
         }
 
         /// <summary>

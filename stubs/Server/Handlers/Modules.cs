@@ -89,10 +89,10 @@ namespace Rvolution.Server
             return Ok(new ModulesPositionsResult());
         }
 
-        /// <summary>Takes the item out of the modules that list it (the "next" module).</summary>
+        /// <summary>Takes the item out of the "next" module (named by its text key), not out of the other modules that list it.</summary>
         public DeleteItemFromNextModuleResult DeleteItemFromNextModule(DeleteItemFromNextModuleRequest request)
         {
-            var removed = _state.Modules.Sum(m => m.Items.RemoveAll(id => id == request.Id));
+            var removed = _state.Modules.Where(m => m.Text == "Module.Next").Sum(m => m.Items.RemoveAll(id => id == request.Id));
             return removed == 0 ? Fail<DeleteItemFromNextModuleResult>(ErrorCode.NotFound) : Ok(new DeleteItemFromNextModuleResult());
         }
 

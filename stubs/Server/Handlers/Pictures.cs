@@ -14,8 +14,8 @@ namespace Rvolution.Server
 {
     public partial class Handlers
     {
-        /// <summary>Where the pictures a picture search offers are said to be.</summary>
-        private const string PictureUrlPrefix = "http://127.0.0.1/pictures/";
+        /// <summary>Where the pictures the answers name are served: /pictures/{hash} at the served address.</summary>
+        private string PictureUrlPrefix => _state.BaseUrl + "/pictures/";
 
         /// <summary>
         /// The picture's bytes: an uploaded one as it was sent, any other a blank PNG of the size
@@ -61,17 +61,16 @@ namespace Rvolution.Server
         }
 
         /// <summary>
-        /// The pictures found for the item: its own, and the catalogue's for its title (the
-        /// catalogue holds posters only).
+        /// The pictures found for the item: its own, then the catalogue's of the asked kind (the
+        /// titles' posters, or its backgrounds).
         /// </summary>
         public SearchPictureResult SearchPicture(SearchPictureRequest request)
         {
             var item = FindItem(request.ItemId);
             if (item == null)
                 return Fail<SearchPictureResult>(ErrorCode.NotFound);
-            var top = BrowseTopItem(item);
             var found = new[] { request.PictureType == PictureType.Poster ? item.Poster : item.Background }
-                .Concat(request.PictureType == PictureType.Poster ? _state.Catalogue.Titles.Where(t => t.Id == top.ScraperId || string.Equals(t.Title, top.Title, StringComparison.OrdinalIgnoreCase)).Select(t => t.Poster) : Enumerable.Empty<string>())
+                .Concat(request.PictureType == PictureType.Poster ? _state.Catalogue.Titles.Select(t => t.Poster) : _state.Catalogue.Backgrounds)
                 .Where(h => !string.IsNullOrEmpty(h)).Distinct();
             return Ok(new SearchPictureResult
             {
