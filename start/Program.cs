@@ -12,8 +12,9 @@ namespace Start
     /// Runs the program from RootController in the engine stand-in's frame loop, as a Unity player
     /// would, until it quits or the given number of seconds has passed.
     /// Usage: dotnet run --project start -- [seconds] [--server host:port] [--cloud host] [--culture name]
-    /// (or the environment variables RVOLUTION_SERVER and RVOLUTION_CLOUD). --culture saves that
-    /// language choice first, as a user who has chosen it before.
+    /// [--account email,authKey,collection] (or the environment variables RVOLUTION_SERVER and
+    /// RVOLUTION_CLOUD). --culture saves that language choice first, as a user who has chosen it
+    /// before; --account saves that account and collection, as a user who has signed in before.
     /// </summary>
     public static class Program
     {
@@ -24,6 +25,7 @@ namespace Start
             // The cloud address always comes from here, never from the one the code names.
             var cloud = Environment.GetEnvironmentVariable("RVOLUTION_CLOUD") ?? "127.0.0.1";
             string culture = null;
+            string account = null;
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server" && i + 1 < args.Length)
@@ -32,9 +34,11 @@ namespace Start
                     cloud = args[++i];
                 else if (args[i] == "--culture" && i + 1 < args.Length)
                     culture = args[++i];
+                else if (args[i] == "--account" && i + 1 < args.Length && args[i + 1].Split(',').Length == 3)
+                    account = args[++i];
                 else if (!double.TryParse(args[i], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                 {
-                    Console.Error.WriteLine("usage: [seconds] [--server host:port] [--cloud host] [--culture name]");
+                    Console.Error.WriteLine("usage: [seconds] [--server host:port] [--cloud host] [--culture name] [--account email,authKey,collection]");
                     return 2;
                 }
             }
@@ -58,6 +62,14 @@ namespace Start
             if (culture != null)
             {
                 configuration.LastCultureUsed = culture;
+                RvolutionBusiness.Instance.SaveConfiguration();
+            }
+            if (account != null)
+            {
+                var fields = account.Split(',');
+                configuration.Email = fields[0];
+                configuration.AuthKey = fields[1];
+                configuration.LastCollectionUsed = fields[2];
                 RvolutionBusiness.Instance.SaveConfiguration();
             }
             Console.WriteLine($"[start] library server: {configuration.Ip}:{configuration.Port}");

@@ -3,6 +3,7 @@ using System.Reflection;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
+using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.Background;
 using Assets.Scripts.Components.Backstage;
 using Assets.Scripts.Components.Crossbar;
@@ -30,8 +31,9 @@ namespace Start
     /// <summary>
     /// Does the host's part that a Unity scene does: the root object with RootController, its key
     /// listener, camera and event system, the scene's objects that the code reaches through their
-    /// Instance, and the application controller's prefab with the objects its serialized fields
-    /// name. Only the serialized fields that the code reads are filled; no view is written.
+    /// Instance, the application controller's prefab with the objects its serialized fields
+    /// name, and the sign-in view that the controller opens. Only the serialized fields that the
+    /// code reads are filled; no other view is written.
     /// </summary>
     public static class Scene
     {
@@ -61,6 +63,7 @@ namespace Start
             SetField(rootController, "_keyListener", keyListener);
             CreateSceneObjects(root);
             SetField(rootController, "_rvolutionControllerPrefab", CreateControllerPrefab(eventSystem, camera));
+            CreateSignInViews();
 
             root.SetActive(true);
             return rootController;
@@ -115,6 +118,26 @@ namespace Start
             var warner = Section(controller.ForegroundSection, "NoInternetWarner").AddComponent<NoInternetWarnerComponent>();
             warner.CanvasGroup = warner.gameObject.AddComponent<CanvasGroup>();
             return prefab;
+        }
+
+        /// <summary>
+        /// The sign-in view that the controller opens, prefabs the build holds under Resources,
+        /// under an inactive holder: the sequence with its status text and progress bar, and the
+        /// connect view that the sequence opens first and hides (its component only; the sequence
+        /// stops without it). No other view is given.
+        /// </summary>
+        public static void CreateSignInViews()
+        {
+            var assets = new GameObject("Prefab assets");
+            assets.SetActive(false);
+            Resources.SetPrefab("ContextualViews/Auth/ConnectView", Section(assets, "ConnectView").AddComponent<ConnectComponent>().gameObject);
+            var view = Section(assets, "AuthView");
+            // The view's Start adds the soundtrack's listener to this serialized event.
+            view.AddComponent<ViewComponent>().OnCurrentlySelectedChangedAction = new UnityEvent();
+            var sequence = view.AddComponent<AuthSequence>();
+            SetField(sequence, "_statusText", Section(view, "Status").AddComponent<Text>());
+            SetField(sequence, "_statusSlider", Section(view, "Progress").AddComponent<Slider>());
+            Resources.SetPrefab("ContextualViews/Auth/AuthView", view);
         }
 
         /// <summary>

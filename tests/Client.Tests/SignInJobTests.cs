@@ -12,7 +12,6 @@ using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.Crossbar;
-using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
@@ -93,13 +92,15 @@ namespace Client.Tests
         public void Job3_AutomaticSignIn_RunsTheStepsAndStopsAtTheRefusedLicence()
         {
             using var server = Start();
-            Boot();
             // A library port the alive check must move to the cloud's.
             RvolutionBusiness.Instance.Configuration.Port = 8443;
+            RvolutionBusiness.Instance.SaveConfiguration();
 
-            var sequence = SignInView(true);
+            // The controller opens the start's sign-in view, which signs in.
+            Boot(signIn: true);
             RunUntil(() => server.State.LastUserLicenceCheckTicks != 0, 30);
             RunUntil(() => false, 1);
+            var sequence = RvolutionController.Instance.AuthSequence;
 
             Assert.Equal(443, Saved().Port);
             Assert.Equal(new[] { "User" }, RvolutionBusiness.Instance.RoleNames);
@@ -199,7 +200,7 @@ namespace Client.Tests
         public void Job7_CollectionDatabase_InitialisesThePickedCollectionAndChecksIt()
         {
             using var server = Start();
-            var connect = SignInView(false).ConnectComponent;
+            var connect = SignInView().ConnectComponent;
             // The connect view's choice of a collection the server has not made yet.
             connect.SelectedCollection = new Collection { Id = "collection-2", Alias = "Cinema", Type = CollectionInitType.ToInit };
             RvolutionBusiness.Instance.Configuration.LastCollectionUsed = "collection-2";
@@ -217,7 +218,7 @@ namespace Client.Tests
         {
             using var server = Start();
             Boot();
-            SignInView(false);
+            SignInView();
             var configuration = RvolutionBusiness.Instance.Configuration;
             configuration.LastCultureUsed = "fr-FR";
             configuration.AddCredentials(@"\\NAS\Movies", new Credential { User = "", CryptedPassword = "" });
@@ -304,30 +305,26 @@ namespace Client.Tests
         /// The controller's internet warner stays disabled, as the stand-in's: it never checks the
         /// public sites, and says online.
         /// </summary>
-        private static RootController Boot(double seconds = 20)
+        private static RootController Boot(double seconds = 20, bool signIn = false)
         {
-            var root = StandIn.LoadScene();
+            var root = StandIn.LoadScene(signIn);
             RunUntil(() => root.GetComponentInChildren<RvolutionController>()?.enabled == true, seconds);
             return root;
         }
 
         /// <summary>
-        /// The sign-in view's sequence on a plain object with the fields its code reads, and the
-        /// connect view's component (hidden); started, its Start runs the automatic sign-in,
-        /// else it is only the Instance the later steps reach.
+        /// The start's sign-in view and its connect view, made from their prefabs as the
+        /// controller makes them but under a closed object, so that the sequence does not start:
+        /// only the Instance the later steps reach.
         /// </summary>
-        private static AuthSequence SignInView(bool start)
+        private static AuthSequence SignInView()
         {
-            var view = new GameObject("AuthView");
-            view.SetActive(false);
-            view.AddComponent<ViewComponent>();
-            var sequence = view.AddComponent<AuthSequence>();
-            Fields.Set(sequence, "_statusText", Fields.Child<Text>(view, "Status"));
-            Fields.Set(sequence, "_statusSlider", Fields.Child<Slider>(view, "Progress"));
-            sequence.ConnectComponent = Fields.Child<ConnectComponent>(view, "ConnectView");
-            sequence.ConnectComponent.gameObject.SetActive(false);
+            global::Start.Scene.CreateSignInViews();
+            var closed = new GameObject("closed");
+            closed.SetActive(false);
+            var sequence = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ContextualViews/Auth/AuthView"), closed.transform).GetComponent<AuthSequence>();
+            sequence.ConnectComponent = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ContextualViews/Auth/ConnectView"), closed.transform).GetComponent<ConnectComponent>();
             Fields.SetInstance(sequence);
-            view.SetActive(start);
             return sequence;
         }
 

@@ -73,11 +73,17 @@ namespace Client.Tests
 
         /// <summary>
         /// The start's scene (Start.Scene.Load), its controller's internet warner switched off
-        /// before it wakes, so that no test checks the public sites.
+        /// before it wakes, so that no test checks the public sites. A test signed in behind the
+        /// licence step takes the start's sign-in view back (its controller then finds none),
+        /// unless it runs the sign-in (signIn).
         /// </summary>
-        public static RootController LoadScene()
+        public static RootController LoadScene(bool signIn = false)
         {
             var root = global::Start.Scene.Load();
+            if (!signIn)
+            {
+                Resources.SetPrefab("ContextualViews/Auth/AuthView", null);
+            }
             var prefab = (GameObject)typeof(RootController).GetField("_rvolutionControllerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
             prefab.GetComponentInChildren<NoInternetWarnerComponent>(true).enabled = false;
             return root;
