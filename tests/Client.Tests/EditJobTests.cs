@@ -8,11 +8,14 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Crossbar;
 using Assets.Scripts.Components.EditMedia;
+using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.ScrollList;
+using Assets.Scripts.Components.SetPicture;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
+using Assets.Scripts.UI;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Containers;
 using Rvolution.Server;
@@ -65,6 +68,49 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job42_ChangePoster_FromTheBar_TakesAPictureItsSearchOffered()
+        {
+            using var server = SignedIn();
+            HostViews.LoadingOverlay();
+            SetPictureView();
+            var before = Item(server, Movie).Poster;
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ChangePicture");
+            SetPictureEntryComponent offered = null;
+            StandIn.Until(() => (offered = RvolutionController.Instance.PopupSection.GetComponentsInChildren<SetPictureEntryComponent>()
+                .FirstOrDefault(k => k.Model?.PictureType == PictureType.Poster && !k.Model.Uri.EndsWith("/" + before))) != null);
+            var chosen = offered.Model.Uri;
+            offered.OnClick();
+
+            StandIn.Until(() => RvolutionController.Instance.PopupSection.GetComponentInChildren<SetPictureComponent>() == null);
+            Assert.Equal(chosen, server.State.BaseUrl + "/pictures/" + Item(server, Movie).Poster);
+        }
+
+        [Fact]
+        public void Job43_Delete_AMovieFromTheCollection_AndAnEpisodeWithItsFile()
+        {
+            using var server = SignedIn();
+            using var disk = new IdentificationJobTests.LocalDisk();
+            var shows = disk.Folder("Shows", FolderType.TvShows, ("S01E01.mkv", new byte[1]));
+            RvolutionBusiness.Instance.Settings.Folders = new[] { shows };
+            Item(server, Episode).Path = "<" + shows.StorageId + ">\\S01E01.mkv";
+            // A menu the server has (the movies module's), which a delete reloads.
+            ShowMenu(new Rvolution.Api.Common.Menu { Id = new Guid("00000000-0000-4000-8000-000000000702"), Buttons = new Button[0] });
+            HostViews.QuestionPopup();
+            HostViews.LoadingOverlay();
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.Delete");
+            HostViews.Answer("DeleteMedia.JustMedia");
+            StandIn.Until(() => Read(server, k => k.Items.All(i => i.Id != Movie)));
+            Choose(MenuBarContextsEnum.TVShowEpisodeButton, new Button { Id = Episode, Type = ButtonType.TvshowEpisode }, "ContextMenu.Delete");
+            HostViews.Answer("DeleteMedia.MediaAndFile");
+            HostViews.Answer("DeleteMedia.ImSureToDelete");
+
+            StandIn.Until(() => Read(server, k => k.Items.All(i => i.Id != Episode)));
+            Assert.False(System.IO.File.Exists(System.IO.Path.Combine(disk.Root, "Shows", "S01E01.mkv")));
+        }
+
+        [Fact]
         public void Job44_SeenFromTheBar_MarksTheMovieSeen()
         {
             using var server = SignedIn();
@@ -101,15 +147,23 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job47_RemoveFromGroup_InTheGroupsMenu_TakesTheMovieOut()
+        public void Job47_Groups_AMovieAddedToOne_AnotherRemovedFromIt_ThenTheGroupDeleted()
         {
             using var server = SignedIn();
+            HostViews.ChoicesPopup();
+            HostViews.LoadingOverlay();
+            var cedarStreet = new Guid("00000000-0000-4000-8000-000000000104");
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = cedarStreet, Type = ButtonType.Movie }, "Groups.GroupItem");
+            HostViews.Choose("Blue Orbit Saga");
+            StandIn.Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.Contains(cedarStreet)));
             var movie = new Button { Id = Movie2, Type = ButtonType.Movie };
             ShowMenu(new Rvolution.Api.Common.Menu { Id = Saga, Code = MenuCode.Group, Buttons = new[] { movie } });
-
             Choose(MenuBarContextsEnum.MovieButton, movie, "Groups.DeleteFromGroup");
+            StandIn.Until(() => Read(server, k => !k.Groups.Single(g => g.Id == Saga).Items.Contains(Movie2)));
+            Choose(MenuBarContextsEnum.CustomGroupButton, new Button { Id = Saga, Type = ButtonType.CustomGroup }, "Groups.DeleteGroup");
 
-            StandIn.Until(() => Read(server, k => k.Groups.Single(g => g.Id == Saga).Items.SequenceEqual(new[] { new Guid("00000000-0000-4000-8000-000000000103") })));
+            StandIn.Until(() => Read(server, k => k.Groups.All(g => g.Id != Saga)));
         }
 
         [Fact]
@@ -134,6 +188,28 @@ namespace Client.Tests
             Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
 
             StandIn.Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
+        }
+
+        /// <summary>
+        /// The set-picture view, given as its prefab: the poster and background lists with their
+        /// tile, the upload buttons and the no-picture notes.
+        /// </summary>
+        private static void SetPictureView()
+        {
+            var view = Fields.Prefab<SetPictureComponent>("ContextualViews/NeoSetPictures/OutlinedSetPicture");
+            var tile = Fields.Child<SetPictureEntryComponent>(view.transform.parent.gameObject, "tile");
+            tile.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(186, 286);
+            Fields.Set(tile, "_image", Fields.Child<Image>(tile.gameObject, "image"));
+            Fields.Set(tile, "_imageContainerGridElement", tile.gameObject.AddComponent<GridElement>());
+            Fields.Set(tile, "_customButton", tile.gameObject.AddComponent<CustomButton>());
+            Fields.Set(tile, "RvideoDbOverlay", Fields.Child<Image>(tile.gameObject, "overlay"));
+            foreach (var kind in new[] { "Poster", "Background" })
+            {
+                Fields.Set(view, "_setPicture" + kind + "EntryPrefab", tile);
+                Fields.Set(view, "_scrollListSetPicture" + kind + "Component", IdentificationJobTests.ScrollList<ScrollListSetPictureComponent, Rvolution.Api.Common.Results.PictureResult, SetPictureComponent>(view.gameObject));
+                Fields.Set(view, "_" + kind.ToLowerInvariant() + "UploadButton", Fields.Child<CustomButton>(view.gameObject, kind + "Upload"));
+                Fields.Set(view, "_" + kind.ToLowerInvariant() + "NoImageDiclaimer", Fields.Child<Transform>(view.gameObject, kind + "None").gameObject);
+            }
         }
 
         /// <summary>The menu the item is chosen in.</summary>

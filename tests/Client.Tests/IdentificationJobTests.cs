@@ -20,6 +20,7 @@ using Assets.Scripts.Components.ScasError;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.TriggerSelectable;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
@@ -133,15 +134,21 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job58_IdentificationErrorsFromTheBar_ListsThemAndIdentifyRetriesThem()
+        public void Job58_IdentificationErrorsFromTheBar_ListsThem_AnUnknownNasFileBecomesAnEmptyItem_IdentifyRetriesTheRest()
         {
             using var server = EditJobTests.SignedIn();
+            var nasFile = "<00000000-0000-4000-8000-000000000901>\\nas file.mkv";
+            server.State.ScasErrors.Add(new MediaScas { Id = Guid.NewGuid(), Hash = "hash-nas", Path = nasFile, Size = 1, Title = "nas file", Type = ItemType.NasUnknown });
+            HostViews.LoadingOverlay();
 
             EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "MainToScrap.Empty");
             var (popup, rows) = ScasErrorPopup();
 
-            StandIn.Until(() => rows.GetModels()?.Count > 0);
-            Assert.Equal("unknown film.mkv", rows.GetComponentsInChildren<Text>().Single(k => k.name == "path").text);
+            StandIn.Until(() => rows.GetPool()?.Count == 2);
+            Assert.Contains("unknown film.mkv", rows.GetComponentsInChildren<Text>().Where(k => k.name == "path").Select(k => k.text));
+            // The scrap-empty button, which only the unknown NAS file's row shows.
+            rows.GetPool().Cast<ScrollListElementScasMediaError>().Single(k => k.Model.Type == ItemType.NasUnknown).OnScrapEmpty();
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Items.Any(i => i.Path == nasFile) && k.ScasErrors.Count == 1));
             popup.Identify.onClick.Invoke();
             StandIn.Until(() => !RvolutionBusiness.Instance.InternalScan);
             lock (server.State)
@@ -151,10 +158,12 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job59_RescrapAShowFromTheBar_FindsTheShowInTheCatalogue()
+        public void Job59_RescrapAShowFromTheBar_FindsTheShowInTheCatalogueAndSavesIt()
         {
             using var server = EditJobTests.SignedIn();
             var show = new Button { Id = HarbourLights, Type = ButtonType.Tvshow, Text = "Harbour Lights" };
+
+            HostViews.LoadingOverlay();
 
             EditJobTests.Choose(MenuBarContextsEnum.TvShowButton, show, "ContextMenu.Scrap");
             // The view the controller opens (not written), with the media it gives it.
@@ -169,6 +178,15 @@ namespace Client.Tests
             // A show's view shows its title where an episode's shows its file.
             Assert.Equal("Harbour Lights", path.text);
             Assert.Equal("tt0000201", results.GetModels().Single().Id);
+            // Once the view has the focus, the result row focused, then clicked.
+            StandIn.Until(() => NavigationController.Instance.CurrentActiveView == view.GetComponent<ViewComponent>());
+            var row = (ScrollListElementRescrapResult)results.GetPool().Single();
+            row.Focused();
+            row.OnClick();
+
+            // The show's seasons take the chosen title's id, and the view closes.
+            StandIn.Until(() => view == null);
+            Assert.Equal("tt0000201", EditJobTests.Item(server, new Guid("00000000-0000-4000-8000-000000000211")).ScraperId);
         }
 
         [Fact]
@@ -283,7 +301,9 @@ namespace Client.Tests
         {
             var root = new GameObject("rescrap");
             root.SetActive(false);
-            root.AddComponent<ViewComponent>();
+            var focus = root.AddComponent<ViewComponent>();
+            focus.FocusOnStart = true;
+            focus.OnCurrentlySelectedChangedAction = new UnityEvent();
             var view = root.AddComponent<RescrapViewComponent>();
             view.Media = media;
             view.OnSave = new UnityEvent();
@@ -334,7 +354,7 @@ namespace Client.Tests
         }
 
         /// <summary>A vertical scroll list with its content and navigation triggers, as its view has it.</summary>
-        private static T ScrollList<T, TModel, TContext>(GameObject parent) where T : ScrollListComponent<TModel, TContext>
+        internal static T ScrollList<T, TModel, TContext>(GameObject parent) where T : ScrollListComponent<TModel, TContext>
         {
             var list = Fields.Child<T>(parent, "list");
             list.IsVertical = true;
@@ -377,7 +397,7 @@ namespace Client.Tests
         /// A local disk as the macOS path helper finds them, under /Volumes: folders with their
         /// storage id file and the files written in them; deleted when disposed.
         /// </summary>
-        private sealed class LocalDisk : IDisposable
+        internal sealed class LocalDisk : IDisposable
         {
             public string Root { get; } = Path.Combine("/Volumes", "test-" + Guid.NewGuid().ToString("N"));
 

@@ -50,6 +50,25 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job20_SwitchCollection_FromTheBar_RebuildsTheControllerOnTheChosenOne()
+        {
+            using var server = EditJobTests.SignedIn();
+            var controller = RvolutionController.Instance;
+            // A tester, with a second collection.
+            server.State.Account.RoleNames = RvolutionBusiness.Instance.RoleNames = new[] { "User", "Test" };
+            server.State.Collections.Add(new Rvolution.Server.Collection { Id = "collection-2", Alias = "Cinema", Owner = server.State.Account.AuthKey });
+            HostViews.LoadingOverlay();
+            HostViews.ChoicesPopup();
+
+            EditJobTests.Choose(MenuBarContextsEnum.MenuView, null, "CrossBar.SwapCollection");
+            HostViews.Choose("Cinema");
+            StandIn.Until(() => RvolutionController.Instance != controller);
+
+            Assert.Equal("collection-2", RvolutionBusiness.Instance.Collection);
+            Assert.Equal("collection-2", RvolutionBusiness.GetConfigurationAtPath(Path.GetDirectoryName(BusinessPath.Instance.ConfigurationPath)).LastCollectionUsed);
+        }
+
+        [Fact]
         public void Job21_StatePolling_ShowsTheServersNotificationSyncsTrialModeAndCountsErrors()
         {
             using var server = StandIn.Start();

@@ -1872,13 +1872,14 @@ namespace Assets.Scripts.Controllers.Applications
         #endregion
 
         /// <summary>
-        /// Movies, shows and meta items first ask whether to delete only the item or also the file.
+        /// Movies, shows, episodes and meta items first ask whether to delete only the item or also the file.
         /// Other button types delete only the item, with no question.
         /// </summary>
         public void DeleteSelected(Button selected)
         {
             if (selected.Type == ButtonType.Video
                 || selected.Type == ButtonType.Tvshow
+                || selected.Type == ButtonType.TvshowEpisode
                 || selected.Type == ButtonType.VideoSearch
                 || selected.Type == ButtonType.Meta
                 || selected.Type == ButtonType.MetaSearch)

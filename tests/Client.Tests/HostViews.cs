@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Components.FoldersManager;
+using Assets.Scripts.Components.Layout;
+using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.Popups;
+using Assets.Scripts.Components.PutInCache;
+using Assets.Scripts.Controllers.Applications;
+using Assets.Scripts.UI;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The popups that jobs open first and stop without, given to the Resources stand-in as the
+    /// prefabs a build holds at their paths (Fields.Prefab), with the components and serialized
+    /// fields their code reads. A test answers one as a user would: through the handler its
+    /// button calls.
+    /// </summary>
+    internal static class HostViews
+    {
+        public static void LoadingOverlay()
+        {
+            Fields.Prefab<LoadingOverlayComponent>("ContextualViews/PopupWindows/LoadingOverlay").gameObject.AddComponent<Animator>();
+        }
+
+        /// <summary>The question popup, and its answer button's prefab beside it.</summary>
+        public static void QuestionPopup()
+        {
+            var popup = Fields.Prefab<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup");
+            View(popup.gameObject);
+            Fields.Set(popup, "_titleText", Fields.Child<Text>(popup.gameObject, "title"));
+            Fields.Set(popup, "_disclaimerText", Fields.Child<Text>(popup.gameObject, "disclaimer"));
+            Fields.Set(popup, "_answerContainer", Fields.Child<RectTransform>(popup.gameObject, "answers").gameObject);
+            var answer = Fields.Child<SimpleFlexibleQuestionButtonComponent>(popup.transform.parent.gameObject, "answer");
+            answer.gameObject.AddComponent<RectTransform>();
+            answer.gameObject.AddComponent<GridElement>();
+            answer.Button = answer.gameObject.AddComponent<CustomButton>();
+            answer.DynamicNavigation = answer.gameObject.AddComponent<DynamicNavigation>();
+            answer.DynamicNavigation.OnTop = new List<Selectable>();
+            answer.DynamicNavigation.OnDown = new List<Selectable>();
+            Fields.Set(answer, "_buttonText", Fields.Child<Text>(answer.gameObject, "text"));
+            Fields.Set(popup, "_answerPrefab", answer.gameObject);
+        }
+
+        /// <summary>The choices popup, and its entry's prefab beside it.</summary>
+        public static void ChoicesPopup()
+        {
+            var popup = Fields.Prefab<OutlinedChoicesPopupComponent>("ContextualViews/FoldersManager/OutlinedChoicesPopup");
+            View(popup.gameObject);
+            Fields.Set(popup, "_titleText", Fields.Child<Text>(popup.gameObject, "title"));
+            Fields.Set(popup, "_content", Fields.Child<RectTransform>(popup.gameObject, "content"));
+            Fields.Set(popup, "_viewport", Fields.Child<RectTransform>(popup.gameObject, "viewport"));
+            var entry = Fields.Child<OutlinedChoicesPopupEntryComponent>(popup.transform.parent.gameObject, "choice");
+            entry.gameObject.AddComponent<RectTransform>();
+            entry.gameObject.AddComponent<GridElement>();
+            entry.Button = entry.gameObject.AddComponent<CustomButton>();
+            Fields.Set(entry.Button, "_text", Fields.Child<Text>(entry.gameObject, "text"));
+            entry.ButtonImage = entry.gameObject.AddComponent<Image>();
+            Fields.Set(popup, "_outlinedChoicesPopupEntryPrefab", entry);
+        }
+
+        /// <summary>Clicks the answer with this text (a key) once the question popup shows it.</summary>
+        public static void Answer(string answer)
+        {
+            Click<SimpleFlexibleQuestionButtonComponent>(k => k.Model?.AnswerValue == answer, k => k.Button.onClick.Invoke());
+        }
+
+        /// <summary>Clicks the choice with this label once the choices popup shows it.</summary>
+        public static void Choose(string label)
+        {
+            Click<OutlinedChoicesPopupEntryComponent>(k => k.GetComponentInChildren<Text>().text == label, k => k.Button.Click());
+        }
+
+        private static void Click<T>(Func<T, bool> shown, Action<T> click) where T : Component
+        {
+            T button = null;
+            StandIn.Until(() => (button = RvolutionController.Instance.PopupSection.GetComponentsInChildren<T>().FirstOrDefault(shown)) != null);
+            click(button);
+        }
+
+        /// <summary>The view's component, with the events Unity's serializer makes.</summary>
+        private static void View(GameObject popup)
+        {
+            var view = popup.AddComponent<ViewComponent>();
+            view.OnCancel = new UnityEvent();
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+        }
+    }
+}
