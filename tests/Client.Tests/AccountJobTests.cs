@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Assets.Scripts;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Business.Auth.Steps;
@@ -71,22 +72,30 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job13_EmailSignIn_RefusesAWrongPasswordThenValidatesTheAccountByItsCode()
+        public void Job13_EmailSignIn_RefusesAWrongPasswordThenValidatesTheAccountByTheCodeItWasSent()
         {
             using var server = StandIn.Start();
-            var account = new Rvolution.Server.Account { Email = "new@example.com", Password = "new-password", AuthKey = Guid.NewGuid(), ValidationCode = "123456" };
-            server.State.Account.Others.Add(account);
+            HostViews.PinCodePopup();
             var connect = BuildConnectView();
             var accounts = connect.AccountDropDown;
             accounts.Init();
+            // A new account, signed up as job 14 does: the stand-in keeps the code it mails.
+            CreateAccount("new@example.com", new List<string>());
+            var account = server.State.Account.Others.Single();
 
             LogIn(accounts, account.Email, "wrong-password");
             Assert.DoesNotContain(account.Email, RvolutionBusiness.Instance.Configuration.KnowedUsers.Keys);
 
-            LogIn(accounts, account.Email, account.Password);
-            // Not validated yet: the code popup (a view) would send what the user types.
+            LogIn(accounts, account.Email, "a-password");
             Assert.False(account.Validated);
-            Run(accounts, "SendValidationCodeCoroutine", account.Email, account.Password, "123456");
+            // The code popup takes the code as the remote's number keys, one a frame.
+            var failed = LocalizationComponent.TranslateText("ValidationCode.Failed");
+            foreach (var digit in account.ValidationCode)
+            {
+                EngineLoop.RunFrame();
+                CrossBarTests.Raise("OnNumKeyPressed", Enum.Parse<InputEnum>("key_" + digit));
+            }
+            StandIn.Until(() => accounts.Popup.SelectedKey == account.Email || _message.text == failed);
 
             Assert.True(account.Validated);
             Assert.Equal(account.AuthKey.ToString(), RvolutionBusiness.Instance.Configuration.KnowedUsers[account.Email]);
@@ -341,11 +350,6 @@ namespace Client.Tests
         private static IEnumerator Invoke(object target, string method, params object[] args)
         {
             return (IEnumerator)target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
-        }
-
-        private static void Run(object target, string method, params object[] args)
-        {
-            StandIn.Run(Invoke(target, method, args));
         }
 
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.PinCode;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.PutInCache;
 using Assets.Scripts.Controllers.Applications;
@@ -61,6 +62,25 @@ namespace Client.Tests
             Fields.Set(entry.Button, "_text", Fields.Child<Text>(entry.gameObject, "text"));
             entry.ButtonImage = entry.gameObject.AddComponent<Image>();
             Fields.Set(popup, "_outlinedChoicesPopupEntryPrefab", entry);
+        }
+
+        /// <summary>The code popup: its four-digit panel, and the digit's prefab beside it.</summary>
+        public static void PinCodePopup()
+        {
+            var popup = Fields.Prefab<SimpleFlexiblePinCodeComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexiblePinCodePopup");
+            View(popup.gameObject);
+            Fields.Set(popup, "_titleText", Fields.Child<Text>(popup.gameObject, "title"));
+            Fields.Set(popup, "_disclaimerText", Fields.Child<Text>(popup.gameObject, "disclaimer"));
+            popup._actionButton = Fields.Child<CustomButton>(popup.gameObject, "action");
+            Fields.Set(popup._actionButton, "_text", Fields.Child<Text>(popup._actionButton.gameObject, "text"));
+            var panel = Fields.Child<PinCodeComponent>(popup.gameObject, "pins");
+            panel.gameObject.AddComponent<RectTransform>();
+            panel.PinContainer = Fields.Child<RectTransform>(panel.gameObject, "container").gameObject;
+            Fields.Set(popup, "_pinPanel", panel);
+            var digit = Fields.Child<PinDisplayerComponent>(popup.transform.parent.gameObject, "digit");
+            digit.gameObject.AddComponent<GridElement>();
+            Fields.Set(digit, "_toggleLogo", digit.gameObject.AddComponent<Image>());
+            panel.PinDisplayerPrefab = digit.gameObject;
         }
 
         /// <summary>Clicks the answer with this text (a key) once the question popup shows it.</summary>

@@ -32,9 +32,10 @@ namespace Rvolution.Server
             return CloudAccounts().FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Four digits, as the client's code popup takes them.</summary>
         private static string NewValidationCode()
         {
-            return Random.Shared.Next(100000, 1000000).ToString();
+            return Random.Shared.Next(10000).ToString("D4");
         }
 
         /// <summary>
