@@ -38,7 +38,7 @@ namespace Assets.Scripts.Components.ScrollList
 
 		private RectTransform _rectTransform;
 		private RectTransform _itemPrefabRectTransform;
-		private List<string> _triggersTags;
+		private List<string> _triggersTags = new List<string> { "Entrance", "TriggerUp", "TriggerDown", "TriggerLeft", "TriggerRight" };
 
 		public virtual void SimulateClickElement(Guid elementId) { }
 
