@@ -616,16 +616,16 @@ namespace Rvolution.Api.Common
         Medias,
         Movie,
         Normal,
-        RandomTrailer,
         Trailers,
         TvShow,
         TvShows,
         // One folder kind under the names different files give it (the scan's types, its trial
-        // limits and exclusions, the demo-trailer folders).
+        // limits and exclusions, the demo-trailer folders, the kind the scan's main loop skips).
         DemoTrailers = DemoTrailer,
         Episodes = TvShows,
         HomeVideos = CustomMedias,
         Movies = Medias,
+        RandomTrailer = DemoTrailer,
     }
 
     public enum ItemType

@@ -87,9 +87,10 @@ namespace Client.Tests
             using var server = EditJobTests.SignedIn();
             using var disk = new LocalDisk();
             var films = disk.Folder("Films", FolderType.Medias, ("Blue Orbit (2019).mkv", Wave(1)), ("Nobody Knows.mkv", Wave(2)));
-            var trailers = disk.Folder("Trailers", FolderType.DemoTrailers, ("Coming Soon.mkv", Wave(3)));
+            // A demo-trailer folder under the name the scan's main loop skips it by.
+            var trailers = disk.Folder("Trailers", FolderType.RandomTrailer, ("Coming Soon.mkv", Wave(3)));
             var settings = RvolutionBusiness.Instance.Settings;
-            settings.Folders = settings.Folders.Concat(new[] { films, trailers }).ToArray();
+            settings.Folders = settings.Folders.Concat(new[] { trailers, films }).ToArray();
             var gone = EditJobTests.Item(server, Movie);
             gone.Path = "<" + films.StorageId + ">\\Gone.mkv";
             // A film on the movies disk, which is not plugged in: it stays.
@@ -372,7 +373,7 @@ namespace Client.Tests
         }
 
         /// <summary>PCM WAVE silence, two channels, 16 bits a sample.</summary>
-        private static byte[] Wave(int seconds = 1)
+        internal static byte[] Wave(int seconds = 1)
         {
             var stream = new MemoryStream();
             var writer = new BinaryWriter(stream);
