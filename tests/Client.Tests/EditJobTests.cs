@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Assets.Scripts.Business;
@@ -179,15 +180,32 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job52_DeletePersonalSoundtrack_RemovesItFromTheItem()
+        public void Job52_PersonalSoundtrack_IsAddedFromTheChosenFileThenDeleted()
         {
             using var server = SignedIn();
-            Item(server, Movie).PersonalSoundtrackId = "soundtrack-1";
-            server.State.Blobs["soundtrack-1"] = Convert.ToBase64String(new byte[200]);
+            HostViews.QuestionPopup();
+            Fields.Prefab<SoundtrackComponent>("ContextualViews/PopupWindows/SoundtrackView");
+            // The file dialog's stand-in picks the file this setting names, as the user would.
+            var file = Path.Combine(Directory.CreateDirectory(Application.persistentDataPath).FullName, "theme.wav");
+            File.WriteAllBytes(file, IdentificationJobTests.Wave());
+            Environment.SetEnvironmentVariable("FILE_DIALOG_FILES", file);
+            try
+            {
+                Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.AddSoundtrackToItem");
+                // The soundtrack terms, then the window that asks for the file.
+                HostViews.Answer("Button.Accept");
+                StandIn.Until(() => Item(server, Movie).PersonalSoundtrackId != null);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FILE_DIALOG_FILES", null);
+            }
+            var added = Item(server, Movie).PersonalSoundtrackId;
+            Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(file)), Read(server, k => k.Blobs[added]));
 
-            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = "soundtrack-1" }, "ContextMenu.DeletePersonalSoundtrack");
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie, PersonalSoundtrackId = added }, "ContextMenu.DeletePersonalSoundtrack");
 
-            StandIn.Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey("soundtrack-1")));
+            StandIn.Until(() => Read(server, k => Item(server, Movie).PersonalSoundtrackId == null && !k.Blobs.ContainsKey(added)));
         }
 
         /// <summary>
