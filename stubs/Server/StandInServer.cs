@@ -1,6 +1,6 @@
 // Stands in for the maker's server: one HTTPS listener for the library and cloud requests, and a
-// plain HTTP one for a library server on another port and for the internet check sent through
-// http_proxy.
+// plain HTTP one for a library server on another port, for the internet check sent through
+// http_proxy and for the player the virtual remote drives.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,8 +26,8 @@ namespace Rvolution.Server
     /// <summary>
     /// Answers POST /api/1.2/{name} with the handler method of that name (see Handlers), its
     /// request and result being the API library's types, enums by name, and GET /pictures/{hash}
-    /// with that picture. Any other request (the internet check's HEAD to a public site, through
-    /// the proxy setting) gets 200.
+    /// with that picture, GET /remoteCmd as a player does. Any other request (the internet
+    /// check's HEAD to a public site, through the proxy setting) gets 200.
     /// </summary>
     public sealed class StandInServer : IDisposable
     {
@@ -109,6 +109,14 @@ namespace Rvolution.Server
                     context.Response.StatusCode = StatusCodes.Status404NotFound;
                 else
                     await context.Response.Body.WriteAsync(picture);
+                return;
+            }
+            if (path == "/remoteCmd")
+            {
+                // A player the virtual remote drives (on the HTTP port 8080 it names): the
+                // command it gets is kept, in order.
+                lock (State)
+                    State.RemoteCommands.Add(context.Request.Query["command"]);
                 return;
             }
             if (!path.StartsWith(prefix, StringComparison.Ordinal))

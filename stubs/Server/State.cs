@@ -70,6 +70,10 @@ namespace Rvolution.Server
         [JsonIgnore]
         public string Address { get; set; }
 
+        /// <summary>The commands a player got from the virtual remote (GET /remoteCmd), in order.</summary>
+        [JsonIgnore]
+        public List<string> RemoteCommands { get; } = new List<string>();
+
         public static State Load(string path = null)
         {
             var json = File.ReadAllText(path ?? Path.Combine(AppContext.BaseDirectory, "data.json"));

@@ -103,7 +103,7 @@ namespace Client.Tests
         }
 
         /// <summary>The view's component, with the events Unity's serializer makes.</summary>
-        private static void View(GameObject popup)
+        internal static void View(GameObject popup)
         {
             var view = popup.AddComponent<ViewComponent>();
             view.OnCancel = new UnityEvent();

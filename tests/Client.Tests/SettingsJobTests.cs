@@ -106,9 +106,9 @@ namespace Client.Tests
         /// written, so the sign-in sequence does not run), online, and the server's settings read
         /// as the sign-in's settings step reads them.
         /// </summary>
-        internal static StandIn SignedIn()
+        internal static StandIn SignedIn(int httpPort = 0)
         {
-            var server = StandIn.Start();
+            var server = StandIn.Start(httpPort);
             RvolutionBusiness.Instance.Configuration.LastCultureUsed = "en-US";
             RvolutionBusiness.Instance.SaveConfiguration();
             StandIn.LoadScene();

@@ -48,13 +48,14 @@ namespace Client.Tests
         /// <summary>The stand-in's state, for a test to set up or look at.</summary>
         public State State => _server.State;
 
-        public static StandIn Start()
+        /// <summary>With httpPort, the plain HTTP port too (8080 is the player's, for the virtual remote).</summary>
+        public static StandIn Start(int httpPort = 0)
         {
             RvolutionBusiness.Reset();
             EngineLoop.Reset();
             var state = State.Load();
             var home = Environment.GetEnvironmentVariable("HOME");
-            var server = StandInServer.Start(state, 443, 0, Path.Combine(home, "stand-in.pem"), IPAddress.Parse(Host), Certificate.Value);
+            var server = StandInServer.Start(state, 443, httpPort, Path.Combine(home, "stand-in.pem"), IPAddress.Parse(Host), Certificate.Value);
 
             RvolutionBusiness.Instance.SetServerUrl(Host);
             var configuration = RvolutionBusiness.Instance.Configuration;

@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.Results;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.ButtonAppearanceManager;
 using Assets.Scripts.Components.NasStats;
 using Assets.Scripts.Components.ScreenSaver;
+using Assets.Scripts.Components.TopBar;
+using Assets.Scripts.Components.VirtualRemote;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.UI;
 using Rvolution.Server;
@@ -18,8 +23,8 @@ namespace Client.Tests
     /// <summary>
     /// The tools of the menu bar's collection panel, each component on a plain object with the
     /// fields its view fills, in the start's scene signed in to the server stand-in: cache
-    /// manager, poster button appearance, collection and NAS statistics, subscription status, and
-    /// the screen saver.
+    /// manager, poster button appearance, collection and NAS statistics, subscription status; the
+    /// virtual remote of the top bar, and the screen saver.
     /// </summary>
     public class ToolsJobTests
     {
@@ -179,6 +184,47 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job76_VirtualRemote_FromTheTopBar_SendsThePressedKeysToTheChosenPlayer()
+        {
+            // The stand-in's HTTP port, 8080 as the remote names it, stands for the player.
+            using var server = SettingsJobTests.SignedIn(8080);
+            VirtualRemoteView();
+            var bar = View<TouchTopBarComponent>(k =>
+            {
+                k.gameObject.AddComponent<Animator>();
+                k.gameObject.AddComponent<Image>().material = new Material((Shader)null);
+                k.PreviousButton = Fields.Child<TouchReceiverButton>(k.gameObject, "previous");
+                k.MiscButton = Fields.Child<TouchReceiverButton>(k.gameObject, "misc");
+                k.RemoteButton = Fields.Child<TouchReceiverButton>(k.gameObject, "remote");
+                k.BackToSource = Fields.Child<TouchReceiverButton>(k.gameObject, "source");
+            });
+            SettingsJobTests.Frames(() => bar.RemoteButton.OnShortPressAction != null);
+
+            bar.RemoteButton.OnShortPressAction();
+            // The player search (a LAN broadcast and a UPnP search) is taken as running before
+            // the remote starts; what it would have found, a player at this test's address, is
+            // handed in and chosen in the players list.
+            VirtualRemoteComponent remote = null;
+            SettingsJobTests.Frames(() => (remote = RvolutionController.Instance.PopupSection.GetComponentInChildren<VirtualRemoteComponent>()) != null);
+            Fields.Set(remote, "_searchRunning", true);
+            SettingsJobTests.Frames(() => remote.IsVisible);
+            var player = new Player4KInfoResult { Ip = BitConverter.ToUInt32(IPAddress.Parse(StandIn.Host).GetAddressBytes()), Name = "Renvetec" };
+            Fields.Set(remote, "_rvolutionDevices", new List<Player4KInfoResult> { player });
+            remote.ShowPlayersList();
+            SettingsJobTests.Frames(() => remote.SelectedPlayer.text != string.Empty);
+            var keys = remote.RemoteKeyboard;
+            foreach (var key in new[] { keys.Play, keys.Up, keys.Ok })
+            {
+                var sent = EditJobTests.Read(server, k => k.RemoteCommands.Count);
+                key.TouchButton.OnShortPressAction();
+                SettingsJobTests.Frames(() => EditJobTests.Read(server, k => k.RemoteCommands.Count) > sent);
+            }
+
+            Assert.Equal("1# Renvetec", remote.SelectedPlayer.text);
+            Assert.Equal(new[] { "PLAY", "UP", "OK" }, EditJobTests.Read(server, k => k.RemoteCommands.ToArray()));
+        }
+
+        [Fact]
         public void Job79_ScreenSaver_ShowsAfterTenIdleMinutesOverTheApplication()
         {
             using var server = SettingsJobTests.SignedIn();
@@ -193,6 +239,29 @@ namespace Client.Tests
             Assert.False(awake);
             Assert.True(saver.IsSleeping);
             Assert.Equal(0, application.alpha);
+        }
+
+        /// <summary>
+        /// The virtual remote's view, given as its prefab: the sliding panel, the chosen player's
+        /// text, the switch button, and each key of the keyboard with its touch button and animator.
+        /// </summary>
+        private static void VirtualRemoteView()
+        {
+            var remote = Fields.Prefab<VirtualRemoteComponent>("ContextualViews/PopupWindows/VirtualRemote");
+            HostViews.View(remote.gameObject);
+            var panel = Fields.Child<RectTransform>(remote.gameObject, "container");
+            panel.sizeDelta = new Vector2(400, 900);
+            remote.Container = panel.gameObject;
+            remote.SelectedPlayer = Fields.Child<Text>(remote.gameObject, "player");
+            remote.SwitchButton = Fields.Child<UnityEngine.UI.Button>(remote.gameObject, "switch");
+            remote.RemoteKeyboard = Fields.Child<VirtualRemoteKeyboardComponent>(remote.gameObject, "keyboard");
+            foreach (var field in typeof(VirtualRemoteKeyboardComponent).GetFields())
+            {
+                var key = Fields.Child<VirtualRemoteKeyComponent>(remote.RemoteKeyboard.gameObject, field.Name);
+                key.TouchButton = key.gameObject.AddComponent<TouchReceiverButton>();
+                key.Animator = key.gameObject.AddComponent<Animator>();
+                field.SetValue(remote.RemoteKeyboard, key);
+            }
         }
 
         /// <summary>
