@@ -126,7 +126,7 @@ namespace Client.Tests
             using var server = StandIn.Start();
             BuildConnectView();
             var holder = new GameObject("reset");
-            View(holder);
+            HostViews.View(holder);
             var reset = holder.AddComponent<ResetPasswordComponent>();
             var email = holder.AddComponent<InputField>();
             Fields.Set(reset, "_emailInputField", email);
@@ -256,12 +256,12 @@ namespace Client.Tests
             sequence.enabled = false;
             Fields.Set(sequence, "_statusText", holder.AddComponent<Text>());
             Fields.Set(sequence, "_statusSlider", holder.AddComponent<Slider>());
-            Fields.Set(sequence, "_viewComponent", View(holder));
+            Fields.Set(sequence, "_viewComponent", HostViews.View(holder));
             Fields.SetInstance(sequence);
             controller.AuthSequence = sequence;
 
             var view = new GameObject("ConnectView");
-            View(view);
+            HostViews.View(view);
             var connect = view.AddComponent<ConnectComponent>();
             connect.Parent = sequence;
             sequence.ConnectComponent = connect;
@@ -273,14 +273,6 @@ namespace Client.Tests
             connect.CollectionDropDown = DropDown<ConnectCollectionDropDown>(view);
             EngineLoop.RunFrame();
             return connect;
-        }
-
-        private static ViewComponent View(GameObject holder)
-        {
-            var view = holder.AddComponent<ViewComponent>();
-            view.OnCancel = new UnityEvent();
-            view.OnCurrentlySelectedChangedAction = new UnityEvent();
-            return view;
         }
 
         private static T DropDown<T>(GameObject view) where T : ConnectAbstractDropBox

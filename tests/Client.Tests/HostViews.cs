@@ -103,11 +103,12 @@ namespace Client.Tests
         }
 
         /// <summary>The view's component, with the events Unity's serializer makes.</summary>
-        internal static void View(GameObject popup)
+        internal static ViewComponent View(GameObject popup)
         {
             var view = popup.AddComponent<ViewComponent>();
             view.OnCancel = new UnityEvent();
             view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            return view;
         }
     }
 }
