@@ -45,7 +45,7 @@ namespace Start
             // The program's own Debug writes only in a debug build: the start shows its log.
             if (Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD") == null)
                 Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
-            // macOS has open on the PATH; here its stand-in, in Player/ beside the build, comes first.
+            // macOS has open and osascript on the PATH; here their stand-ins, in Player/ beside the build, come first.
             Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "Player") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 
             Console.WriteLine($"[start] data folder: {Application.persistentDataPath}");

@@ -16,6 +16,7 @@ using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework.Language;
+using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
 using Assets.Scripts.UI;
 using Rvolution.Api.Common;
@@ -36,6 +37,8 @@ namespace Client.Tests
     public class SignInJobTests : IDisposable
     {
         private const string QuestionPopup = "ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup";
+        /// <summary>Where the osascript stand-in mounts the NAS's Videos share.</summary>
+        private const string NasVideos = "/Volumes/" + NasHelper.DefaultVideoFolderName;
 
         private readonly IWebProxy _proxy = WebRequest.DefaultWebProxy;
         private readonly string _cloud = Environment.GetEnvironmentVariable("RVOLUTION_CLOUD");
@@ -55,6 +58,14 @@ namespace Client.Tests
         {
             WebRequest.DefaultWebProxy = _proxy;
             Environment.SetEnvironmentVariable("RVOLUTION_CLOUD", _cloud);
+            var shares = Environment.GetEnvironmentVariable("NAS_SHARES");
+            if (shares != null)
+            {
+                Environment.SetEnvironmentVariable("NAS_SHARES", null);
+                Directory.Delete(shares, true);
+            }
+            if (new FileInfo(NasVideos).LinkTarget != null)
+                File.Delete(NasVideos);
         }
 
         [Fact]
@@ -214,7 +225,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job8_SettingsSoundtracksAndClientMigration_AreAppliedAfterTheDatabaseCheck()
+        public void Job8_SettingsNasFoldersSoundtracksAndClientMigration_AreAppliedAfterTheDatabaseCheck()
         {
             using var server = Start();
             Boot();
@@ -227,14 +238,21 @@ namespace Client.Tests
             File.WriteAllText(dropped, "");
             File.WriteAllText(kept, "");
             server.State.DroppedSoundtracks.Add("soundtrack-dropped");
+            NasShare("NAS-TOKEN-0001");
             var context = Context();
+            // A collection the connect view has just made, which asks for the NAS check.
+            context.SelectedManualCollection = new Collection { Id = "collection-1", NeedToCheckPotentialNasFolders = true };
 
             Assert.Equal(ConnectErrorEnum.None, Step(new CheckAndMigrateDatabaseAuthStep(), context));
             Assert.Equal(ConnectErrorEnum.None, Step(new GetSettingsAuthStep(), context));
+            Assert.Equal(ConnectErrorEnum.None, Step(new CheckForPotentialNasFoldersAuthStep(), context));
             Assert.Equal(ConnectErrorEnum.None, Step(new PrepareSoundtracksAuthStep(), context));
             Assert.Equal(ConnectErrorEnum.None, Step(new ClientMigrationAuthStep(), context));
+            RunUntil(() => server.State.Settings.Folders.All(k => k.Host == "RVOLUTIONNAS"), 10);
 
-            Assert.Equal(server.State.Settings.Folders.Length, RvolutionBusiness.Instance.Settings.Folders.Length);
+            Assert.Equal(new[] { (@"\\RVOLUTIONNAS\Videos\Movies", FolderType.Movies), (@"\\RVOLUTIONNAS\Videos\TvShows", FolderType.TvShows) },
+                server.State.Settings.Folders.Select(k => (k.Path, k.Type)));
+            Assert.False(context.SelectedManualCollection.NeedToCheckPotentialNasFolders);
             Assert.Equal("en-US", configuration.LastCultureUsed);
             Assert.False(File.Exists(dropped));
             Assert.True(File.Exists(kept));
@@ -262,12 +280,13 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job10_FirstRunHelpers_ShowTheFoldersManagerTasksAndTrialTip()
+        public void Job10_FirstRunHelpers_ShowTheFoldersManagerTasksNasTokenAndTrialTip()
         {
             using var server = Start();
             Boot();
             server.State.Settings.Folders = new Folder[0];
             server.State.Tasks.Add(new TaskInfo { Id = "Scan", Info = "Scan", ValueMax = 3 });
+            NasShare("NAS-TOKEN-0001");
             var context = Context();
             Step(new GetSettingsAuthStep(), context);
             // Behind the licence step, as its trial verdict leaves a new user.
@@ -279,13 +298,19 @@ namespace Client.Tests
                 results.Add(Step(new ShowFoldersManagerAuthStep(), context));
                 results.Add(Step(new ShowTasksAuthStep(), context));
                 results.Add(Step(new TrialModeTipsAuthStep(), context));
+                // The folder the user then chose in the folders manager: on the NAS.
+                RvolutionBusiness.Instance.Settings.Folders = new[] { new Folder { Path = @"\\RVOLUTIONNAS\Videos\Movies", Host = "RVOLUTIONNAS", Type = FolderType.Movies } };
+                results.Add(Step(new AutoAssignRvolutionNASTokenAuthStep(), context));
                 RunUntil(() => false, 4);
-            });
+            }, out var log);
 
             Assert.All(results, r => Assert.Equal(ConnectErrorEnum.None, r));
             Assert.Contains("ContextualViews/FoldersManager/FoldersManager", asked);
             Assert.Contains("ContextualViews/TaskView/OutlinedTasksPopup", asked);
             Assert.Contains("ContextualViews/PopupWindows/OutlinedTrialLimitPopup", asked);
+            // The stand-in knows the NAS's token, and refuses it (a token is a licence): no activation.
+            Assert.Contains("CheckToken : {\"ErrorCode\":\"AccessDenied\"}", log);
+            Assert.DoesNotContain("ActivateToken", log);
         }
 
         /// <summary>
@@ -328,6 +353,18 @@ namespace Client.Tests
             return sequence;
         }
 
+        /// <summary>
+        /// The NAS's Videos share as the osascript stand-in finds it under NAS_SHARES, holding the
+        /// token file; Dispose removes it and its /Volumes link.
+        /// </summary>
+        private static void NasShare(string token)
+        {
+            var shares = Directory.CreateTempSubdirectory("nas-shares-").FullName;
+            var tokenFolder = Directory.CreateDirectory(Path.Combine(shares, "RVOLUTIONNAS", NasHelper.DefaultVideoFolderName, ".RvolutionToken")).FullName;
+            File.WriteAllText(Path.Combine(tokenFolder, "RvolutionNasToken.txt"), token);
+            Environment.SetEnvironmentVariable("NAS_SHARES", shares);
+        }
+
         /// <summary>The configuration as saved.</summary>
         private static Configuration Saved()
         {
@@ -363,22 +400,32 @@ namespace Client.Tests
         /// </summary>
         private static List<string> ViewsAsked(Action run)
         {
-            var error = Console.Error;
-            var log = new StringWriter();
+            return ViewsAsked(run, out _);
+        }
+
+        /// <summary>The views the action asked for, and the whole log it wrote (Debug.Log included).</summary>
+        private static List<string> ViewsAsked(Action run, out string log)
+        {
+            var (output, error) = (Console.Out, Console.Error);
+            var text = new StringWriter();
+            var writer = TextWriter.Synchronized(text);
             Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
             global::Debug.IsDebugBuild = true;
-            Console.SetError(TextWriter.Synchronized(log));
+            Console.SetOut(writer);
+            Console.SetError(writer);
             try
             {
                 run();
             }
             finally
             {
+                Console.SetOut(output);
                 Console.SetError(error);
                 Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
                 global::Debug.IsDebugBuild = false;
             }
-            return Regex.Matches(log.ToString(), "View not found: (\\S+)").Select(m => m.Groups[1].Value).ToList();
+            log = text.ToString();
+            return Regex.Matches(log, "View not found: (\\S+)").Select(m => m.Groups[1].Value).ToList();
         }
     }
 }

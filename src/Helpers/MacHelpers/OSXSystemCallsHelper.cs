@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace Assets.Scripts.Helpers.MacHelpers
@@ -11,7 +10,7 @@ namespace Assets.Scripts.Helpers.MacHelpers
     /// <summary>
     /// The macOS command-line tools the browsing and path helpers rely on (smbutil, mount,
     /// umount, arp, osascript). Each call gives the lines the tool printed, or null when it
-    /// failed or when not running on macOS, which callers treat as a failed call.
+    /// failed, which callers treat as a failed call.
     /// </summary>
     public static class OSXSystemCallsHelper
     {
@@ -61,7 +60,8 @@ namespace Assets.Scripts.Helpers.MacHelpers
 
         /// <summary>
         /// Mounts the share of a "//host/share/..." path through the Finder, which puts it in
-        /// MountTarget/share, and gives that folder; null when the mount failed.
+        /// MountTarget/share, and gives the path's folder in it (MountTarget/share/...); null when
+        /// the mount failed or that folder is not there.
         /// </summary>
         public static string MountSystemCall(string path, string user, string cryptedPassword)
         {
@@ -77,7 +77,7 @@ namespace Assets.Scripts.Helpers.MacHelpers
                 return null;
             }
 
-            var mountedPath = MountTarget + "/" + parts[1];
+            var mountedPath = MountTarget + "/" + string.Join("/", parts.Skip(1));
             return Directory.Exists(mountedPath) ? mountedPath : null;
         }
 
@@ -110,16 +110,11 @@ namespace Assets.Scripts.Helpers.MacHelpers
         }
 
         /// <summary>
-        /// Runs a tool and gives its output lines; null when not on macOS, when the tool cannot be
-        /// started or when it exits with an error.
+        /// Runs a tool and gives its output lines; null when the tool cannot be started or when it
+        /// exits with an error.
         /// </summary>
         internal static List<string> RunCommand(string fileName, params string[] arguments)
         {
-            if (!RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
-            {
-                return null;
-            }
-
             try
             {
                 var startInfo = new ProcessStartInfo(fileName)
