@@ -83,6 +83,16 @@ namespace Client.Tests
             panel.PinDisplayerPrefab = digit.gameObject;
         }
 
+        /// <summary>The one-line input popup (a name, an address).</summary>
+        public static void InputPopup()
+        {
+            var popup = Fields.Prefab<SimpleNamer>("ContextualViews/PopupWindows/PopupInputFieldSingle");
+            popup.Title = Fields.Child<Text>(popup.gameObject, "title");
+            popup.PlaceHolder = Fields.Child<Text>(popup.gameObject, "placeholder");
+            popup.Input = Fields.Child<InputField>(popup.gameObject, "input");
+            popup.OnSubmit = new UnityEvent();
+        }
+
         /// <summary>Clicks the answer with this text (a key) once the question popup shows it.</summary>
         public static void Answer(string answer)
         {

@@ -3,18 +3,23 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Assets.Scripts;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Business.MenuBarOptions;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.ButtonAppearanceManager;
 using Assets.Scripts.Components.NavigationHelpers;
+using Assets.Scripts.Components.PinCode;
+using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.Settings;
 using Assets.Scripts.Components.Settings.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
+using Rvolution.Api.Common.Results;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -43,9 +48,11 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job64_AccountTokens_TheRowNamesTheTokenAndReleasesIt_ActivationIsRefused()
+        public void Job64_Account_TheTokenRowReleasesIt_ActivationIsRefused_TheNewEmailIsValidatedByItsCode()
         {
             using var server = SignedIn();
+            HostViews.InputPopup();
+            HostViews.PinCodePopup();
             var token = server.State.Tokens.Single(k => k.Owner == server.State.Account.AuthKey);
             var settings = OpenSettings();
 
@@ -60,6 +67,29 @@ namespace Client.Tests
             Assert.Equal("Release the token \"" + token.Token + "\"", row.Label);
             Assert.DoesNotContain(Rows(settings), NamesTheToken);
             Assert.Null(token.Owner);
+
+            // The new address in the input popup, then the code the stand-in sent, as the remote's
+            // number keys in the code popup.
+            var account = server.State.Account;
+            var change = Row(settings, "AccountConfigView.ChangeEmail");
+            EventSystem.current.SetSelectedGameObject(change.GetComponentInChildren<Selectable>().gameObject);
+            ((SettingsButtonModel)change.Model).OnClick();
+            SimpleNamer input = null;
+            Frames(() => (input = RvolutionController.Instance.PopupSection.GetComponentInChildren<SimpleNamer>()) != null);
+            input.Input.text = "new-address@example.com";
+            input.OnOk();
+            Frames(() => account.PendingNewMail != null && RvolutionController.Instance.PopupSection.GetComponentInChildren<SimpleFlexiblePinCodeComponent>() != null);
+            foreach (var digit in account.ValidationCode)
+            {
+                EngineLoop.RunFrame();
+                CrossBarTests.Raise("OnNumKeyPressed", Enum.Parse<InputEnum>("key_" + digit));
+            }
+            Frames(() => RvolutionBusiness.Instance.Configuration.Email == "new-address@example.com");
+            SettingsResult read = null;
+            StandIn.Run(VelmeLin.GetSettings(k => read = k));
+
+            Assert.Equal("new-address@example.com", account.Email);
+            Assert.Equal("new-address@example.com", read.Settings.Email);
         }
 
         [Fact]

@@ -150,10 +150,13 @@ namespace Rvolution.Server
         {
             if (OwnCollection(request) == null)
                 return Fail<SettingsResult>(ErrorCode.NotFound);
-            return Ok(new SettingsResult { Settings = _state.Settings });
+            return AnsweredSettings(request.AuthKey);
         }
 
-        /// <summary>Replaces the settings with the client's whole settings object.</summary>
+        /// <summary>
+        /// Replaces the settings with the client's whole settings object; the e-mail is still the
+        /// account's own.
+        /// </summary>
         public SettingsResult SetSettings(SetSettingsRequest request)
         {
             if (OwnCollection(request) == null)
@@ -161,6 +164,13 @@ namespace Rvolution.Server
             if (request.Settings == null)
                 return Fail<SettingsResult>(ErrorCode.MissingParameter);
             _state.Settings = request.Settings;
+            return AnsweredSettings(request.AuthKey);
+        }
+
+        /// <summary>The settings, carrying the current e-mail of the account that asks.</summary>
+        private SettingsResult AnsweredSettings(Guid authKey)
+        {
+            _state.Settings.Email = CloudAccount(authKey)?.Email;
             return Ok(new SettingsResult { Settings = _state.Settings });
         }
 
