@@ -90,11 +90,7 @@ namespace Client.Tests
             Assert.False(account.Validated);
             // The code popup takes the code as the remote's number keys, one a frame.
             var failed = LocalizationComponent.TranslateText("ValidationCode.Failed");
-            foreach (var digit in account.ValidationCode)
-            {
-                EngineLoop.RunFrame();
-                CrossBarTests.Raise("OnNumKeyPressed", Enum.Parse<InputEnum>("key_" + digit));
-            }
+            HostViews.TypeCode(account.ValidationCode);
             StandIn.Until(() => accounts.Popup.SelectedKey == account.Email || _message.text == failed);
 
             Assert.True(account.Validated);

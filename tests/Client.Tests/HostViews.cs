@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts;
 using Assets.Scripts.Components.FoldersManager;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
@@ -91,6 +92,16 @@ namespace Client.Tests
             popup.PlaceHolder = Fields.Child<Text>(popup.gameObject, "placeholder");
             popup.Input = Fields.Child<InputField>(popup.gameObject, "input");
             popup.OnSubmit = new UnityEvent();
+        }
+
+        /// <summary>Types a code into the code popup as the remote's number keys, one a frame.</summary>
+        public static void TypeCode(string code)
+        {
+            foreach (var digit in code)
+            {
+                EngineLoop.RunFrame();
+                CrossBarTests.Raise("OnNumKeyPressed", Enum.Parse<InputEnum>("key_" + digit));
+            }
         }
 
         /// <summary>Clicks the answer with this text (a key) once the question popup shows it.</summary>

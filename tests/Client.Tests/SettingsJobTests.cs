@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using Assets.Scripts;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Business.MenuBarOptions;
@@ -79,11 +78,7 @@ namespace Client.Tests
             input.Input.text = "new-address@example.com";
             input.OnOk();
             Frames(() => account.PendingNewMail != null && RvolutionController.Instance.PopupSection.GetComponentInChildren<SimpleFlexiblePinCodeComponent>() != null);
-            foreach (var digit in account.ValidationCode)
-            {
-                EngineLoop.RunFrame();
-                CrossBarTests.Raise("OnNumKeyPressed", Enum.Parse<InputEnum>("key_" + digit));
-            }
+            HostViews.TypeCode(account.ValidationCode);
             Frames(() => RvolutionBusiness.Instance.Configuration.Email == "new-address@example.com");
             SettingsResult read = null;
             StandIn.Run(VelmeLin.GetSettings(k => read = k));
