@@ -15,12 +15,18 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public IEnumerator DoResumingWork(AuthSequenceContext context)
         {
-            // Unlike DoWork, resuming does not check for errors. A null result leaves Settings
-            // null, and the next line then fails.
+            // Unlike DoWork, resuming does not check the error code. A null result leaves Settings
+            // null, which is reported as a settings error.
             yield return VelmeLin.GetSettings(result =>
             {
                 RvolutionBusiness.Instance.Settings = result?.Settings;
             });
+
+            if (RvolutionBusiness.Instance.Settings == null)
+            {
+                context.CurrentConnectError = ConnectErrorEnum.UnableToGetSettings;
+                yield break;
+            }
 
             ApplyInterfaceLanguage(context, RvolutionBusiness.Instance.Settings.InterfaceLanguage);
             context.CurrentConnectError = ConnectErrorEnum.None;
