@@ -42,8 +42,12 @@ namespace Assets.Scripts.Business.EditMediaOptions
         if (displayValue.Length > 60)
         {
           displayValue = displayValue.Substring(0, 60);
-          // If the first 60 chars hold no comma, LastIndexOf gives -1 and Substring throws.
-          displayValue = displayValue.Substring(0, displayValue.LastIndexOf(','));
+          // If the first 60 chars hold no comma, the cut at 60 is kept as is.
+          int lastComma = displayValue.LastIndexOf(',');
+          if (lastComma >= 0)
+          {
+            displayValue = displayValue.Substring(0, lastComma);
+          }
           displayValue += " [...]";
         }
         return displayValue;

@@ -39,7 +39,12 @@ namespace Assets.Scripts.Business.EditMediaOptions
                 if (tempStr.Length > 60)
                 {
                     tempStr = tempStr.Substring(0, 60);
-                    tempStr = tempStr.Substring(0, tempStr.LastIndexOf(','));
+                    // A first name that fills the 60 characters has no comma; the cut is then kept as is.
+                    int lastComma = tempStr.LastIndexOf(',');
+                    if (lastComma >= 0)
+                    {
+                        tempStr = tempStr.Substring(0, lastComma);
+                    }
                     tempStr += " [...]";
                 }
                 return tempStr;

@@ -38,7 +38,12 @@ namespace Assets.Scripts.Business.EditMediaOptions
                     if (tempStr.Length > 80)
                     {
                         tempStr = tempStr.Substring(0, 80);
-                        tempStr = tempStr.Substring(0, tempStr.LastIndexOf(','));
+                        // A first entry that fills the 80 characters has no comma; the cut is then kept as is.
+                        int lastComma = tempStr.LastIndexOf(',');
+                        if (lastComma >= 0)
+                        {
+                            tempStr = tempStr.Substring(0, lastComma);
+                        }
                         tempStr += " [...]";
                     }
                 }
