@@ -59,8 +59,12 @@ namespace Assets.Scripts.Business
                         return isFourCcAvailable;
                     }
 
-                    // In write mode the tag is replaced with "XVID" whatever the current value,
-                    // and true is returned.
+                    // In write mode the tag is replaced with "XVID" only when it holds one of the
+                    // listed codes, and true is returned.
+                    if (!isFourCcAvailable)
+                    {
+                        return false;
+                    }
                     data = Encoding.ASCII.GetBytes("XVID");
                     
                     file.Seek(188, SeekOrigin.Begin);
