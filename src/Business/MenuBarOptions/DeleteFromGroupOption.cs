@@ -41,9 +41,9 @@ namespace Assets.Scripts.Business.MenuBarOptions
                         return false;
                 }
 
-                // Movies already inside a group use MovieButtonInGroup, which this check does not
-                // accept.
-                if (context != MenuBarContextsEnum.MovieButton && context != MenuBarContextsEnum.CustomButton)
+                // A movie in a group menu comes as MovieButton; MovieButtonInGroup is accepted
+                // too, as in the other options.
+                if (context != MenuBarContextsEnum.MovieButton && context != MenuBarContextsEnum.MovieButtonInGroup && context != MenuBarContextsEnum.CustomButton)
                     return false;
 
                 var manager = MenuManagerComponent.Instance;
