@@ -23,6 +23,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 		private IPEndPoint _ipBroadcastPoint;
 		private IPEndPoint _ipClientPoint;
 		private readonly object _lock = new object();
+		private bool _joinedGroup;
 		private readonly Dictionary<uint, Player4KInfoResult> _playerDiscovered = new Dictionary<uint, Player4KInfoResult>();
 
 		public Player4KInfoResult[] PlayerDiscovered
@@ -60,7 +61,11 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 				// Receiving starts before the request is sent, so early replies are not missed.
 				_udpClient.MulticastLoopback = true;
 				_udpClient.EnableBroadcast = true;
-				_udpClient.JoinMulticastGroup(_address);
+				if (!_joinedGroup)
+				{
+					_udpClient.JoinMulticastGroup(_address);
+					_joinedGroup = true;
+				}
 				_ipBroadcastPoint = new IPEndPoint(IPAddress.Broadcast, Port);
 				_udpClient.BeginReceive(ServerLookup, null);
 
@@ -96,11 +101,34 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 
 				answer = Encoding.ASCII.GetString(bytes);
 			}
+			catch (ObjectDisposedException)
+			{
+				//app is quitting
+				return;
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 			finally
 			{
-				_udpClient.BeginReceive(ServerLookup, null);
+				try
+				{
+					_udpClient.BeginReceive(ServerLookup, null);
+				}
+				catch (ObjectDisposedException)
+				{
+					//app is quitting
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
 			}
-			
+			if (answer == null)
+			{
+				return;
+			}
 
 			try
 			{
