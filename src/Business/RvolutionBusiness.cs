@@ -186,7 +186,7 @@ namespace Assets.Scripts.Business
         private static readonly object Lock = new object();
 
         private Configuration _configuration = null;
-        private Auth.ResumingAuthStepData _resumingAuthStepData = new Auth.ResumingAuthStepData();
+        private Auth.ResumingAuthStepData _resumingAuthStepData = null;
         public Configuration Configuration
         {
             get
@@ -1734,7 +1734,7 @@ namespace Assets.Scripts.Business
 
         public void ShowRvolutionNasStats()
         {
-            var url = $"http://{CloudServerUrl}:{80}/SignIn?email={Uri.EscapeDataString(Configuration.Email)}&authkey={Uri.EscapeDataString(AuthKey.ToString())}&returnUrl={Uri.EscapeDataString("/StatisticNas")}";
+            var url = $"https://{CloudServerUrl}:{CloudServerPort}/SignIn?email={Uri.EscapeDataString(Configuration.Email)}&authkey={Uri.EscapeDataString(AuthKey.ToString())}&returnUrl={Uri.EscapeDataString("/StatisticNas")}";
             var process = new System.Diagnostics.Process
             {
                 StartInfo =
