@@ -741,7 +741,6 @@ namespace Assets.Scripts.Business
                 if (string.IsNullOrEmpty(user))
                     user = "Guest_XXXXX";
                 workgroup = workgroup ?? "";
-                Bridge.CallStatic("getSharedFolders", ipAddress, user, password, workgroup);
             }
             catch (Exception ex)
             {
