@@ -75,13 +75,16 @@ namespace Assets.Scripts.Business
 			if(response == null)
 			{
 				// A null response counts as a timeout only once the whole timeout has elapsed.
-				// Otherwise it falls through to the Ok report below.
+				// Otherwise it is still reported to the caller as a failed request.
 				if (sw.Elapsed.TotalSeconds >= timeout)
 				{
 					Debug.LogWarning("Timeout : " + url);
 					if (onResult != null) onResult(ErrorCode.ErrorTimeout);
 					yield break;
 				}
+				Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + true);
+				if (onResult != null) onResult(ErrorCode.ErrorTimeout);
+				yield break;
             }
 
 			Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + (response == null));
