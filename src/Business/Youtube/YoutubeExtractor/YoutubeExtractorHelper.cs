@@ -88,6 +88,11 @@ namespace Assets.Scripts.Business.Youtube.YoutubeExtractor
             url = url.Replace("www.youtube", "youtube");
             url = url.Replace("youtube.com/embed/", "youtube.com/watch?v=");
 
+            // A short or embed link may already have had a query; its '?' now follows the id.
+            int firstQuery = url.IndexOf('?');
+            if (firstQuery >= 0)
+                url = url.Substring(0, firstQuery + 1) + url.Substring(firstQuery + 1).Replace('?', '&');
+
             // Rebuilds from the path alone, so any query on a "/v/" URL is dropped; a relative URL
             // here makes Uri throw.
             if (url.Contains("/v/"))
