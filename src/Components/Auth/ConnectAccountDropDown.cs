@@ -216,9 +216,9 @@ namespace Assets.Scripts.Components.Auth
                 }
             }
 
-            // Add throws on a duplicate key, so this relies on the email not already being
-            // present; only entries sharing the same auth key were removed above.
-            RvolutionBusiness.Instance.Configuration.KnowedUsers.Add(email, authKey);
+            // An email already present gets its auth key replaced; entries sharing the same
+            // auth key were removed above.
+            RvolutionBusiness.Instance.Configuration.KnowedUsers[email] = authKey;
             RvolutionBusiness.Instance.Configuration.AuthKey = auth.Key.ToString();
 
             RvolutionBusiness.Instance.SaveConfiguration();
