@@ -72,6 +72,28 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job12_ManualConnect_AfterACancelledSignInOneBackOnlyShowsTheExitHint()
+        {
+            using var server = StandIn.Start();
+            var configuration = RvolutionBusiness.Instance.Configuration;
+            configuration.KnowedUsers[Email] = configuration.AuthKey;
+            var connect = InitConnectView(server);
+            // What the sequence's Start prepares: Back on its view cancels the sign-in.
+            Fields.Set(connect.Parent, "_cancellable", true);
+
+            connect.Parent.OnCancel();
+            StandIn.Until(() => connect.Parent.IsAllowedToCancel);
+            var exited = false;
+            connect.OnExit = () => exited = true;
+            var view = connect.GetComponent<ViewComponent>();
+            NavigationController.Instance.SetCurentlyActive(view, null);
+            view.OnCancel.Invoke();
+
+            Assert.False(exited);
+            Assert.Equal(LocalizationComponent.TranslateText("Messages.ExitAppli"), _message.text);
+        }
+
+        [Fact]
         public void Job13_EmailSignIn_RefusesAWrongPasswordThenValidatesTheAccountByTheCodeItWasSent()
         {
             using var server = StandIn.Start();

@@ -102,8 +102,9 @@ namespace Assets.Scripts.Components.Auth
 
                 _viewComponent = gameObject.GetComponent<ViewComponent>();
                 OnExit = RvolutionController.Instance.Exit;
-                // A listener is added on each refresh, so after Reinit CancelCalled can be
-                // registered more than once.
+                // The listener is removed before being added, so after Reinit CancelCalled stays
+                // registered only once.
+                _viewComponent.OnCancel.RemoveListener(CancelCalled);
                 _viewComponent.OnCancel.AddListener(CancelCalled);
 
                 SelectedUser = null;
