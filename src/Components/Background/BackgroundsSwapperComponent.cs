@@ -19,6 +19,8 @@ namespace Assets.Scripts.Components.Background
 
         private Coroutine _animatedBackgroundCoroutine;
 
+        private string _animatedBackgroundName;
+
         void Awake()
         {
             _videoPlayer = GetComponent<VideoPlayer>();
@@ -37,7 +39,7 @@ namespace Assets.Scripts.Components.Background
         public override void SetImage(string name, Sprite source)
         {
             var newelement = GetInactiveGraphicElement;
-            if (source != null && newelement.Picture.sprite != null && _respectAspectRatio)
+            if (source != null && _respectAspectRatio)
             {
                 newelement.Picture.GetComponent<AspectRatioFitter>().aspectRatio =
                     (float) source.texture.width / source.texture.height;
@@ -88,6 +90,7 @@ namespace Assets.Scripts.Components.Background
         public void SetAnimatedBackground(string name, string animatedBackgroundPath)
         {
             string fullPath = animatedBackgroundPath;
+            _animatedBackgroundName = name;
             if (_videoPlayer != null)
             {
                 // The same path is already prepared, so the fade starts right away without a new
@@ -119,12 +122,12 @@ namespace Assets.Scripts.Components.Background
             GraphicSwapperElement inactive = GetInactiveGraphicElement;
 
             //on annule si on charge à nouveau la même chose que le background
-            if (name == active.Name)
+            if (_animatedBackgroundName == active.Name)
             {
                 yield break;
             }
 
-            inactive.Name = name;
+            inactive.Name = _animatedBackgroundName;
             inactive.Picture.sprite = null;
             inactive.Picture.material = Resources.Load("Materials/VideoBackground") as Material;
             inactive.Picture.color = new Color(0, 0, 0, 0);
