@@ -226,7 +226,10 @@ namespace Assets.Scripts.Components
             // Clamped into the current row; on an empty row the upper bound is -1, so the result
             // is -1.
             indexInLine = Mathf.Clamp(indexInLine, 0, _buttons.Length - 1);
-            ActorButtons[indexInLine].Select();
+            if (indexInLine >= 0)
+            {
+                ActorButtons[indexInLine].Select();
+            }
             return indexInLine;
         }
         #endregion
