@@ -279,7 +279,7 @@ namespace Assets.Scripts.Components.Crossbar
 
 			foreach (var panelSubButton in _panels[_indexPanel].Items)
 			{
-				if (panelSubButton.IsVisible == null || panelSubButton.IsVisible())
+				if (panelSubButton != null && (panelSubButton.IsVisible == null || panelSubButton.IsVisible()))
 				{
 					CrossBarElementComponent go = Instantiate(_verticalPanelButtonPrefab, _verticalPanel).GetComponent<CrossBarElementComponent>();
 					go.InitItem(panelSubButton);
