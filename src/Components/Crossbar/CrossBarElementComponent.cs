@@ -49,6 +49,7 @@ namespace Assets.Scripts.Components.Crossbar
         private Vector2 _desPos;
         private Vector2 _desScale;
         private float _timerMovement;
+        private bool _loadingMaterialsCopied;
         private event Action _onClick;
 
         #endregion
@@ -277,11 +278,15 @@ namespace Assets.Scripts.Components.Crossbar
         {
             foreach (var img in _imagesLoading)
             {
-                // Each image gets its own material copy, so setting _Run does not change every
-                // image that shares the asset material.
-                img.material = Instantiate(img.material);
+                // Each image gets its own material copy, made once, so setting _Run does not
+                // change every image that shares the asset material.
+                if (!_loadingMaterialsCopied)
+                {
+                    img.material = Instantiate(img.material);
+                }
                 img.material.SetFloat("_Run", value ? 1 : 0);
             }
+            _loadingMaterialsCopied = true;
         }
 
         private void UpdateAsScasErrorButton()
