@@ -28,6 +28,8 @@ namespace Assets.Scripts.Components.Crossbar
         private bool _active;
         private int _indexPanel;
         private bool _selected;
+        private Coroutine _transformCoroutine;
+        private Coroutine _activeCoroutine;
 
         #endregion
 
@@ -84,9 +86,13 @@ namespace Assets.Scripts.Components.Crossbar
                 return;
             }
 
-            // Overlapping calls start coroutines that run side by side; the last one to finish
-            // decides the final position.
-            StartCoroutine(SetTransformCoroutine(rectTransform, position, scale, animate));
+            // A new call stops any running transform coroutine, so the latest call decides the
+            // final position.
+            if (_transformCoroutine != null)
+            {
+                StopCoroutine(_transformCoroutine);
+            }
+            _transformCoroutine = StartCoroutine(SetTransformCoroutine(rectTransform, position, scale, animate));
         }
 
         private IEnumerator SetTransformCoroutine(RectTransform rectTransform, Vector2 position, Vector2 scale, bool animate)
@@ -141,7 +147,11 @@ namespace Assets.Scripts.Components.Crossbar
             }
 
             _active = active;
-            StartCoroutine(SetActiveCoroutine(active, animate));
+            if (_activeCoroutine != null)
+            {
+                StopCoroutine(_activeCoroutine);
+            }
+            _activeCoroutine = StartCoroutine(SetActiveCoroutine(active, animate));
         }
 
         private IEnumerator SetActiveCoroutine(bool active, bool animate)
