@@ -96,7 +96,7 @@ namespace Assets.Scripts.Components
                             }
 
                             RvolutionBusiness.Instance.SaveConfiguration();
-                            StartCoroutine(Parent.InitDeviceList());
+                            Parent.StartCoroutine(Parent.InitDeviceList());
                             Destroy(gameObject);
                         }
                         catch
