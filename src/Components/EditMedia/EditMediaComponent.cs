@@ -540,6 +540,7 @@ namespace Assets.Scripts.Components.EditMedia
 
                 // Any other choice clears the trailer list to an empty array.
                 mediaOption.SetValue(new string[0]);
+                _demoTrailersAssociated = ((DemoTrailersMediaOption)mediaOption).GetDemoTrailersAssociated();
             });
 
             yield return popup.WaitForClose();
@@ -1482,9 +1483,14 @@ namespace Assets.Scripts.Components.EditMedia
 
             ErrorCodeResult saveDemoTrailersResult = null;
 
-            // The trailer save result is collected but never read; the view closes whatever the
-            // server answers.
+            // If the trailer save fails or returns nothing, an error is shown; the view closes
+            // either way.
             yield return VelmeLin.SaveAssociatedDemoTrailers(_editedMedia.Id, _demoTrailersAssociated, (ErrorCodeResult k) => saveDemoTrailersResult = k);
+
+            if (saveDemoTrailersResult == null || saveDemoTrailersResult.ErrorCode != ErrorCode.Success)
+            {
+                NotificatorComponent.Instance.Show("EditMedia.EditCategoryLinksError", NotificationType.Error);
+            }
 
             Destroy(gameObject);
         }
