@@ -75,7 +75,12 @@ namespace Assets.Scripts.Components.Elements
             }
 
             // Set last so both listeners above fire for the initial value.
+            var previousValue = Slider.value;
             Slider.value = _sliderUiElement.Value;
+            if (Slider.value == previousValue)
+            {
+                Slider.onValueChanged.Invoke(Slider.value);
+            }
         }
 
         public override Selectable MainSelectable => Slider;
