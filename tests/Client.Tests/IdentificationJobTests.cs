@@ -82,6 +82,33 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job55_FoldersManager_EditsTheTypeOfAFolder()
+        {
+            using var server = EditJobTests.SignedIn();
+            using var disk = new LocalDisk();
+            var films = Directory.CreateDirectory(Path.Combine(disk.Root, "Films")).FullName;
+            var manager = FoldersManager();
+            EngineLoop.RunFrame();
+            var chosen = new List<FolderSelectorInfo>
+            {
+                new FolderSelectorInfo("Local drives", "/Volumes", FolderSelectorEntryType.LocalDrives),
+                new FolderSelectorInfo("disk", disk.Root, FolderSelectorEntryType.LocalDisk),
+                new FolderSelectorInfo("Films", films, FolderSelectorEntryType.Folder),
+            };
+            manager.UpdateFolderInfos(FolderType.Medias, chosen);
+            EngineLoop.RunFrame();
+
+            // The row's edit button; the type and selector popups (not written) hand back the
+            // same folder as TV shows.
+            manager.EditExistingFolder(manager.GetComponentsInChildren<FoldersManagerEntryComponent>().Single(k => k.Model.Path == "Films"));
+            manager.UpdateFolderInfos(FolderType.TvShows, chosen);
+            manager.OnCancel();
+
+            StandIn.Until(() => EditJobTests.Read(server, k => k.Settings.Folders.Any(f => f.Path == "Films")));
+            Assert.Equal((FolderType.TvShows, 4), EditJobTests.Read(server, k => (k.Settings.Folders.Single(f => f.Path == "Films").Type, k.Settings.Folders.Length)));
+        }
+
+        [Fact]
         public void Job56_IdentifyFromTheBar_AddsTheFilesOfALocalDiskAndRemovesTheGoneOnes()
         {
             using var server = EditJobTests.SignedIn();

@@ -278,7 +278,8 @@ namespace Assets.Scripts.Components.FoldersManager
         {
             // Conflicting folders are refused with a notification and the scan flag is left as it
             // was.
-            if (IsFolderConflictingWithAnother(folder, _scrollListFoldersManager.GetModels()))
+            if (IsFolderConflictingWithAnother(folder,
+                    _scrollListFoldersManager.GetModels().Where(f => !ReferenceEquals(f, _folderToEdit)).ToList()))
             {
                 NotificatorComponent.Instance.Show("Settings.FolderConflictsWithAnother", NotificationType.Error);
                 return;
