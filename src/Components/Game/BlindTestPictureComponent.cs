@@ -341,7 +341,7 @@ namespace Assets.Scripts.Components.Game
             // qualifies is never true, and an empty library passes.
             int needed = _gameMode == GameModeEnum.Classic || _gameMode == GameModeEnum.Zen ? _roundsChoseByUser : videos.Count;
 
-            if (videos.Count < needed)
+            if (videos.Count < needed || _availableVideosName.Distinct().Count() < GameLevels[_indexDifficulty].AnswersCount)
             {
                 NotificatorComponent.Instance.Show("BlindTestPicture.NotEnoughVideos", NotificationType.Error);
                 GoToMainMenu();
@@ -734,9 +734,8 @@ namespace Assets.Scripts.Components.Game
                     RvolutionController.Instance.BackgroundManager.ResetMaterials();
                 }
 
-                // AlterDuration and AlterCount are ints here, so the division truncates. Example:
-                // Hard gives 15 / 20 = 0, so all steps run on consecutive frames; Easy gives 30 /
-                // 20 = 1 s per step, or 20 s in total.
+                // AlterDuration is a float, so the division does not truncate. Example: Hard gives
+                // 15 / 20 = 0.75 s per step; Easy gives 30 / 20 = 1.5 s per step, or 30 s in total.
                 yield return new WaitForSecondsRealtime((GameLevels[_indexDifficulty].AlterDuration / count));
             }
         }
@@ -817,10 +816,11 @@ namespace Assets.Scripts.Components.Game
             foreach (BlindTestAnswerButtonComponent answer in _answersButtons)
             {
                 answer.OnReponse -= SetResponse;
-                // The list is not cleared here; BuildMatch replaces it with a new list at the next
+                // The list is cleared below; BuildMatch replaces it with a new list at the next
                 // game.
                 Destroy(answer.gameObject);
             }
+            _answersButtons.Clear();
         }
 
         private void ClearAnimsAndStopCoroutines()
