@@ -51,6 +51,7 @@ namespace Assets.Scripts.Components
         public void ComputeHash(string path)
         {
             _pathToCompute = path;
+            Result = null;
             _hasToCompute = true;
             AutoResetEvent.WaitOne();
         }
