@@ -100,7 +100,8 @@ namespace Assets.Scripts.Components.Layout
                 float modifiedSizeY = LayoutUtility.GetPreferredHeight(_text.rectTransform);
             
                 // applique le ratio nécessaire à l'affichage du texte afin d'avoir la taille voulue (en %)
-                _text.transform.localScale = new Vector3(modifiedSizeX / initialSizeX, modifiedSizeY / initialSizeY, 1f);
+                if (initialSizeX > 0f && initialSizeY > 0f)
+                    _text.transform.localScale = new Vector3(modifiedSizeX / initialSizeX, modifiedSizeY / initialSizeY, 1f);
             
                 // The original font size is restored, so only the scale carries the change.
                 _text.fontSize = initialFontSize;
