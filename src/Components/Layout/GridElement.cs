@@ -227,7 +227,7 @@ namespace Assets.Scripts.Components.Layout
                 {
                     // on modifie la position des x relative à la position du parent et à la taille des cellules
                     // !! cette position demande une largeur d'élement strictement fixe sinon elle sera inexacte !!
-                    newPosX = parentPos.x + (RelativePosition.x * CellSizeX);
+                    newPosX = parentPos.x + (RelativePosition.x * CellSizeX * Parent.transform.lossyScale.x);
                 }
 
                 if (IgnoreYAxis)
@@ -239,7 +239,7 @@ namespace Assets.Scripts.Components.Layout
                 {
                     // on modifie la position des y relative à la position du parent et à la taille des cellules
                     // !! cette position demande une hauteur d'élement strictement fixe sinon elle sera inexacte !!
-                    newPosY = parentPos.y - (RelativePosition.y * CellSizeY);
+                    newPosY = parentPos.y - (RelativePosition.y * CellSizeY * Parent.transform.lossyScale.y);
                 }
 
                 // Applique la nouvelle position

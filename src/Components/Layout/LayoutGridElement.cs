@@ -133,7 +133,7 @@ namespace Assets.Scripts.Components.Layout
                 {
                     // on modifie la position des x relative à la position du parent et à la taille des cellules
                     // !! cette position demande une largeur d'élement strictement fixe sinon elle sera inexacte !!
-                    newPosX = parentPos.x + (RelativePosition.x * cellSizeX);
+                    newPosX = parentPos.x + (RelativePosition.x * cellSizeX * Handler.transform.lossyScale.x);
                 }
 
                 if (IgnoreYAxis)
@@ -145,7 +145,7 @@ namespace Assets.Scripts.Components.Layout
                 {
                     // on modifie la position des y relative à la position du parent et à la taille des cellules
                     // !! cette position demande une hauteur d'élement strictement fixe sinon elle sera inexacte !!
-                    newPosY = parentPos.y - (RelativePosition.y * cellSizeY);
+                    newPosY = parentPos.y - (RelativePosition.y * cellSizeY * Handler.transform.lossyScale.y);
                 }
 
                 // Applique la nouvelle position

@@ -156,7 +156,7 @@ namespace UnityEngine
             set { _localRotation = Quaternion.Euler(value); }
         }
 
-        internal Vector3 lossyScale
+        public Vector3 lossyScale
         {
             get
             {
