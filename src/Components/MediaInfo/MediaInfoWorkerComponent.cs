@@ -81,8 +81,8 @@ namespace Assets.Scripts.Components.MediaInfo
 
             string fileName = null;
 
-            // The mount result is disposed when the block ends, so only the path string is kept
-            // after it.
+            // The mount result is disposed when the block ends, after the analysis for this media
+            // has finished.
             using (MountResult result = new MountResult())
             {
                 yield return AbstractPathHelper.Instance.GetContextualMediaPathCoroutine(media.Path, false, cmp =>
@@ -90,10 +90,14 @@ namespace Assets.Scripts.Components.MediaInfo
                                                                                                                                result.CopyFrom(cmp);
                                                                                                                            });
                 fileName = result.MountedPath;
-            }
 
-            // fileName can still be null here if mounting gave no path; it is passed on unchecked.
-            LaunchMediaInfoProcess(media.Id, fileName, null, true);
+                // fileName can still be null here if mounting gave no path; it is passed on unchecked.
+                LaunchMediaInfoProcess(media.Id, fileName, null, true);
+                while (_processCoroutine != null && Equals(_mediaId, media.Id))
+                {
+                    yield return null;
+                }
+            }
         }
 
         private void LaunchMediaInfoProcess(Guid mediaId, string fileContextualPath, string container, bool isForced)
@@ -106,14 +110,13 @@ namespace Assets.Scripts.Components.MediaInfo
 
             MediaInfoResultContainer result = null;
 
-            // StartCoroutine runs only up to the first yield before returning, so result is
-            // usually still null when the completion event fires below.
+            // StartCoroutine runs only up to the first yield before returning, so the completion
+            // event fires from the result callback once the analysis has ended.
             StartCoroutine(AnalyseFile(fileContextualPath, isForced, k =>
             {
                 result = k;
+                MediaInfoObserver.Instance.OnMediaInfoCompleted?.Invoke(result);
             }, mediaId));
-
-            MediaInfoObserver.Instance.OnMediaInfoCompleted?.Invoke(result);
         }
 
         /// <summary>
