@@ -116,9 +116,12 @@ namespace Assets.Scripts.Components.Menu.Buttons
         {
             base.OnSubmit(eventData);
 
-            // Submit and left click both open the media through the coroutine, which does not
-            // check IsClickable or parental control.
-            StartCoroutine(OnSelectCouroutine());
+            // Submit and left click both open the media through the coroutine once IsClickable
+            // allows it; child mode browses the menus the server has already filtered.
+            if (IsClickable.Invoke())
+            {
+                StartCoroutine(OnSelectCouroutine());
+            }
         }
 
         public override void OnPointerClick(PointerEventData eventData)
