@@ -23,7 +23,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
         protected Sprite _spriteToDisplay;
         protected AspectRatioFitter _mainTextureAspectRatioFitter;
         protected LocalizationComponent _localizationComponent;
-        private bool _isActive;
+        private bool _isActive = true;
         public StageComponent ParentStage { get; private set; }
         public Button Button { get; private set; }
         public MenuSettings MenuSettings { get; private set; }
@@ -36,9 +36,6 @@ namespace Assets.Scripts.Components.Menu.Buttons
             {
                 ParentStage.SetDirty(true);
             }
-            // Children start active, so SetActive(true) right after Start returns without doing
-            // anything.
-            _isActive = true;
         }
 
         public abstract void InitVisual();
