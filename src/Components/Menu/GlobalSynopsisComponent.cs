@@ -411,7 +411,7 @@ namespace Assets.Scripts.Components.Menu {
 
         IEnumerator LoadPosterCoroutine()
         {
-            if (!_selectedItemPoster)
+            if (!_selectedItemPoster || Media == null || _synoSettings == null)
             {
                 yield break;
             }
@@ -459,7 +459,7 @@ namespace Assets.Scripts.Components.Menu {
         {
             if (_selectedItemDirectors)
             {
-                _selectedItemDirectors.SetValue(Media.Directors);
+                _selectedItemDirectors.SetValue(Media?.Directors);
             }
         }
 
@@ -467,7 +467,7 @@ namespace Assets.Scripts.Components.Menu {
         {
             if (_selectedItemActors)
             {
-                _selectedItemActors.SetValue(Media.Actors);
+                _selectedItemActors.SetValue(Media?.Actors);
             }
         }
 
@@ -531,7 +531,7 @@ namespace Assets.Scripts.Components.Menu {
                 return;
             }
 
-            _selectedItemSummary.text = Media.Synopsis;
+            _selectedItemSummary.text = Media?.Synopsis;
 
             // The summary's scroller is restarted for each new text so it scrolls from the start.
             var repeatScrollComponent = _selectedItemSummary.GetComponentInParent<RepeatScrollComponent>();
@@ -543,7 +543,7 @@ namespace Assets.Scripts.Components.Menu {
 
         private IEnumerator SetHDRAndDefinition()
         {
-            if (_selectedItemHdrAndDefinition)
+            if (_selectedItemHdrAndDefinition && Media?.TechnicalInfo != null)
             {
                 yield return _selectedItemHdrAndDefinition.SetValue(Media.TechnicalInfo.HDR, Media.TechnicalInfo.Height);
             }
