@@ -369,7 +369,9 @@ namespace Assets.Scripts.Components {
         }
 
         private void OnDestroy() {
-            Instance = null;
+            if (Instance == this) {
+                Instance = null;
+            }
         }
     }
 }

@@ -162,6 +162,34 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job57_TaskList_ShowsATaskThatStartsAgainAfterTheListShrank()
+        {
+            using var server = EditJobTests.SignedIn();
+            var rescrap = new TaskInfo { Id = "Rescrap", Info = "Rescrapping", ValueMax = 100 };
+            lock (server.State)
+            {
+                server.State.Tasks.Add(new TaskInfo { Id = "SCAS", Info = "Identifying", ValueMax = 100 });
+                server.State.Tasks.Add(rescrap);
+            }
+            EditJobTests.Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "CrossBar.NoTasks");
+            var list = TaskList();
+            int Shown() => list.GetComponentsInChildren<TaskComponent>().Count(k => k.gameObject.activeSelf);
+            StandIn.Until(() => Shown() == 2);
+
+            lock (server.State)
+            {
+                server.State.Tasks.Remove(rescrap);
+            }
+            StandIn.Until(() => Shown() == 1);
+            lock (server.State)
+            {
+                server.State.Tasks.Add(rescrap);
+            }
+
+            StandIn.Until(() => Shown() == 2, 10);
+        }
+
+        [Fact]
         public void Job58_IdentificationErrorsFromTheBar_ListsThem_AnUnknownNasFileBecomesAnEmptyItem_IdentifyRetriesTheRest()
         {
             using var server = EditJobTests.SignedIn();

@@ -88,7 +88,10 @@ namespace Assets.Scripts.Components.Menu
 
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
     }
 }

@@ -92,7 +92,10 @@ namespace Assets.Scripts.Components.TaskList
 
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
 
