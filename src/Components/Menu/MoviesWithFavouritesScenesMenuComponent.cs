@@ -52,8 +52,8 @@ namespace Assets.Scripts.Components.Menu
         {
             using (new LoadingItem())
             {
-                // The list must be fetched before filtering, because FilterButtonsToDisplay reads
-                // it unguarded and a null array makes Any throw.
+                // The list must be fetched before filtering, because FilterButtonsToDisplay skips
+                // filtering while it is null.
                 yield return GetFavouriteScenesFromServer();
                 FilterButtonsToDisplay();
                 yield return base.InitMenuCoroutine();
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Components.Menu
 
         void FilterButtonsToDisplay()
         {
-            if (MenuModel.Buttons == null)
+            if (MenuModel.Buttons == null || _RMediaDBIdsWithRuntimeFromServerToCompare == null)
                 return;
             // A film matches only if id and runtime both equal the server entry, so the same id
             // with a different duration is dropped. An empty server list empties the menu.
