@@ -136,7 +136,7 @@ namespace Assets.Scripts.Components.Menu.SeasonDetails
         {
             _scrollListEpisodeTitle.UpdateEpisodeTitleButton(button);
 
-            if(_scrollListEpisodeTitle.SelectedItem?.Model?.Button?.Id == button.Id)
+            if(GlobalSynopsisComponent != null && _scrollListEpisodeTitle.SelectedItem?.Model?.Button?.Id == button.Id)
                 GlobalSynopsisComponent.Refresh();
 
             yield break;
