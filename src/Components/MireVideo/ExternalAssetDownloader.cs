@@ -48,6 +48,8 @@ namespace Assets.Scripts.Components.MireVideo
                 }
 
                 _currentPath = destination;
+                _downloadTerminated = false;
+                _canceled = false;
                 _webClient = new WebClient();
                 _webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(OnDownloadCompleated);
                 _webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(OnDownloadProgressChanged);
@@ -71,11 +73,15 @@ namespace Assets.Scripts.Components.MireVideo
 
         /// <summary>
         /// The error path runs only when the download was not cancelled. A cancelled completion
-        /// falls through to the rename below; since CancelDownload clears _currentPath, that rename
-        /// then works on a path of just "tmp".
+        /// returns without renaming, since CancelDownload has already cleaned up and marked the
+        /// download as finished.
         /// </summary>
         private void OnDownloadCompleated(object sender, System.ComponentModel.AsyncCompletedEventArgs arguments)
         {
+            if (arguments.Cancelled)
+            {
+                return;
+            }
             if (arguments.Error != null && !arguments.Cancelled)
             {
                 CancelDownload();
