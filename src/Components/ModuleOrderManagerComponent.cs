@@ -130,7 +130,13 @@ namespace Assets.Scripts.Components {
         /// </summary>
         public void SelectThisModuleForMovement(ScrollListElementModules target) {
             _moduleToMove = target;
-            CreateGhost();
+            if (_ghostMovingModule != null) {
+                Destroy(_ghostMovingModule);
+                _ghostMovingModule = null;
+            }
+            if (target != null) {
+                CreateGhost();
+            }
             ModulesComponent.Instance.SetActivationStatusForModulesScrollRect(target == null);
         }
 
