@@ -129,7 +129,7 @@ namespace Assets.Scripts.Components.NasStats
 
             // The index is frozen while a request is in flight, so the displayed stats always
             // match _index.
-            if (_retrievingStats)
+            if (_retrievingStats || _nasTokens == null || _nasTokens.Length == 0)
             {
                 return;
             }
@@ -152,7 +152,7 @@ namespace Assets.Scripts.Components.NasStats
                 return;
             }
 
-            if (_retrievingStats)
+            if (_retrievingStats || _nasTokens == null || _nasTokens.Length == 0)
             {
                 return;
             }
@@ -247,15 +247,20 @@ namespace Assets.Scripts.Components.NasStats
                 _nasTitleText.text = statsnasLog.Hostname + " (" + token + ")";
             }
 
-            DisplayRAIDStorageInfo(statsnasLog);
-            DisplayDisksStatus(statsnasLog);
-            DisplayRipsProgress(statsnasLog);
+            try
+            {
+                DisplayRAIDStorageInfo(statsnasLog);
+                DisplayDisksStatus(statsnasLog);
+                DisplayRipsProgress(statsnasLog);
 
-            // Re-asserts this view as active after the display changes, which keeps left and right
-            // input routed here.
-            NavigationController.Instance.SetCurentlyActive(GetComponent<ViewComponent>(), GetComponent<ViewComponent>().Target);
-
-            _retrievingStats = false;
+                // Re-asserts this view as active after the display changes, which keeps left and right
+                // input routed here.
+                NavigationController.Instance.SetCurentlyActive(GetComponent<ViewComponent>(), GetComponent<ViewComponent>().Target);
+            }
+            finally
+            {
+                _retrievingStats = false;
+            }
         }
 
         private void DisplayRipsProgress(StatNasLog statsnasLog)
@@ -347,6 +352,10 @@ namespace Assets.Scripts.Components.NasStats
 
         public void OnSubmit()
         {
+            if (_nasTokens == null || _nasTokens.Length == 0)
+            {
+                return;
+            }
             StartCoroutine(ShowRipsHistory());
         }
 
