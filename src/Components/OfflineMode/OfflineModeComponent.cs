@@ -24,11 +24,12 @@ namespace Assets.Scripts.Components.OfflineMode
         private HashSet<Guid> _scannedGuid;
         private bool _isDisposed;
         private Coroutine _workCoroutine;
+        private IEnumerator _work;
         private bool _canceled;
 
         private void Start()
         {
-            _workCoroutine = StartCoroutine(DoWork());
+            _workCoroutine = StartCoroutine(_work = DoWork());
         }
 
         private IEnumerator DoWork()
@@ -302,9 +303,8 @@ namespace Assets.Scripts.Components.OfflineMode
 
             MenuResult menu = null;
 
-            // The showcase result is used without a null check, so this assumes the request always
-            // invokes its callback with a result.
-            if (moduleShowcaseResult.ModuleShowcase.Action == ModuleActionType.Menu)
+            // A missing showcase result or module is skipped.
+            if (moduleShowcaseResult?.ModuleShowcase != null && moduleShowcaseResult.ModuleShowcase.Action == ModuleActionType.Menu)
             {
                 yield return VelmeLin.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Other, false, result => { menu = result; });
                 if (RvolutionBusiness.Instance.IsParentalControlConfigured)
@@ -317,6 +317,7 @@ namespace Assets.Scripts.Components.OfflineMode
 
             yield return VelmeLin.GetModulesForOfflineMode(Rvolution.Api.Common.Requests.ModuleRequestSubSet.Recommended, modules => { modulesResult = modules; });
 
+            if (modulesResult?.Modules != null)
             foreach (var module in modulesResult.Modules)
             {
                 if (module.Action == ModuleActionType.Menu)
@@ -340,6 +341,7 @@ namespace Assets.Scripts.Components.OfflineMode
 
             if (_workCoroutine != null)
                 StopCoroutine(_workCoroutine);
+            (_work as IDisposable)?.Dispose();
             ClearAll();
             RvolutionBusiness.Instance.PutRequestResultsInCache = false;
             Destroy(gameObject);
