@@ -37,10 +37,11 @@ namespace Assets.Scripts.Components.PopupComponents
                     "ContextualViews/PopupWindows/Buttons/Outline/outline-circle-selector-full");
 
             // A tab that was never given data is removed. Destroy takes effect after this frame,
-            // so the rest of Start still runs.
+            // so Start returns at once.
             if (!_isInit)
             {
                 Destroy(gameObject);
+                return;
             }
 
             StartCoroutine(LoadSprite());
