@@ -68,10 +68,10 @@ namespace Assets.Scripts.Components.RescrapView
 
         private void SelectLastSeasonSelected()
         {
-            // Falls back to the first season button when none has been shown yet, but the next
-            // line still dereferences the last selected one.
+            // Falls back to the first season button when none has been shown yet; the last selected
+            // one is only marked when it exists.
             NavigationController.Instance.SetCurentlyActive(_view, _lastSeasonSelected != null ? _lastSeasonSelected.ToggleComponent.gameObject : _seasonsButtons.First().ToggleComponent.gameObject);
-            _lastSeasonSelected.Selected();
+            _lastSeasonSelected?.Selected();
         }
 
         public void Validate()
@@ -201,8 +201,8 @@ namespace Assets.Scripts.Components.RescrapView
             }
 
             // Initial focus goes to the lowest numbered regular season; a show with only specials
-            // makes FirstOrDefault return null here and this throws.
-            var firstSeasonNumber = _seasonsButtons.Where(k => k.GetSeasonNumber() != 0).OrderBy(k => k.GetSeasonNumber()).FirstOrDefault().GetSeasonNumber();
+            // falls back to the specials season.
+            var firstSeasonNumber = _seasonsButtons.Where(k => k.GetSeasonNumber() != 0).OrderBy(k => k.GetSeasonNumber()).FirstOrDefault()?.GetSeasonNumber() ?? 0;
             var firstSeason = _seasonsButtons.Where(k => k.GetSeasonNumber() == firstSeasonNumber).First();
             if (firstSeason != null)
             {
