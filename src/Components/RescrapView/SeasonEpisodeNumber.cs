@@ -37,8 +37,8 @@ namespace Assets.Scripts.Components.RescrapView
         {
             var result = new List<SeasonEpisodeNumber>();
             // Range form such as "1x02-04", which yields episodes 2, 3 and 4 of season 1; leading
-            // zeros are dropped. It runs before the null guard used by the later patterns.
-            var m = Regex.Match(title, @"0*(\d+)[xX]0*(\d+)-0*(\d+)");
+            // zeros are dropped. It uses the same null guard as the later patterns.
+            var m = Regex.Match(title ?? string.Empty, @"0*(\d+)[xX]0*(\d+)-0*(\d+)");
             while (m.Success)
             {
                 var StartEp = int.Parse(m.Result("$2"));
