@@ -83,6 +83,8 @@ namespace Assets.Scripts.Components.ScasError
 
 				ScasErrElemContainer.Add(errorList.MediaScasErrors.ToArray());
 
+				if (errorList.MediaScasErrors.Count == 0)
+					break;
 				loaded += errorList.MediaScasErrors.Count;
 			}
 			if (!ScasErrElemContainer.IsEmpty)
