@@ -45,6 +45,8 @@ namespace Assets.Scripts.Components.ScreenSaver
             // The Open tween runs and the first image fades in, which starts the cycle.
             this.RunTween("Open");
 
+            // SwapImage has already scheduled a FadeIn; it is cancelled so the cycle starts once.
+            CancelInvoke("FadeIn");
             FadeIn();
         }
 

@@ -96,6 +96,11 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this, null);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.CancelInvoke(this, methodName);
+        }
+
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             if (repeatRate <= 0.00001f && repeatRate != 0f)
