@@ -37,6 +37,8 @@ namespace Assets.Scripts.Components.ScrollList
         [SerializeField]
         private MenuBarContextHolder _context;
         private Vector2 _originRelativeSize;
+        private Coroutine _thumbnailCoroutine;
+        private Sprite _thumbnailSprite;
         #endregion
 
         public void OnPointerEnter(PointerEventData eventData)
@@ -62,9 +64,13 @@ namespace Assets.Scripts.Components.ScrollList
             // Total minutes carry the hours, so 3725 seconds shows as "62:05" and not "1:02:05".
             // Seconds are always two digits.
             _duration.text = ((time.Hours * 60) + time.Minutes).ToString() + ":" + time.Seconds.ToString("00");
-            // A coroutine is started on every refresh, and the previous one is not stopped. The
+            // A coroutine is started on every refresh, and the previous one is stopped first. The
             // thumbnail comes from the model's Icon value, which is used as a hash.
-            StartCoroutine(LoadThumbnailCoroutine(this.Model.Icon));
+            if (_thumbnailCoroutine != null)
+            {
+                StopCoroutine(_thumbnailCoroutine);
+            }
+            _thumbnailCoroutine = StartCoroutine(LoadThumbnailCoroutine(this.Model.Icon));
         }
 
         public override void Focused()
@@ -169,6 +175,12 @@ namespace Assets.Scripts.Components.ScrollList
                 else
                 {
                     this._background.sprite = sprite;
+                    if (_thumbnailSprite != null)
+                    {
+                        Destroy(_thumbnailSprite.texture);
+                        Destroy(_thumbnailSprite);
+                    }
+                    _thumbnailSprite = sprite;
                     _background.color = new Color(255, 255, 255, 1);
                 }
             }
@@ -199,6 +211,18 @@ namespace Assets.Scripts.Components.ScrollList
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The last thumbnail this tile made goes with the tile.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (_thumbnailSprite != null)
+            {
+                Destroy(_thumbnailSprite.texture);
+                Destroy(_thumbnailSprite);
+            }
         }
 
         private IEnumerator PlayFavouriteSceneCoroutine()
