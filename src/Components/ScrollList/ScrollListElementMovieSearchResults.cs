@@ -218,6 +218,14 @@ namespace Assets.Scripts.Components.ScrollList
         {
             // The buffer key is the icon plus the 491x307 size. Loads must use the same size to
             // hit the cache.
+            if (_coroutineImageLoader != null)
+            {
+                // Stops the previous load, so a slow download for an older model cannot
+                // overwrite this tile's art.
+                StopCoroutine(_coroutineImageLoader);
+                _coroutineImageLoader = null;
+            }
+
             Sprite sprite = RvolutionController.Instance.GetSpriteFromBuffer(model.Button.Icon, 491, 307);
             if (sprite != null)
             {
@@ -227,13 +235,6 @@ namespace Assets.Scripts.Components.ScrollList
             else
             {
                 //Cache empty
-                if (_coroutineImageLoader != null)
-                {
-                    // Stops the previous load, so a slow download for an older model cannot
-                    // overwrite this tile's art.
-                    StopCoroutine(_coroutineImageLoader);
-                }
-
                 if (string.IsNullOrEmpty(model.Button.Icon))
                 {
                     return;	// no need to download a non existing icon 

@@ -214,18 +214,18 @@ namespace Assets.Scripts.Components.ScrollList
 
         private void PrepareImage(ShowcaseModuleElement model)
         {
-            // The buffer is tried first. If it misses, any loader still running from the previous
-            // model is stopped so it cannot draw over this tile.
+            // Any loader still running from the previous model is stopped first so it cannot draw
+            // over this tile, then the buffer is tried.
+            if (_coroutineImageLoader != null)
+            {
+                StopCoroutine(_coroutineImageLoader);
+            }
+
             var sprite = RvolutionController.Instance.GetSpriteFromBuffer(model.Button.Icon, 491, 307);
             if (sprite != null)
             {
                 ShowArt(sprite);
                 return;
-            }
-
-            if (_coroutineImageLoader != null)
-            {
-                StopCoroutine(_coroutineImageLoader);
             }
 
             if (string.IsNullOrEmpty(model.Button.Icon))

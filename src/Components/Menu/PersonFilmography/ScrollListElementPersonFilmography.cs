@@ -208,6 +208,13 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
 
         private void PrepareImage(ShowcaseModuleElement model)
         {
+            // Stops an earlier load so a slow download for a previous item cannot overwrite this
+            // one's art.
+            if (_coroutineImageLoader != null)
+            {
+                StopCoroutine(_coroutineImageLoader);
+            }
+
             // Cache and download both use the key icon plus 491x307, so entries must match those
             // dimensions to hit.
             var sprite = RvolutionController.Instance.GetSpriteFromBuffer(model.Button.Icon, 491, 307);
@@ -216,13 +223,6 @@ namespace Assets.Scripts.Components.Menu.PersonFilmography
             {
                 ShowArt(sprite);
                 return;
-            }
-
-            // Stops an earlier load so a slow download for a previous item cannot overwrite this
-            // one's art.
-            if (_coroutineImageLoader != null)
-            {
-                StopCoroutine(_coroutineImageLoader);
             }
 
             // With no icon the tile keeps the placeholder shown by Refresh.
