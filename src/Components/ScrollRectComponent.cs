@@ -56,6 +56,7 @@ namespace Assets.Scripts.Components
             ButtonLineComponent line = ButtonLines.FirstOrDefault(k => k.LineIndex == _currentPosition.y);
             if (line == null) return null;
             if (line.GetButtonModels == null || line.GetButtonModels.Length == 0) return null;
+            if (_currentPosition.x >= line.GetButtonCount || _currentPosition.x >= line.GetButtonModels.Length) return null;
             return line.GetButtonModels[_currentPosition.x];
         }
         private void Start()
@@ -225,7 +226,14 @@ namespace Assets.Scripts.Components
             if (ScrollMenuParent.View != null)
             {
                 ScrollMenuParent.View.OnNumKeyPressedAction.RemoveAllListeners();
+                ScrollMenuParent.View.OnDown.RemoveListener(GoToNextLine);
+                ScrollMenuParent.View.OnUp.RemoveListener(GoToPreviousLine);
+                ScrollMenuParent.View.OnRight.RemoveListener(GoToNextColumn);
+                ScrollMenuParent.View.OnLeft.RemoveListener(GoToPreviousColumn);
             }
+
+            if (ScrollRect != null)
+                ScrollRect.OnScrolled -= ScrollRect_OnScrolled;
 
 
             RvolutionController.Instance.StageDirector.DestroyStages(Stages);
