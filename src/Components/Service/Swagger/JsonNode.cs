@@ -27,6 +27,11 @@ namespace Assets.Scripts.Components.Service.Swagger
 
         private string PrintValue(object value)
         {
+            if (value is bool)
+            {
+                return (bool)value ? "true" : "false";
+            }
+
             return value is string ? "\"" + value + "\"" : value.ToString();
         }
 
@@ -69,7 +74,7 @@ namespace Assets.Scripts.Components.Service.Swagger
                     resultBuilder.AppendFormat("\"{0}\": {1}", entry.Key, PrintValue(entry.Value));
                 }
                 
-                if (i + 1 != _properties.Count)
+                if (_properties.Skip(i + 1).Any(p => p.Value != null))
                 {
                     resultBuilder.Append(",");
                 }
