@@ -192,6 +192,12 @@ namespace Assets.Scripts.Components.Service.Swagger
 
                     var descriptionAttribute = methodInfo.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
 
+                    var responseNode = new JsonNode().SetProperty("description", "---");
+                    if (methodInfo.ReturnType != typeof(void))
+                    {
+                        responseNode.SetProperty("schema", GetType(methodInfo.ReturnType, true, null));
+                    }
+
                     pathNode.SetProperty("/" + GetRequestName(methodInfo), new JsonNode()
                         .SetProperty("post", new JsonNode()
                             .SetProperty("consumes", new[] {"application/json"})
@@ -207,9 +213,7 @@ namespace Assets.Scripts.Components.Service.Swagger
                                     .SetProperty("schema", GetType(parameterInfo.ParameterType, true, null))
                             })
                             .SetProperty("responses", new JsonNode()
-                                .SetProperty("200", new JsonNode()
-                                    .SetProperty("description", "---")
-                                    .SetProperty("schema", GetType(methodInfo.ReturnType, true, null))))));
+                                .SetProperty("200", responseNode))));
 
                     // The parameter and return types are queued here as well, so a type that
                     // GetType returned inline (for example an array or int) is still considered
