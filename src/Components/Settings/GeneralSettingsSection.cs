@@ -244,12 +244,17 @@ namespace Assets.Scripts.Components.Settings
 
                         // A result that still contains "Theme." is treated as having no
                         // translation. Custom variations then get the generic "Theme.Custom"
+                        // label, followed by their variation name when an earlier one has that
                         // label, and the others show their raw variation name.
                         if (displayElement.Contains("Theme."))
                         {
                             if (displayElement.Contains("_custom"))
                             {
                                 displayElement = LocalizationComponent.TranslateText("Theme.Custom");
+                                if (themeVariations.ContainsValue(displayElement))
+                                {
+                                    displayElement = $"{displayElement} ({variation})";
+                                }
                             }
                             else
                             {
