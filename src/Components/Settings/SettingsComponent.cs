@@ -190,8 +190,8 @@ namespace Assets.Scripts.Components.Settings
 
         private IEnumerator SwitchToSpecificSettingsSectionCoroutine(SettingsTab identifier, BaseSettingsSection baseSettingsSection)
         {
-            System.Collections.Generic.List<SettingsModel> listItems = null;
-            // The list comes back through a callback; it stays null if the section yields nothing.
+            System.Collections.Generic.List<SettingsModel> listItems = new System.Collections.Generic.List<SettingsModel>();
+            // The list comes back through a callback; it stays empty if the section yields nothing.
             yield return baseSettingsSection.GetItems(k => listItems = k);
 
             SwitchTab(identifier, listItems);
