@@ -278,7 +278,7 @@ namespace Assets.Scripts.Components.Settings
 
             // When the fetch fails, the rows already on screen and _token are left as they were.
             // Only the loader is hidden.
-            if (resultGetTokens.ErrorCode != ErrorCode.Success)
+            if (resultGetTokens == null || resultGetTokens.ErrorCode != ErrorCode.Success)
             {
                 TokenLoader.SetActive(false);
                 yield break;

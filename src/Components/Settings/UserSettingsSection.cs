@@ -71,9 +71,9 @@ namespace Assets.Scripts.Components.Settings
             TokensResult resultGetTokens = null;
             yield return RvolutionCloudClient.GetTokens(k => resultGetTokens = k);
 
-            // A null result here throws, because the callback is assumed to have run before the
-            // yield returns.
-            if (!ErrorCode.GET_TOKENS_OK.Equals(resultGetTokens.ErrorCode))
+            // A null result means no response arrived, and is treated like any other failed
+            // request.
+            if (resultGetTokens == null || !ErrorCode.GET_TOKENS_OK.Equals(resultGetTokens.ErrorCode))
                 yield break;
 
             // The label holds the token text, and RevokeTokenCoroutine later reads it back out of
@@ -142,7 +142,7 @@ namespace Assets.Scripts.Components.Settings
                 RvolutionBusiness.Instance.AuthKey, token, deviceId,
                 k => errorCodeToken = k);
 
-            if (!ErrorCode.ACTIVATE_TOKEN_OK.Equals(errorCodeToken.ErrorCode))
+            if (errorCodeToken == null || !ErrorCode.ACTIVATE_TOKEN_OK.Equals(errorCodeToken.ErrorCode))
                 yield break;
             
             OnRefreshSection?.Invoke();
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Components.Settings
                 tokenModel.Label.Split('"')[1],
                 k => resultRemoveTokens = k);
 
-            if (!ErrorCode.RELEASE_TOKEN_OK.Equals(resultRemoveTokens.ErrorCode))
+            if (resultRemoveTokens == null || !ErrorCode.RELEASE_TOKEN_OK.Equals(resultRemoveTokens.ErrorCode))
             {
                 Debug.Log("Something gone wrong on RemoveTokenRequest.");
                 yield break;
