@@ -215,9 +215,9 @@ namespace Assets.Scripts.Components.SortBarScrollList{
         
         private int SearchForReleaseDate(string date)
         {
-            // RefreshSortBar emits "0" for missing dates, not "NC". A "0" choice goes to the year
-            // comparison instead.
-            if (date == "NC")
+            // RefreshSortBar emits "0" for missing dates. Other choices go to the year
+            // comparison.
+            if (date == "0")
             {
                 
                 var nc = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>!k.Value.ReleaseDate.HasValue || k.Value.ReleaseDate.Value == 0);
@@ -232,10 +232,10 @@ namespace Assets.Scripts.Components.SortBarScrollList{
         
         private int SearchForRating(string rating)
         {
-            if (rating == "NC")
+            if (rating == "0")
             {
                 
-                var nc = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>!k.Value.Rating100.HasValue || k.Value.Rating100.Value == 0);
+                var nc = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>!k.Value.Rating100.HasValue || Mathf.Floor(k.Value.Rating100.Value / 5.0f) * 5.0f == 0);
 
                 return nc != null ? nc.Index : -1;
             }
@@ -291,16 +291,16 @@ namespace Assets.Scripts.Components.SortBarScrollList{
 
         private int SearchForCreationDate(string date)
         {
-            if (date == "NC")
+            if (date == "0")
             {
                 
-                var nc = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>!k.Value.CreationDate.HasValue || k.Value.CreationDate.Value == 0);
+                var nc = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>!k.Value.CreationDate.HasValue || k.Value.CreationDate.Value == 0 || Math.Floor((DateTime.UtcNow - new DateTime(k.Value.CreationDate.Value)).TotalDays) == 0);
 
                 return nc != null ? nc.Index : -1;
             }
             // The age is worked out again here from the current time, so a choice built just
             // before midnight can miss its items after midnight.
-            var concerno = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>k.Value.CreationDate.HasValue && Math.Min(99.0,Math.Floor((DateTime.UtcNow - new DateTime(k.Value.CreationDate.Value)).TotalDays)).ToString() == date);
+            var concerno = BaseMenuComponent.CurrentOrdering.Select((val, index) => new { Value = val, Index = index }).FirstOrDefault(k=>k.Value.CreationDate.HasValue && k.Value.CreationDate.Value != 0 && Math.Min(99.0,Math.Floor((DateTime.UtcNow - new DateTime(k.Value.CreationDate.Value)).TotalDays)).ToString() == date);
 
             return concerno != null ? concerno.Index : -1;
         }
