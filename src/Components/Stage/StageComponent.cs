@@ -80,14 +80,15 @@ namespace Assets.Scripts.Components.Stage
             IsReadyToRender = isReadyToRenderFunc;
 
             // Hidden until the director makes it the active capture target.
+            if (CanvasGroup == null)
+                CanvasGroup = GetComponent<CanvasGroup>();
             CanvasGroup.alpha = 0;
         }
         
         private void ApplyMenuSettings()
         {
-            // Column count divides the frame height by the button width, so the columns do not
-            // follow the frame width.
-            var horizontalButtonNumber = Mathf.FloorToInt(StageDirectorComponent.FRAME_SIZE_HEIGHT / _menuSettings.ButtonSizeInPixel.x);
+            // Column count divides the frame width by the button width.
+            var horizontalButtonNumber = Mathf.FloorToInt(StageDirectorComponent.FRAME_SIZE_WIDTH / _menuSettings.ButtonSizeInPixel.x);
             var verticalButtonNumber = Mathf.FloorToInt(StageDirectorComponent.FRAME_SIZE_WIDTH / _menuSettings.ButtonSizeInPixel.y);
 
             _gridLayout.cellSize = _menuSettings.ButtonSizeInPixel;
