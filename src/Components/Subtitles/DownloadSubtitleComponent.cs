@@ -49,6 +49,8 @@ namespace Assets.Scripts.Components.Subtitles
         private string _currentLanguage;
         private Coroutine _searchSubtitlesCoroutine;
         private bool _downloadingSubtitle;
+        private IEnumerator _searchSubtitlesRoutine;
+        private IEnumerator _downloadSubtitleRoutine;
 
         public void SetSourceButton(Button button)
         {
@@ -66,7 +68,8 @@ namespace Assets.Scripts.Components.Subtitles
             InitializeHorizontalFlagNavigation();
             _currentLanguage = _flagTabs[_flagIndex].GetLanguage();
             // The first search skips the delay because no navigation is in progress yet.
-            _searchSubtitlesCoroutine = StartCoroutine(SearchSubtitlesCoroutine(false));
+            _searchSubtitlesRoutine = SearchSubtitlesCoroutine(false);
+            _searchSubtitlesCoroutine = StartCoroutine(_searchSubtitlesRoutine);
         }
 
         private void InitUserLanguages()
@@ -193,11 +196,13 @@ namespace Assets.Scripts.Components.Subtitles
             if (_searchSubtitlesCoroutine != null)
             {
                 StopCoroutine(_searchSubtitlesCoroutine);
+                (_searchSubtitlesRoutine as IDisposable)?.Dispose();
             }
 
             // Uses the default half-second delay, so quickly stepping through flags only sends a
             // request for the flag the user stops on.
-            _searchSubtitlesCoroutine = StartCoroutine(SearchSubtitlesCoroutine());
+            _searchSubtitlesRoutine = SearchSubtitlesCoroutine();
+            _searchSubtitlesCoroutine = StartCoroutine(_searchSubtitlesRoutine);
         }
 
         private void RefreshFlags()
@@ -232,6 +237,18 @@ namespace Assets.Scripts.Components.Subtitles
         {
             InputsController.OnRight -= SelectNextFlag;
             InputsController.OnLeft -= SelectPreviousFlag;
+
+            if (_downloadSubtitleRoutine != null)
+            {
+                StopCoroutine(_downloadSubtitleRoutine);
+                (_downloadSubtitleRoutine as IDisposable)?.Dispose();
+            }
+
+            if (_searchSubtitlesRoutine != null)
+            {
+                StopCoroutine(_searchSubtitlesRoutine);
+                (_searchSubtitlesRoutine as IDisposable)?.Dispose();
+            }
 
             Destroy(gameObject);
         }
@@ -587,7 +604,8 @@ namespace Assets.Scripts.Components.Subtitles
                 return;
             }
 
-            StartCoroutine(DownloadSubtitleCoroutine(_mediaButtonSource, model));
+            _downloadSubtitleRoutine = DownloadSubtitleCoroutine(_mediaButtonSource, model);
+            StartCoroutine(_downloadSubtitleRoutine);
         }
 
         private IEnumerator UpdateMediaSubtitles(Button button, string subtitleChosen)
