@@ -31,7 +31,7 @@ namespace Assets.Scripts.Components.Subtitles
                             // at most one param, and values of other types are skipped silently.
                             if (param is string)
                             {
-                                requestStr.AppendFormat("<param><value><string>{0}</string></value></param>", param);
+                                requestStr.AppendFormat("<param><value><string>{0}</string></value></param>", System.Security.SecurityElement.Escape((string)param));
                             }
                             if (param is bool)
                             {
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Components.Subtitles
                                         if (p[4] != null)
                                         {
                                             requestStr.AppendFormat("<member><name>query</name>");
-                                            requestStr.AppendFormat("<value><string>{0}</string></value></member>", p[4]);
+                                            requestStr.AppendFormat("<value><string>{0}</string></value></member>", System.Security.SecurityElement.Escape(p[4]));
                                         }
                                     if (p.Length > 4)
                                         if (p[5] != null)
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components.Subtitles
                                         if (p[7] != null)
                                         {
                                             requestStr.AppendFormat("<member><name>tag</name>");
-                                            requestStr.AppendFormat("<value><string>{0}</string></value></member>", p[7]);
+                                            requestStr.AppendFormat("<value><string>{0}</string></value></member>", System.Security.SecurityElement.Escape(p[7]));
                                         }
 
                                     requestStr.AppendFormat("</struct></value></data></array></value></param>");
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Components.Subtitles
                                 if (methodName == "SearchMoviesOnIMDB")
                                 {
                                     requestStr.AppendFormat("<param>");
-                                    requestStr.AppendFormat("<value><string>{0}</string></value>", p[0]);
+                                    requestStr.AppendFormat("<value><string>{0}</string></value>", System.Security.SecurityElement.Escape(p[0]));
                                     requestStr.AppendFormat("</param>");
                                 }
                             }
@@ -138,9 +138,8 @@ namespace Assets.Scripts.Components.Subtitles
 
                 requestStr.AppendFormat("</params></methodCall>");
 
-                // ASCII encoding turns any non-ASCII character into '?', so parameter text must be
-                // ASCII.
-                byte[] data = Encoding.ASCII.GetBytes(requestStr.ToString());
+                // The request is encoded as UTF-8, the default encoding of an XML document.
+                byte[] data = Encoding.UTF8.GetBytes(requestStr.ToString());
                 return wrh.GetStringUtf8(uri, "", data);
             }
             catch (Exception ex)
