@@ -55,10 +55,14 @@ namespace Assets.Scripts.Components.Subtitles
 
             using (var client = new HttpClient())
             {
-                // Blocks the caller until the whole download ends, and HTTP error bodies are
-                // written as if they were subtitles.
+                // Blocks the caller until the whole download ends.
                 var task = Task.Run(() => client.GetAsync(subtitleUrl));
                 task.Wait();
+
+                if (!task.Result.IsSuccessStatusCode)
+                {
+                    return ErrorCode.ErrorWithDownload;
+                }
 
                 var data = task.Result.Content.ReadAsByteArrayAsync().Result;
                 string filePathDest = Path.Combine(directory, subtitleFileName);
