@@ -162,7 +162,10 @@ namespace Assets.Scripts.Components.Synopsis
 
                 // This runs on every exit from the try, including the early breaks. The ratio is
                 // width over height, so a 1000x1500 texture gives about 0.667.
-                this._aspectRatioFitter.aspectRatio = this._posterImage.sprite.texture.width / (float)this._posterImage.sprite.texture.height;
+                if (this._posterImage.sprite != null)
+                {
+                    this._aspectRatioFitter.aspectRatio = this._posterImage.sprite.texture.width / (float)this._posterImage.sprite.texture.height;
+                }
 
                 // Marked completed even when the load was aborted, so later calls return at the
                 // first check.
