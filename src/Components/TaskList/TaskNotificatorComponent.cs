@@ -193,6 +193,7 @@ namespace Assets.Scripts.Components.TaskList
                 if (index < _taskList.Count())
                 {
                     currentTaskComponent = _taskList[index].GetComponent<TaskComponent>();
+                    currentTaskComponent.gameObject.SetActive(true);
                 }
                 else
                 {
