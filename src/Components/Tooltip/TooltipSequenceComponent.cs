@@ -40,7 +40,7 @@ namespace Assets.Scripts.Components.Tooltip
             }
 
             // The ID is only recorded once the prefab has loaded, so two calls made before that
-            // can both start a coroutine.
+            // can both start a coroutine; the one that finishes later discards its instance.
             if (!_visibleTooltips.ContainsKey(tooltipId))
             {
                 StartCoroutine(DisplayToolTipCoroutine(tooltipId, target, position));
@@ -53,6 +53,11 @@ namespace Assets.Scripts.Components.Tooltip
             yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<TooltipComponent>("ContextualViews/PopupWindows/Tooltip", result => tooltip = result);
             // If the prefab fails to load nothing is recorded, so a later call can try again.
             if (tooltip == null) yield break;
+            if (_visibleTooltips.ContainsKey(tooltipId))
+            {
+                Destroy(tooltip.gameObject);
+                yield break;
+            }
 
             tooltip.TooltipText.text = "Tooltips." + tooltipId;
             tooltip.GameObjectTarget = target;
@@ -103,10 +108,13 @@ namespace Assets.Scripts.Components.Tooltip
 
             // If every element already exists or the list is empty, previous is still previousTool
             // and may be null here.
-            previous.view.OnFocusOut.AddListener(() =>
+            if (previous != null)
             {
-                TooltipController.Instance.UnRegisterTooltipSequence(sequenceId);
-            });
+                previous.view.OnFocusOut.AddListener(() =>
+                {
+                    TooltipController.Instance.UnRegisterTooltipSequence(sequenceId);
+                });
+            }
         }
 
         public void ClearTooltip(Tooltips tooltipId)
