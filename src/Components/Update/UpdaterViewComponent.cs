@@ -285,6 +285,11 @@ namespace Assets.Scripts.Components.Update
 
             yield return runner.WaitThreadOver();
 
+            if (_downloadData == null || _downloadData.Length == 0)
+            {
+                yield break;
+            }
+
             if (!Directory.Exists(Path.GetDirectoryName(_installerPath)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(_installerPath));
