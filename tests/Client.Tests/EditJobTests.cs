@@ -88,6 +88,20 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job42_ChangePoster_OpensAfterAViewThatCouldNotBeLoaded()
+        {
+            using var server = SignedIn();
+            HostViews.LoadingOverlay();
+            SetPictureView();
+            // The subtitles view is not given, so its load finds nothing.
+            StandIn.Run(RvolutionController.Instance.DownloadSelectedSubtitlesCoroutine(new Button { Id = Movie, Type = ButtonType.Movie }));
+
+            Choose(MenuBarContextsEnum.MovieButton, new Button { Id = Movie, Type = ButtonType.Movie }, "ContextMenu.ChangePicture");
+
+            StandIn.Until(() => RvolutionController.Instance.PopupSection.GetComponentInChildren<SetPictureComponent>() != null, 10);
+        }
+
+        [Fact]
         public void Job43_Delete_AMovieFromTheCollection_AndAnEpisodeWithItsFile()
         {
             using var server = SignedIn();

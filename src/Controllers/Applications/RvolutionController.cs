@@ -1194,6 +1194,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (editMediaComponent == null)
             {
+                _isLoadingView = false;
                 yield break;
             }
 
@@ -1609,6 +1610,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (downloadSubtitle == null)
             {
+                _isLoadingView = false;
                 yield break;
             }
 
@@ -2406,6 +2408,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (component == null)
             {
+                this._isLoadingView = false;
                 yield break;
             }
             
