@@ -74,6 +74,13 @@ namespace Assets.Scripts.Controllers
         /// </summary>
         private void CheckArrowKeys()
         {
+            // A fresh press is handled on the frame it happens, whatever the delay
+            if (CheckNavigationMovementKeysShortPress())
+            {
+                _lastInputCheck = DateTime.Now;
+                return;
+            }
+
             // Check only when a specified delay has passed
             if ((DateTime.Now - _lastInputCheck).TotalSeconds < _cooldown)
             {
