@@ -90,6 +90,15 @@ namespace Assets.Scripts.Controllers.ToolTips
             //If never seen launch the sequence
             if (!IsTutorialDone(sequenceId))
             {
+                // An earlier component under this id is cleared and dropped first, so the new
+                // sequence is neither placed after its tooltips nor left beside it.
+                if (_RunningTooltipSequences.ContainsKey(sequenceId))
+                {
+                    if (_RunningTooltipSequences[sequenceId] != null)
+                        _RunningTooltipSequences[sequenceId].ClearSequence();
+                    _RunningTooltipSequences.Remove(sequenceId);
+                }
+
                 //Get the last added tooltip for positionning
                 TooltipComponent lastTooltip = null;
                 // The new sequence is positioned from the last tooltip of the last entry as the
@@ -98,11 +107,7 @@ namespace Assets.Scripts.Controllers.ToolTips
                     lastTooltip = _RunningTooltipSequences.LastOrDefault().Value.GetLastTooltip();
 
                 //Add the sequence to the dictionnary for management
-                if (!_RunningTooltipSequences.ContainsKey(sequenceId))
-                    _RunningTooltipSequences.Add(sequenceId, sequence);
-
-                // If the id is already registered, the earlier component stays in the dictionary,
-                // while this new component still takes the id and displays.
+                _RunningTooltipSequences.Add(sequenceId, sequence);
                 sequence.sequenceId = sequenceId;
 
                 //Display the sequence
