@@ -99,7 +99,7 @@ namespace Assets.Scripts.Controllers
         /// <summary>
         /// Unity method to update touch controller
         /// </summary>
-        private void FixedUpdate()
+        private void Update()
         {
             // Frames without touches are skipped entirely. OnFingerOut for the last touched
             // receivers only fires on the next frame that has a touch.
