@@ -15,7 +15,7 @@ public class ExpandOnlyFitLayoutElementWithChildren : UIBehaviour
 
     private void Update()
     {
-        // Max on an empty child array throws InvalidOperationException when any flag is set.
+        // Max on an empty child array throws InvalidOperationException, so an object with no children is skipped.
         var children = transform.OfType<RectTransform>().ToArray();
         if (_layoutElement == null)
         {
@@ -24,6 +24,11 @@ public class ExpandOnlyFitLayoutElementWithChildren : UIBehaviour
             {
                 return;
             }
+        }
+
+        if (children.Length == 0)
+        {
+            return;
         }
 
         if (SetMinWidth)
