@@ -84,8 +84,8 @@ public class FavouriteSceneHelper
     }
 
     /// <summary>
-    /// Returns early without playing for a failed mount, a path whose extension compares equal to
-    /// "iso", or a folder, so disc structures are never opened here.
+    /// Returns early without playing for a failed mount, an ISO image or a folder, so disc
+    /// structures are never opened here.
     /// </summary>
     IEnumerator LaunchVideo(RvolutionCommonApi.Media media, int startTimer = 0, int endTimer = 0)
     {
@@ -107,10 +107,9 @@ public class FavouriteSceneHelper
                 }
                 path = mountResult.MountedPath;
 
-                // GetExtension keeps the leading dot, so this yields ".iso" and the check below
-                // never matches; IsIsoFile is the check that works.
+                // GetExtension keeps the leading dot, so this yields ".iso".
                 var fileExtension = System.IO.Path.GetExtension(path)?.ToLowerInvariant();
-                if (fileExtension == "iso")
+                if (fileExtension == ".iso")
                 {
                     yield break;
                 }
