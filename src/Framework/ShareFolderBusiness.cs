@@ -126,7 +126,7 @@ namespace Assets.Scripts.Framework
         {
             try
             {
-                string executeDir = GetType().Assembly.CodeBase;
+                string executeDir = new Uri(GetType().Assembly.CodeBase).LocalPath;
                 // In a build, the tool folder sits three directory levels above the assembly. In
                 // the editor, it sits under Assets/Plugins/Windows instead.
                 if (!ApplicationHelper.IsRunningInEditor)
