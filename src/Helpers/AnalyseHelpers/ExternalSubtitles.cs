@@ -248,7 +248,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 string source = File.ReadAllText(filepath, encoding);
 
                 // Helped by http://www.regexlib.com/REDetails.aspx?regexp_id=96
-                var regexClean = Regex.Replace(source, @"(\<.*?\>)|(\{.*?\})", "", RegexOptions.Multiline);
+                var regexClean = Regex.Replace(source, @"(\<.*?\>)|(\{(?!\d*\}).*?\})", "", RegexOptions.Multiline);
 
                 //Contruct regex for cleaning the first Liner subtitle
                 const string FIRST_SUBTITLE_LINERLE_PATTERN = @"00:00:06,000 --> 00:00:12,074[\r\n]+(.*?[\r\n]*)*?(2[ ]*?[\r\n]+)";
