@@ -158,7 +158,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
             {
                 return "sd";
             }
-            if (width < 1920 || height == 720)
+            if ((width < 1920 && height != 1080 && height != 1088) || height == 720)
                 // NE PAS PRENDRE EN COMPTE le 720p2 qui a les memes dimensions que le 720p
                 return "720p";
             // Only the exact string "Interlaced" gives the "i" suffix. Any other scan type, null
