@@ -33,6 +33,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
             // gives an empty argument.
             mediaInfoProcessStartInfo.Arguments = "-f --Language=raw --Output=XML --LogFile=\"" + ResultFilePath + "\" \"" + bestContextualMediaPath?.Replace("\"", "\\\"") + "\"";
 
+            File.Delete(ResultFilePath);
             Process mediaInfoProcess = Process.Start(mediaInfoProcessStartInfo);
             // Polled once per frame instead of blocking the main thread while the tool runs.
             yield return new WaitUntil(() =>
