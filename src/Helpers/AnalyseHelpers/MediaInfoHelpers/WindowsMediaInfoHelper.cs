@@ -26,6 +26,11 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers.MediaInfoHelpers
             // The same arguments as on OSX, with the tool run from the StreamingAssets folder.
             process.Arguments = "-f --Language=raw --Output=XML --LogFile=\"" + ResultFilePath + "\" \"" + bestMediaContextualPath?.Replace("\"", "\\\"") + "\"";
 
+            if (File.Exists(ResultFilePath))
+            {
+                File.Delete(ResultFilePath);
+            }
+
             System.Diagnostics.Process mediaInfoProcess = System.Diagnostics.Process.Start(process);
 
             yield return new WaitUntil(() =>
