@@ -408,7 +408,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             }
 
 
-            if (resultFolder != null)
+            if (resultFolder != null && resultFolder.Folders != null)
             {
                 String originalPath = null;
                 foreach (var folder in resultFolder.Folders)
@@ -622,7 +622,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             {
                 List<string> result = new List<string>();
 
-                deviceName.Contains(GetNetbiosName());
+                deviceName.Contains(GetNetbiosName() ?? string.Empty);
                 result = OSXSystemCallsHelper.SmbutilViewCall(deviceName, user, password);
 
                 if (result == null)
