@@ -211,9 +211,9 @@ namespace Assets.Scripts.Helpers
                     // "<mount>\in\a.mkv".
                     var finalVideoDatabasePath = split[1].ToLowerInvariant() == "videos" ? @"\\" + hostname + @"\Videos" : @"\\" + hostname;
                     var realPath = videoDatabasePath.Replace(finalVideoDatabasePath, mountResult.MountedPath);
-                    // These folder names differ from DefaultMoviesFolderName and
+                    // The series folder name differs in case from
                     // DefaultTvShowsFolderName.
-                    var folderToCheck = itemType == ItemType.Movie ? "Movies2" : "TVShows";
+                    var folderToCheck = itemType == ItemType.Movie ? DefaultMoviesFolderName : "TVShows";
                     var fullFolderPath = Path.Combine(mountResult.MountedPath, folderToCheck);
                     var extension = Path.GetExtension(videoDatabasePath);
                     var videoName = mediaName + extension;

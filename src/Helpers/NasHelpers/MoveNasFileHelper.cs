@@ -42,7 +42,7 @@ namespace Assets.Scripts.Helpers.NasHelpers
 
             // The mounted path is turned back into the NAS path, from the movie or series
             // folder on.
-            var folderIndex = movedPath?.LastIndexOf(isEpisode ? "TVShows" : "Movies2", StringComparison.Ordinal) ?? -1;
+            var folderIndex = movedPath?.LastIndexOf(isEpisode ? "TVShows" : NasHelper.DefaultMoviesFolderName + @"\", StringComparison.Ordinal) ?? -1;
             if (folderIndex < 0)
             {
                 onDone(null, ErrorCode.CantMoveFile, null);
