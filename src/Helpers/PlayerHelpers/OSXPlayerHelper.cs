@@ -66,13 +66,15 @@ namespace Assets.Scripts.Helpers.PlayerHelpers
             var startInfo = new ProcessStartInfo();
             startInfo.FileName = _mpvPath;
             startInfo.Arguments = strCmdText + " " + QuoteArgument(url);
-            // Output is redirected but never read here.
+            // Output is redirected and read asynchronously, then discarded.
             startInfo.RedirectStandardOutput = true;
             startInfo.RedirectStandardError = true;
             startInfo.UseShellExecute = false;
             _playbackProcess = new Process();
             _playbackProcess.StartInfo = startInfo;
             _playbackProcess.Start();
+            _playbackProcess.BeginOutputReadLine();
+            _playbackProcess.BeginErrorReadLine();
         }
 
         public override void OpenWithMpv(string path, int startTimer, int endTimer)
@@ -94,6 +96,8 @@ namespace Assets.Scripts.Helpers.PlayerHelpers
             _playbackProcess = new Process();
             _playbackProcess.StartInfo = startInfo;
             _playbackProcess.Start();
+            _playbackProcess.BeginOutputReadLine();
+            _playbackProcess.BeginErrorReadLine();
         }
 
         public override IEnumerator PlayVideo(PlayBackOptions playbackOptions, string contextualMediaPath, Rvolution.Api.Common.Media media, Action<PlayErrorCode> onPlayResult)
