@@ -113,7 +113,7 @@ namespace Assets.Scripts.Helpers
             }
 
             // Selection still on this object itself means no child to follow.
-            if (_selected == cur)
+            if (_selected == cur || _selected == null)
                 return;
 
             Selectable current = ScrollContent.GetComponentsInChildren<Selectable>().FirstOrDefault(t => t.gameObject == _selected);
@@ -192,11 +192,11 @@ namespace Assets.Scripts.Helpers
         }
 
         /// <summary>
-        /// Needs ScrollBar set; value 1 is the top of a vertical bar and 0 the bottom.
+        /// Does nothing without ScrollBar; value 1 is the top of a vertical bar and 0 the bottom.
         /// </summary>
         bool MoveToBorder(Selectable current)
         {
-            if (current == null)
+            if (current == null || !ScrollBar)
                 return false;
 
             if (current.navigation.selectOnUp == null)
