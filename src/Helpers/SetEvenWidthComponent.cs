@@ -25,9 +25,11 @@ namespace Assets.Scripts.Helpers
             if (_rectTransform == null || _layoutElement == null)
                 return;
 
-            int width = Mathf.RoundToInt(_rectTransform.sizeDelta.x);
+            int width = Mathf.RoundToInt(Mathf.Max(
+                LayoutUtility.GetLayoutProperty(_rectTransform, e => ReferenceEquals(e, _layoutElement) ? -1 : e.minWidth, 0),
+                LayoutUtility.GetLayoutProperty(_rectTransform, e => e.preferredWidth, 0)));
             // Returning early once minWidth matches stops it from being rewritten every frame.
-            if (width == Mathf.RoundToInt(_layoutElement.minWidth))
+            if (width + width % 2 == Mathf.RoundToInt(_layoutElement.minWidth))
                 return;
             if (width % 2 == 1)
             {

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>What LayoutUtility reads from a component.</summary>
-    internal interface ILayoutElement
+    public interface ILayoutElement
     {
         float minWidth { get; }
         float minHeight { get; }
@@ -219,31 +219,31 @@ namespace UnityEngine.UI
     {
         public static float GetMinWidth(RectTransform rect)
         {
-            return Get(rect, e => e.minWidth);
+            return GetLayoutProperty(rect, e => e.minWidth, 0f);
         }
 
         public static float GetMinHeight(RectTransform rect)
         {
-            return Get(rect, e => e.minHeight);
+            return GetLayoutProperty(rect, e => e.minHeight, 0f);
         }
 
         public static float GetPreferredWidth(RectTransform rect)
         {
-            return Mathf.Max(GetMinWidth(rect), Get(rect, e => e.preferredWidth));
+            return Mathf.Max(GetMinWidth(rect), GetLayoutProperty(rect, e => e.preferredWidth, 0f));
         }
 
         public static float GetPreferredHeight(RectTransform rect)
         {
-            return Mathf.Max(GetMinHeight(rect), Get(rect, e => e.preferredHeight));
+            return Mathf.Max(GetMinHeight(rect), GetLayoutProperty(rect, e => e.preferredHeight, 0f));
         }
 
-        private static float Get(RectTransform rect, System.Func<ILayoutElement, float> property)
+        public static float GetLayoutProperty(RectTransform rect, System.Func<ILayoutElement, float> property, float defaultValue)
         {
             if (rect == null)
             {
-                return 0f;
+                return defaultValue;
             }
-            float result = 0f;
+            float result = defaultValue;
             int priority = int.MinValue;
             foreach (ILayoutElement element in rect.GetComponents<ILayoutElement>())
             {
