@@ -86,6 +86,10 @@ public class OutlinedDatePopupComponent : MonoBehaviour
         {
             year = 1800;
         }
+        else if (year > DateTime.MaxValue.Year)
+        {
+            year = DateTime.MaxValue.Year;
+        }
 
         month = Math.Max(1, Math.Min(month, 12));
         date = Math.Max(1, Math.Min(date, DateTime.DaysInMonth(year, month)));
@@ -107,7 +111,7 @@ public class OutlinedDatePopupComponent : MonoBehaviour
         if (string.IsNullOrWhiteSpace(format))
         {
             // Hardcode english format if current language has problem parsing
-            culture = new CultureInfo("EN-en");
+            culture = new CultureInfo("en-US");
             format = GetDateFormat(culture);
         }
 
