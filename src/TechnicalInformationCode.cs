@@ -27,7 +27,7 @@ public class TechnicalInformationComparer : IEqualityComparer<TechnicalInformati
         var hashCode = "";
         if (obj?.Properties != null)
         {
-            hashCode = obj.Properties.Name;
+            hashCode = obj.Properties.Name ?? "";
         }
         return hashCode.GetHashCode();
     }
