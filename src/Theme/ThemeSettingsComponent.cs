@@ -174,7 +174,7 @@ namespace Assets.Scripts.Theme
             // ici on est en 4:3/16:9(+formats internes), on trouve la variation
             else
             {
-                bestLayout = layoutFile.Layout.Where(k => k.Name == variant).SingleOrDefault();
+                bestLayout = layoutFile.Layout.Where(k => k.Name == variant && k.Type != "2:35").SingleOrDefault();
             }
             if (bestLayout == null) // sinon on essaie d'utiliser a la volée (si il existe) un Any et son type spécifié dans le json
             {
