@@ -110,7 +110,10 @@ public class TweenRectTransform : Tween
             if (parent != null)
             {
                 // Saved here only; completion writes this value back.
-                _parentTransformInitialPixelPerfectValue = parent.pixelPerfect;
+                if (!_isRunning)
+                {
+                    _parentTransformInitialPixelPerfectValue = parent.pixelPerfect;
+                }
                 parent.pixelPerfect = false;
             }
 
