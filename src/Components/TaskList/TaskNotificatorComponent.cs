@@ -92,7 +92,10 @@ namespace Assets.Scripts.Components.TaskList
 
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
 
@@ -190,6 +193,7 @@ namespace Assets.Scripts.Components.TaskList
                 if (index < _taskList.Count())
                 {
                     currentTaskComponent = _taskList[index].GetComponent<TaskComponent>();
+                    currentTaskComponent.gameObject.SetActive(true);
                 }
                 else
                 {
