@@ -35,7 +35,7 @@ namespace Assets.Scripts.Business
                 // The format is filled with the server URL and port 443, and is rebuilt on every
                 // read, so a change to RvolutionBusiness.CloudServerUrl takes effect on the next
                 // call.
-                return string.Format(ApiCloudFormat, RvolutionBusiness.CloudServerUrl, 443);
+                return string.Format(ApiCloudFormat, RvolutionBusiness.CloudServerUrl, RvolutionBusiness.CloudServerPort);
             }
         }
 
@@ -519,7 +519,7 @@ namespace Assets.Scripts.Business
                 MacAddress = null
             };
 
-            return Get(string.Format(ApiCloudFormat, address, 443), request, onResult);
+            return Get(string.Format(ApiCloudFormat, address, RvolutionBusiness.CloudServerPort), request, onResult);
         }
 
         /// <summary>

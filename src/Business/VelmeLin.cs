@@ -42,7 +42,7 @@ namespace Assets.Scripts.Business
                 {
                     // Port 443 alone selects the cloud address format; any other port, even one
                     // serving HTTPS, uses the local format.
-                    if (RvolutionBusiness.Configuration.Port == 443)
+                    if (RvolutionBusiness.Configuration.Port == RvolutionBusiness.CloudServerPort)
                     {
                         return string.Format(ApiCloudFormat, RvolutionBusiness.Configuration.Ip, RvolutionBusiness.Configuration.Port);
                     }
@@ -272,7 +272,7 @@ namespace Assets.Scripts.Business
         {
             string apiUrl = null;
             // Same 443 rule as Api: only that port uses the cloud format.
-            if (port == 443)
+            if (port == RvolutionBusiness.CloudServerPort)
             {
                 apiUrl = string.Format(ApiCloudFormat, ip, port);
             }
@@ -481,7 +481,7 @@ namespace Assets.Scripts.Business
         public static IEnumerator IsAlive(string ip, int port, Action<IsAliveResult> onIsAlive)
         {
             string apiUrl = null;
-            if (port == 443)
+            if (port == RvolutionBusiness.CloudServerPort)
             {
                 apiUrl = string.Format(ApiCloudFormat, ip, port);
             }
@@ -498,7 +498,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetCodecRipAudio(Action<CodecRipAudioResult> onResult, List<string> codecs, string ip, int port)
         {
-            var apiUrl = string.Format(port == 443 ? ApiCloudFormat : ApiLocalFormat, ip, port);
+            var apiUrl = string.Format(port == RvolutionBusiness.CloudServerPort ? ApiCloudFormat : ApiLocalFormat, ip, port);
             yield return Get(apiUrl, new CodecRipAudioRequest { Codecs = codecs }, onResult);
         }
 

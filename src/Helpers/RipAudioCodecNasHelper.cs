@@ -72,7 +72,7 @@ namespace Assets.Scripts.Helpers
         public IEnumerator BroadCast()
         {
             // Every run adds another analyser, and the earlier ones stay in the list.
-            this._networkDevices.Add(new NetworkAnalyse(8777));
+            this._networkDevices.Add(new NetworkAnalyse(RvolutionBusiness.BroadcastPort));
 
             foreach (var nd in _networkDevices)
             {

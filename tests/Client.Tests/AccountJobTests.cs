@@ -236,7 +236,7 @@ namespace Client.Tests
             var connect = BuildConnectView();
             var servers = connect.ServerDropDown;
             Fields.Set(servers, "_broadcastStarted", true);
-            var found = new NetworkAnalyse(8777);
+            var found = new NetworkAnalyse(RvolutionBusiness.BroadcastPort);
             var list = (List<IpInfoResult>)typeof(NetworkAnalyse).GetField("_serversIP", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(found);
             list.Add(new IpInfoResult { Name = "stand-in", Ip = StandIn.Host, Port = 443, ServerRuntimeType = Rvolution.Api.Common.UdpMessage.ServerRuntimeType.RvolutionNas, ServerVersion = server.State.ServerVersion, UnityVersionRequired = server.State.ServerVersion });
             ((List<NetworkAnalyse>)typeof(ConnectServerDropDown).GetField("_networkAnalysers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(servers)).Add(found);

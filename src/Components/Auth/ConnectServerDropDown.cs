@@ -72,7 +72,7 @@ namespace Assets.Scripts.Components.Auth
         private IEnumerator BroadCast()
         {
             ClearNetworkAnalysers();
-            _networkAnalysers.Add(new NetworkAnalyse(8777));
+            _networkAnalysers.Add(new NetworkAnalyse(RvolutionBusiness.BroadcastPort));
 
             foreach (var networkAnalyse in _networkAnalysers)
             {
@@ -112,7 +112,7 @@ namespace Assets.Scripts.Components.Auth
                 {
                     Name = @"R_cloud",
                     Ip = RvolutionBusiness.CloudServerUrl,
-                    Port = 443,
+                    Port = RvolutionBusiness.CloudServerPort,
                     ServerRuntimeType = UdpMessage.ServerRuntimeType.Cloud
                 };
                 // Waits for the reply so the version fields are set before the entry is added. The
@@ -170,7 +170,7 @@ namespace Assets.Scripts.Components.Auth
                     {
                         Name = RvolutionBusiness.Instance.Configuration.ServerName,
                         Ip = configIp,
-                        Port = 8777,
+                        Port = RvolutionBusiness.BroadcastPort,
                         ServerRuntimeType = RvolutionBusiness.Instance.Configuration.ServerRuntimeType
                     };
                     yield return VelmeLin.IsAlive(lastServer.Ip, lastServer.Port, isAliveCompleted =>

@@ -445,7 +445,7 @@ namespace Assets.Scripts.Components.Settings
             string url = String.Format(
                         "https://{0}/SignIn?email={2}&authkey={3}&returnUrl={4}",
                         RvolutionBusiness.CloudServerUrl,
-                        443,
+                        RvolutionBusiness.CloudServerPort,
                         Uri.EscapeDataString(RvolutionBusiness.Instance.Configuration.Email),
                         Uri.EscapeDataString(RvolutionBusiness.Instance.AuthKey.ToString()), Uri.EscapeDataString("/Traduction")
                         );

@@ -14,7 +14,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         public IEnumerator DoResumingWork(AuthSequenceContext context)
         {
             context.Configuration.Ip = context.ResumingAuthStepData.PreviousServer;
-            context.Configuration.Port = 443;
+            context.Configuration.Port = RvolutionBusiness.CloudServerPort;
             yield break;
         }
 
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         private void UpdateConfiguration(AuthSequenceContext context)
         {
             context.Configuration.Ip = RvolutionBusiness.CloudServerUrl;
-            context.Configuration.Port = 443;
+            context.Configuration.Port = RvolutionBusiness.CloudServerPort;
             RvolutionBusiness.Instance.SaveConfiguration();
         }
 
