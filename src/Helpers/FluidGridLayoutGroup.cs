@@ -146,7 +146,7 @@ namespace Assets.Scripts.Helpers
             int nbElmtPerOtherAxis = Mathf.CeilToInt((this.rectChildren.Count / (float)m_ElmtInLine));
 
             int cellCountX = (axis == 0 ? m_ElmtInLine : nbElmtPerOtherAxis);
-            int cellCountY = ((int)this.startAxis == 0 ? m_ElmtInLine : nbElmtPerOtherAxis);
+            int cellCountY = (this.startAxis == Axis.Horizontal ? m_ElmtInLine : nbElmtPerOtherAxis);
 
             // The corner enum order encodes the flips: bit 0 means right-aligned and the value
             // divided by 2 means bottom-aligned.

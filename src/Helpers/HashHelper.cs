@@ -95,7 +95,7 @@ namespace Assets.Scripts.Helpers
                 }
             }
             ReadPart(0, input.Length, buf, (ulong)sampleSize, input, 0, (ulong)prof, 0, true);
-            for (i = 0; i < 131072;)
+            for (i = 0; i < bufSize;)
                 fsize += buf[i++] | (((ulong)buf[i++]) << 8) | (((ulong)buf[i++]) << 16) | (((ulong)buf[i++]) << 24) | (((ulong)buf[i++]) << 32) | (((ulong)buf[i++]) << 40) | (((ulong)buf[i++]) << 48) | (((ulong)buf[i++]) << 56);
             return fsize;
         }

@@ -3,6 +3,7 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.UI;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Models;
 using Rvolution.Api.Common;
@@ -367,7 +368,7 @@ namespace Assets.Scripts.Components.Menu {
         {
             // This delay debounces fast scrolling. A selection change within 0.8 s stops this
             // coroutine before any fetch is made.
-            yield return new WaitForSeconds(0.8f);
+            yield return new WaitForSeconds(NavigationController.DelayInSecondBeforeHeavyRequest);
 
             if (!(_menuBindedToSynopsis is Showcase.ShowcaseMenuComponent))
             {

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Components.Menu
         {
             // The delay lets quick moves through the list skip downloading backdrops for titles
             // only passed over.
-            yield return new WaitForSeconds(0.8f);
+            yield return new WaitForSeconds(NavigationController.DelayInSecondBeforeHeavyRequest);
 
             if(button == null)
                 yield break;

@@ -339,7 +339,7 @@ namespace Assets.Scripts.Components.Popups
             if (this._indexPage == 0)
             {
                 // Sibling 2 is the first slot of the first page, so no left move.
-                if (this._currentSiblingIndex == 2)
+                if (this._currentSiblingIndex == MINIMAL_SIBLING)
                 {
                     this._selector.GetComponent<CategoryPlacerButtonTargetEffect>().LeftArrow.GetComponent<Image>().enabled = false;
                 }

@@ -69,11 +69,11 @@ namespace Assets.Scripts.Components.ScrollList
                 if (Model.Button.Type == ButtonType.Movie
                     || Model.Button.Type == ButtonType.Custom)
                 {
-                    // The header comes from the additional item's technical logo. Zero means the
+                    // The header comes from the additional item's technical logo. AUTO means the
                     // header is picked from the container and resolution instead, and VideoSet
                     // never gets one.
                     if ((Model.Button.AdditionalItem != AdditionalItemType.VideoSet
-                         && (int)Model.Button.AdditionalItem != 0))
+                         && Model.Button.AdditionalItem != AdditionalItemType.AUTO))
                     {
                         TechnicalLogo tech = MediaDictionary.AdditionalItemTypeList.Values.FirstOrDefault(k => k.Match(Model.Button.AdditionalItem.ToString()));
 
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Components.ScrollList
                             needHeader = IsHeaderApplied(spritePath);
                         }
                     }
-                    else if (Model.Button.AdditionalItem == 0)
+                    else if (Model.Button.AdditionalItem == AdditionalItemType.AUTO)
                     {
                         string ressource = Converter.GetHeaderRessourceForAutoMode(Model.Button.Container, Model.Button.Width, Model.Button.Height);
                         needHeader = IsHeaderApplied(ressource);

@@ -1177,7 +1177,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
 
             var demoTrailersResult = null as GetAllDemoTrailersResult;
-            if (tempMedia.Type == 0)
+            if (tempMedia.Type == MediaType.Movie)
             {
                 yield return VelmeLin.GetDemoTrailersAssociatedToMedia(tempMedia.Id, delegate (GetDemoTrailersAssociatedToMediaResult result)
                 {
@@ -1199,7 +1199,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
 
             editMediaComponent.SetMedia(tempMedia);
-            if (tempMedia.Type == 0)
+            if (tempMedia.Type == MediaType.Movie)
             {
                 editMediaComponent.SetDemoTrailersAllAndAssociated(demoTrailersResult?.DemoTrailers, demoTrailerAssociated);
             }

@@ -28,9 +28,9 @@ namespace Assets.Scripts.Helpers.Soundtrack
         /// <summary>
         /// 864000000000 ticks is one day, since a tick is 100 ns: 86400 s × 10,000,000.
         /// </summary>
-        public const long TicksPerDay = 864000000000L;
+        public const long TicksPerDay = TimeSpan.TicksPerDay;
         #region CONST
-        private const long DayBeforeRefreshWhenNoSoundtrack = 864000000000L;
+        private const long DayBeforeRefreshWhenNoSoundtrack = TicksPerDay;
         /// <summary>
         /// 2592000000000 ticks is 30 days, which is 30 × TicksPerDay.
         /// </summary>

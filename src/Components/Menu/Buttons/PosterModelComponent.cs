@@ -126,9 +126,9 @@ namespace Assets.Scripts.Components.Menu.Buttons
                 {
                     if (MenuSettings.MenuCode != MenuCode.biopic)
                     {
-                        // An item set to neither "none" nor zero maps to a themed header sprite
+                        // An item set to neither NONE nor AUTO maps to a themed header sprite
                         // through the technical logo table.
-                        if (Button.AdditionalItem != AdditionalItemType.NONE && (int)Button.AdditionalItem != 0)
+                        if (Button.AdditionalItem != AdditionalItemType.NONE && Button.AdditionalItem != AdditionalItemType.AUTO)
                         {
                             TechnicalLogo technicalLogo = MediaDictionary.AdditionalItemTypeList.Values.FirstOrDefault(k => k.Match(Button.AdditionalItem.ToString()));
 
@@ -139,7 +139,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
                                 isResourceFinded = this.IsHeaderApplied(path);
                             }
                         }
-                        else if ((int)Button.AdditionalItem == 0)
+                        else if (Button.AdditionalItem == AdditionalItemType.AUTO)
                         {
                             string path = Converter.GetHeaderRessourceForAutoMode(Button.Container, Button.Width, Button.Height);
 
