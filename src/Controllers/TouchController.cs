@@ -284,7 +284,7 @@ namespace Assets.Scripts.Controllers
             // * 1080 / 720 = 108.
             var screenRatio = (float) Screen.width / Screen.height;
             var screenWidth = 1920f / screenRatio;
-            var moveYDelta = touchDelta * screenWidth / (float) Screen.height;
+            var moveYDelta = touchDelta * screenWidth / Screen.height;
 
             return moveYDelta;
         }
@@ -296,7 +296,7 @@ namespace Assets.Scripts.Controllers
         {
             // This maps a pixel delta onto a 1920-wide reference. For example, 64 px on a
             // 1280-wide screen gives 96.
-            var moveXDelta = touchDelta * 1920f / (float) Screen.width;
+            var moveXDelta = touchDelta * 1920f / Screen.width;
 
             return moveXDelta;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Helpers
             }
 
             return float.TryParse(
-                text.Replace(Convert.ToChar(","), Convert.ToChar(".")),
+                text.Replace(',', '.'),
                 NumberStyles.Float,
                 CultureInfo.GetCultureInfo("en-US"),
                 out result);

@@ -107,7 +107,7 @@ namespace Assets.Scripts.Helpers
         public override void CalculateLayoutInputHorizontal()
         {
             base.CalculateLayoutInputHorizontal();
-            this.SetLayoutInputForAxis((float)this.padding.horizontal + this.cellSize.x, 0f, 1f, 0);
+            this.SetLayoutInputForAxis(this.padding.horizontal + this.cellSize.x, 0f, 1f, 0);
         }
 
         public override void CalculateLayoutInputVertical()

@@ -144,7 +144,7 @@ namespace Assets.Scripts.Helpers
 
             for (int i = 56; i >= 0; i -= 8)
             {
-                result.Append((((ulong)((l >> i) & 0xff))).ToString("x2"));
+                result.Append(((l >> i) & 0xff).ToString("x2"));
             }
             return result.ToString();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.NavigationHelpers;
@@ -180,11 +179,11 @@ namespace Assets.Scripts.Components.RescrapView
                 if (episode.SeasonNumber == 0)
                 {
                     specialSeasonButton = seasonButton.transform;
-                    text = LocalizationComponent.TranslateText("RescrapTVShow.SpecialSeason", (CultureInfo)null);
+                    text = LocalizationComponent.TranslateText("RescrapTVShow.SpecialSeason");
                 }
                 else
                 {
-                    text = string.Format(LocalizationComponent.TranslateText("RescrapTVShow.Season", (CultureInfo)null), episode.SeasonNumber);
+                    text = string.Format(LocalizationComponent.TranslateText("RescrapTVShow.Season"), episode.SeasonNumber);
                 }
 
                 _seasonsButtons.Add(seasonButtonComponent);

@@ -1,4 +1,3 @@
-using System.Globalization;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.ButtonAppearanceManager;
 using Assets.Scripts.Components.Layout;
@@ -61,7 +60,7 @@ namespace Assets.Scripts.Components.RescrapView
         public override void Refresh()
         {
             // The localized format takes the episode number as {0} and the name as {1}.
-            ToggleComponent.GetComponent<CustomButton>()?.SetText(string.Format(LocalizationComponent.TranslateText("RescrapTVShow.Episode", (CultureInfo)null), Model.Number, Model.Name));
+            ToggleComponent.GetComponent<CustomButton>()?.SetText(string.Format(LocalizationComponent.TranslateText("RescrapTVShow.Episode"), Model.Number, Model.Name));
 
             // The checkmark always mirrors Model.Selected, so a recycled row never keeps the
             // previous episode's state.

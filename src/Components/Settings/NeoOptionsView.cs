@@ -129,7 +129,7 @@ namespace Assets.Scripts.Components.Settings
                 selectable.navigation = new Navigation
                 {
                     mode = Navigation.Mode.Explicit,
-                    selectOnUp = previousElement != null ? previousElement : (Selectable) lastElement,
+                    selectOnUp = previousElement != null ? previousElement : lastElement,
                     selectOnDown = element.MainSelectable.navigation.selectOnDown,
                     selectOnLeft = OptionTab,
                     selectOnRight = element.MainSelectable.navigation.selectOnRight
@@ -217,7 +217,7 @@ namespace Assets.Scripts.Components.Settings
             SimpleConfirmPopup confirmPop = null;
             // The popup is created asynchronously and handed back through the callback. If it
             // could not be built, the coroutine stops without side effects.
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleConfirmPopup>("ContextualViews/PopupWindows/OutlinedSimpleConfirmBox", result => confirmPop = result as SimpleConfirmPopup);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleConfirmPopup>("ContextualViews/PopupWindows/OutlinedSimpleConfirmBox", result => confirmPop = result);
             if (confirmPop == null) yield break;
             // ReSharper disable once LocalizableElement
             confirmPop.OnYes = () => { };
@@ -263,7 +263,7 @@ namespace Assets.Scripts.Components.Settings
         private static IEnumerator ShowConfirmCoroutine()
         {
             SimpleConfirmPopup confirmPop = null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleConfirmPopup>("ContextualViews/PopupWindows/OutlinedSimpleConfirmBox", result => confirmPop = result as SimpleConfirmPopup);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleConfirmPopup>("ContextualViews/PopupWindows/OutlinedSimpleConfirmBox", result => confirmPop = result);
             if (confirmPop == null) yield break;
             confirmPop.Init("SettingsTabOptions.ClearCacheTitle", "SettingsTabOptions.ClearCacheDisclaimer");
             // ReSharper disable once LocalizableElement
@@ -283,7 +283,7 @@ namespace Assets.Scripts.Components.Settings
         {
 
             SimpleFlexibleQuestionPopupComponent confirmPop =  null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup", result => confirmPop = result as SimpleFlexibleQuestionPopupComponent);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup", result => confirmPop = result);
             if (confirmPop == null) yield break;
 
             List < SimpleFlexibleQuestionButtonModel > buttons = new List<SimpleFlexibleQuestionButtonModel>();
@@ -406,7 +406,7 @@ namespace Assets.Scripts.Components.Settings
         {
 
             ThemeSelectorComponent themeSelectorView = null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<ThemeSelectorComponent>("ContextualViews/Settings/ThemeSelectorView", result => themeSelectorView = result as ThemeSelectorComponent);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<ThemeSelectorComponent>("ContextualViews/Settings/ThemeSelectorView", result => themeSelectorView = result);
         }
 
         public static void ShowRemoteCustomScreen()
@@ -418,11 +418,11 @@ namespace Assets.Scripts.Components.Settings
         private static IEnumerator ShowRemoteCustomScreenCoroutine()
         {
             PopupNoScrollViewComponent popup = null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<PopupNoScrollViewComponent>("ContextualViews/PopupWindows/PopupNoScroll", result => popup = result as PopupNoScrollViewComponent);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<PopupNoScrollViewComponent>("ContextualViews/PopupWindows/PopupNoScroll", result => popup = result);
             if (popup == null) yield break;
 
             EditCustomRemoteCommandsComponent editCustoms = null;
-            yield return Prefabs.Instance.InstanciateAssetBundleView<EditCustomRemoteCommandsComponent>("ContextualViews/PopupWindows/EditCustomRemoteCommands", popup.Content, result => editCustoms = result as EditCustomRemoteCommandsComponent);
+            yield return Prefabs.Instance.InstanciateAssetBundleView<EditCustomRemoteCommandsComponent>("ContextualViews/PopupWindows/EditCustomRemoteCommands", popup.Content, result => editCustoms = result);
             if (editCustoms == null) yield break;
             popup.title.text = LocalizationComponent.TranslateText("CustomRemoteCommand.Title");
         }
@@ -457,7 +457,7 @@ namespace Assets.Scripts.Components.Settings
         private static IEnumerator ShowActionPopupCoroutine()
         {
             SimpleFlexibleQuestionPopupComponent confirmPop = null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup", result => confirmPop = result as SimpleFlexibleQuestionPopupComponent);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/OutlinedSimpleFlexibleQuestionPopup", result => confirmPop = result);
             if (confirmPop == null) yield break;
 
             List<SimpleFlexibleQuestionButtonModel> buttons = new List<SimpleFlexibleQuestionButtonModel>();
@@ -565,7 +565,7 @@ namespace Assets.Scripts.Components.Settings
         private static IEnumerator ShowEditExcludedArticleInMovieTitleCoroutine()
         {
             PopupNoScrollNewViewComponent popup = null;
-            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<PopupNoScrollNewViewComponent>("ContextualViews/PopupWindows/PopupNoScrollNew", result => popup = result as PopupNoScrollNewViewComponent);
+            yield return Prefabs.Instance.InstanciatePopupComponentWithGrid<PopupNoScrollNewViewComponent>("ContextualViews/PopupWindows/PopupNoScrollNew", result => popup = result);
             if (popup == null) yield break;
 
             // Set as a raw key. The popup is expected to translate titles itself.

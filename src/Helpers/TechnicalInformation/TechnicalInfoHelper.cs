@@ -59,8 +59,7 @@ namespace Assets.Scripts.Helpers.TechnicalInformation
         public static string ConvertAudioTrackToString(AudioTrackTechnicalInfo audioTrackTechnicalInfo)
         {
             //e.g. "EN / AAC / 2.0"
-            var audioTrackString = "";
-            audioTrackString = audioTrackTechnicalInfo.Language?.ToUpperInvariant().ToString();
+            var audioTrackString = audioTrackTechnicalInfo.Language?.ToUpperInvariant();
             if (!string.IsNullOrEmpty(audioTrackString))
             {
                 audioTrackString = audioTrackString.Substring(0, 2);

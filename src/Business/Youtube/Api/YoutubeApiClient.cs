@@ -133,7 +133,7 @@ public static class YoutubeApiClient
         stopwatch.Stop();
         // A null buffer after at least the timeout is treated as a timeout, and the callback is
         // skipped. A null buffer that comes back sooner is still passed on.
-        if (buffer == null && stopwatch.Elapsed.TotalSeconds >= (double)timeout)
+        if (buffer == null && stopwatch.Elapsed.TotalSeconds >= timeout)
         {
             UnityEngine.Debug.LogWarning("Timeout : " + api + function);
             yield break;
