@@ -119,7 +119,6 @@ public class FavouriteSceneHelper
                     yield break;
                 }
 
-                var currentDate = DateTime.Now;
                 var playerProcessExitCode = 0;
                 AbstractPlayerHelper.Instance.OpenWithMpv(path, startTimer, endTimer);
                 AbstractPlayerHelper.Instance.SetIsPlaying(false);

@@ -120,7 +120,6 @@ public class OutlinedDatePopupComponent : MonoBehaviour
 
     private string GetDateFormat(CultureInfo culture)
     {
-        string path = null;
         // These are the long date patterns. A pattern with exactly one 'd' character is taken, so
         // patterns using "dd" or "dddd" are skipped. Null is returned when none fits, which
         // triggers the English fallback.
@@ -135,7 +134,7 @@ public class OutlinedDatePopupComponent : MonoBehaviour
             }
         }
 
-        return path;
+        return null;
     }
 
     private bool _isDisposed;

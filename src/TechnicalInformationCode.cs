@@ -220,8 +220,7 @@ public class VideoColorDepthLogo : ITechnicalInformationLogo
     public string GetDisplayValue()
     {
         // Display only, with no sprite. For example, 10 becomes "10-bit".
-        var retour = _technicalInfo?.VideoColorDepth == null ? null : _technicalInfo.VideoColorDepth + "-bit";
-        return retour;
+        return _technicalInfo?.VideoColorDepth == null ? null : _technicalInfo.VideoColorDepth + "-bit";
     }
 
     public string GetSpritePath()

@@ -34,8 +34,7 @@ namespace Assets.Scripts.Business
 
             var allMatchingFolders = _folders.Where(k => k.Path != null && mediaPath.StartsWith(k.Path));
             var arrayFolder = allMatchingFolders.ToArray();
-            var folderResult = arrayFolder.Where(k2 => k2.Path.Length == arrayFolder.Max(k => k.Path.Length)).FirstOrDefault();
-            return folderResult;
+            return arrayFolder.Where(k2 => k2.Path.Length == arrayFolder.Max(k => k.Path.Length)).FirstOrDefault();
         }
     }
 }

@@ -475,15 +475,13 @@ namespace Assets.Scripts.Business
 
         public string GetGravatarUrl(string email)
         {
-            var md5Email = email;
-
             StringBuilder sb = new StringBuilder();
             sb.Append("https://www.gravatar.com/avatar/");
             // First we need to initialise our hash service
             MD5 md5Hasher = new MD5CryptoServiceProvider();
 
             // Now lets generate our hash using our string
-            byte[] data = md5Hasher.ComputeHash((new UTF8Encoding()).GetBytes(md5Email));
+            byte[] data = md5Hasher.ComputeHash((new UTF8Encoding()).GetBytes(email));
 
             // If you print your data Array, you will see numbers like [0] = 255, this is not helpful as it is a byte[] and not a string!
             for (int i = 0; i < data.Length; i++)
@@ -520,9 +518,7 @@ namespace Assets.Scripts.Business
                 yield break;
             }
 
-            Sprite result2 = null;
-            result2 = Sprite.Create(textureLoaded, new Rect(0f, 0f, textureLoaded.width, textureLoaded.height), new Vector2(0.5f, 0.5f), 96f);
-            onSpriteLoaded(result2);
+            onSpriteLoaded(Sprite.Create(textureLoaded, new Rect(0f, 0f, textureLoaded.width, textureLoaded.height), new Vector2(0.5f, 0.5f), 96f));
         }
 
         public IEnumerator GetTexture2DFromPictureFile(string path, Action<Texture2D> onTextureLoaded)
@@ -953,8 +949,7 @@ namespace Assets.Scripts.Business
                 yield break;
             }
 
-            ThemeSettings themeSettings = null;
-            themeSettings = ThemeSettingsComponent.Instance.BuildThemeSettings(variationName);
+            ThemeSettings themeSettings = ThemeSettingsComponent.Instance.BuildThemeSettings(variationName);
 
             onResult?.Invoke(themeSettings);
             yield break;

@@ -237,8 +237,7 @@ namespace Assets.Scripts.Business
             {
                 // The Java method takes currentUriVideo first, ahead of playlist and nameList,
                 // which differs from this method's own parameter order.
-                var isSuccess = Bridge.CallStatic<bool>("videoPlaylist", Activity, currentUriVideo, playlist, nameList, position, repeat, source);
-                return isSuccess;
+                return Bridge.CallStatic<bool>("videoPlaylist", Activity, currentUriVideo, playlist, nameList, position, repeat, source);
             }
             catch (Exception ex)
             {

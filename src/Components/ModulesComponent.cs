@@ -128,8 +128,7 @@ namespace Assets.Scripts.Components {
             if (modulesResult == null || modulesResult.ErrorCode != ErrorCode.Success) {
                 string errorCode = "NULL";
                 if (modulesResult != null) {
-                    ErrorCode errorCode1 = modulesResult.ErrorCode;
-                    errorCode = errorCode1.ToString();
+                    errorCode = modulesResult.ErrorCode.ToString();
                 }
                 Debug.LogError("Something went wrong when retrieving modules : " + errorCode);
                 yield break;

@@ -7,8 +7,7 @@ namespace Assets.Scripts.Helpers
     {
         public static string ColorToHex(this Color32 color)
         {
-            string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-            return hex;
+            return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
         }
 
         public static Color32 HexToColor(string hex)

@@ -305,10 +305,7 @@ namespace Assets.Scripts.Theme
         /// </summary>
         private string GetDefaultValueForProperty(MenuSettingsPropertyEnum propertyName)
         {
-            MenuSettingsPropertyEnum convertedPropertyName;
-            Enum.TryParse(propertyName.ToString(), out convertedPropertyName);
-
-            switch (convertedPropertyName)
+            switch (propertyName)
             {
                 case MenuSettingsPropertyEnum.ScreenGridCellSubDivision:
                     return "48_48";

@@ -39,8 +39,7 @@ namespace Assets.Scripts.Business.Auth
         public bool ActiveParentalControl { get; set; } = false;
         public static ResumingAuthStepData Load()
         {
-            ResumingAuthStepData data = new ResumingAuthStepData();
-            return data;
+            return new ResumingAuthStepData();
         }
         public void Save()
         {

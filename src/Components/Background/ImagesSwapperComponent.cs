@@ -40,12 +40,9 @@ namespace Assets.Scripts.Components.Background
             _slot = 1;
             if (_imageElementA == null || _imageElementB == null) return;
 
-            Image image1 = _imageElementA.Picture;
-            Image image2 = _imageElementB.Picture;
-
             Color zero = new Color(0, 0, 0, 0);
-            image2.color = zero;
-            image1.color = zero;
+            _imageElementB.Picture.color = zero;
+            _imageElementA.Picture.color = zero;
 
             _imageElementA.Picture.type = _imageElementB.Picture.type = Sliced ? Image.Type.Sliced : Image.Type.Simple;
         }

@@ -83,8 +83,7 @@ namespace Assets.Scripts.Components.Layout
                 _lastSize = Parent.rect.size;
                 // With zero cells this gives infinity or NaN, and IsCorrect then leaves the size
                 // untouched.
-                float result = _lastSize.x / HorizontalCells;
-                return result;
+                return _lastSize.x / HorizontalCells;
             }
         }
 
@@ -96,8 +95,7 @@ namespace Assets.Scripts.Components.Layout
             get
             {
                 _lastSize = Parent.rect.size;
-                float result = _lastSize.y / VerticalCells;
-                return result;
+                return _lastSize.y / VerticalCells;
             }
         }
 

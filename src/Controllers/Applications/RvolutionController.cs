@@ -163,8 +163,7 @@ namespace Assets.Scripts.Controllers.Applications
         {
             get
             {
-                var stateResult = _currentState;
-                return stateResult ?? new StateResult
+                return _currentState ?? new StateResult
                 {
                     Movie = 0,
                     TvShow = 0,

@@ -203,16 +203,13 @@ namespace Assets.Scripts.Helpers.BlurayHelpers
             switch (count)
             {
                 case 1:
-                    int onebyte = _mplsData.Skip(start).Take(1).First();
-                    return onebyte;
+                    return _mplsData.Skip(start).Take(1).First();
                 case 2:
                     var twobytes = _mplsData.Skip(start).Take(count).ToArray();
-                    var int16Value = ReadInt16(twobytes);
-                    return int16Value;
+                    return ReadInt16(twobytes);
                 case 4:
                     var fourbytes = _mplsData.Skip(start).Take(count).ToArray();
-                    var int32Value = ReadInt32(fourbytes);
-                    return int32Value;
+                    return ReadInt32(fourbytes);
             }
             return -1;
         }
@@ -220,8 +217,7 @@ namespace Assets.Scripts.Helpers.BlurayHelpers
         private BitArray GetBitArrayFromByte(int bytePos)
         {
             byte byteValue = _mplsData.Skip(bytePos).Take(1).First();
-            BitArray bitArray = new BitArray(new byte[] { byteValue });
-            return bitArray;
+            return new BitArray(new byte[] { byteValue });
         }
 
         /// <summary>

@@ -494,8 +494,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
                 // Distinct removes roots that several drives share. Each root is used as both the
                 // name and the path.
-                var resultVolumes = tempPathList.Distinct().Select(k => Rvolution.Api.Common.Results.FolderInfo.Create(k, k, Rvolution.Api.Common.Results.FolderInfoType.RvolutionScanShare, Rvolution.Api.Common.Results.BrowseStorageMethod.LocalPath)).ToArray();
-                return resultVolumes;
+                return tempPathList.Distinct().Select(k => Rvolution.Api.Common.Results.FolderInfo.Create(k, k, Rvolution.Api.Common.Results.FolderInfoType.RvolutionScanShare, Rvolution.Api.Common.Results.BrowseStorageMethod.LocalPath)).ToArray();
             }
             catch (Exception e)
             {

@@ -85,8 +85,7 @@ namespace Assets.Scripts.Helpers.ScreenHelpers
         {
             float width = Screen.width / ScreenDpi;
             float heigh = Screen.height / ScreenDpi;
-            Vector2 screenDimensions = new Vector2(width, heigh);
-            return screenDimensions;
+            return new Vector2(width, heigh);
         }
 
         private static float GetCurrentScreenDiagonalFromDimensionInInches(float width, float height)

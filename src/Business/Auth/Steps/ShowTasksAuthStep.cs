@@ -40,8 +40,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            var message = LocalizationComponent.TranslateText("AuthView.ShowTasks");
-            return message;
+            return LocalizationComponent.TranslateText("AuthView.ShowTasks");
         }   
     }
 }

@@ -26,8 +26,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            var message = LocalizationComponent.TranslateText("");
-            return message;
+            return LocalizationComponent.TranslateText("");
         }   
 
         private void DisplayTip()

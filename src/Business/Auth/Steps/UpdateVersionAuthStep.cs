@@ -58,8 +58,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            var message = LocalizationComponent.TranslateText("AuthView.UpdateVersions");
-            return message;
+            return LocalizationComponent.TranslateText("AuthView.UpdateVersions");
         }
 
         private IEnumerator CheckUpdateServer()

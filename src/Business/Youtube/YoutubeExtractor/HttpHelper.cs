@@ -47,8 +47,7 @@ namespace Assets.Scripts.Business.Youtube.YoutubeExtractor
             using (Stream responseStream = response.GetResponseStream())
             using (var sr = new StreamReader(responseStream))
             {
-                string strContent = sr.ReadToEnd();
-                return strContent;
+                return sr.ReadToEnd();
             }
         }
     }
