@@ -96,7 +96,7 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
         }
     }
 
-    private IEnumerator GetAnimatedBackgroundInfo(Guid buttonId, Action<GetAnimatedBackgroundInfoResult> animatedBackgroundId)
+    private IEnumerator GetAnimatedBackgroundInfo(Guid buttonId, Action<GetAnimatedBackgroundInfoResult> onResult)
     {
         GetAnimatedBackgroundInfoResult getAnimatedBackgroundInfoResult = null;
         yield return VelmeLin.GetAnimatedBackgroundInfo(buttonId, result => getAnimatedBackgroundInfoResult = result);
@@ -107,9 +107,9 @@ public class AnimatedBackgroundManagerComponent : MonoBehaviour
 
         // On failure or a missing id the callback is never called, so the caller's result stays
         // null.
-        if (animatedBackgroundId != null && getAnimatedBackgroundInfoResult.AnimatedBackgroundId != null)
+        if (onResult != null && getAnimatedBackgroundInfoResult.AnimatedBackgroundId != null)
         {
-            animatedBackgroundId(getAnimatedBackgroundInfoResult);
+            onResult(getAnimatedBackgroundInfoResult);
         }
     }
 

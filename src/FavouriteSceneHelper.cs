@@ -314,13 +314,13 @@ public class FavouriteSceneHelper
     /// <summary>
     /// Passes null when no thumbnail was produced.
     /// </summary>
-    public IEnumerator WaitEndOfThumbnailCreation(Action<byte[]> thumbnailHashResult)
+    public IEnumerator WaitEndOfThumbnailCreation(Action<byte[]> onResult)
     {
         while (IsThumbnailBeingTaken)
         {
             yield return null;
         }
-        thumbnailHashResult(_thumbnailBytes);
+        onResult(_thumbnailBytes);
     }
 
     bool IsIsoFile(string filePath)

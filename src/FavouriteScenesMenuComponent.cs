@@ -384,12 +384,12 @@ public class FavouriteScenesMenuComponent : BaseMenuComponent
         communityScenes.RemoveRange(0, variants.Length);
 
         // Ties keep their start order, because OrderByDescending is a stable sort.
-        var variantToShorter = variants.OrderByDescending(k => k.Rating100).First();
+        var representative = variants.OrderByDescending(k => k.Rating100).First();
 
         // A value other than -1 marks this button as the one shown in the community list.
         // RefreshVariantFavouriteScenes filters that button out of its own group's variants.
-        variantToShorter.VariantGroupStartTimer = firstSceneOfGroup.StartTimerInSeconds;
-        return variantToShorter;
+        representative.VariantGroupStartTimer = firstSceneOfGroup.StartTimerInSeconds;
+        return representative;
     }
 
     public IEnumerator CreateFavouriteSceneCoroutine()

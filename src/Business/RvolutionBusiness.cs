@@ -541,15 +541,15 @@ namespace Assets.Scripts.Business
 
             try
             {
-                var temp = www.textureNonReadable;
+                var texture = www.textureNonReadable;
 
-                if (!DeviceHelper.Instance.IsPictureSupported(temp.width, temp.height))
+                if (!DeviceHelper.Instance.IsPictureSupported(texture.width, texture.height))
                 {
                     onTextureLoaded(null);
                     yield break;
                 }
 
-                onTextureLoaded(temp);
+                onTextureLoaded(texture);
             }
             catch (Exception e)
             {
@@ -1699,19 +1699,19 @@ namespace Assets.Scripts.Business
             {
                 return;
             }
-            string pattern1 = @"[\?|\&]([^=]+)\=([^&]+)";
-            foreach (Match m2 in Regex.Matches(url, pattern1))
+            string pattern = @"[\?|\&]([^=]+)\=([^&]+)";
+            foreach (Match match in Regex.Matches(url, pattern))
             {
-                if (m2.Groups.Count >= 2)
+                if (match.Groups.Count >= 2)
                 {
-                    var key = m2.Groups[1].Value.ToLowerInvariant();
+                    var key = match.Groups[1].Value.ToLowerInvariant();
                     if (!LaunchArguments.ContainsKey(key))
                     {
-                        LaunchArguments.Add(key, m2.Groups[2].Value);
+                        LaunchArguments.Add(key, match.Groups[2].Value);
                     }
                     else
                     {
-                        LaunchArguments[key] = m2.Groups[2].Value;
+                        LaunchArguments[key] = match.Groups[2].Value;
                     }
                 }
             }

@@ -87,9 +87,9 @@ namespace Assets.Scripts.Helpers
                 yield break;
             }
             
-            var path2 = @"\\" + hostnameResult + @"\Videos\.RvolutionToken";
+            var tokenFolderPath = @"\\" + hostnameResult + @"\Videos\.RvolutionToken";
 
-            Folder folder = new Folder { Path = path2, Host = hostnameResult, UserName = "guest", UserCryptedPassword = "" };
+            Folder folder = new Folder { Path = tokenFolderPath, Host = hostnameResult, UserName = "guest", UserCryptedPassword = "" };
             string mountedPath = "";
             yield return AbstractPathHelper.Instance.GetContextualFolderPath(folder, res =>
             {

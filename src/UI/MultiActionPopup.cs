@@ -222,7 +222,7 @@ namespace Assets.Scripts.UI
         /// </summary>
         /// <param name="curr"></param>
         /// <returns></returns>
-        private int SetCurrentlySelectedIndex(Selectable curr)
+        private int GetChoiceIndex(Selectable curr)
         {
             for(var i = 0; i < _currentlyUsedButtonsCount; i++)
             {
@@ -404,7 +404,7 @@ namespace Assets.Scripts.UI
                 popupValue.OnHighlightCatcher.OnHighlightActions = new UnityEngine.Events.UnityEvent();
                 popupValue.OnHighlightCatcher.OnHighlightActions.AddListener(() =>
                 {
-                    _currentlySelectedIndex = SetCurrentlySelectedIndex(button);
+                    _currentlySelectedIndex = GetChoiceIndex(button);
                 });
 
                 // Builds a vertical chain: this button points up to the one before it, and that

@@ -190,21 +190,21 @@ namespace Assets.Scripts.Components.EditMedia
                                                    where x.Code.StartsWith(letter)
                                                    select x).ToList());
             }
-            int i2 = 0;
+            int visibleIndex = 0;
             foreach (var language in currentSelectedLanguages)
             {
                 // Hidden codes from Prepare are matched case-insensitively. They are skipped
-                // before i2 increases, so the remaining buttons fill the grid with no gaps.
+                // before visibleIndex increases, so the remaining buttons fill the grid with no gaps.
                 if (_hiddenLanguages == null || !_hiddenLanguages.Any(k => language.Code.ToUpperInvariant() == k.ToUpperInvariant()))
                 {
                     GameObject el = Instantiate(_languageButtonTemplate, _languageMenu.gameObject.transform);
                     CustomButton buttonComp = el.GetComponent<CustomButton>();
                     GridElement articleElement = el.GetComponent<GridElement>();
                     articleElement.Parent = _languageMenu;
-                    // Position comes from the visible index i2, e.g. i2 = 9 goes to row 1, column
+                    // Position comes from visibleIndex, e.g. visibleIndex = 9 goes to row 1, column
                     // 1.
-                    articleElement.RelativePosition.x = GetColumnNumber(i2);
-                    articleElement.RelativePosition.y = GetRow(i2);
+                    articleElement.RelativePosition.x = GetColumnNumber(visibleIndex);
+                    articleElement.RelativePosition.y = GetRow(visibleIndex);
                     articleElement.Recalculate();
                     buttonComp.SetText(language.Code.ToUpperInvariant());                                   
                     buttonComp.OnSelected += () =>
@@ -221,29 +221,29 @@ namespace Assets.Scripts.Components.EditMedia
                     navigation.mode = Navigation.Mode.Explicit;
                     Selectable lastLanguages = null;
 
-                    if (GetRow(i2) == 0)
+                    if (GetRow(visibleIndex) == 0)
                     {
                         navigation.selectOnUp = _entranceHeader.Selectable;
                     }
                     else
                     {
-                        // The button directly above sits at i2 minus the column count. This is
+                        // The button directly above sits at visibleIndex minus the column count. This is
                         // valid because every visible button before it has already been added.
-                        lastLanguages = _languageMenuElements[i2 - _columnCount].GetComponent<Selectable>();
+                        lastLanguages = _languageMenuElements[visibleIndex - _columnCount].GetComponent<Selectable>();
                         navigation.selectOnUp = lastLanguages;
                         _navigationHelper.AddNavigation(lastLanguages, NavDirection.DOWN, buttonComp);
                     }
-                    if (GetColumnNumber(i2) == 0)
+                    if (GetColumnNumber(visibleIndex) == 0)
                     {
                         navigation.selectOnLeft = null;
                     }
-                    if(GetColumnNumber(i2) == 5)
+                    if(GetColumnNumber(visibleIndex) == 5)
                     {
                         navigation.selectOnRight = null;
                     }
                     // Left goes to the previously added button, the grid neighbour in the same
                     // row.
-                    if (GetColumnNumber(i2) != 0)
+                    if (GetColumnNumber(visibleIndex) != 0)
                     {
                         var lastLetters = _languageMenuElements.Last().GetComponent<Selectable>();
                         navigation.selectOnLeft = lastLetters;
@@ -254,7 +254,7 @@ namespace Assets.Scripts.Components.EditMedia
                     buttonComp.navigation = navigation;
                     el.SetActive(true);
                     _languageMenuElements.Add(el);
-                    i2++;
+                    visibleIndex++;
                 }
             }
         }

@@ -95,8 +95,8 @@ namespace Assets.Scripts.Components.Synopsis
 
             if (userLanguageAudioTrack != null)
             {
-                var audioTracksWithoutFrentch = audioTracks.Where(k => k != userLanguageAudioTrack).ToArray();
-                resultAudioTrack.AddRange(audioTracksWithoutFrentch);
+                var audioTracksWithoutUserLanguage = audioTracks.Where(k => k != userLanguageAudioTrack).ToArray();
+                resultAudioTrack.AddRange(audioTracksWithoutUserLanguage);
                 resultAudioTrack.Insert(Math.Min(resultAudioTrack.Count, audioTrackCountNeeded -1), userLanguageAudioTrack);
             }
             else

@@ -1480,17 +1480,17 @@ namespace Assets.Scripts.Controllers.Applications
                         yield break;
                 }
 
-                RescrapToEmptyResult onResult = null;
+                RescrapToEmptyResult rescrapToEmptyResult = null;
                 // 0 is passed as the last argument of RescrapToEmptyItem.
-                yield return VelmeLin.RescrapToEmptyItem(getPath.MediaPathHash.Path, getPath.MediaPathHash.Hash, itemType, 0, result => onResult = result);
-                if (onResult == null || onResult.ErrorCode != ErrorCode.Success)
+                yield return VelmeLin.RescrapToEmptyItem(getPath.MediaPathHash.Path, getPath.MediaPathHash.Hash, itemType, 0, result => rescrapToEmptyResult = result);
+                if (rescrapToEmptyResult == null || rescrapToEmptyResult.ErrorCode != ErrorCode.Success)
                 {
                     NotificatorComponent.Instance.Show("Messages.ScrapRequestError", NotificationType.Information);
                     _isLoadingView = false;
                     yield break;
                 }
 
-                yield return ApplyButtonRefresh(onResult.ButtonToRefresh);
+                yield return ApplyButtonRefresh(rescrapToEmptyResult.ButtonToRefresh);
                 _isLoadingView = false;
             }
         }
@@ -2041,7 +2041,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                     // Disk deletion runs on a worker thread, because removing a large folder can
                     // take long.
-                    var extractMethod = new ThreadedMethod(() =>
+                    var deleteMethod = new ThreadedMethod(() =>
                     {
                         try
                         {
@@ -2073,7 +2073,7 @@ namespace Assets.Scripts.Controllers.Applications
                         }
                     });
 
-                    yield return extractMethod.WaitThreadOver();
+                    yield return deleteMethod.WaitThreadOver();
                 }                
             }
                         
@@ -2458,7 +2458,7 @@ namespace Assets.Scripts.Controllers.Applications
         public IEnumerator ClearCacheCoroutine()
         {
             bool success = true;
-            ThreadedMethod extractMethod = new ThreadedMethod(() =>
+            ThreadedMethod deleteMethod = new ThreadedMethod(() =>
             {
                 try
                 {
@@ -2490,7 +2490,7 @@ namespace Assets.Scripts.Controllers.Applications
                 }
             });
 
-            yield return extractMethod.WaitThreadOver();
+            yield return deleteMethod.WaitThreadOver();
 
             // success is written by the worker thread and read here only after WaitThreadOver has
             // returned.

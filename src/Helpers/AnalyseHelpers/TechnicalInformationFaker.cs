@@ -82,7 +82,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
             {
                 return GetFakeBluRay4kHDRInfos(twoLetterIsoLanguages);
             }
-            return GetFakeBluRayInfos(twoLetterIsoLanguages);
+            return GetFakeStandardBluRayInfos(twoLetterIsoLanguages);
         }
 
         private bool IsNameContainsUHDTag(string name)
@@ -177,7 +177,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
         /// </summary>
         /// <param name="twoLetterIsoLanguages">Langue du media audio et sous-titres</param>
         /// <returns>Informations techniques sur un Blu-Ray standard</returns>
-        private TechnicalInfo GetFakeBluRayInfos(string twoLetterIsoLanguages)
+        private TechnicalInfo GetFakeStandardBluRayInfos(string twoLetterIsoLanguages)
         {
             var technicalInfo = new TechnicalInfo
             {

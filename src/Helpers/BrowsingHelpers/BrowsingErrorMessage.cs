@@ -102,10 +102,10 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 return;
             }
 
-            var error2 = exception as BrowsingException;
-            if (error2 != null)
+            var browsingException = exception as BrowsingException;
+            if (browsingException != null)
             {
-                PrepareErrorMessageIfNeeded(error2.BrowsingError);
+                PrepareErrorMessageIfNeeded(browsingException.BrowsingError);
                 return;
             }
 

@@ -57,8 +57,8 @@ namespace Assets.Scripts.Helpers.ScreenHelpers
             {
                 // This depends on ScreenDpi, which is 0 unless it is set before the class first
                 // loads. Dividing by 0 gives infinite dimensions.
-                Vector2 screenDimensions1 = GetCurrentScreenDimensionsInInches();
-                float diagonal = GetCurrentScreenDiagonalFromDimensionInInches(screenDimensions1.x, screenDimensions1.y);
+                Vector2 screenDimensions = GetCurrentScreenDimensionsInInches();
+                float diagonal = GetCurrentScreenDiagonalFromDimensionInInches(screenDimensions.x, screenDimensions.y);
                 CurrentDevice = new PhysicalDeviceType { Name = "", Diagonal = diagonal, Width = Screen.width, Height = Screen.height };
             }
         }

@@ -65,11 +65,11 @@ namespace Assets.Scripts.Business.Auth.Steps
                     // Falls back to "1.0.3" when the server gives no minimum client version; that
                     // value is also passed to the updater.
                     string versionString = string.IsNullOrEmpty(_context.CheckDatabaseResult.MinimumClientVersion) ? "1.0.3" : _context.CheckDatabaseResult.MinimumClientVersion;
-                    SimpleFlexibleQuestionButtonModel[] actionSetLocal128 = ActionForIncompatibleDatabaseVersionPopUp(versionString);
+                    SimpleFlexibleQuestionButtonModel[] incompatibleVersionActions = ActionForIncompatibleDatabaseVersionPopUp(versionString);
                     // Set before the popup opens, so closing it without a button leaves
                     // CollectionVersionTooHigh in place.
                     _context.CurrentConnectError = ConnectErrorEnum.CollectionVersionTooHigh;
-                    yield return ShowErrorCoroutine(actionSetLocal128, ConnectErrorEnum.CollectionVersionTooHigh, versionString);
+                    yield return ShowErrorCoroutine(incompatibleVersionActions, ConnectErrorEnum.CollectionVersionTooHigh, versionString);
                     break;
                 case ErrorCode.MigrationFail:
                     SimpleFlexibleQuestionButtonModel[] actionSetLocal = ActionForMigrationFail();

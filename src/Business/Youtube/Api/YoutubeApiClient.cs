@@ -164,10 +164,10 @@ public static class YoutubeApiClient
             object value = propertyInfo.GetValue(request, null);
             if (value != null)
             {
-                string value2 = value.ToString();
-                if (!string.IsNullOrEmpty(value2))
+                string valueText = value.ToString();
+                if (!string.IsNullOrEmpty(valueText))
                 {
-                    stringBuilder.AppendFormat("{0}{1}={2}", isFirstElt ? "?" : "&", WWW.EscapeURL(propertyInfo.Name), WWW.EscapeURL(value2));
+                    stringBuilder.AppendFormat("{0}{1}={2}", isFirstElt ? "?" : "&", WWW.EscapeURL(propertyInfo.Name), WWW.EscapeURL(valueText));
 
                     if (isFirstElt)
                     {
