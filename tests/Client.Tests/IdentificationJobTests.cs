@@ -65,12 +65,7 @@ namespace Client.Tests
             EngineLoop.RunFrame();
             // The folder the selector's popups (not written) hand back, chosen twice: the second
             // time it is refused as the same disk folder.
-            var chosen = new List<FolderSelectorInfo>
-            {
-                new FolderSelectorInfo("Local drives", "/Volumes", FolderSelectorEntryType.LocalDrives),
-                new FolderSelectorInfo("disk", disk.Root, FolderSelectorEntryType.LocalDisk),
-                new FolderSelectorInfo("Films", films, FolderSelectorEntryType.Folder),
-            };
+            var chosen = Chosen(disk, films);
             manager.UpdateFolderInfos(FolderType.Medias, chosen);
             manager.UpdateFolderInfos(FolderType.Medias, chosen);
             manager.OnCancel();
@@ -89,12 +84,7 @@ namespace Client.Tests
             var films = Directory.CreateDirectory(Path.Combine(disk.Root, "Films")).FullName;
             var manager = FoldersManager();
             EngineLoop.RunFrame();
-            var chosen = new List<FolderSelectorInfo>
-            {
-                new FolderSelectorInfo("Local drives", "/Volumes", FolderSelectorEntryType.LocalDrives),
-                new FolderSelectorInfo("disk", disk.Root, FolderSelectorEntryType.LocalDisk),
-                new FolderSelectorInfo("Films", films, FolderSelectorEntryType.Folder),
-            };
+            var chosen = Chosen(disk, films);
             manager.UpdateFolderInfos(FolderType.Medias, chosen);
             EngineLoop.RunFrame();
 
@@ -300,6 +290,17 @@ namespace Client.Tests
 
 
         /// <summary>The folders manager's view: its list and the folder row with its texts.</summary>
+        /// <summary>What the folder selector's popups (not written) hand back for a folder of a local disk.</summary>
+        private static List<FolderSelectorInfo> Chosen(LocalDisk disk, string folder)
+        {
+            return new List<FolderSelectorInfo>
+            {
+                new FolderSelectorInfo("Local drives", "/Volumes", FolderSelectorEntryType.LocalDrives),
+                new FolderSelectorInfo("disk", disk.Root, FolderSelectorEntryType.LocalDisk),
+                new FolderSelectorInfo(Path.GetFileName(folder), folder, FolderSelectorEntryType.Folder),
+            };
+        }
+
         private static FoldersManagerComponent FoldersManager()
         {
             var root = new GameObject("folders");
