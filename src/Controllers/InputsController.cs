@@ -69,8 +69,8 @@ namespace Assets.Scripts.Controllers
         }
 
         /// <summary>
-        /// Arrow keys are throttled by the cooldown, so with the default of 1.0 a held arrow moves
-        /// at most once per second.
+        /// A fresh arrow press is handled at once; a held arrow is throttled by the cooldown, so with
+        /// the default of 1.0 it moves at most once per second.
         /// </summary>
         private void CheckArrowKeys()
         {

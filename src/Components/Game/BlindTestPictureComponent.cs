@@ -337,8 +337,8 @@ namespace Assets.Scripts.Components.Game
             }
 
             // Classic and Zen need at least as many usable videos as chosen rounds; in the other
-            // modes needed equals videos.Count, so this check only fails there when no video
-            // qualifies is never true, and an empty library passes.
+            // modes needed equals videos.Count. Every mode also needs as many distinct titles as a
+            // round shows answers, so an empty library is refused too.
             int needed = _gameMode == GameModeEnum.Classic || _gameMode == GameModeEnum.Zen ? _roundsChoseByUser : videos.Count;
 
             if (videos.Count < needed || _availableVideosName.Distinct().Count() < GameLevels[_indexDifficulty].AnswersCount)
