@@ -47,7 +47,6 @@ namespace Assets.Scripts.Components.Subtitles
         private int _maxFlag = 11;
 
         private string _currentLanguage;
-        private Coroutine _searchSubtitlesCoroutine;
         private bool _downloadingSubtitle;
         private IEnumerator _searchSubtitlesRoutine;
         private IEnumerator _downloadSubtitleRoutine;
@@ -69,7 +68,7 @@ namespace Assets.Scripts.Components.Subtitles
             _currentLanguage = _flagTabs[_flagIndex].GetLanguage();
             // The first search skips the delay because no navigation is in progress yet.
             _searchSubtitlesRoutine = SearchSubtitlesCoroutine(false);
-            _searchSubtitlesCoroutine = StartCoroutine(_searchSubtitlesRoutine);
+            StartCoroutine(_searchSubtitlesRoutine);
         }
 
         private void InitUserLanguages()
@@ -193,16 +192,12 @@ namespace Assets.Scripts.Components.Subtitles
 
             // Only one search runs at a time. A pending search for the previously selected
             // language is abandoned before the new one starts.
-            if (_searchSubtitlesCoroutine != null)
-            {
-                StopCoroutine(_searchSubtitlesCoroutine);
-                (_searchSubtitlesRoutine as IDisposable)?.Dispose();
-            }
+            StopAndRelease(_searchSubtitlesRoutine);
 
             // Uses the default half-second delay, so quickly stepping through flags only sends a
             // request for the flag the user stops on.
             _searchSubtitlesRoutine = SearchSubtitlesCoroutine();
-            _searchSubtitlesCoroutine = StartCoroutine(_searchSubtitlesRoutine);
+            StartCoroutine(_searchSubtitlesRoutine);
         }
 
         private void RefreshFlags()
@@ -238,19 +233,23 @@ namespace Assets.Scripts.Components.Subtitles
             InputsController.OnRight -= SelectNextFlag;
             InputsController.OnLeft -= SelectPreviousFlag;
 
-            if (_downloadSubtitleRoutine != null)
-            {
-                StopCoroutine(_downloadSubtitleRoutine);
-                (_downloadSubtitleRoutine as IDisposable)?.Dispose();
-            }
-
-            if (_searchSubtitlesRoutine != null)
-            {
-                StopCoroutine(_searchSubtitlesRoutine);
-                (_searchSubtitlesRoutine as IDisposable)?.Dispose();
-            }
+            StopAndRelease(_downloadSubtitleRoutine);
+            StopAndRelease(_searchSubtitlesRoutine);
 
             Destroy(gameObject);
+        }
+
+        /// <summary>
+        /// A stopped routine runs none of its finally blocks, so it is disposed too, which releases
+        /// its loading item and mounted path.
+        /// </summary>
+        private void StopAndRelease(IEnumerator routine)
+        {
+            if (routine != null)
+            {
+                StopCoroutine(routine);
+                (routine as IDisposable)?.Dispose();
+            }
         }
 
         public IEnumerator SearchSubtitlesCoroutine(bool delayBeforeRequest = true)
