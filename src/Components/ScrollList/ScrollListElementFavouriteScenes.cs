@@ -175,11 +175,7 @@ namespace Assets.Scripts.Components.ScrollList
                 else
                 {
                     this._background.sprite = sprite;
-                    if (_thumbnailSprite != null)
-                    {
-                        Destroy(_thumbnailSprite.texture);
-                        Destroy(_thumbnailSprite);
-                    }
+                    ReleaseThumbnail();
                     _thumbnailSprite = sprite;
                     _background.color = new Color(255, 255, 255, 1);
                 }
@@ -217,6 +213,14 @@ namespace Assets.Scripts.Components.ScrollList
         /// The last thumbnail this tile made goes with the tile.
         /// </summary>
         private void OnDestroy()
+        {
+            ReleaseThumbnail();
+        }
+
+        /// <summary>
+        /// Destroys the thumbnail this tile made last, its texture with it.
+        /// </summary>
+        private void ReleaseThumbnail()
         {
             if (_thumbnailSprite != null)
             {
