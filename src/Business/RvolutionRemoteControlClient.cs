@@ -74,15 +74,16 @@ namespace Assets.Scripts.Business
 			sw.Stop();
 			if(response == null)
 			{
-				// A null response counts as a timeout only once the whole timeout has elapsed.
-				// Otherwise it is still reported to the caller as a failed request.
+				// A null response is logged as a timeout only once the whole timeout has elapsed;
+				// either way it is reported to the caller as a failed request.
 				if (sw.Elapsed.TotalSeconds >= timeout)
 				{
 					Debug.LogWarning("Timeout : " + url);
-					if (onResult != null) onResult(ErrorCode.ErrorTimeout);
-					yield break;
 				}
-				Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + true);
+				else
+				{
+					Debug.LogWarning(url + " : " + sw.Elapsed + " Error : " + true);
+				}
 				if (onResult != null) onResult(ErrorCode.ErrorTimeout);
 				yield break;
             }

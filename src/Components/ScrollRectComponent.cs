@@ -56,7 +56,7 @@ namespace Assets.Scripts.Components
             ButtonLineComponent line = ButtonLines.FirstOrDefault(k => k.LineIndex == _currentPosition.y);
             if (line == null) return null;
             if (line.GetButtonModels == null || line.GetButtonModels.Length == 0) return null;
-            if (_currentPosition.x >= line.GetButtonCount || _currentPosition.x >= line.GetButtonModels.Length) return null;
+            if (_currentPosition.x >= line.GetButtonModels.Length) return null;
             return line.GetButtonModels[_currentPosition.x];
         }
         private void Start()
