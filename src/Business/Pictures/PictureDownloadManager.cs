@@ -204,12 +204,13 @@ namespace Assets.Scripts.Business.Pictures
 	}
 
 	/// <summary>
-	/// Registers the key on construction and removes it on Dispose. Use it only in a using block so
-	/// waiters are released.
+	/// Registers the key on construction and removes it on Dispose, in PictureDownloadManager's set
+	/// or in the holder given. Use it only in a using block so waiters are released.
 	/// </summary>
 	public class PictureDownloadTask : System.IDisposable
 	{
 		private string _url;
+		private DownloadsListHolder _holder;
 
 		public PictureDownloadTask(string url)
 		{
@@ -217,8 +218,20 @@ namespace Assets.Scripts.Business.Pictures
 			PictureDownloadManager.Instance.RegisterDownload(_url);
 		}
 
+		public PictureDownloadTask(string url, DownloadsListHolder holder)
+		{
+			_url = url;
+			_holder = holder;
+			_holder.RegisterDownload(_url);
+		}
+
 		public void Dispose()
 		{
+			if (_holder != null)
+			{
+				_holder.UnRegisterDownload(_url);
+				return;
+			}
 			PictureDownloadManager.Instance.UnRegisterDownload(_url);
 		}
 	}

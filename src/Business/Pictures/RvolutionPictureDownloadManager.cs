@@ -139,7 +139,7 @@ namespace Assets.Scripts.Business.Pictures
         private IEnumerator DownloadPictureFromUrl(string url, string dest, bool showLoadingBar)
         {
             // The key given here is the same url that the Ask method checks and waits on.
-            using (new PictureDownloadTask(url))
+            using (new PictureDownloadTask(url, PendingDownloads))
             {
                 byte[] bytes = null;
 
@@ -172,7 +172,7 @@ namespace Assets.Scripts.Business.Pictures
             byte[] bytes = null;
             // The key format must stay identical to the one in AskDownloadFromRvolutionServer, or
             // waiters never see it.
-            using (new PictureDownloadTask(string.Format("{0}_{1}x{2}", hash, width, height)))
+            using (new PictureDownloadTask(string.Format("{0}_{1}x{2}", hash, width, height), PendingDownloads))
             {
                 yield return VelmeLin.GetPictureFromRvolutionServer(hash, width, height, showLoadingBar, data => bytes = data);
 
@@ -261,7 +261,7 @@ namespace Assets.Scripts.Business.Pictures
         private IEnumerator DownloadThumbnail(string thumbnailHash, string dest, bool showLoadingBar)
         {
             byte[] bytes = null;
-            using (new PictureDownloadTask(thumbnailHash))
+            using (new PictureDownloadTask(thumbnailHash, PendingDownloads))
             {
                 // The write happens inside the using block, so waiters resume only after the file
                 // is on disk.
