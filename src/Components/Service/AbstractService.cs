@@ -50,6 +50,17 @@ namespace Assets.Scripts.Components.Service
             _httpServer = new HttpServer();
             yield return _httpServer.Start(OnMessage).WaitThreadOver();
         }
+
+        /// <summary>
+        /// The server is stopped with this object, so that its port is free for the next Init.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (_httpServer != null)
+            {
+                _httpServer.Stop();
+            }
+        }
         
         /// <summary>
         /// "/Play" maps to the "PlayRequest" handler; unknown paths give 404. The body is

@@ -38,6 +38,17 @@ namespace Assets.Scripts.Framework.HttpServer
             });
         }
 
+        /// <summary>
+        /// Stops listening and frees the port.
+        /// </summary>
+        public void Stop()
+        {
+            if (_listener != null)
+            {
+                _listener.Close();
+            }
+        }
+
         private void OnContext(IAsyncResult asyncResult)
         {
             HttpListenerContext context;
