@@ -243,9 +243,9 @@ namespace Assets.Scripts.Components.FolderMobile
                         prevFolder = InstanciateDeviceBeforeLast(prevFolder, t);
                     }
                 }
-
-                Loading.SetActive(false);
             }
+
+            Loading.SetActive(false);
         }
 
 
