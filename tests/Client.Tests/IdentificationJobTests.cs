@@ -236,6 +236,30 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job59_LongResultListScrolledToItsMiddle_HoldsTheRowsInView()
+        {
+            var root = new GameObject("rescrap");
+            root.SetActive(false);
+            var results = ScrollList<ScrollListRescrapResult, SearchEntity, RescrapViewComponent>(root);
+            results.SpacingInPixel = 50;
+            results.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 500);
+            var row = Fields.Child<ScrollListElementRescrapResult>(root, "result");
+            row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(800, 50);
+            Fields.Set(row, "_title", Fields.Child<Text>(row.gameObject, "title"));
+            Fields.Set(row, "_background", Fields.Child<Image>(row.gameObject, "background"));
+            row.gameObject.SetActive(false);
+            root.SetActive(true);
+            results.Init(row.gameObject, null);
+            results.Add(Enumerable.Range(0, 100).Select(k => new SearchEntity { Title = "Title " + k }).ToArray());
+
+            results.ScrollRect.verticalNormalizedPosition = 0.5f;
+            results.OnScroll(null);
+
+            // Rows of 50 px every 100 px: the 500 px viewport's centre, 4975 px down, shows rows 47 to 52.
+            Assert.Subset(results.GetPool().Select(k => k.Index).ToHashSet(), Enumerable.Range(47, 6).ToHashSet());
+        }
+
+        [Fact]
         public void Job60_ResetToEmptyFromTheBar_MakesTheMovieAnUnidentifiedVideo()
         {
             using var server = EditJobTests.SignedIn();

@@ -560,7 +560,7 @@ namespace Assets.Scripts.Components.ScrollList
 
 				// verticalNormalizedPosition is 1 at the top, so it is inverted to measure
 				// distance from the top.
-				index = Mathf.FloorToInt(Mathf.Lerp(minLength, maxLength, 1 - ScrollRect.verticalNormalizedPosition) / PrefabHeightInPixel);
+				index = Mathf.FloorToInt((Mathf.Lerp(minLength, maxLength, 1 - ScrollRect.verticalNormalizedPosition) - PaddingInPixel.top) / (PrefabHeightInPixel + SpacingInPixel));
 			}
 			else
 			{
