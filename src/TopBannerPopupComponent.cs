@@ -416,6 +416,9 @@ public class TopBannerPopupComponent : MonoBehaviour
 			_loadingImageCoroutine = StartCoroutine(LoadHeaderImage(logo));
 		};
 		//onClick event handling
+		// A reused button drops the handler its earlier category added, so one click sends one
+		// selection.
+		headerButtonComp.ResetOnClick();
 		headerButtonComp.OnClick += (int headerIndex) =>
 		{
 			// The category and the header are read when the click happens, so the value sent is

@@ -67,6 +67,11 @@ namespace Assets.Scripts.UI
             OnDeselected = null;
         }
 
+        public void ResetOnClick()
+        {
+            OnClick = null;
+        }
+
         /// <summary>
         /// This index is passed to OnClick listeners so that one handler can serve a list of
         /// buttons.

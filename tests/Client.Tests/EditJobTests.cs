@@ -69,6 +69,43 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job41_HeaderPickedAfterACategorySwitch_IsSentOnce()
+        {
+            // The edit view's header popup (a view: on a plain object here), with its panels and button asset.
+            var root = new GameObject("TopBannerPopup");
+            root.SetActive(false);
+            var popup = root.AddComponent<TopBannerPopupComponent>();
+            Fields.Set(popup, "_previewImage", Fields.Child<Image>(root, "preview"));
+            var panels = new[] { "_categoryPanel", "_headersPanel" }.Select(name =>
+            {
+                var panel = Fields.Child<RectTransform>(root, name);
+                Fields.Set(popup, name, panel);
+                Fields.Set(popup, name + "GridElement", panel.gameObject.AddComponent<GridElement>());
+                return panel;
+            }).ToArray();
+            var template = Fields.Child<CustomButton>(root, "button");
+            template.gameObject.SetActive(false);
+            template.gameObject.AddComponent<RectTransform>();
+            template.gameObject.AddComponent<GridElement>();
+            Fields.Set(template, "_text", Fields.Child<Text>(template.gameObject, "text"));
+            var banner = template.gameObject.AddComponent<TopBannerButtonComponent>();
+            Fields.Set(banner, "_selector", Fields.Child<Image>(template.gameObject, "selector"));
+            Fields.Set(banner, "_background", Fields.Child<Image>(template.gameObject, "background"));
+            Fields.Set(banner, "_customButton", template);
+            Fields.Set(popup, "_buttonTemplate", template.gameObject);
+            var sent = new List<string>();
+            popup.OnSelect += sent.Add;
+            root.SetActive(true);
+            EngineLoop.RunFrame();
+
+            // Blu-ray, then its first header.
+            panels[0].GetChild(1).GetComponent<CustomButton>().Click();
+            panels[1].GetChild(0).GetComponent<CustomButton>().Click();
+
+            Assert.Equal(new[] { ((AdditionalItemType)294).ToString() }, sent);
+        }
+
+        [Fact]
         public void Job42_ChangePoster_FromTheBar_TakesAPictureItsSearchOffered()
         {
             using var server = SignedIn();
