@@ -20,6 +20,7 @@ using Assets.Scripts.Components.ScasError;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.TriggerSelectable;
+using Assets.Scripts.Components.UI;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
@@ -233,6 +234,28 @@ namespace Client.Tests
             // The show's seasons take the chosen title's id, and the view closes.
             StandIn.Until(() => view == null);
             Assert.Equal("tt0000201", EditJobTests.Item(server, new Guid("00000000-0000-4000-8000-000000000211")).ScraperId);
+        }
+
+        [Fact]
+        public void Job59_ResultsPickedOneAfterAnother_ReleaseTheLoadingIndicatorAndTheirPosters()
+        {
+            using var server = EditJobTests.SignedIn();
+            var (view, _, _, results) = RescrapView(new MediaScas { Id = Movie, Path = "Blue Orbit.mkv", Title = "Blue Orbit", Type = ItemType.Movie });
+            var poster = view.transform.Find("poster").GetComponent<Image>();
+            poster.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            var loading = LoadingItem.RunningTaskCount;
+            StandIn.Until(() => results.GetModels()?.Count == 2 && NavigationController.Instance.CurrentActiveView == view.GetComponent<ViewComponent>());
+
+            // The second result is picked while the first one's poster still downloads.
+            results.GetPool()[0].Focused();
+            results.GetPool()[1].Focused();
+            StandIn.Until(() => poster.sprite.texture.width == 400);
+            var shown = poster.sprite.texture;
+            results.GetPool()[0].Focused();
+            StandIn.Until(() => poster.sprite.texture.width == 400 && poster.sprite.texture != shown);
+            EngineLoop.RunFrame();
+
+            Assert.Equal(loading, LoadingItem.RunningTaskCount);
         }
 
         [Fact]

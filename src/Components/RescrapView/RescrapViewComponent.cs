@@ -55,7 +55,7 @@ namespace Assets.Scripts.Components.RescrapView
         private ViewComponent _view;
         private bool _started;
         private string _title;
-        private Coroutine _currCoroutine;
+        private IEnumerator _currCoroutine;
         private Sprite DefaultSprite;
         #endregion
 
@@ -235,14 +235,19 @@ namespace Assets.Scripts.Components.RescrapView
             _currentSearchEntity = element.Model;
             _poster.sprite = DefaultSprite;
             // Stops any poster download still running so a slow earlier one cannot overwrite the
-            // newly selected poster.
+            // newly selected poster. A stopped routine runs none of its finally blocks, so it is
+            // disposed too, which releases its loading item.
             if (_currCoroutine != null)
             {
                 StopCoroutine(_currCoroutine);
+                (_currCoroutine as IDisposable)?.Dispose();
                 _currCoroutine = null;
             }
             if (!string.IsNullOrEmpty(_currentSearchEntity.Poster))
-                _currCoroutine = StartCoroutine(OnSelectSearchResultCoroutine(_currentSearchEntity.Poster));
+            {
+                _currCoroutine = OnSelectSearchResultCoroutine(_currentSearchEntity.Poster);
+                StartCoroutine(_currCoroutine);
+            }
 
             NavigationController.Instance.Refresh(false);
         }
