@@ -255,6 +255,8 @@ namespace Client.Tests
             StandIn.Until(() => poster.sprite.texture.width == 400 && poster.sprite.texture != shown);
             EngineLoop.RunFrame();
 
+            // Destroyed: the engine compares a destroyed object equal to null.
+            Assert.True(shown == null);
             Assert.Equal(loading, LoadingItem.RunningTaskCount);
         }
 

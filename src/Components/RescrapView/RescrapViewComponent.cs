@@ -233,6 +233,10 @@ namespace Assets.Scripts.Components.RescrapView
             if (element == null) return;
 
             _currentSearchEntity = element.Model;
+            // A downloaded poster's texture is destroyed as the default sprite replaces it, since
+            // nothing else holds it afterwards.
+            if (_poster.sprite != DefaultSprite)
+                Destroy(_poster.sprite.texture);
             _poster.sprite = DefaultSprite;
             // Stops any poster download still running so a slow earlier one cannot overwrite the
             // newly selected poster. A stopped routine runs none of its finally blocks, so it is
