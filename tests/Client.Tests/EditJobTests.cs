@@ -102,7 +102,7 @@ namespace Client.Tests
             panels[0].GetChild(1).GetComponent<CustomButton>().Click();
             panels[1].GetChild(0).GetComponent<CustomButton>().Click();
 
-            Assert.Equal(new[] { ((AdditionalItemType)294).ToString() }, sent);
+            Assert.Equal(new[] { AdditionalItemType.BlurayDisc2_Disc1.ToString() }, sent);
         }
 
         [Fact]
