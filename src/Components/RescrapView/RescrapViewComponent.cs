@@ -55,7 +55,7 @@ namespace Assets.Scripts.Components.RescrapView
         private ViewComponent _view;
         private bool _started;
         private string _title;
-        private Coroutine _currCoroutine;
+        private IEnumerator _currCoroutine;
         private Sprite DefaultSprite;
         #endregion
 
@@ -233,16 +233,25 @@ namespace Assets.Scripts.Components.RescrapView
             if (element == null) return;
 
             _currentSearchEntity = element.Model;
+            // A downloaded poster's texture is destroyed as the default sprite replaces it, since
+            // nothing else holds it afterwards.
+            if (_poster.sprite != DefaultSprite)
+                Destroy(_poster.sprite.texture);
             _poster.sprite = DefaultSprite;
             // Stops any poster download still running so a slow earlier one cannot overwrite the
-            // newly selected poster.
+            // newly selected poster. A stopped routine runs none of its finally blocks, so it is
+            // disposed too, which releases its loading item.
             if (_currCoroutine != null)
             {
                 StopCoroutine(_currCoroutine);
+                (_currCoroutine as IDisposable)?.Dispose();
                 _currCoroutine = null;
             }
             if (!string.IsNullOrEmpty(_currentSearchEntity.Poster))
-                _currCoroutine = StartCoroutine(OnSelectSearchResultCoroutine(_currentSearchEntity.Poster));
+            {
+                _currCoroutine = OnSelectSearchResultCoroutine(_currentSearchEntity.Poster);
+                StartCoroutine(_currCoroutine);
+            }
 
             NavigationController.Instance.Refresh(false);
         }
