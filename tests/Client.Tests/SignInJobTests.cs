@@ -262,6 +262,20 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job8_ClientMigration_AFailedMigrationStopsTheSignIn()
+        {
+            using var server = Start();
+            Boot();
+            var configuration = RvolutionBusiness.Instance.Configuration;
+            // Past the cache migrations, with a share kept with no credential, which the
+            // credentials migration cannot read; as it fails, nothing is saved.
+            configuration.GetCollectionDate(RvolutionBusiness.Instance.Collection).MigrationVersion = 2;
+            configuration.AddCredentials(@"\\NAS\Other", null);
+
+            Assert.Equal(ConnectErrorEnum.DatabaseUpgradeFailed, Step(new ClientMigrationAuthStep(), Context()));
+        }
+
+        [Fact]
         public void Job9_ParentalPin_IsAskedWhenSetAndAWrongPinIsRefused()
         {
             using var server = Start();

@@ -22,9 +22,10 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public IEnumerator DoWork(AuthSequenceContext context)
         {
-            yield return MigrationTask(context);
-
+            // Set before the migrations, so a failed one's DatabaseUpgradeFailed stays.
             context.CurrentConnectError = ConnectErrorEnum.None;
+
+            yield return MigrationTask(context);
         }
 
         public string GetMessage(AuthSequenceContext context)
