@@ -159,6 +159,26 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job5_ServerUpdate_OfferedOnlyAsAutostart_IsDownloadedOnceTheUserAgrees()
+        {
+            using var server = Start();
+            Boot();
+            HostViews.QuestionPopup();
+            server.State.ServerVersion = "1.11.40";
+            server.State.UpgradeRuntimeTypes = new List<ServerRuntimeType> { ServerRuntimeType.Autostart };
+            var context = Context();
+            context.Configuration.ServerRuntimeType = ServerRuntimeType.Cloud;
+            Step(new CheckAliveServerAuthStep(), context);
+
+            context.CurrentConnectError = ConnectErrorEnum.Failed;
+            RvolutionController.Instance.StartCoroutine(new UpdateVersionAuthStep().DoWork(context));
+            HostViews.Answer("Button.Yes");
+
+            StandIn.Until(() => context.CurrentConnectError == ConnectErrorEnum.GoToAutoConnect, 10);
+            Assert.Equal("1.11.44", server.State.ServerVersion);
+        }
+
+        [Fact]
         public void Job6_LicenceRefused_AsksForASubscriptionAndGoesNoFurther()
         {
             using var server = Start();

@@ -90,7 +90,9 @@ namespace Assets.Scripts.Business.Auth.Steps
                         else
                             _context.CurrentConnectError = ConnectErrorEnum.UpdateServerNeeded;
                         
-                        yield break;                        
+                        // Only a "Yes" (None) goes on to the download.
+                        if (_context.CurrentConnectError != ConnectErrorEnum.None)
+                            yield break;
                     }
                     yield return StartServerDownload();
                     break;
