@@ -67,7 +67,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             yield return VelmeLin.CheckVersion(r => { result = r; });
             // A failed check or a server that cannot upgrade itself leaves the user with
             // UpdateServerNeeded and no prompt.
-            if (result.ErrorCode != ErrorCode.Success || !result.CanUpgrade)
+            if (result == null || result.ErrorCode != ErrorCode.Success || !result.CanUpgrade)
             {
                 _context.CurrentConnectError = ConnectErrorEnum.UpdateServerNeeded;
                 yield break;
