@@ -473,7 +473,6 @@ namespace Assets.Scripts.Components
             switch (mode)
             {
                 case RvolutionBehaviourModeEnum.Standard:
-                case RvolutionBehaviourModeEnum.ReadOnly:
                 case RvolutionBehaviourModeEnum.Administrator:
                     actions = new SimpleFlexibleQuestionButtonModel[]
                     {
@@ -491,7 +490,8 @@ namespace Assets.Scripts.Components
                     };
                     break;
 
-                // Integrator mode gets only Retry, with no way back to manual entry.
+                // Read-only and integrator modes get only Retry, with no way back to manual entry.
+                case RvolutionBehaviourModeEnum.ReadOnly:
                 case RvolutionBehaviourModeEnum.Integrator:
                     actions = new SimpleFlexibleQuestionButtonModel[]
                     {

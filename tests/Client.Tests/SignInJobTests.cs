@@ -12,6 +12,7 @@ using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
@@ -119,6 +120,21 @@ namespace Client.Tests
                 sequence.GetComponentInChildren<Text>().text);
             Assert.Same(sequence, AuthSequence.Instance);
             Assert.False(CrossBarComponent.Instance.IsOpenable());
+        }
+
+        [Fact]
+        public void Job3_AutomaticSignIn_InReadOnlyMode_OffersOnlyRetryAfterTheRefusedLicence()
+        {
+            using var server = Start();
+            // The session's mode, as parental control sets it; the configuration keeps its own.
+            RvolutionBusiness.Instance.CurrentBehaviour = RvolutionBehaviourModeEnum.ReadOnly;
+            HostViews.QuestionPopup();
+            string[] Answers() => RvolutionController.Instance?.PopupSection.GetComponentsInChildren<SimpleFlexibleQuestionButtonComponent>().Select(k => k.Model.AnswerValue).ToArray();
+
+            Boot(signIn: true);
+            StandIn.Until(() => Answers()?.Length > 0);
+
+            Assert.Equal(new[] { "Button.Retry" }, Answers());
         }
 
         [Fact]
