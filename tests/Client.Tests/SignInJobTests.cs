@@ -12,6 +12,7 @@ using Assets.Scripts.Business.Auth.Steps;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.Crossbar;
+using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
@@ -122,6 +123,21 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job3_AutomaticSignIn_InReadOnlyMode_OffersOnlyRetryAfterTheRefusedLicence()
+        {
+            using var server = Start();
+            // The session's mode, as parental control sets it; the configuration keeps its own.
+            RvolutionBusiness.Instance.CurrentBehaviour = RvolutionBehaviourModeEnum.ReadOnly;
+            HostViews.QuestionPopup();
+            string[] Answers() => RvolutionController.Instance?.PopupSection.GetComponentsInChildren<SimpleFlexibleQuestionButtonComponent>().Select(k => k.Model.AnswerValue).ToArray();
+
+            Boot(signIn: true);
+            StandIn.Until(() => Answers()?.Length > 0);
+
+            Assert.Equal(new[] { "Button.Retry" }, Answers());
+        }
+
+        [Fact]
         public void Job4_StartUpChecks_AttributeTheCloudServerAndFindItAlive()
         {
             using var server = Start();
@@ -156,6 +172,26 @@ namespace Client.Tests
 
             Assert.Equal((ConnectErrorEnum.UpdateServerNeeded, "1.11.40"), (autostart, versionKept));
             Assert.Equal((ConnectErrorEnum.GoToAutoConnect, "1.11.44"), (cloud, server.State.ServerVersion));
+        }
+
+        [Fact]
+        public void Job5_ServerUpdate_OfferedOnlyAsAutostart_IsDownloadedOnceTheUserAgrees()
+        {
+            using var server = Start();
+            Boot();
+            HostViews.QuestionPopup();
+            server.State.ServerVersion = "1.11.40";
+            server.State.UpgradeRuntimeTypes = new List<ServerRuntimeType> { ServerRuntimeType.Autostart };
+            var context = Context();
+            context.Configuration.ServerRuntimeType = ServerRuntimeType.Cloud;
+            Step(new CheckAliveServerAuthStep(), context);
+
+            context.CurrentConnectError = ConnectErrorEnum.Failed;
+            RvolutionController.Instance.StartCoroutine(new UpdateVersionAuthStep().DoWork(context));
+            HostViews.Answer("Button.Yes");
+
+            StandIn.Until(() => context.CurrentConnectError == ConnectErrorEnum.GoToAutoConnect, 10);
+            Assert.Equal("1.11.44", server.State.ServerVersion);
         }
 
         [Fact]
@@ -259,6 +295,20 @@ namespace Client.Tests
             var saved = Saved();
             Assert.Equal(3, saved.GetCollectionDate(RvolutionBusiness.Instance.Collection).MigrationVersion);
             Assert.Null(saved.GetCredential(@"\\NAS\Movies").User);
+        }
+
+        [Fact]
+        public void Job8_ClientMigration_AFailedMigrationStopsTheSignIn()
+        {
+            using var server = Start();
+            Boot();
+            var configuration = RvolutionBusiness.Instance.Configuration;
+            // Past the cache migrations, with a share kept with no credential, which the
+            // credentials migration cannot read; as it fails, nothing is saved.
+            configuration.GetCollectionDate(RvolutionBusiness.Instance.Collection).MigrationVersion = 2;
+            configuration.AddCredentials(@"\\NAS\Other", null);
+
+            Assert.Equal(ConnectErrorEnum.DatabaseUpgradeFailed, Step(new ClientMigrationAuthStep(), Context()));
         }
 
         [Fact]
