@@ -87,6 +87,31 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Job24_HomeWhileAMenuLoads_IgnoresABackUntilOnlyHomeIsLeft()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000201"), Type = ButtonType.MenuByType });
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000601"), Type = ButtonType.Folder });
+            Submit(new Button { Text = "C", Type = ButtonType.MenuLetter });
+            var home = MenuManagerComponent.Instance.Menus[0];
+
+            // The server holds its answer, so the menu asked for is still loading as home is
+            // chosen; a back follows while the menus are closing.
+            lock (server.State)
+            {
+                MenuManagerComponent.Instance.ShowMedia(new Button { Text = "B", Type = ButtonType.MenuLetter });
+                EngineLoop.RunFrame();
+                MenuManagerComponent.Instance.GoToHomeMenu();
+                MenuManagerComponent.Instance.GoToPreviousMenu();
+                RunUntil(() => !MenuManagerComponent.Instance.IsCurrentlyUnstacking);
+                CrossBarTests.RunFrames(0.2);
+
+                Assert.Equal(new[] { home }, MenuManagerComponent.Instance.Menus);
+            }
+        }
+
+        [Fact]
         public void Job25_MovieButton_GetsItsContext_AndOpensTheSynopsisOfItsMedia()
         {
             using var server = StandIn.Start();

@@ -714,10 +714,11 @@ namespace Assets.Scripts.Components.Menu
 
             // Lets other components see that menus are being removed in bulk.
             IsCurrentlyUnstacking = true;
-            ControllerState = ControllerState.ClosingMenu;
             // A load still in flight is stopped, so it cannot push a menu onto the stack while it
-            // is being emptied.
+            // is being emptied. Its cancel sets Ready, so ClosingMenu comes after it and keeps
+            // back requests out until the stack is emptied.
             CancelAnyPendingShow();
+            ControllerState = ControllerState.ClosingMenu;
 
             // Stops at one entry, so the home menu at index 0 is never removed.
             while (Menus.Count > 1)
