@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -15,9 +16,11 @@ using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Menu.PersonFilmography;
 using Assets.Scripts.Components.Menu.Showcase;
+using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.TriggerSelectable;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
@@ -25,6 +28,7 @@ using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
@@ -109,6 +113,37 @@ namespace Client.Tests
 
                 Assert.Equal(new[] { home }, MenuManagerComponent.Instance.Menus);
             }
+        }
+
+        [Fact]
+        public void Job24_ReloadOfTheMenuOnScreen_AsksTheServerOnce()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            OpenFavourites();
+            var menu = MenuManagerComponent.Instance.LastMenuComponent;
+            // On screen, with the focus; its start and its refreshes stop at the sort bar's
+            // view, which is not written.
+            var view = menu.GetComponent<ViewComponent>();
+            view.FocusOnStart = true;
+            view.OnPlay = new UnityEvent();
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            menu.gameObject.SetActive(true);
+            RunUntil(() => NavigationController.Instance.CurrentActiveView == view);
+            var answers = new List<Menu> { menu.MenuModel };
+
+            // Each answer of the server replaces the menu's model.
+            MenuManagerComponent.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+            for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 1; Thread.Sleep(10))
+            {
+                EngineLoop.RunFrame();
+                if (menu.MenuModel != answers.Last())
+                {
+                    answers.Add(menu.MenuModel);
+                }
+            }
+
+            Assert.Equal(2, answers.Count);
         }
 
         [Fact]

@@ -416,9 +416,9 @@ namespace Assets.Scripts.Components.Menu
         }
 
         /// <summary>
-        /// The flag is always set; the server request runs now only if this menu's view is active.
-        /// Otherwise it is deferred to RefreshMenuIfRequiredCoroutine, which runs when the menu
-        /// regains focus.
+        /// The flag is always set; the server request, which clears it, runs now only if this
+        /// menu's view is active. Otherwise it is deferred to RefreshMenuIfRequiredCoroutine,
+        /// which runs when the menu regains focus.
         /// </summary>
         public IEnumerator AskMenuFromServerCoroutine()
         {
@@ -429,6 +429,8 @@ namespace Assets.Scripts.Components.Menu
 
         public IEnumerator AskMenuFromServerIfRequiredCoroutine()
         {
+            // This request answers a pending one, so the refresh that follows does not ask again.
+            _needToAskMenuFromServer = false;
             using (new MenuProcess(this))
             {
                 //On menu's refresh, paged menus will try to add elements to
