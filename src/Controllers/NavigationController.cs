@@ -73,10 +73,12 @@ namespace Assets.Scripts.Controllers
 
         private void OnDestroy()
         {
+            // The static events outlive the input controller, so they are left even when it is
+            // already destroyed.
+            InputsController.OnCancel -= OnCancelPerformed;
+            InputsController.OnContextualMenu -= OnContextualMenuPerformed;
             if (InputsController.Instance != null)
             {
-                InputsController.OnCancel -= OnCancelPerformed;
-                InputsController.OnContextualMenu -= OnContextualMenuPerformed;
                 InputsController.Instance.OnAnyNavigationKeyPressed -= OnAnyNavigationKeyPressed;
             }
         }

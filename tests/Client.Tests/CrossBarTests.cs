@@ -121,6 +121,29 @@ namespace Client.Tests
             EngineLoop.Reset();
         }
 
+        [Fact]
+        public void EventSystemDestroyed_ItsNavigationLeavesTheKeyListenersEvents()
+        {
+            EngineLoop.Reset();
+            var input = new GameObject("EventSystem");
+            input.AddComponent<EventSystem>();
+            input.AddComponent<StandaloneInputModule>();
+            input.AddComponent<InputsController>();
+            var navigation = input.AddComponent<NavigationController>();
+            RunFrames(0.1);
+
+            // The scene unloads: the key listener, added first, goes first.
+            UnityEngine.Object.Destroy(input);
+            RunFrames(0.1);
+
+            foreach (var key in new[] { "OnCancel", "OnContextualMenu" })
+            {
+                var handler = (Delegate)typeof(InputsController).GetField(key, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Assert.DoesNotContain(handler?.GetInvocationList() ?? new Delegate[0], k => ReferenceEquals(k.Target, navigation));
+            }
+            EngineLoop.Reset();
+        }
+
         /// <summary>
         /// What the bar reads as it opens on a menu: settings, the key listener and navigation, the
         /// application controller, the modules row and the open menu (inactive: no start), and the
