@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -15,9 +16,11 @@ using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Menu.PersonFilmography;
 using Assets.Scripts.Components.Menu.Showcase;
+using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.ScrollList;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.TriggerSelectable;
+using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
@@ -25,6 +28,7 @@ using Assets.Scripts.Theme;
 using Rvolution.Api.Common;
 using Rvolution.Api.Common.Results;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using Button = Rvolution.Api.Common.Button;
@@ -84,6 +88,62 @@ namespace Client.Tests
             Assert.Equal(new[] { "Blue Orbit", "Blue Orbit II" }, group.Buttons.Select(k => k.Text));
             Assert.Equal(new[] { "Cedar Street" }, letter.Buttons.Select(k => k.Text));
             Assert.Equal(3, MenuManagerComponent.Instance.Menus.Count);
+        }
+
+        [Fact]
+        public void Job24_HomeWhileAMenuLoads_IgnoresABackUntilOnlyHomeIsLeft()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000201"), Type = ButtonType.MenuByType });
+            Submit(new Button { Id = new Guid("00000000-0000-4000-8000-000000000601"), Type = ButtonType.Folder });
+            Submit(new Button { Text = "C", Type = ButtonType.MenuLetter });
+            var home = MenuManagerComponent.Instance.Menus[0];
+
+            // The server holds its answer, so the menu asked for is still loading as home is
+            // chosen; a back follows while the menus are closing.
+            lock (server.State)
+            {
+                MenuManagerComponent.Instance.ShowMedia(new Button { Text = "B", Type = ButtonType.MenuLetter });
+                EngineLoop.RunFrame();
+                MenuManagerComponent.Instance.GoToHomeMenu();
+                MenuManagerComponent.Instance.GoToPreviousMenu();
+                RunUntil(() => !MenuManagerComponent.Instance.IsCurrentlyUnstacking);
+                CrossBarTests.RunFrames(0.2);
+
+                Assert.Equal(new[] { home }, MenuManagerComponent.Instance.Menus);
+            }
+        }
+
+        [Fact]
+        public void Job24_ReloadOfTheMenuOnScreen_AsksTheServerOnce()
+        {
+            using var server = StandIn.Start();
+            SignedInScene();
+            OpenFavourites();
+            var menu = MenuManagerComponent.Instance.LastMenuComponent;
+            // On screen, with the focus; its start and its refreshes stop at the sort bar's
+            // view, which is not written.
+            var view = menu.GetComponent<ViewComponent>();
+            view.FocusOnStart = true;
+            view.OnPlay = new UnityEvent();
+            view.OnCurrentlySelectedChangedAction = new UnityEvent();
+            menu.gameObject.SetActive(true);
+            RunUntil(() => NavigationController.Instance.CurrentActiveView == view);
+            var answers = new List<Menu> { menu.MenuModel };
+
+            // Each answer of the server replaces the menu's model.
+            MenuManagerComponent.Instance.StartCoroutine(MenuManagerComponent.Instance.ReloadCurrentMenu());
+            for (var watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 1; Thread.Sleep(10))
+            {
+                EngineLoop.RunFrame();
+                if (menu.MenuModel != answers.Last())
+                {
+                    answers.Add(menu.MenuModel);
+                }
+            }
+
+            Assert.Equal(2, answers.Count);
         }
 
         [Fact]
