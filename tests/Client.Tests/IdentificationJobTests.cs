@@ -243,6 +243,9 @@ namespace Client.Tests
             var (view, _, _, results) = RescrapView(new MediaScas { Id = Movie, Path = "Blue Orbit.mkv", Title = "Blue Orbit", Type = ItemType.Movie });
             var poster = view.transform.Find("poster").GetComponent<Image>();
             poster.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            // Loading items that earlier tests left undisposed are released by their finalizers first.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             var loading = LoadingItem.RunningTaskCount;
             StandIn.Until(() => results.GetModels()?.Count == 2 && NavigationController.Instance.CurrentActiveView == view.GetComponent<ViewComponent>());
 
