@@ -546,8 +546,6 @@ namespace Assets.Scripts.Components.Menu
         {
             if (_needToAskMenuFromServer)
             {
-                // Cleared before the request so the nested refresh does not loop back into it.
-                _needToAskMenuFromServer = false;
                 yield return AskMenuFromServerIfRequiredCoroutine();
             }
             else if (GoBackIfEmptyIsAllowed && IsMenuEmpty())
