@@ -234,7 +234,8 @@ namespace Assets.Scripts.Components.RescrapView
 
             _currentSearchEntity = element.Model;
             // A downloaded poster's texture is destroyed as the default sprite replaces it, since
-            // nothing else holds it afterwards.
+            // nothing else holds it afterwards; the default sprite's texture belongs to the prefab
+            // and must survive. Downloaded textures are not freed by Unity on their own.
             if (_poster.sprite != DefaultSprite)
                 Destroy(_poster.sprite.texture);
             _poster.sprite = DefaultSprite;
@@ -264,17 +265,11 @@ namespace Assets.Scripts.Components.RescrapView
                 yield return RvolutionBusiness.Instance.DownloadPicture(poster, 300, 400, k => texture = k);
                 if (texture == null) yield break;
 
-                // Keeps the previous texture so it can be destroyed after the swap; downloaded
-                // textures are not freed by Unity on their own.
-                var tmp = _poster.sprite.texture;
+                // The sprite it replaces is always the default one, which OnSelectSearchResult put
+                // back after destroying the previous download's texture.
                 yield return null;
                 var spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1f);
                 _poster.sprite = spr;
-
-                // The default sprite's texture belongs to the prefab and must survive, so only
-                // downloaded textures are destroyed.
-                if (tmp != DefaultSprite.texture)
-                    Destroy(tmp);
             }
         }
         #endregion
