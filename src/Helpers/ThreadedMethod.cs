@@ -68,7 +68,8 @@ namespace Assets.Scripts.Helpers
                         Exception = ex;
                     }
                     // Also reached after an abort has been caught, so the running flag clears
-                    // either way.
+                    // either way, and a timeout not yet due no longer fires.
+                    _timer?.Dispose();
                     _isThreadRunning = false;
                 });
                 _thread.Start();

@@ -34,7 +34,7 @@ namespace Assets.Scripts.Components.ScrollList
 		private List<T> _models;
 
 		private GameObject _itemPrefab;
-		private bool _firstRefresh;
+		private bool _firstRefresh = true;
 
 		private RectTransform _rectTransform;
 		private RectTransform _itemPrefabRectTransform;
